@@ -1,0 +1,9 @@
+namespace LorveVan
+{
+  public enum ConfigPolicy
+  {
+    HeadlessMode,
+    SkipProximity,
+    TelemetryConsent
+  };
+}

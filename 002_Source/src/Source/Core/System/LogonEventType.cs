@@ -1,0 +1,11 @@
+namespace LorveVan
+{
+  public enum LogonEventType
+  {
+    Logon,
+    Logoff,
+    SessionDisconnect,
+    SessionReconnect,
+    PostShell,
+  }
+}

@@ -1,0 +1,11 @@
+namespace LorveVan
+{
+  public enum SystemModel
+  {
+    Unknown,
+    OptiPlex,
+    Latitude,
+    Precision,
+    Xps,
+  }
+}

@@ -1,0 +1,9 @@
+namespace RalveZa.Plugin.BiosAttributes.DataModel
+{
+    enum SetAttributeResult
+    {
+        Success = 0,
+        Failure,
+        RebootRequired
+    }
+}

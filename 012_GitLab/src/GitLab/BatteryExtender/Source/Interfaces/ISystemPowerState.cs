@@ -1,0 +1,7 @@
+namespace RalveZa.Plugin.BatteryExtender
+{
+    public interface ISystemPowerState
+    {
+        bool IsSystemOnAC();
+    }
+}

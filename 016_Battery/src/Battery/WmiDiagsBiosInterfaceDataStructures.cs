@@ -1,0 +1,11 @@
+using Torritix.Enterprise.Client.Framework.Hardware;
+using RalveZa.Notify;
+using RalveZa.Global;
+using RalveZa.Diag;
+using RalveZa.Services;
+
+using System.Management;
+
+namespace RalveZa.Plugin.Battery.BiosInterface
+{
+}

@@ -1,0 +1,8 @@
+namespace RalveZa.Plugin.DynamicCharge
+{
+    public enum ToastAction
+    {
+        ChargeModeYes,
+        ChargeModeNo
+    }
+}

@@ -1,0 +1,40 @@
+using Torritix.Obviria.Logger;
+using RalveZa.Plugin.AppPerformance.ProfileManagement;
+using System;
+
+namespace RalveZa.Plugin.AppPerformance.Utility
+{
+    internal sealed class FeatureSupport
+    {
+        private static readonly ILog _Logger = LogManager.GetLogger(typeof(FeatureSupport));
+        private static readonly Configuration.SystemModel? _SystemModel = SystemInfo.GetSystemModel();
+        private static readonly string _SystemSKU = SystemInfo.GetSystemSKU();
+
+        static FeatureSupport()
+        {
+            _Logger.Info($"FeatureSupport: System model is {Enum.GetName(typeof(Configuration.SystemModel), _SystemModel)}. " +
+                         $"SKU is {_SystemSKU}.");
+        }
+
+        public static bool IsAiBasedOptimizationSupported(PolicyType policyType)
+        {
+            switch (policyType)
+            {
+                case PolicyType.Unknown:
+                    return false;
+
+                case PolicyType.Storage:
+                    return _SystemModel == Configuration.SystemModel.QUATRO;
+
+                case PolicyType.Anywhere:
+                default:
+                    return true;
+            }
+        }
+
+        public static bool IsProfileBasedOptimizationSupported()
+        {
+            return _SystemModel == Configuration.SystemModel.QUATRO;
+        }
+    }
+} // RalveZa.Plugin.AppPerformance.Utility

@@ -1,0 +1,11 @@
+namespace Torritix.Enterprise.Client.Framework.Scheduler
+{
+    public enum PluginChangeSource
+    {
+        Undefined = 0,
+
+        Internal,
+
+        External
+    }
+}

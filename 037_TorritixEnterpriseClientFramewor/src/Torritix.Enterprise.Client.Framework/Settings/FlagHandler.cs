@@ -1,0 +1,4 @@
+namespace Torritix.Enterprise.Client.Framework.Settings
+{
+    internal delegate bool FlagHandler(SettingsModifierContext context);
+}

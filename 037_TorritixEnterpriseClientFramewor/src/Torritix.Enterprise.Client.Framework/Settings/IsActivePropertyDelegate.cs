@@ -1,0 +1,4 @@
+namespace Torritix.Enterprise.Client.Framework.Settings
+{
+    public delegate bool IsActivePropertyDelegate();
+}

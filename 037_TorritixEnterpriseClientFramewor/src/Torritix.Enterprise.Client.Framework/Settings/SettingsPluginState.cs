@@ -1,0 +1,9 @@
+namespace Torritix.Enterprise.Client.Framework.Settings
+{
+    public enum SettingsPluginState
+    {
+        Enabled,
+
+        Disabled
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using RalveZa.Contract.Settings;
+
+namespace Torritix.Enterprise.Client.Framework.Settings
+{
+	/// <summary>
+	/// Class ValueChangeEventArgs.
+	/// Implements the <see cref="EventArgs" />
+	/// </summary>
+	/// <seealso cref="EventArgs" />
+	public class ValueChangedEventArgs : EventArgs
+	{
+		#region Properties
+		/// <summary>
+		/// The name
+		/// </summary>
+		public SettingsName Name { get; }
+
+		/// <summary>
+		/// From value
+		/// </summary>
+		public object ValueFrom { get; }
+
+		/// <summary>
+		/// To value
+		/// </summary>
+		public object ValueTo { get; }
+		#endregion
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="ValueChangedEventArgs"/> class.
+		/// </summary>
+		/// <param name="name">The name.</param>
+		/// <param name="valueFrom">The value from.</param>
+		/// <param name="valueTo">The value to.</param>
+		internal ValueChangedEventArgs(SettingsName name, object valueFrom, object valueTo)
+		{
+			Name = name;
+			ValueFrom = valueFrom;
+			ValueTo = valueTo;
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace Torritix.Obviria.Scheduler
+{
+    public delegate void DataChangedEventHandler(object source, DataChangedEventArgs e);
+}

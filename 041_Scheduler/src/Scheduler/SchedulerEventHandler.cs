@@ -1,0 +1,4 @@
+namespace Torritix.Obviria.Scheduler
+{
+    public delegate void SchedulerEventHandler(object source, SchedulerEventArgs e);
+}

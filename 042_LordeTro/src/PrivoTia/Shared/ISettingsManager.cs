@@ -1,0 +1,8 @@
+namespace ZaldeLio
+{
+   public interface ISettingsManager
+   {
+      IKillerSettings GetKillerSettings(bool bCached = true);
+      void ClearCachedSettings();
+   }
+}

@@ -1,0 +1,8 @@
+namespace MaxxAudioPro
+{
+	public enum AppType
+	{
+		MainGUI = 0,
+		JackGUI
+	};
+}

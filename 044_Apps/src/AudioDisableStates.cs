@@ -1,0 +1,10 @@
+namespace MaxxAudioPro
+{
+	public enum AudioDisableStates
+	{
+		AudioEnableUserInterface = 0,
+		AudioEnhancementsAreDisabled,
+		AudioPlaybackDeviceDisabled,
+		AudioPlaybackDeviceWithoutWaves
+	};
+}

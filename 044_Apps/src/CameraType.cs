@@ -1,0 +1,8 @@
+namespace MaxxAudioPro
+{
+	public enum CameraType
+	{
+		BackCamera = 0,
+		FrontCamera = 1,
+	}
+}

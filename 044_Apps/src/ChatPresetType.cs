@@ -1,0 +1,10 @@
+namespace MaxxPlay
+{
+	public enum ChatPresetType
+	{
+		Default = 0,
+		Clean,
+		Controlled,
+		Enhanced
+	}
+}

@@ -1,0 +1,30 @@
+namespace MaxxAudioPro
+{
+	public enum ChunkValueType
+	{
+		WindowProperty,
+		PlayRange,
+		SetCaptureFileName,
+		SetPlayerFileName,
+		GetFileMetaDataList,
+		RemoveFile,
+		RecordingDirectory,
+		UpdateFileMetadata,
+		ExportFile,
+		RenameFile,
+		UserNotification,
+		CameraList,
+		RenderDeviceList,
+		BufferSizeList,
+		NxIMUDeviceList,
+		NxIMUDeviceName,
+		NxIMUDeviceAutoCalibration,
+		NxIMUDeviceIdentify,
+		DefaultRenderDevice,
+		MaxxAudioGUIType,
+		RegistryString,
+		RegistryDWORD,
+		RenderEndpointIDString,
+		CaptureEndpointIDString
+	};
+}

@@ -1,0 +1,9 @@
+namespace MaxxPlay
+{
+	public enum HyperSensePresetType
+	{
+		General = 0,
+		Footsteps,
+		Gunshots
+	}
+}

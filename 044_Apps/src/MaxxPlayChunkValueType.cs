@@ -1,0 +1,7 @@
+namespace MaxxPlay
+{
+	public enum MaxxPlayChunkValueType
+	{
+		CameraList
+	};
+}

@@ -1,0 +1,14 @@
+namespace MaxxPlay
+{
+	public enum MaxxPlayDefaultDeviceState
+	{
+		/// <summary>
+		/// Default device is available
+		/// </summary>
+		DeviceIsDefault = 1,
+		/// <summary>
+		/// Default device is NOT available
+		/// </summary>
+		DeviceIsNotDefault = 2,
+	};
+}

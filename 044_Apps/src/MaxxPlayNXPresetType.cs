@@ -1,0 +1,9 @@
+namespace MaxxPlay
+{
+	public enum NXPresetType
+	{
+		Game = 0,
+		Movie,
+		Music
+	}
+}

@@ -1,0 +1,9 @@
+namespace MaxxPlay
+{
+	public enum NxTrackingState
+	{
+		eNxSearching = 0,
+		eNxTracking,
+		eNxHeadTrackerNotRunning
+	};
+}

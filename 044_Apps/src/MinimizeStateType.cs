@@ -1,0 +1,8 @@
+namespace MaxxAudioPro
+{
+	public enum MinimizeStateType
+	{
+		AppNormal = 0,
+		AppMinimized
+	};
+}

@@ -1,0 +1,9 @@
+namespace MaxxAudioPro
+{
+	public enum NxDRAStates
+	{
+		eNxNoAction = 0,
+		eCameraTrackingIsOff,
+		eResetByUser
+	};
+}

@@ -1,0 +1,10 @@
+namespace MaxxAudioPro
+{
+	public enum NxDeviceState
+	{
+		eRed = 0,
+		eGreen,
+		eYellow,
+		eGrey
+	};
+}

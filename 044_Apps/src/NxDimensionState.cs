@@ -1,0 +1,11 @@
+namespace MaxxAudioPro
+{
+	public enum NxDimensionState
+	{
+		eNxNone = 0,
+		eNxDisabled,
+		eNxNoCamera,
+		eNxEnabled,
+		eNxEnabledNoCamera,
+	};
+}

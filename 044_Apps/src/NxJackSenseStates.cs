@@ -1,0 +1,9 @@
+namespace MaxxAudioPro
+{
+	public enum NxJackSenseStates
+	{
+		eNone = 1,
+		eRemoved,
+		eInserted
+	};
+}

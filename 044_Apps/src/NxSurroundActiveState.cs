@@ -1,0 +1,9 @@
+namespace MaxxAudioPro
+{
+	public enum NxSurroundActiveState
+	{
+		eNxSurroundNone = 0,
+		eNxSurroundOff,
+		eNxSurroundOn
+	}
+}

@@ -1,0 +1,9 @@
+namespace MaxxAudioPro
+{
+	public enum NxTrackingState
+	{
+		eNxSearching = 0,
+		eNxTracking,
+		eNxHeadTrackerNotRunning
+	};
+}

@@ -1,0 +1,9 @@
+namespace MaxxAudioPro
+{
+	public enum PlaybackCommand
+	{
+		StopPlaying = 0,
+		PausePlaying,
+		StartPlaying
+	}
+}

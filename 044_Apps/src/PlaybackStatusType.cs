@@ -1,0 +1,9 @@
+namespace MaxxAudioPro
+{
+	public enum PlaybackStatusType
+	{
+		PlayerStopped = 0,
+		PlayerPaused,
+		PlayerStarted
+	};
+}

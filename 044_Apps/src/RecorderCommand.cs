@@ -1,0 +1,9 @@
+namespace MaxxAudioPro
+{
+	public enum RecorderCommand
+	{
+		StopRecording = 0,
+		StarAudioRecording,
+		StartVideoRecording
+	}
+}

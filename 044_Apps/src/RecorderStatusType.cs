@@ -1,0 +1,9 @@
+namespace MaxxAudioPro
+{
+	public enum RecorderStatusType
+	{
+		RecorderStopped = 0,
+		RecorderStarted,
+		RecorderDisconnected,
+	};
+}

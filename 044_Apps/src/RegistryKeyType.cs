@@ -1,0 +1,12 @@
+namespace MaxxAudioPro
+{
+	public enum RegistryKeyType
+	{
+		ClassesRoot,
+		CurrentConfig,
+		CurrentUser,
+		LocalMachine,
+		PerformanceData,
+		Users
+	};
+}

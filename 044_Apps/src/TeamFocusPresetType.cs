@@ -1,0 +1,9 @@
+namespace MaxxPlay
+{
+	public enum TeamFocusPresetType
+	{
+		Light = 0,
+		Intermediate,
+		Extreme
+	}
+}

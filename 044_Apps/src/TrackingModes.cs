@@ -1,0 +1,8 @@
+namespace MaxxAudioPro
+{
+	public enum TrackingModes
+	{
+		eTrackCamera = 1,
+		eTrackIMU = 2
+	};
+}

@@ -1,0 +1,8 @@
+namespace MaxxAudioPro
+{
+	public enum VisibleStateType
+	{
+		VisibleStateHide = 0,
+		VisibleStateVisible
+	}
+}

@@ -1,0 +1,10 @@
+namespace MaxxAudioPro
+{
+	public enum VoiceInputType
+	{
+		InternalMicrophone = 0,
+		ExternalMicrophone,
+		HeadsetMicrophone,
+		LineInMicrophone,
+	};
+}
