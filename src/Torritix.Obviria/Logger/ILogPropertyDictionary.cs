@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+
+namespace Torritix.Obviria.Logger
+{
+    public interface ILogPropertyDictionary : IDictionary<string, object>
+    {
+    }
+
+}
