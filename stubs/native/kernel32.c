@@ -1,0 +1,63 @@
+/* Stands in for kernel32.dll (Windows): GetSystemPowerStatus, answered from this machine's power supplies
+   (/sys/class/power_supply): a mains supply tells whether AC is online; without one, a battery that is discharging
+   means off line; a machine with neither runs on mains and has no system battery. */
+#include <dirent.h>
+#include <stdio.h>
+#include <string.h>
+
+typedef struct
+{
+    unsigned char ACLineStatus;
+    unsigned char BatteryFlag;
+    unsigned char BatteryLifePercent;
+    unsigned char SystemStatusFlag;
+    unsigned int BatteryLifeTime;
+    unsigned int BatteryFullLifeTime;
+} SYSTEM_POWER_STATUS;
+
+static int read_text(const char *supply, const char *name, char *text, size_t size)
+{
+    char path[512];
+    snprintf(path, sizeof path, "/sys/class/power_supply/%s/%s", supply, name);
+    FILE *file = fopen(path, "r");
+    if (!file)
+        return 0;
+    int ok = fgets(text, (int)size, file) != NULL;
+    fclose(file);
+    text[strcspn(text, "\n")] = 0;
+    return ok;
+}
+
+int GetSystemPowerStatus(SYSTEM_POWER_STATUS *status)
+{
+    int mains = -1, discharging = 0, battery = 0, percent = -1;
+    char type[64], value[64];
+    DIR *dir = opendir("/sys/class/power_supply");
+    struct dirent *entry;
+
+    while (dir && (entry = readdir(dir)) != NULL)
+    {
+        if (entry->d_name[0] == '.' || !read_text(entry->d_name, "type", type, sizeof type))
+            continue;
+        if (strcmp(type, "Mains") == 0 && read_text(entry->d_name, "online", value, sizeof value))
+            mains = mains == 1 ? 1 : value[0] == '1';
+        else if (strcmp(type, "Battery") == 0)
+        {
+            battery = 1;
+            if (read_text(entry->d_name, "status", value, sizeof value) && strcmp(value, "Discharging") == 0)
+                discharging = 1;
+            if (read_text(entry->d_name, "capacity", value, sizeof value))
+                sscanf(value, "%d", &percent);
+        }
+    }
+    if (dir)
+        closedir(dir);
+
+    status->ACLineStatus = mains >= 0 ? (unsigned char)mains : !discharging;
+    status->BatteryFlag = !battery ? 128 : percent > 66 ? 1 : percent >= 33 ? 0 : percent > 5 ? 2 : 4;
+    status->BatteryLifePercent = battery && percent >= 0 ? (unsigned char)percent : 255;
+    status->SystemStatusFlag = 0;
+    status->BatteryLifeTime = 0xFFFFFFFF;
+    status->BatteryFullLifeTime = 0xFFFFFFFF;
+    return 1;
+}
