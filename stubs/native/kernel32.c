@@ -1,8 +1,9 @@
 /* Stands in for kernel32.dll (Windows): GetSystemPowerStatus, answered from this machine's power supplies
-   (/sys/class/power_supply): a mains supply tells whether AC is online; without one, a battery that is discharging
+   (/sys/class/power_supply, or the folder that the environment variable KERNEL32_POWER_SUPPLY names): a mains supply tells whether AC is online; without one, a battery that is discharging
    means off line; a machine with neither runs on mains and has no system battery. */
 #include <dirent.h>
 #include <stdio.h>
+#include <stdlib.h>
 #include <string.h>
 
 typedef struct
@@ -15,10 +16,16 @@ typedef struct
     unsigned int BatteryFullLifeTime;
 } SYSTEM_POWER_STATUS;
 
+static const char *supplies(void)
+{
+    const char *folder = getenv("KERNEL32_POWER_SUPPLY");
+    return folder ? folder : "/sys/class/power_supply";
+}
+
 static int read_text(const char *supply, const char *name, char *text, size_t size)
 {
     char path[512];
-    snprintf(path, sizeof path, "/sys/class/power_supply/%s/%s", supply, name);
+    snprintf(path, sizeof path, "%s/%s/%s", supplies(), supply, name);
     FILE *file = fopen(path, "r");
     if (!file)
         return 0;
@@ -32,7 +39,7 @@ int GetSystemPowerStatus(SYSTEM_POWER_STATUS *status)
 {
     int mains = -1, discharging = 0, battery = 0, percent = -1;
     char type[64], value[64];
-    DIR *dir = opendir("/sys/class/power_supply");
+    DIR *dir = opendir(supplies());
     struct dirent *entry;
 
     while (dir && (entry = readdir(dir)) != NULL)

@@ -66,6 +66,25 @@ namespace RalveZa.Tests.Source
         }
 
         [Fact]
+        public void MainsOffLineIsNotPluggedIn()
+        {
+            string supplies = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(Path.Combine(supplies, "AC"));
+            File.WriteAllText(Path.Combine(supplies, "AC", "type"), "Mains\n");
+            File.WriteAllText(Path.Combine(supplies, "AC", "online"), "0\n");
+            try
+            {
+                Environment.SetEnvironmentVariable("KERNEL32_POWER_SUPPLY", supplies);
+                Assert.False(SystemPowerWatcher.IsSystemPluggedIn());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("KERNEL32_POWER_SUPPLY", null);
+                Directory.Delete(supplies, true);
+            }
+        }
+
+        [Fact]
         public void DroppedPowerEventRaisesTheCallback()
         {
             var arrived = new ManualResetEventSlim();
