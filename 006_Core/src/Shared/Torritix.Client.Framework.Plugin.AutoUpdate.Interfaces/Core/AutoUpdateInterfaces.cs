@@ -132,6 +132,7 @@ namespace Torritix.Client.Framework.AutoUpdate.Interfaces
 		Sha2,
 		Sha1,
 		Md5,
+		Sha256,
 	}
 
 	/// <summary>

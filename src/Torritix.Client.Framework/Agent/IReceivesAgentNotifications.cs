@@ -1,0 +1,7 @@
+namespace Torritix.Client.Framework.Agent
+{
+    public interface IReceivesAgentNotifications
+    {
+        void OnAgentNotify(AgentNotification code);
+    }
+}

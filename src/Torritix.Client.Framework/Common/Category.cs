@@ -1,0 +1,7 @@
+namespace Torritix.Client.Framework.Common
+{
+    public enum Category
+    {
+        AppsAutoUpdate,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Torritix.Client.Framework.Common.LogFile
+{
+    public enum RolloverScheme
+    {
+        Daily,
+    }
+}
