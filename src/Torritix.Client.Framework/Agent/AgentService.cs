@@ -42,7 +42,7 @@ namespace Torritix.Client.Framework.Agent
         protected override void OnStart(string[] args)
         {
             Log.Write(Log.LogMsgType.Info, $"{_Config.ProductName} {_Config.ProductVersion} starting as {ServiceName}");
-            var folder = Path.GetDirectoryName(typeof(AgentService).Assembly.Location);
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
             var sources = new PluginSourcesBuilder<IAgentPlugin>(Log).AddDirectory(folder, _Config.PluginWildcards, null).Build();
             foreach (var plugin in LoadPlugins<IAgentPlugin>(sources))
             {
