@@ -1,0 +1,6 @@
+namespace RalveZa.Contract.Battery
+{
+    public interface IBattery : IContract
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace RalveZa.Contract.BatteryExtender
+{
+    public interface IBatteryExtender : IContract
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace RalveZa.Contract.BiosAlert
+{
+    public interface IBiosAlert : IContract
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace RalveZa.Contract.BiosAttributes
+{
+    public interface IBiosAttributes : IContract
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace RalveZa.Contract.DiscreteGraphics
+{
+    public interface IDiscreteGraphics : IContract
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace RalveZa.Contract.DynamicCharge
+{
+    public interface IDynamicCharge : IContract
+    {
+    }
+}

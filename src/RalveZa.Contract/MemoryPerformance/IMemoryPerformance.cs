@@ -1,0 +1,6 @@
+namespace RalveZa.Contract.MemoryPerformance
+{
+    public interface IMemoryPerformance : IContract
+    {
+    }
+}

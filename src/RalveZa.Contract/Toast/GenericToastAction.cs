@@ -1,0 +1,12 @@
+namespace RalveZa.Contract.Toast
+{
+    /// <summary>
+    /// The ids of the buttons of generic toasts, returned in the user's action
+    /// </summary>
+    public enum GenericToastAction
+    {
+        Suppression,
+        RestartLater,
+        RestartNow
+    }
+}

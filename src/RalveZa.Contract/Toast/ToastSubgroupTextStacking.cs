@@ -1,0 +1,13 @@
+namespace RalveZa.Contract.Toast
+{
+    /// <summary>
+    /// The vertical alignment of the texts of a subgroup
+    /// </summary>
+    public enum ToastSubgroupTextStacking
+    {
+        Default,
+        Top,
+        Center,
+        Bottom
+    }
+}

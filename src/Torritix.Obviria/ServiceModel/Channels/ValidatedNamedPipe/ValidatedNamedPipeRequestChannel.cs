@@ -1,0 +1,142 @@
+using System;
+using System.Security.Principal;
+using System.ServiceModel;
+using System.ServiceModel.Channels;
+
+
+namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
+{
+    /// <summary>
+    ///     Adds the <c>SecurityID</c> header (the SID of the calling user) to every request.
+    /// </summary>
+    internal sealed class ValidatedNamedPipeRequestChannel : ChannelBase, IRequestChannel
+    {
+
+        public const string HEADER_NAME = "SecurityID";
+        public const string HEADER_NAMESPACE = "http://global.schema.org/validatednamedpipechannel";
+
+        readonly IRequestChannel _InnerChannel;
+
+        public EndpointAddress RemoteAddress => _InnerChannel.RemoteAddress;
+
+        public Uri Via => _InnerChannel.Via;
+
+        public ValidatedNamedPipeRequestChannel(ChannelManagerBase channelManager, IRequestChannel innerChannel) : base(channelManager)
+        {
+
+            _InnerChannel = innerChannel;
+
+        }
+
+        /// <summary>
+        ///     The SID of the user running this process; Mono on Unix has no Windows SID, there the user is
+        ///     <c>S-1-22-1-&lt;uid&gt;</c> as Samba maps Unix users (Mono's identity token is the uid).
+        /// </summary>
+        static string GetCallerSid()
+        {
+
+            using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
+            {
+
+                return Environment.OSVersion.Platform == PlatformID.Unix ? $"S-1-22-1-{identity.Token}" : identity.User.Value;
+
+            }
+
+        }
+
+        static Message AddSecurityId(Message message)
+        {
+
+            message.Headers.Add(MessageHeader.CreateHeader(HEADER_NAME, HEADER_NAMESPACE, GetCallerSid()));
+
+            return message;
+
+        }
+
+        public Message Request(Message message)
+        {
+
+            return _InnerChannel.Request(AddSecurityId(message));
+
+        }
+
+        public Message Request(Message message, TimeSpan timeout)
+        {
+
+            return _InnerChannel.Request(AddSecurityId(message), timeout);
+
+        }
+
+        public IAsyncResult BeginRequest(Message message, AsyncCallback callback, object state)
+        {
+
+            return _InnerChannel.BeginRequest(AddSecurityId(message), callback, state);
+
+        }
+
+        public IAsyncResult BeginRequest(Message message, TimeSpan timeout, AsyncCallback callback, object state)
+        {
+
+            return _InnerChannel.BeginRequest(AddSecurityId(message), timeout, callback, state);
+
+        }
+
+        public Message EndRequest(IAsyncResult result)
+        {
+
+            return _InnerChannel.EndRequest(result);
+
+        }
+
+        protected override void OnOpen(TimeSpan timeout)
+        {
+
+            _InnerChannel.Open(timeout);
+
+        }
+
+        protected override IAsyncResult OnBeginOpen(TimeSpan timeout, AsyncCallback callback, object state)
+        {
+
+            return _InnerChannel.BeginOpen(timeout, callback, state);
+
+        }
+
+        protected override void OnEndOpen(IAsyncResult result)
+        {
+
+            _InnerChannel.EndOpen(result);
+
+        }
+
+        protected override void OnClose(TimeSpan timeout)
+        {
+
+            _InnerChannel.Close(timeout);
+
+        }
+
+        protected override IAsyncResult OnBeginClose(TimeSpan timeout, AsyncCallback callback, object state)
+        {
+
+            return _InnerChannel.BeginClose(timeout, callback, state);
+
+        }
+
+        protected override void OnEndClose(IAsyncResult result)
+        {
+
+            _InnerChannel.EndClose(result);
+
+        }
+
+        protected override void OnAbort()
+        {
+
+            _InnerChannel.Abort();
+
+        }
+
+    }
+
+}

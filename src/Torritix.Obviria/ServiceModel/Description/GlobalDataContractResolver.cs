@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Xml;
+
+
+namespace Torritix.Obviria.ServiceModel.Description
+{
+    /// <summary>
+    ///     Lets <see cref="object" /> members and arguments carry any data contract type of the loaded assemblies:
+    ///     an unknown type is written under its own contract name and read back by looking that name up
+    ///     among the data contracts (and lists of them) of every loaded assembly.
+    /// </summary>
+    public sealed class GlobalDataContractResolver : DataContractResolver
+    {
+
+        static readonly XsdDataContractExporter _Exporter = new XsdDataContractExporter();
+        static readonly ConcurrentDictionary<XmlQualifiedName, Type> _ContractTypes = new ConcurrentDictionary<XmlQualifiedName, Type>();
+        static readonly HashSet<Assembly> _ScannedAssemblies = new HashSet<Assembly>();
+
+        public override bool TryResolveType(Type type, Type declaredType, DataContractResolver knownTypeResolver, out XmlDictionaryString typeName, out XmlDictionaryString typeNamespace)
+        {
+
+            if (knownTypeResolver.TryResolveType(type, declaredType, null, out typeName, out typeNamespace))
+            {
+
+                return true;
+
+            }
+
+            XmlQualifiedName name = _Exporter.GetSchemaTypeName(type);
+            XmlDictionary dictionary = new XmlDictionary();
+
+            typeName = dictionary.Add(name.Name);
+            typeNamespace = dictionary.Add(name.Namespace);
+
+            return true;
+
+        }
+
+        public override Type ResolveName(string typeName, string typeNamespace, Type declaredType, DataContractResolver knownTypeResolver)
+        {
+
+            Type type = knownTypeResolver.ResolveName(typeName, typeNamespace, declaredType, null);
+            XmlQualifiedName name = new XmlQualifiedName(typeName, typeNamespace);
+
+            if (type == null && !_ContractTypes.TryGetValue(name, out type))
+            {
+
+                ScanLoadedAssemblies();
+                _ContractTypes.TryGetValue(name, out type);
+
+            }
+
+            return type;
+
+        }
+
+        static void ScanLoadedAssemblies()
+        {
+
+            lock (_ScannedAssemblies)
+            {
+
+                foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies().Where(_ScannedAssemblies.Add))
+                {
+
+                    Type[] types;
+
+                    try
+                    {
+
+                        types = assembly.GetTypes();
+
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+
+                        types = e.Types.Where(item => item != null).ToArray();
+
+                    }
+
+                    foreach (Type type in types.Where(item => !item.ContainsGenericParameters && item.IsDefined(typeof(DataContractAttribute), false)))
+                    {
+
+                        Add(type);
+                        Add(typeof(List<>).MakeGenericType(type));
+
+                    }
+
+                }
+
+                foreach (Type type in new[] {typeof(string), typeof(int), typeof(long), typeof(bool), typeof(double), typeof(Guid)})
+                {
+
+                    Add(typeof(List<>).MakeGenericType(type));
+
+                }
+
+            }
+
+        }
+
+        static void Add(Type type)
+        {
+
+            try
+            {
+
+                _ContractTypes.TryAdd(_Exporter.GetSchemaTypeName(type), type);
+
+            }
+            catch (InvalidDataContractException)
+            {
+
+            }
+
+        }
+
+    }
+
+}
