@@ -10,7 +10,7 @@ namespace RalveZa.Contract.Settings
     /// Hold metadata about a settings item
     /// </summary>
     [Serializable]
-    [DataContractAttribute(Name = "SettingsItemMetadata")]
+    [DataContractAttribute(Name = "SettingsBaseItemMetadata")]
     public class SettingsBaseItemMetadata
     {
         /// <summary>

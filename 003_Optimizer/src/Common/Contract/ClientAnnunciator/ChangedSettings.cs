@@ -10,7 +10,7 @@ namespace RalveZa.Contract.ClientAnnunciator
 {
 	/// <summary> This contract item describes settings changes</summary>
 	[Serializable]
-	[DataContract(Name = nameof(SettingsChangedMessage))]
+	[DataContract(Name = nameof(ChangedSettings))]
 	public class ChangedSettings
 	{
 		[DataMember(Name = "Name")] public SettingsName Name { get; protected set; }

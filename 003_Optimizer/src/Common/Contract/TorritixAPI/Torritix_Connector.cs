@@ -6,7 +6,7 @@ namespace RalveZa.Contract.ClientAnnunciator
 {
 	/// <summary> This contract item carries the public key of a connection </summary>
 	[Serializable]
-	[DataContract(Name = nameof(ClientDescriptor))]
+	[DataContract(Name = nameof(ConnectionContext))]
 	public class ConnectionContext
 	{
 		[DataMember(Name = "PublicKey")] public PublicKey PublicKey { get; protected set; }
