@@ -20,9 +20,15 @@ namespace Serialize.Linq.Nodes
             Value = value;
         }
 
+        /// <remarks>JSON gives numbers back as the smallest type that holds them, and enums as numbers.</remarks>
         public override Expression ToExpression(IExpressionContext context)
         {
-            return Expression.Constant(Value, context.ResolveType(Type));
+            Type type = context.ResolveType(Type);
+            Type valueType = Nullable.GetUnderlyingType(type) ?? type;
+            object value = (Value == null || type.IsInstanceOfType(Value)) ? Value
+                : valueType.IsEnum ? Enum.ToObject(valueType, Value) : Convert.ChangeType(Value, valueType);
+
+            return Expression.Constant(value, type);
         }
     }
 }
