@@ -17,7 +17,7 @@ namespace RalveZa.Tests.Proxy
 {
     public class RalveZaClientTests
     {
-        [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
+        [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
         sealed class TestRouter : ICommandRouter
         {
             public static readonly SettingsBaseItemMetadata[] Metadata =
@@ -36,6 +36,11 @@ namespace RalveZa.Tests.Proxy
                 string sid = headers.GetHeader<string>("SecurityID", "http://global.schema.org/validatednamedpipechannel");
                 Call = new List<object> { clientInfo.Name, contractName, methodName, new SecurityIdentifier(sid) };
                 Call.AddRange(args);
+                if (methodName == nameof(ISettings.GetValue))
+                {
+                    throw new InvalidOperationException("No such setting");
+                }
+
                 if (methodName != nameof(ISettings.GetItemList))
                 {
                     return new SuccessChangeResult(ValueSetState.Applied);
@@ -84,6 +89,14 @@ namespace RalveZa.Tests.Proxy
                 Assert.False(metadata.Description.IsValid);
                 return 0;
             });
+        }
+
+        [Fact]
+        public void InDevelopmentModeTheFaultCarriesTheServiceException()
+        {
+            var fault = WithHost((settings, router) => Assert.Throws<FaultException<ExceptionDetail>>(() => settings.GetValue(new SettingsName("ITest.Missing"))));
+
+            Assert.Equal("No such setting", fault.Detail.Message);
         }
 
         [Fact]
