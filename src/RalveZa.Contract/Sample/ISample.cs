@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using RalveZa.Contract.Settings;
-using RalveZa.Contract.Toast;
 
 namespace RalveZa.Contract.Sample
 {

@@ -1,6 +1,4 @@
 using System;
-using RalveZa.Contract.Common;
-using RalveZa.Contract.Telemetry;
 
 namespace RalveZa.Contract.Test
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using RalveZa.Contract.Common;
 
 namespace RalveZa.Contract.Toast
 {

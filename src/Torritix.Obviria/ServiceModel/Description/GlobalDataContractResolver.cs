@@ -31,7 +31,7 @@ namespace Torritix.Obviria.ServiceModel.Description
 
             }
 
-            XmlQualifiedName name = _Exporter.GetSchemaTypeName(type);
+            XmlQualifiedName name = GetContractName(type);
             XmlDictionary dictionary = new XmlDictionary();
 
             typeName = dictionary.Add(name.Name);
@@ -104,13 +104,25 @@ namespace Torritix.Obviria.ServiceModel.Description
 
         }
 
+        static XmlQualifiedName GetContractName(Type type)
+        {
+
+            lock (_Exporter)
+            {
+
+                return _Exporter.GetSchemaTypeName(type);
+
+            }
+
+        }
+
         static void Add(Type type)
         {
 
             try
             {
 
-                _ContractTypes.TryAdd(_Exporter.GetSchemaTypeName(type), type);
+                _ContractTypes.TryAdd(GetContractName(type), type);
 
             }
             catch (InvalidDataContractException)
