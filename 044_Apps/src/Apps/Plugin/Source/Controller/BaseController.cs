@@ -10,7 +10,7 @@ using System.Security.Permissions;
 
 namespace MaxxAudioAPOShellFactory.Controller
 {
-    abstract class BaseController : IController, ICommunicationBuilder
+    abstract partial class BaseController : IController, ICommunicationBuilder
     {
         protected ICommunication _comm = null;
         private bool IsCommunicatorAvailable
@@ -125,7 +125,7 @@ namespace MaxxAudioAPOShellFactory.Controller
         private static void WAVES_CALLBACK_PARAMETER_CHANGED(uint nFuture, double dFuture, IntPtr pUserData)
         {
             APIValueType value = GetAPIValueType(nFuture);
-            if (APIValueType.None == value)
+            if (APIValueType.NotSet == value)
             {
                 return;
             }

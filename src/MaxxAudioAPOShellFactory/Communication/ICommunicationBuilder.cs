@@ -1,0 +1,7 @@
+namespace MaxxAudioAPOShellFactory.Communication
+{
+    public interface ICommunicationBuilder
+    {
+        ICommunication Prepare();
+    }
+}

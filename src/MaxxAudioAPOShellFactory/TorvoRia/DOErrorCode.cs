@@ -1,0 +1,10 @@
+namespace TorvoRia
+{
+    public enum DOErrorCode
+    {
+        Success,
+        DriverNotInstalled,
+        PlatformNotSupported,
+        RPCFailure
+    }
+}
