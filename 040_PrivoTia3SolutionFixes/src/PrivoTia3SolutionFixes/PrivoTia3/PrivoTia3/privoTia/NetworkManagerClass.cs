@@ -6,7 +6,7 @@ namespace MibeNo {
     [System.Runtime.InteropServices.ComSourceInterfacesAttribute("MibeNo._INetworkManagerEvents\0\0")]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
-    public class NetworkManagerClass : INetworkManager, NetworkManager, _INetworkManagerEvents_Event {
+    public partial class NetworkManagerClass : INetworkManager, NetworkManager, _INetworkManagerEvents_Event {
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1)]
