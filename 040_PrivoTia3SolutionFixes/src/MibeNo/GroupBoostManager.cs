@@ -10,6 +10,8 @@ namespace MibeNo
     [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FNonExtensible)]
     public interface IGroupBoostManager
     {
+        [DispId(0x1)]
+        int GroupBoostEnabledState { get; set; }
         [DispId(0x2)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         void ClearBoostedGroups();

@@ -10,9 +10,15 @@ namespace MibeNo
     [TypeLibType(TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable | TypeLibTypeFlags.FNonExtensible)]
     public interface IMultiInterfaceManager
     {
+        [DispId(1)]
+        bool MultiInterfaceEnabled { get; set; }
+        [DispId(2)]
+        int MultiInterfaceRoutingManagerType { get; }
         [DispId(3)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         [return: MarshalAs(UnmanagedType.IDispatch)]
         object GetMultiInterfaceRoutingManager([In] int lMultiInterfaceRoutingManagerType);
+        [DispId(4)]
+        bool MultiInterfaceSmartRedirectionEnabled { get; set; }
     }
 }

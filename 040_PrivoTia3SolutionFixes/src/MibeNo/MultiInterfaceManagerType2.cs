@@ -32,5 +32,7 @@ namespace MibeNo
         [DispId(5)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         void SetTypeOrder([In][MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)] int[] pArrayNetworkInterfaceType);
+        [DispId(6)]
+        int SignalStrengthMinimum { get; set; }
     }
 }

@@ -267,6 +267,9 @@ namespace MibeNo
                                   [In, MarshalAs(UnmanagedType.BStr)] string bstrInterfaceGUID,
                                   [In] bool bRequireProfile,
                                   [In] bool bConnectOnCurrentlyConnectedInterface);
+
+        [DispId(11)]
+        int MultiStationCount { get; set; }
     }
 
 
@@ -284,6 +287,9 @@ namespace MibeNo
                          [In, MarshalAs(UnmanagedType.BStr)] string bstrParameter3,
                          [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)] out string[] ppArrayDiagnosticResults);
         
+        [DispId(2)]
+        int DriverState { get; }
+
         [DispId(3)]
         void GetWin32ServiceList([In] bool bOnlyActive,
                                  [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]

@@ -88,7 +88,7 @@ namespace ZaldeLio
         /// <returns>true if the interface is wireless, otherwise false</returns>
         public bool IsWireless()
         {
-            return NetworkInterfaceType.IsType(NetworkInterfaceType_Type.NetworkInterfaceType_Wireless);
+            return NetworkInterfaceType.IsType(NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS);
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace ZaldeLio
         /// <returns>true if the interface is wired, otherwise false</returns>
         public bool IsWired()
         {
-            return NetworkInterfaceType.IsType(NetworkInterfaceType_Type.NetworkInterfaceType_Wired);
+            return NetworkInterfaceType.IsType(NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRED);
         }
 
         /// <summary>

@@ -82,12 +82,12 @@ namespace ZaldeLio
             {
                 switch (networkInterfaceType_Type)
                 {
-                    case NetworkInterfaceType_Type.NetworkInterfaceType_Wireless5GHz:
-                        bReturn = ((networkInterfaceType_Type == NetworkInterfaceType_Type.NetworkInterfaceType_Wireless5GHz) && (WirelessAPBand == APBand.APBand_5GHz));
+                    case NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_5GHZ:
+                        bReturn = ((networkInterfaceType_Type == NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_5GHZ) && (WirelessAPBand == APBand.APBand_5GHz));
                         break;
 
-                    case NetworkInterfaceType_Type.NetworkInterfaceType_Wireless24GHz:
-                        bReturn = ((networkInterfaceType_Type == NetworkInterfaceType_Type.NetworkInterfaceType_Wireless24GHz) && (WirelessAPBand == APBand.APBand_24GHz));
+                    case NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_2_4GHZ:
+                        bReturn = ((networkInterfaceType_Type == NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_2_4GHZ) && (WirelessAPBand == APBand.APBand_24GHz));
                         break;
 
                     default:

@@ -542,8 +542,8 @@ namespace ZaldeLio
                 try
                 {
                     BWCServiceController._pIBandwidthControlManager.GetVersion(
-                        ref BWCServiceController._iServerCOMAPIVersionMajor,
-                        ref BWCServiceController._iServerCOMAPIVersionMinor);
+                        out BWCServiceController._iServerCOMAPIVersionMajor,
+                        out BWCServiceController._iServerCOMAPIVersionMinor);
 
                     bRetVal = true;
                 }
@@ -650,8 +650,7 @@ namespace ZaldeLio
                     out iArrayAuthenticationAlgorithm,
                     out iArrayEncryptionAlgorithm,
                     out iArrayProfileExists,
-                    out iArrayBeaconPeriod,
-                    out iArrayDiscoveryPeriod);
+                    out iArrayBeaconPeriod);
 
                 for (int i = 0; i < strArraySSID.Length; i++)
                 {
@@ -672,8 +671,7 @@ namespace ZaldeLio
                         iArrayAuthenticationAlgorithm[i],
                         iArrayEncryptionAlgorithm[i],
                         iArrayProfileExists[i],
-                        iArrayBeaconPeriod[i],
-                        iArrayDiscoveryPeriod[i]));
+                        iArrayBeaconPeriod[i]));
                 }
 
                 bRetVal = true;
@@ -722,8 +720,7 @@ namespace ZaldeLio
                     out iArrayBand,
                     out iArrayBeaconPeriod,
                     out iArrayDiscoveryPeriod,
-                    out iArrayAuthenticationAlgorithm,
-                    out iArrayEncryptionAlgorithm);
+                    out iArrayAuthenticationAlgorithm);
 
                 for (int i = 0; i < strArraySSID.Length; i++)
                 {
@@ -741,8 +738,7 @@ namespace ZaldeLio
                         iArrayBand[i],
                         iArrayBeaconPeriod[i],
                         iArrayDiscoveryPeriod[i],
-                        iArrayAuthenticationAlgorithm[i],
-                        iArrayEncryptionAlgorithm[i]));
+                        iArrayAuthenticationAlgorithm[i]));
                 }
 
                 bRetVal = true;
@@ -802,7 +798,7 @@ namespace ZaldeLio
                     int iPriority = 0;
                     int iBandwidthLimitUp = 0;
                     int iBandwidthLimitDown = 0;
-                    BWCServiceController._pICategoriesManager.GetCategoryRule(strArrayCategory[i], ref bHidden, ref bPinned, ref iPriority, ref iBandwidthLimitUp, ref iBandwidthLimitDown);
+                    BWCServiceController._pICategoriesManager.GetCategoryRule(strArrayCategory[i], out bHidden, out bPinned, out iPriority, out iBandwidthLimitUp, out iBandwidthLimitDown);
 
                     listTemp.Add(new CategoryInfo(
                         strArrayCategory[i],
@@ -866,9 +862,9 @@ namespace ZaldeLio
 					int[] iArrayPDHitCountNewRules;
 					long[] iArrayPDLastHitTime;
 
-					int[] iArrayPDBandwidthDown;
-					int[] iArrayPDBandwidthUp;
-					int[] iArrayPDNetworkInterfaceInfoID;
+					long[] iArrayPDBandwidthDown;
+					long[] iArrayPDBandwidthUp;
+					long[] iArrayPDNetworkInterfaceInfoID;
 					int[] iArrayPDBoosted;
 
 					BWCServiceController._pIRulesManager.GetProcessList(
@@ -883,7 +879,7 @@ namespace ZaldeLio
 						out iArrayPDBandwidthDown,
 						out iArrayPDBandwidthUp,
 						out iArrayPDNetworkInterfaceInfoID,
-						out iArrayPDBoosted);
+						out iArrayPDBoosted, out int[] iArrayPDLatencyDown);
 
 					for (int i = 0; i < strArrayPDDisplayName.Length; i++)
 					{
@@ -894,7 +890,7 @@ namespace ZaldeLio
                         int iPriorityPD;
                         int iBandwidthLimitUpPD;
                         int iBandwidthLimitDownPD;
-						BWCServiceController._pIRulesManager.GetProcessRule(strArrayPDDisplayName[i], out strCategoryNamePD, out bHiddenPD, out bPinnedPD,out iStatePD, out iPriorityPD, out iBandwidthLimitUpPD, out iBandwidthLimitDownPD);
+						BWCServiceController._pIRulesManager.GetProcessRule(strArrayPDDisplayName[i], out strCategoryNamePD, out bHiddenPD, out bPinnedPD, out iPriorityPD, out iBandwidthLimitUpPD, out iBandwidthLimitDownPD);
 
 						listTemp.Add(new ProcessDomainInfo(
 							strArrayPDDisplayName[i],
@@ -906,14 +902,14 @@ namespace ZaldeLio
 							iArrayPDHitCountOldRules[i],
 							bHiddenPD,
 							bPinnedPD,
-                            (MibeNo.RuleState)iStatePD,
+                            (MibeNo.RuleState)iArrayPDHitCountNewRules[i],
                             iPriorityPD,
                             iBandwidthLimitUpPD,
                             iBandwidthLimitDownPD,
-                            iArrayPDBandwidthDown[i],
+                            iArrayPDLastHitTime[i], iArrayPDBandwidthDown[i],
 							iArrayPDBandwidthUp[i],
 							iArrayPDNetworkInterfaceInfoID[i],
-							iArrayPDBoosted[i]));
+							iArrayPDBoosted[i], iArrayPDLatencyDown[i]));
 					}
 				}
 
@@ -926,9 +922,9 @@ namespace ZaldeLio
 					int[] iArrayPDHitCountOldRules;
 					int[] iArrayPDHitCountNewRules;
 					long[] iArrayPDLastHitTime;
-					int[] iArrayPDBandwidthDown;
-					int[] iArrayPDBandwidthUp;
-					int[] iArrayPDNetworkInterfaceInfoID;
+					long[] iArrayPDBandwidthDown;
+					long[] iArrayPDBandwidthUp;
+					long[] iArrayPDNetworkInterfaceInfoID;
 					int[] iArrayPDBoosted;
 					BWCServiceController._pIRulesManager.GetDomainList(
 						bActive,
@@ -942,7 +938,7 @@ namespace ZaldeLio
 						out iArrayPDBandwidthDown,
 						out iArrayPDBandwidthUp,
 						out iArrayPDNetworkInterfaceInfoID,
-						out iArrayPDBoosted);
+						out iArrayPDBoosted, out int[] iArrayPDLatencyDown);
 
 					for (int i = 0; i < strArrayPDDisplayName.Length; i++)
 					{
@@ -953,7 +949,7 @@ namespace ZaldeLio
                         int iPriorityPD;
                         int iBandwidthLimitUpPD;
                         int iBandwidthLimitDownPD;
-						BWCServiceController._pIRulesManager.GetDomainRule(strArrayPDDisplayName[i], out strCategoryNamePD, out bHiddenPD, out bPinnedPD, out iStatePD, out iPriorityPD, out iBandwidthLimitUpPD, out iBandwidthLimitDownPD);
+						BWCServiceController._pIRulesManager.GetDomainRule(strArrayPDDisplayName[i], out strCategoryNamePD, out bHiddenPD, out bPinnedPD, out iPriorityPD, out iBandwidthLimitUpPD, out iBandwidthLimitDownPD);
 
 						listTemp.Add(new ProcessDomainInfo(
 							strArrayPDDisplayName[i],
@@ -965,14 +961,14 @@ namespace ZaldeLio
 							iArrayPDHitCountOldRules[i],
 							bHiddenPD,
 							bPinnedPD,
-							(MibeNo.RuleState)iStatePD,
+							(MibeNo.RuleState)iArrayPDHitCountNewRules[i],
                             iPriorityPD,
                             iBandwidthLimitUpPD,
                             iBandwidthLimitDownPD,
-                            iArrayPDBandwidthDown[i],
+                            iArrayPDLastHitTime[i], iArrayPDBandwidthDown[i],
 							iArrayPDBandwidthUp[i],
 							iArrayPDNetworkInterfaceInfoID[i],
-							iArrayPDBoosted[i]));
+							iArrayPDBoosted[i], iArrayPDLatencyDown[i]));
 					}
 				}
 
@@ -1558,7 +1554,7 @@ namespace ZaldeLio
 
             if (BWCServiceController._pIConfigurationManager != null)
             {
-                BWCServiceController._pIConfigurationManager.GetNetworkBandwidthDefaults(ref lBandwidthUp, ref lBandwidthDown);
+                BWCServiceController._pIConfigurationManager.GetNetworkBandwidthDefaults(out lBandwidthUp, out lBandwidthDown);
 
                 bRetVal = true;
             }
@@ -1984,7 +1980,7 @@ namespace ZaldeLio
                     iParameter1,
                     iParameter2,
                     strParameter3,
-                    ref strArrayDiagnosticsResults);
+                    out strArrayDiagnosticsResults);
 
                 bRetVal = true;
             }
@@ -2073,9 +2069,9 @@ namespace ZaldeLio
                             {
                                 BWCServiceController._pIMultiInterfaceRoutingManagerType1.GetPriorityRouting(
                                     bActive,
-                                    ref iArrayPriorityNumber,
-                                    ref iArrayNetworkInterfaceType_Type,
-                                    ref strArrayMACAddress);
+                                    out iArrayPriorityNumber,
+                                    out iArrayNetworkInterfaceType_Type,
+                                    out strArrayMACAddress);
                             }
                         }
                         break;
@@ -2086,9 +2082,9 @@ namespace ZaldeLio
                             {
                                 BWCServiceController._pIMultiInterfaceRoutingManagerType2.GetPriorityRouting(
                                     bActive,
-                                    ref iArrayPriorityNumber,
-                                    ref iArrayNetworkInterfaceType_Type,
-                                    ref strArrayMACAddress);
+                                    out iArrayPriorityNumber,
+                                    out iArrayNetworkInterfaceType_Type,
+                                    out strArrayMACAddress);
                             }
                         }
                         break;
@@ -2366,11 +2362,11 @@ namespace ZaldeLio
             {
                 BWCServiceController._pISpeedTestManager.GetServerDetails(
                     iServerIndex,
-                    ref strTargetHostName,
-                    ref strHostedBy,
-                    ref strServerLocation,
-                    ref strDistance,
-                    ref strLatency);
+                    out strTargetHostName,
+                    out strHostedBy,
+                    out strServerLocation,
+                    out strDistance,
+                    out strLatency);
 
                 bRetVal = true;
             }
@@ -2851,10 +2847,10 @@ namespace ZaldeLio
                 int iKernelCPUUsage = 0;
                 int iIdleCPUUsage = 0;
                 BWCServiceController._pIGroupBoostManager.GetBoostedGroupActiveStastics(
-                    ref iCPUUsage,
-                    ref lMemoryUsage,
-                    ref iKernelCPUUsage,
-                    ref iIdleCPUUsage);
+                    out iCPUUsage,
+                    out lMemoryUsage,
+                    out iKernelCPUUsage,
+                    out iIdleCPUUsage);
 
                 bRetVal = true;
             }
@@ -2880,25 +2876,25 @@ namespace ZaldeLio
             string strRetVal = Properties.Resource.strUnknownNetwork;
 
             NetworkInterfaceType selectNetworkInterfaceType =
-                new NetworkInterfaceType(networkInterfaceType_Type, MibeNo.NetworkInterfaceType_Device.eWiFiUnknown);
+                new NetworkInterfaceType(networkInterfaceType_Type, MibeNo.NetworkInterfaceType_Device.NETWORKINTERFACETYPE_DEVICE_UNKNOWN);
 
-            if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_11AD))
+            if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_11AD))
             {
                 strRetVal = Properties.Resource.strKillerNetworkType11AD;
             }
-            else if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_11AC))
+            else if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_11AC))
             {
                 strRetVal = Properties.Resource.strKillerNetworkType11AC;
             }
-            else if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_Cellular))
+            else if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_LTE))
             {
                 strRetVal = Properties.Resource.strKillerNetworkTypeLTE;
             }
-            else if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_Wireless))
+            else if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS))
             {
                 strRetVal = Properties.Resource.strKillerNetworkTypeWireless;
             }
-            else if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_Wired))
+            else if (selectNetworkInterfaceType.IsType(MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRED))
             {
                 strRetVal = Properties.Resource.strKillerNetworkTypeWired;
             }
@@ -2911,23 +2907,23 @@ namespace ZaldeLio
             MibeNo.NetworkInterfaceType_Type eRetValType = (MibeNo.NetworkInterfaceType_Type)0;
             if (strNetworkInterfaceType == Properties.Resource.strKillerNetworkType11AD)
             {
-                eRetValType = MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_11AD;
+                eRetValType = MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_11AD;
             }
             else if (strNetworkInterfaceType == Properties.Resource.strKillerNetworkType11AC)
             {
-                eRetValType = MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_11AC;
+                eRetValType = MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_11AC;
             }
             else if (strNetworkInterfaceType == Properties.Resource.strKillerNetworkTypeLTE)
             {
-                eRetValType = MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_Cellular;
+                eRetValType = MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS_LTE;
             }
             else if (strNetworkInterfaceType == Properties.Resource.strKillerNetworkTypeWireless)
             {
-                eRetValType = MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_Wireless;
+                eRetValType = MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRELESS;
             }
             else if (strNetworkInterfaceType == Properties.Resource.strKillerNetworkTypeWired)
             {
-                eRetValType = MibeNo.NetworkInterfaceType_Type.NetworkInterfaceType_Wired;
+                eRetValType = MibeNo.NetworkInterfaceType_Type.NETWORKINTERFACETYPE_TYPE_WIRED;
             }
 
             return eRetValType;

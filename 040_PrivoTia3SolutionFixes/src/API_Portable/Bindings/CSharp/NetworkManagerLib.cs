@@ -51,6 +51,7 @@ namespace MibeNo {
     
     public enum RunSpeedTestOnNetworkConnectType
     {
+        RunSpeedTestOnNetworkConnectTypeInvalid = -1,
         RUNSPEEDTESTONNETWORKCONNECTTYPE_NEVER = 0,
         RUNSPEEDTESTONNETWORKCONNECTTYPE_DOWNLOAD = 1,
         RUNSPEEDTESTONNETWORKCONNECTTYPE_UPLOAD = 2,
@@ -61,7 +62,7 @@ namespace MibeNo {
     [System.Runtime.InteropServices.GuidAttribute("E662684F-8F8A-4636-9734-5FBF0ACBC2EE")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class ServiceManagerClass : IServiceManager, ServiceManager {
+    public partial class ServiceManagerClass : IServiceManager, ServiceManager {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1)]
@@ -84,6 +85,7 @@ namespace MibeNo {
     
     public enum ServiceState
     {
+        StateNotInstalled = 0,
         SERVICESTATE_STOPPED = 1,
         SERVICESTATE_START_PENDING = 2,
         SERVICESTATE_STOP_PENDING = 3,
@@ -111,7 +113,7 @@ namespace MibeNo {
     [System.Runtime.InteropServices.GuidAttribute("B90D4DE4-01A3-43FC-91E5-045D85F31C71")]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(System.Runtime.InteropServices.ClassInterfaceType.None)]
-    public class SpeedTestManagerClass : ISpeedTestManager, SpeedTestManager {
+    public partial class SpeedTestManagerClass : ISpeedTestManager, SpeedTestManager {
         
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1)]

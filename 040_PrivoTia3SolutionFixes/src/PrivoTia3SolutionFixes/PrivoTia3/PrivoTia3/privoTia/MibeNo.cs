@@ -22,6 +22,9 @@ namespace MibeNo {
         [System.Runtime.InteropServices.DispIdAttribute(3)]
         void RunDownloadTest([System.Runtime.InteropServices.In()] int lNetworkInfoID, out long pi64BandwidthDown);
 
+        [System.Runtime.InteropServices.DispIdAttribute(4)]
+        bool IsRunning { get; }
+
         [System.Runtime.InteropServices.DispIdAttribute(5)]
         void Cancel();
     }
@@ -30,7 +33,7 @@ namespace MibeNo {
     [System.Runtime.InteropServices.GuidAttribute("FC518B3D-9422-4FC4-B143-40E4F137CF56")]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibTypeAttribute(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
-    public class MultiInterfaceManagerClass : IMultiInterfaceManager, MultiInterfaceManager {
+    public partial class MultiInterfaceManagerClass : IMultiInterfaceManager, MultiInterfaceManager {
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(3)]

@@ -5,7 +5,7 @@ namespace MibeNo {
     [System.Runtime.InteropServices.GuidAttribute("8B59E224-0FC6-4643-A378-39F1B934D63D")]
     [System.Runtime.InteropServices.ClassInterfaceAttribute(ClassInterfaceType.None)]
     [System.Runtime.InteropServices.TypeLibType(System.Runtime.InteropServices.TypeLibTypeFlags.FCanCreate)]
-    public class MultiInterfaceRoutingManagerType2Class : IMultiInterfaceRoutingManagerType2, MultiInterfaceRoutingManagerType2 {
+    public partial class MultiInterfaceRoutingManagerType2Class : IMultiInterfaceRoutingManagerType2, MultiInterfaceRoutingManagerType2 {
 
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(1)]
