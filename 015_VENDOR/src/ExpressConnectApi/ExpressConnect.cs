@@ -27,7 +27,7 @@ namespace ExpressConnectApi
 
 
 
-	class ExpressConnect : global::ExpressConnectApi.IExpressConnect
+	public partial class ExpressConnect : global::ExpressConnectApi.IExpressConnect
 	{
 		private ILB _LB;
 		private IAPS[] _APS_array;
