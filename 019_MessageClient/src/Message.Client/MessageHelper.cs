@@ -413,7 +413,7 @@ namespace Torritix.Pla.P1.MessageClient
                 {
                 MessagingFactorySettings settings = new MessagingFactorySettings()
                     {
-                    TransportType = TransportType.Amqp,
+                    TransportType = Microsoft.ServiceBus.Messaging.TransportType.Amqp,
                     TokenProvider = TokenProvider.CreateSharedAccessSignatureTokenProvider(endpoint.Token)
                     };
 
@@ -1042,7 +1042,7 @@ namespace Torritix.Pla.P1.MessageClient
             return FileHelper.GetCompressedXmlFile(filePath);
             }
 
-        internal static bool ValidateJsonInputs(string[] jsonValuesToValidate)
+        internal static bool ValidateJsonInputs(params string[] jsonValuesToValidate)
             {
             bool outValue = false;
 

@@ -1,0 +1,8 @@
+namespace Torritix.Pla.P1.Common.Dto
+{
+    public enum HardwareEventType
+    {
+        DdvAlert,
+        DdvSummaryDaily
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the WindowsAzure.ServiceBus package (Microsoft.ServiceBus.dll), which NuGet does not serve:
+// the Event Hubs members the Platinum message client (019) calls. Batches go to the hub over its HTTPS REST interface.
+namespace Microsoft.ServiceBus.Messaging
+{
+    public enum TransportType
+    {
+        Amqp
+    }
+}
