@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace Torritix.Pla.P1.Common.Dto
@@ -14,12 +13,8 @@ namespace Torritix.Pla.P1.Common.Dto
 
         public bool IsEncryptionSupported { get; set; }
 
-        public SoftwareMetricEvent(string eventTag, string eventValue, bool isEncryptionSupported)
+        public SoftwareMetricEvent(string eventTag, string eventValue, bool isEncryptionSupported) : base(EventTelementryType.SW)
         {
-            EventUniqueId = Guid.NewGuid();
-            EventCreatedUtc = DateTime.UtcNow;
-            EventSentUtc = DateTime.UtcNow;
-            EventTelementryType = EventTelementryType.SW;
             EventTag = eventTag;
             EventValue = eventValue;
             IsEncryptionSupported = isEncryptionSupported;
@@ -27,14 +22,10 @@ namespace Torritix.Pla.P1.Common.Dto
 
         public string GetEventJson()
         {
-            List<JsonFieldItem> fields = new List<JsonFieldItem>();
-            MessageTransformer.FieldsUpdate(fields, "EUID", EventUniqueId.ToString(), false, true);
-            MessageTransformer.FieldsUpdate(fields, "TS", EventCreatedUtc.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
-            MessageTransformer.FieldsUpdate(fields, "ESTS", EventSentUtc.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
-            MessageTransformer.FieldsUpdate(fields, "ET", EventTag, false, true);
+            List<JsonFieldItem> fields = GetEventFields(EventTag);
             MessageTransformer.FieldsUpdate(fields, "EV", EventValue, false, true);
             MessageTransformer.FieldsUpdate(fields, "IsEncryptionSupported", IsEncryptionSupported.ToString(), false, true);
-            MessageTransformer.FieldsUpdate(fields, "ETT", EventTelementryType.ToString(), false, true);
+
             return MessageTransformer.FieldsToMessage(fields);
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Torritix.Pla.P1.Common.Dto
 {
@@ -16,5 +17,32 @@ namespace Torritix.Pla.P1.Common.Dto
         public EventTelementryType EventTelementryType { get; set; }
 
         public string SRC { get; set; }
+
+        protected TelemetryEvent()
+        {
+        }
+
+        protected TelemetryEvent(EventTelementryType eventTelementryType)
+        {
+            EventUniqueId = Guid.NewGuid();
+            EventCreatedUtc = DateTime.UtcNow;
+            EventSentUtc = EventCreatedUtc;
+            EventTelementryType = eventTelementryType;
+        }
+
+        /// <summary>
+        /// The fields every event message starts with, <paramref name="eventType"/> as "ET".
+        /// </summary>
+        protected List<JsonFieldItem> GetEventFields(string eventType)
+        {
+            List<JsonFieldItem> fields = new List<JsonFieldItem>();
+            MessageTransformer.FieldsUpdate(fields, "EUID", EventUniqueId.ToString(), false, true);
+            MessageTransformer.FieldsUpdate(fields, "TS", EventCreatedUtc.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
+            MessageTransformer.FieldsUpdate(fields, "ESTS", EventSentUtc.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
+            MessageTransformer.FieldsUpdate(fields, "ET", eventType, false, true);
+            MessageTransformer.FieldsUpdate(fields, "ETT", EventTelementryType.ToString(), false, true);
+
+            return fields;
+        }
     }
 }
