@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using MaxxAudioAPOShellFactory.Controller;
+using MaxxAudioPro;
+using MaxxPlay;
+using Xunit;
+
+namespace RalveZa.Tests.Apps
+{
+    public class MaxxPlayControllerTests
+    {
+        [Fact]
+        public void ParametersReachTheDriverUnderTheirApiIdAndChangesComeBackUnderTheControllerId()
+        {
+            // xunit shadow-copies the assemblies; the native stand-in must sit beside the copy that loads it.
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libWavesFXAPI.so"), Path.Combine(Path.GetDirectoryName(typeof(IController).Assembly.Location), "libWavesFXAPI.so"), true);
+            string state = Path.GetTempFileName();
+            Environment.SetEnvironmentVariable("WAVESFX_STATE", state);
+            IController controller = new ControllerFactory().Create(ControllerType.MaxxPlay);
+            object changed = null;
+            controller.ValueChangeCallback += (parameter, value) => changed = parameter;
+            try
+            {
+                Assert.True(controller.Initialize());
+                Assert.True(controller.SetParameter((uint)MaxxPlayAPIValueType.GlobalPower, 1));
+
+                Assert.Contains((int)APIValueType.GlobalPower + "=1", File.ReadAllText(state));
+                Assert.Equal((uint)MaxxPlayAPIValueType.GlobalPower, changed);
+                Assert.True(controller.GetParameter((uint)MaxxPlayAPIValueType.GlobalPower, out double value));
+                Assert.Equal(1, value);
+                Assert.False(controller.SetParameter((uint)MaxxPlayAPIValueType.NotSet, 1));
+            }
+            finally
+            {
+                controller.Uninitialize();
+                File.Delete(state);
+            }
+        }
+    }
+}
