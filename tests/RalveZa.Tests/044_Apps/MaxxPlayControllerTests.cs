@@ -12,8 +12,6 @@ namespace RalveZa.Tests.Apps
         [Fact]
         public void ParametersReachTheDriverUnderTheirApiIdAndChangesComeBackUnderTheControllerId()
         {
-            // xunit shadow-copies the assemblies; the native stand-in must sit beside the copy that loads it.
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libWavesFXAPI.so"), Path.Combine(Path.GetDirectoryName(typeof(IController).Assembly.Location), "libWavesFXAPI.so"), true);
             string state = Path.GetTempFileName();
             Environment.SetEnvironmentVariable("WAVESFX_STATE", state);
             IController controller = new ControllerFactory().Create(ControllerType.MaxxPlay);
