@@ -589,7 +589,7 @@ namespace Torritix.Obviria.Configuration.Storage
             using (var writer = new BinaryWriter(metadataSource))
             {
                 var metadataType = metadata.GetType();
-                var assemblyQualifiedTypeName = ObjectExtension.System_Type.GetAssemblyQualifiedNameCached(metadataType);
+                var assemblyQualifiedTypeName = FrameworkCore.ObjectExtension.System_Type.GetAssemblyQualifiedNameCached(metadataType);
                 writer.Write(assemblyQualifiedTypeName);
                 writer.Flush();
 

@@ -1,0 +1,10 @@
+namespace Torritix.Obviria.FrameworkCore.IO
+{
+    public struct BackSlash : IPathSeparator
+    {
+
+        public char Separator => '\\';
+
+    }
+
+}

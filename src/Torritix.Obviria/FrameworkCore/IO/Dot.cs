@@ -1,0 +1,10 @@
+namespace Torritix.Obviria.FrameworkCore.IO
+{
+    public struct Dot : IPathSeparator
+    {
+
+        public char Separator => '.';
+
+    }
+
+}

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Torritix.Obviria.Scheduler;
+using Xunit;
+
+namespace RalveZa.Tests.Scheduler
+{
+    public class SchedulerTests
+    {
+        [Fact]
+        public void OneTimeEventFiresWhenItFallsDue()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
+            IScheduler scheduler = Torritix.Obviria.Scheduler.Scheduler.GetScheduler(path);
+            try
+            {
+                SchedulerEventArgs fired = null;
+                ManualResetEventSlim done = new ManualResetEventSlim();
+                scheduler.EventExpired += (sender, e) => { fired = e; done.Set(); };
+                DateTime due = DateTime.Now.AddMilliseconds(300);
+
+                scheduler.Start();
+                scheduler.RegisterOneTimeEvent("IPrivacy", (EventID)800, due);
+
+                Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+                Assert.True(fired.ScheduledEvent.EventID == 800);
+                Assert.Equal(due, fired.ScheduledFor);
+                Assert.NotNull(scheduler.GetEvents("IPrivacy").Single().LastTriggeredTime);
+            }
+            finally
+            {
+                scheduler.Dispose();
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ReloadedSchedulerStillHoldsARegistration()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
+            try
+            {
+                IScheduler scheduler = Torritix.Obviria.Scheduler.Scheduler.GetScheduler(path);
+                Assert.Null(scheduler.RegisterMonthlyEvent("IUpdate", (EventID)1, 31, TimeSpan.Zero));
+                scheduler.RegisterWeeklyEvent("IUpdate", (EventID)2, DayOfWeek.Monday, TimeSpan.FromHours(9));
+                scheduler.Dispose();
+
+                using (IScheduler reloaded = Torritix.Obviria.Scheduler.Scheduler.GetScheduler(path))
+                {
+                    IScheduledEvent scheduled = reloaded.GetEvents("IUpdate").Single();
+                    Assert.Equal((RecurrenceType.Weekly, DayOfWeek.Monday, TimeSpan.FromHours(9)), (scheduled.RecurrenceType, scheduled.DayOfWeek.Value, scheduled.TimeOfDay));
+                    Assert.True(scheduled.EventID == 2);
+                    Assert.Empty(reloaded.GetEvents("IOther"));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+    }
+}
