@@ -1,5 +1,3 @@
-using System;
-
 using Torritix.Obviria.Configuration.Selector;
 
 
@@ -62,11 +60,6 @@ namespace Torritix.Obviria.Configuration
 
         string GetKey(string name)
         {
-
-            if (string.IsNullOrEmpty(name))
-            {
-                throw new ArgumentException("A configuration item needs a name", nameof(name));
-            }
 
             return _Prefix + "\\" + name;
 
