@@ -1,10 +1,12 @@
 /* Stands in for kernel32.dll (Windows): GetSystemPowerStatus, answered from this machine's power supplies
    (/sys/class/power_supply, or the folder that the environment variable KERNEL32_POWER_SUPPLY names): a mains supply tells whether AC is online; without one, a battery that is discharging
-   means off line; a machine with neither runs on mains and has no system battery. */
+   means off line; a machine with neither runs on mains and has no system battery.
+   GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME). */
 #include <dirent.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
 
 typedef struct
 {
@@ -67,4 +69,11 @@ int GetSystemPowerStatus(SYSTEM_POWER_STATUS *status)
     status->BatteryLifeTime = 0xFFFFFFFF;
     status->BatteryFullLifeTime = 0xFFFFFFFF;
     return 1;
+}
+
+unsigned long long GetTickCount64(void)
+{
+    struct timespec now;
+    clock_gettime(CLOCK_BOOTTIME, &now);
+    return (unsigned long long)now.tv_sec * 1000 + (unsigned long long)now.tv_nsec / 1000000;
 }

@@ -19,7 +19,7 @@ using System.ServiceModel.Description;
 namespace RalveZa.ClientAnnunciatorPlugin
 {
     [PluginInfo(Name = "ClientAnnunciator", Version = "1.0", Id = "6FF5E014-F7DE-4B5E-9786-2B01F5BF419A", Description = "ClientAnnunciator plugin relays notifications to the subscribed clients.")]
-    public sealed class ClientAnnunciator : Plugin<ClientAnnunciator>, IClientAnnunciator
+    public sealed partial class ClientAnnunciator : Plugin<ClientAnnunciator>, IClientAnnunciator
     {
         #region Private Fields
 

@@ -27,7 +27,7 @@ namespace RalveZa.ClientAnnunciatorPlugin
             _ChannelFactory = new ChannelFactory<IMessageListener>(Configuration.Binding, new EndpointAddress(endpointAddress));
             _ChannelFactory.Endpoint.EndpointBehaviors.Add(new GlobalDataContractResolverBehavior());
             _ChannelFactory.Endpoint.EndpointBehaviors.Add(new GlobalErrorHandlerBehavior());
-            _ChannelFactory.Endpoint.EndpointBehaviors.Add(new DevelopmentBehavior(false, new Asimov.ServiceModel.Description.DevelopmentMode(false)));
+            _ChannelFactory.Endpoint.EndpointBehaviors.Add(new DevelopmentBehavior(false, new Torritix.Obviria.ServiceModel.Description.DevelopmentMode(false)));
         }
 
         public IMessageListener Create()

@@ -100,6 +100,10 @@ namespace Torritix.Obviria.ServiceModel.Description
 
                 }
 
+                // A System.Type member (the Source of a ClientAnnunciator message) travels as RuntimeType, rebuilt by its factory.
+                Add(typeof(Type).GetType());
+                Add(Type.GetType("System.UnitySerializationHolder"));
+
             }
 
         }

@@ -1,0 +1,43 @@
+/* Stands in for advapi32.dll (Windows): InitiateSystemShutdown. A shutdown or restart request is recorded, never
+   carried out: one line (time, machine, "restart"/"shutdown", timeout, force, message) is appended to the file that the
+   environment variable ADVAPI32_SHUTDOWN_LOG names, else to shutdown.log beside this library. */
+#define _GNU_SOURCE
+#include <dlfcn.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <time.h>
+
+static void log_path(char *path, size_t size)
+{
+    const char *named = getenv("ADVAPI32_SHUTDOWN_LOG");
+    Dl_info info;
+
+    if (named)
+    {
+        snprintf(path, size, "%s", named);
+        return;
+    }
+    dladdr((void *)log_path, &info);
+    const char *slash = strrchr(info.dli_fname, '/');
+    snprintf(path, size, "%.*sshutdown.log", slash ? (int)(slash + 1 - info.dli_fname) : 0, info.dli_fname);
+}
+
+/* Mono passes the strings of CharSet.Auto as UTF-8 and each bool as a 4-byte int. */
+int InitiateSystemShutdown(const char *machine, const char *message, unsigned int timeout, int force_apps_closed, int reboot)
+{
+    char path[1024], stamp[32];
+    time_t now = time(NULL);
+    FILE *file;
+
+    log_path(path, sizeof path);
+    file = fopen(path, "a");
+    if (!file)
+        return 0;
+    strftime(stamp, sizeof stamp, "%Y-%m-%dT%H:%M:%SZ", gmtime(&now));
+    fprintf(file, "%s InitiateSystemShutdown machine=\"%s\" %s timeout=%u force=%d message=\"%s\"\n", stamp,
+            machine && *machine ? machine : "(local)", reboot ? "restart" : "shutdown", timeout, force_apps_closed,
+            message ? message : "");
+    fclose(file);
+    return 1;
+}
