@@ -9,7 +9,7 @@ using Torritix.Obviria.Logger.Appender;
 using Torritix.Obviria.Logger.Filter;
 using Torritix.Obviria.Logger.Layout;
 using Torritix.Enterprise.Client.Framework.Extension;
-using RalveZa.Configuration;
+using LorveVan;
 
 namespace RalveZa.Service
 {

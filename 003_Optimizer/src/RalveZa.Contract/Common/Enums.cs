@@ -100,6 +100,45 @@ namespace RalveZa.Contract.Common
         /// </summary>
         [EnumMember]
         IgnoredOnActivate,
+
+        [EnumMember]
+        Ready,
+
+        [EnumMember]
+        Failed,
+
+        [EnumMember]
+        Releasing,
+
+        [EnumMember]
+        Unloading,
+
+        [EnumMember]
+        Unknown,
+
+        [EnumMember]
+        IgnoredOnPreload,
+
+        [EnumMember]
+        IgnoredOnDeactivate,
+
+        [EnumMember]
+        Starting,
+
+        [EnumMember]
+        Preloading,
+
+        [EnumMember]
+        Loading,
+
+        [EnumMember]
+        OnDemand,
+
+        [EnumMember]
+        Failure,
+
+        [EnumMember]
+        OnDemandActive,
     }
 
     /// <summary> Dependency fail codes to be used with DependencyException. </summary>

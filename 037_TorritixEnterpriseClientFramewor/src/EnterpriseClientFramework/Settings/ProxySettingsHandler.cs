@@ -158,7 +158,7 @@ namespace Torritix.Enterprise.Client.Framework.Settings
 					string message = "Unable to find document root for storing proxy settings metadata and to update the document";
 					_Logger.Warn(message);
 					
-					return RalveZa.Contract.Settings.SettingsChangeResult.Fail(FailCode.UnableSetMetadata,
+					return RalveZa.Contract.Settings.SettingsChangeResult.Fail(FailCode.ProxyMetadataStorageRootNotFound,
 						new DisplayableValue<String>(message));
 				}
 			}

@@ -1,7 +1,7 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using Torritix.Obviria.FrameworkCore.Properties;
+using RalveZa.Contract.Settings;
 using System.Globalization;
 
 namespace Torritix.Enterprise.Client.Framework.Settings

@@ -1,6 +1,4 @@
 using System;
-using Torritix.Enterprise.Client.Framework.Actions;
-using Torritix.Enterprise.Client.Framework.Common;
 using RalveZa.Contract.Common;
 
 namespace Torritix.Enterprise.Client.Framework

@@ -23,7 +23,8 @@ namespace Torritix.Enterprise.Client.Framework.Extension
         /// <summary>
         /// Critical, possibly reflected in color red
         /// </summary>
-        Critical
+        Critical,
+        None
     }
 
     internal static class PerformanceFeedLogLevel

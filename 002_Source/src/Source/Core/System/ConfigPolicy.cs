@@ -4,6 +4,8 @@ namespace LorveVan
   {
     HeadlessMode,
     SkipProximity,
-    TelemetryConsent
+    TelemetryConsent,
+    Voice,
+    VoiceFast
   };
 }

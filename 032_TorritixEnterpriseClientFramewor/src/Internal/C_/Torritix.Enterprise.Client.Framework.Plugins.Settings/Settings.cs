@@ -37,7 +37,7 @@ namespace RalveZa.SettingsPlugin
             {
                 // We cannot allow any non-administrator to lock/unlock anything.
                 if (!context.ClientSid.Equals(WellKnownSidType.NetworkServiceSid.ToIdentifier()) ||
-                    context.ClientInfo.Name != ClientType.Service.ToDescription())
+                    context.ClientInfo.Name != ClientType.WMI.ToDescription())
                 {
                     ClientPermission.Demand(ClientPermissionLevel.Administrator);
                 }

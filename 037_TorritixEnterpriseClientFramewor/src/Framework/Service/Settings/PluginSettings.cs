@@ -19,7 +19,7 @@ namespace Torritix.Enterprise.Client.Framework.Settings
   /// </summary>
   /// <typeparam name="TPlugin">Plugin type.</typeparam>
   /// <seealso cref="IPluginSettingsWirable" />
-  public class PluginSettings<TPlugin> : IPluginSettingsWirable
+  public class PluginSettings<TPlugin> : IPluginSettingsWirable, IPluginSettingsAggregator
     where TPlugin : IContract
   {
     private static readonly ILog _Logger = LogManager.GetLogger(typeof(TPlugin));

@@ -25,7 +25,7 @@ namespace Torritix.Enterprise.Client.Framework
     {
         private static readonly ILog _Logger = LogManager.GetLogger(typeof(TPlugin).Assembly, typeof(Plugin<TPlugin>));
         private static TPlugin _Instance;
-        private PluginStateInfo _PluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.Inactive;
+        private PluginStateInfo _PluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.Inactive;
         private event PluginStateChangedEventHandler _PluginStateChanged;
         private IConfigurationHandler _ConfigurationHandler;
         private SettingsRequestHandler[] _SettingsHandlerArray;
@@ -294,7 +294,7 @@ namespace Torritix.Enterprise.Client.Framework
             }
             catch (Exception e)
             {
-                PrivatePluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.FailedOnStart;
+                PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.FailedOnStart;
                 _Logger.Error("Plugin start error", e);
             }
         }
@@ -325,7 +325,7 @@ namespace Torritix.Enterprise.Client.Framework
             }
             catch (Exception e)
             {
-                PrivatePluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.FailedOnStop;
+                PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.FailedOnStop;
                 _Logger.Error("Plugin stop error", e);
             }
         }
@@ -342,13 +342,13 @@ namespace Torritix.Enterprise.Client.Framework
 
                     var stopWatch = Stopwatch.StartNew();
 
-                    PrivatePluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.Activating;
+                    PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.Activating;
 
                     OnActivate();
 
                     if (PrivatePluginStateInfo.State == PluginState.Active || PrivatePluginStateInfo.State == PluginState.OnDemandActive)
                     {
-                        PrivatePluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.Active;
+                        PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.Active;
                     }
 
                     if (PrivatePluginStateInfo.State == PluginState.OnDemand ||
@@ -371,7 +371,7 @@ namespace Torritix.Enterprise.Client.Framework
             }
             catch (Exception e)
             {
-                PrivatePluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.FailedOnActivate;
+                PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.FailedOnActivate;
                 _Logger.Error("Plugin activate error", e);
             }
         }
@@ -388,7 +388,7 @@ namespace Torritix.Enterprise.Client.Framework
 
                     var stopWatch = Stopwatch.StartNew();
 
-                    PrivatePluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.Deactivating;
+                    PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.Deactivating;
 
                     if (PluginSettings is IPluginSettingsAggregator settingsAggregator)
                     {
@@ -401,7 +401,7 @@ namespace Torritix.Enterprise.Client.Framework
 
                     if (PrivatePluginStateInfo.State == PluginState.Deactivating)
                     {
-                        PrivatePluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.Inactive;
+                        PrivatePluginStateInfo = new PluginStateInfo(PluginState.Ready);
                     }
 
                     stopWatch.Stop();
@@ -410,7 +410,7 @@ namespace Torritix.Enterprise.Client.Framework
             }
             catch (Exception e)
             {
-                PrivatePluginStateInfo = Optimizer.Contract.Common.PluginStateInfo.FailedOnDeactivate;
+                PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.FailedOnDeactivate;
                 _Logger.Error("Plugin deactivate error", e);
             }
         }

@@ -12,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using RalveZa.Framework.Utility;
 using System.Security;
 
 namespace Torritix.Enterprise.Client.Framework

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace LorveVan
+{
+  /// <summary>
+  /// The built-in AppConfig, used when no AppConfigSettings.cab is installed: the plugins that ship with the service.
+  /// </summary>
+  public class DefaultConfig : AppConfig
+  {
+    public DefaultConfig()
+    {
+      ConfigVersion = "1.0";
+      Groups = new List<Group>
+      {
+        new Group("Plugins", new List<Property>
+        {
+          new Property("Unlicensed", valueList: new ValueList(new List<Value>
+          {
+            new Value("ISettings"),
+          })),
+        }),
+      };
+    }
+  }
+}
