@@ -346,12 +346,12 @@ namespace Torritix.Enterprise.Client.Framework
 
                     OnActivate();
 
-                    if (PrivatePluginStateInfo.State == PluginState.Active || PrivatePluginStateInfo.State == PluginState.OnDemandActive)
+                    if (PrivatePluginStateInfo.State == PluginState.Activating || PrivatePluginStateInfo.State == PluginState.OnDemandActive)
                     {
                         PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.Active;
                     }
 
-                    if (PrivatePluginStateInfo.State == PluginState.OnDemand ||
+                    if (PrivatePluginStateInfo.State == PluginState.Active || PrivatePluginStateInfo.State == PluginState.OnDemand ||
                         PrivatePluginStateInfo.State == PluginState.Failure)
                     {
                         if (!_IsSettingsHandlerArrayInUse)

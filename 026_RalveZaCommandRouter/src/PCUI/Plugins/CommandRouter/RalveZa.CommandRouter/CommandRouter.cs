@@ -49,7 +49,7 @@ namespace RalveZa.CommandRouter
             var contractType = ContractManager.GetContract(contractName);
 
             // Lookup contract method
-            var contractMethod = ContractHolder.Get((IContract)_Agent.FindPluginByType(contractType), contractName).GetMethod(methodName);
+            var contractMethod = ContractHolder.Get((IContract)_Agent.FindPluginByContractName(contractName, true), contractName).GetMethod(methodName);
 
             // Activate prior call if necessary
             if (_ActivatePriorCall && (!contractMethod.IsGlobal(args)))

@@ -45,6 +45,7 @@ namespace RalveZa.CommandRouter
 
         public void Close()
         {
+            _ServiceHost.Close();
         }
     }
 }
