@@ -18,6 +18,8 @@ namespace Torritix.Obviria.FrameworkCore
         [DataMember(Name = "Value")]
         public T Value { get; private set; }
 
+        public bool HasValue => IsValid;
+
         public Optional(T value)
         {
 
@@ -30,6 +32,13 @@ namespace Torritix.Obviria.FrameworkCore
         {
 
             return new Optional<T>(value);
+
+        }
+
+        public static explicit operator T(Optional<T> optional)
+        {
+
+            return optional.Value;
 
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
@@ -88,6 +89,7 @@ namespace Torritix.Obviria.ServiceModel.Description
 
                         Add(type);
                         Add(typeof(List<>).MakeGenericType(type));
+                        Add(typeof(ReadOnlyCollection<>).MakeGenericType(type));
 
                     }
 

@@ -55,7 +55,7 @@ namespace RalveZa.CommandRouter
             if (_ActivatePriorCall && (!contractMethod.IsGlobal(args)))
                 PluginManager.ActivatePlugin(contractType);
 
-            using (RequestContext.Create(clientInfo))
+            using (Torritix.Enterprise.Client.Framework.Communication.RequestContext.Create(clientInfo))
             {
                 // Invoke the method
                 return contractMethod.Invoke(args);
