@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using LorveVan;
+using Torritix.Client.Framework.Agent;
+using Torritix.Enterprise.Client.Framework;
+using Torritix.Enterprise.Client.Framework.Extension;
+using Torritix.Enterprise.Client.Framework.Notification;
+using Torritix.Enterprise.Client.Framework.Settings;
+using RalveZa.Contract.MemoryPerformance;
+using RalveZa.Contract.Settings;
+using Xunit;
+
+namespace RalveZa.Tests.TorritixEnterpriseClientFramework
+{
+    /// <summary>
+    /// The service's start as RalveZa.Service.Main does it, once per test run (PluginManager is static): the default
+    /// AppConfig lists ISettings, whose plugin is loaded from Plugins\; the test plugin below is a bootstrap plugin.
+    /// </summary>
+    public sealed class ServiceFixture
+    {
+        public ServiceFixture()
+        {
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(folder, "Plugins"));
+            File.Copy(Path.Combine(folder, "Torritix.Optimizer.Plugin.Settings.dll"), Path.Combine(folder, "Plugins", "Torritix.Optimizer.Plugin.Settings.dll"), true);
+
+            ConfigurationManager.Initialize();
+
+            Agent = new AgentService(new AgentConfigWindows { ProductName = "RalveZa", ServiceName = "RalveZa.Tests", PluginWildcards = new string[0] });
+            Agent.SetEventManager(new EventManager());
+            Agent.SetScheduler(Torritix.Obviria.Scheduler.Scheduler.GetScheduler(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat")));
+            foreach (var plugin in Agent.LoadPlugins<IAgentPlugin>(new[] { typeof(MemoryPerformancePlugin) }))
+            {
+                Agent.StartPlugin(plugin);
+            }
+            PluginManager.Initialize(Agent);
+        }
+
+        public AgentService Agent { get; }
+    }
+
+    [CollectionDefinition(nameof(ServiceFixture))]
+    public sealed class ServiceCollection : ICollectionFixture<ServiceFixture>
+    {
+    }
+
+    /// <summary>A plugin with one setting, "Level", kept in memory.</summary>
+    [PluginInfo(Name = "MemoryPerformance", Version = "1.0", Id = "0D7B1E52-3C1E-4F0B-9A57-8B1F2A6C4E10")]
+    public sealed class MemoryPerformancePlugin : Plugin<MemoryPerformancePlugin>, IMemoryPerformance
+    {
+        private static object _Level = "Low";
+
+        public MemoryPerformancePlugin(IAgent agent) : base(agent)
+        {
+        }
+
+        protected override SettingsRequestHandler[] CreateSettingsHandler()
+        {
+            return new SettingsRequestHandler[]
+            {
+                new ProxySettingsHandler(new[]
+                {
+                    new ProxySettingsItem(new SettingsName("Level"), value => _Level = value, () => _Level, new SettingsMetadata("Level", new[] { "Low", "High" }, false, false, false))
+                })
+            };
+        }
+    }
+}
