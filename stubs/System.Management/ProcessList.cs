@@ -79,7 +79,8 @@ namespace System.Management
                     continue;
                 }
 
-                // pid (comm) state ppid ... starttime (field 22): the start time tells a new process from an old one of the same id.
+                // pid (comm) state ppid ... starttime (field 22): the start time tells a new process from an old one of the same id,
+                // the name tells the program a forked process executes from the one it was forked from.
                 int close = stat.LastIndexOf(')');
                 string[] fields = stat.Substring(close + 2).Split(' ');
                 string path = ReadLink(folder + "/exe");
@@ -89,7 +90,7 @@ namespace System.Management
                 process["ProcessId"] = pid;
                 process["ParentProcessId"] = UInt32.Parse(fields[1]);
                 process["ExecutablePath"] = path;
-                processes[pid + "@" + fields[19]] = process;
+                processes[pid + "@" + fields[19] + "@" + process["Name"]] = process;
             }
 
             return processes;
