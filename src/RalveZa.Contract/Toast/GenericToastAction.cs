@@ -7,6 +7,7 @@ namespace RalveZa.Contract.Toast
     {
         Suppression,
         RestartLater,
-        RestartNow
+        RestartNow,
+        FindOutMore
     }
 }

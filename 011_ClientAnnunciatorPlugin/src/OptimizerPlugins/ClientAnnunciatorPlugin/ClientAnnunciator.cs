@@ -1,5 +1,4 @@
 using Torritix.Obviria.FrameworkCore;
-using Torritix.Obviria.FrameworkCore.Diagnostics;
 using Torritix.Obviria.FrameworkCore.ObjectExtension;
 using Torritix.Obviria.Logger;
 using Torritix.Obviria.ServiceModel.Description;

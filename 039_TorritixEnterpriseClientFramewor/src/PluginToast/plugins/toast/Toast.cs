@@ -610,7 +610,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
             {
                 {
                     // reboot
-                    GenericToastAction.RebootNow, (IToast iToast, ActionInfo actionInfo) =>
+                    GenericToastAction.RestartNow, (IToast iToast, ActionInfo actionInfo) =>
                     {
                         _Logger.Info("User click reboot on the toast");
                         LogonUser.Execute(() =>
@@ -621,17 +621,17 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
                 },
                 {
                     // reboot later
-                    GenericToastAction.RebootLater, (IToast iToast, ActionInfo actionInfo) =>
+                    GenericToastAction.RestartLater, (IToast iToast, ActionInfo actionInfo) =>
                     {
                         _Logger.Info("User click reboot later on the toast");
                     }
                 },
                 {
                     //  Identity
-                    GenericToastAction.DoNotDisplayThisMessageAgain, (IToast iToast, ActionInfo actionInfo) =>
+                    GenericToastAction.Suppression, (IToast iToast, ActionInfo actionInfo) =>
                     {
                         string userinput;
-                        if (actionInfo.UserInput.TryGetValue(GenericToastInputKey.Suppression.ToString(), out userinput) == false)
+                        if (actionInfo.UserInput.TryGetValue(GenericToastInputKey.SuppressionDropdown.ToString(), out userinput) == false)
                         {
                             _Logger.Error("Invalid user input for suppression toast");
                             return;
@@ -639,7 +639,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
 
                         GenericToastDropdownItemKey dropdonwItemkey;
                         if (Enum.TryParse(userinput, out dropdonwItemkey) && Enum.IsDefined(typeof(GenericToastDropdownItemKey), dropdonwItemkey) &&
-                            dropdonwItemkey == GenericToastDropdownItemKey.DoNotDisplayToastAgain)
+                            dropdonwItemkey == GenericToastDropdownItemKey.DoNotDisplayThisMessage)
                         {
                             _Logger.Info($"User selects - Do not display this message again. FriendlyName: {actionInfo.FriendlyName}");
                             if(iToast != null)
