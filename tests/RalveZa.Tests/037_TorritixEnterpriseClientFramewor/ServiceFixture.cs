@@ -22,7 +22,10 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
         {
             var folder = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(folder, "Plugins"));
-            File.Copy(Path.Combine(folder, "Torritix.Optimizer.Plugin.Settings.dll"), Path.Combine(folder, "Plugins", "Torritix.Optimizer.Plugin.Settings.dll"), true);
+            foreach (var plugin in Directory.GetFiles(folder, "Torritix.Optimizer.Plugin.*"))
+            {
+                File.Copy(plugin, Path.Combine(folder, "Plugins", Path.GetFileName(plugin)), true);
+            }
 
             ConfigurationManager.Initialize();
 
