@@ -1,6 +1,8 @@
 /* Stands in for kernel32.dll (Windows): GetSystemPowerStatus, answered from this machine's power supplies
    (/sys/class/power_supply, or the folder that the environment variable KERNEL32_POWER_SUPPLY names): a mains supply tells whether AC is online; without one, a battery that is discharging
-   means off line; a machine with neither runs on mains and has no system battery. */
+   means off line; a machine with neither runs on mains and has no system battery.
+   WTSGetActiveConsoleSessionId: the session of the physical console, the number of the active virtual console
+   (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it. */
 #include <dirent.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -67,4 +69,16 @@ int GetSystemPowerStatus(SYSTEM_POWER_STATUS *status)
     status->BatteryLifeTime = 0xFFFFFFFF;
     status->BatteryFullLifeTime = 0xFFFFFFFF;
     return 1;
+}
+
+unsigned int WTSGetActiveConsoleSessionId(void)
+{
+    char text[32];
+    unsigned int session;
+    FILE *file = fopen("/sys/class/tty/tty0/active", "r");
+    int found = file && fgets(text, sizeof text, file) && sscanf(text, "tty%u", &session) == 1;
+
+    if (file)
+        fclose(file);
+    return found ? session : 0xFFFFFFFF;
 }

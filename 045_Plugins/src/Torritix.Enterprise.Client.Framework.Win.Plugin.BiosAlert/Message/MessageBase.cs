@@ -17,7 +17,8 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert.Message
         WirelessCharging,
         PrivacyScreen,
         UsttModeChange,
-        Privacy
+        Privacy,
+        Unknown
     }
 
     public abstract class MessageBase

@@ -7,7 +7,7 @@ using Windows.Globalization;
 using System.Globalization;
 using Torritix.Obviria.Interop;
 using System.Security.Principal;
-using Torritix.Obviria.Interop.Global;
+using static Torritix.Obviria.Interop.Global;
 using Torritix.Obviria.Logger;
 
 namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert
