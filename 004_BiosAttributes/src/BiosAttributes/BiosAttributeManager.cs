@@ -22,13 +22,13 @@ namespace RalveZa.Plugin.BiosAttributes
         const string CORES_ALL = "CoresAll";
         const string LEGACY_CPU_CORE_TAG = "CpuCore_";
 
-        static TokenFuncGet _GetToken = Dcf.GetToken;
-        static TokenFuncSet _SetToken = Dcf.SetToken;
+        static TokenFuncGet _GetToken = BiosIntfAgent.GetToken;
+        static TokenFuncSet _SetToken = BiosIntfAgent.SetToken;
 
-        static AttributeFuncGet _GetAttribute = Dcf.GetAttribute;
-        static AttributeFuncSet _SetAttribute = Dcf.SetAttribute;
+        static AttributeFuncGet _GetAttribute = BiosIntfAgent.GetAttribute;
+        static AttributeFuncSet _SetAttribute = BiosIntfAgent.SetAttribute;
 
-        static readonly Logger.ILog _Logger = Logger.LogManager.Instance.GetLogger(System.Reflection.Assembly.GetExecutingAssembly().GetName().Name);
+        static readonly Logger.ILog _Logger = Logger.LogManager.GetLogger(typeof(BiosAttributeManager));
 
         static bool _LegacyBiosPlatform;
 
@@ -83,10 +83,10 @@ namespace RalveZa.Plugin.BiosAttributes
             {
                 var message = $"Failed to set BIOS attribute {Enum.GetName(typeof(DaTokenId), tokenId)}. Status: {Enum.GetName(typeof(BiosIntfStatus), retIntf)}.";
                 _Logger.Error(message);
-                return SettingsChangeResult.Fail(FailCode.Unexpected, new DisplayableValue<string>(message));
+                return SettingsChangeResult.Fail(FailCode.BiosAttributesOperationFailed, new DisplayableValue<string>(message));
             }
 
-            return SettingsChangeResult.Success(profileApplied: ValueSetState.RebootRequired);
+            return SettingsChangeResult.Success(state: ValueSetState.Reboot);
         }
 
         public static Result SetAttribute(string attributeName, string value)
@@ -96,10 +96,10 @@ namespace RalveZa.Plugin.BiosAttributes
             {
                 var message = $"Failed to set BIOS attribute {attributeName}. Status: {Enum.GetName(typeof(BiosIntfStatus), retIntf)}.";
                 _Logger.Error(message);
-                return SettingsChangeResult.Fail(FailCode.Unexpected, new DisplayableValue<string>(message));
+                return SettingsChangeResult.Fail(FailCode.BiosAttributesOperationFailed, new DisplayableValue<string>(message));
             }
 
-            return SettingsChangeResult.Success(profileApplied: ValueSetState.Value);
+            return SettingsChangeResult.Success(state: ValueSetState.Applied);
         }
 
         const string CAMERA_VISION_SENSING = "CamVisionSen";
@@ -110,7 +110,7 @@ namespace RalveZa.Plugin.BiosAttributes
 
             if (string.Equals(GetBiosAttribute(attribute), value))
             {
-                return SettingsChangeResult.Success(profileApplied: ValueSetState.Value);
+                return SettingsChangeResult.Success(state: ValueSetState.Applied);
             }
             switch (attribute)
             {

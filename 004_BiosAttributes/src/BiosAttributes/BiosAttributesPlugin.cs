@@ -44,7 +44,7 @@ namespace RalveZa.Plugin.BiosAttributes
         {
             if (ProxySettings.ProxySettingsItems.Length == 0)
             {
-                PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.Unexpected);
+                PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.BiosAttributesNotSupported);
             }
         }
 #pragma warning restore CA1031

@@ -49,13 +49,13 @@ namespace RalveZa.Plugin.Privacy
             CheckPlatform();
             if (!IsPrivacyFeatureSupported)
             {
-                PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.Privacy);
+                PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.PrivacyPluginNotSupported);
                 _Logger.Warn("OnStart " + PluginStateInfo.Reason);
                 return;
             }
 
             Scheduler.EventExpired += Scheduler_EventExpiredAsync;
-            EnableNotifying(NotifyingActivationMode.Persistent, new NotifyAlways());
+            EnableNotifying(NotifyingActivationMode.Activate, new NotifyAlways());
         }
 
         protected override void OnActivate()
