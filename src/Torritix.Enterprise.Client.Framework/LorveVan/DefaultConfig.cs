@@ -17,6 +17,9 @@ namespace LorveVan
           new Property("Unlicensed", valueList: new ValueList(new List<Value>
           {
             new Value("ISettings"),
+            new Value("IBiosAttributes"),
+            new Value("IBiosAlert"),
+            new Value("IPrivacy"),
           })),
         }),
       };
