@@ -1,4 +1,6 @@
-/* Stands in for advapi32.dll (Windows): InitiateSystemShutdown. A shutdown or restart request is recorded, never
+/* Stands in for advapi32.dll (Windows): DuplicateToken, for the tokens of wtsapi32.c (a user's uid, as Mono's
+   WindowsIdentity takes them): the duplicate of a token is a token of the same user, whatever the level.
+   InitiateSystemShutdown. A shutdown or restart request is recorded, never
    carried out: one line (time, machine, "restart"/"shutdown", timeout, force, message) is appended to the file that the
    environment variable ADVAPI32_SHUTDOWN_LOG names, else to shutdown.log beside this library. */
 #define _GNU_SOURCE
@@ -39,5 +41,12 @@ int InitiateSystemShutdown(const char *machine, const char *message, unsigned in
             machine && *machine ? machine : "(local)", reboot ? "restart" : "shutdown", timeout, force_apps_closed,
             message ? message : "");
     fclose(file);
+    return 1;
+}
+
+int DuplicateToken(void *token, int level, void **duplicate)
+{
+    (void)level;
+    *duplicate = token;
     return 1;
 }

@@ -19,6 +19,9 @@ namespace LorveVan
             new Value("ISettings"),
             new Value("IToast"),
             new Value("IClientAnnunciator"),
+            new Value("IBiosAttributes"),
+            new Value("IBiosAlert"),
+            new Value("IPrivacy"),
           })),
         }),
       };
