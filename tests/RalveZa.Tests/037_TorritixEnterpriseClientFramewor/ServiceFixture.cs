@@ -22,9 +22,9 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
         {
             var folder = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(folder, "Plugins"));
-            foreach (var plugin in Directory.GetFiles(folder, "Torritix.Optimizer.Plugin.*"))
+            foreach (var plugin in new[] { "Settings.dll", "Toast.dll", "Toast.dll.config", "ClientAnnunciator.dll" })
             {
-                File.Copy(plugin, Path.Combine(folder, "Plugins", Path.GetFileName(plugin)), true);
+                File.Copy(Path.Combine(folder, "Torritix.Optimizer.Plugin." + plugin), Path.Combine(folder, "Plugins", "Torritix.Optimizer.Plugin." + plugin), true);
             }
 
             ConfigurationManager.Initialize();
