@@ -14,7 +14,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using PluginStateInfo = RalveZa.Contract.Common.PluginStateInfo;
-using PluginStateCode = RalveZa.Contract.Common.PluginStateCode;
 
 namespace RalveZa.Plugin.Audio
 {

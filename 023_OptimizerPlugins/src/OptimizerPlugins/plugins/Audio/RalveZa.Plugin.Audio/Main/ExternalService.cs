@@ -27,9 +27,9 @@ namespace RalveZa.Plugin.Audio.Manager
 
         private static readonly Dictionary<DOErrorCode, PluginStateInfo> _ErrorCodeMap = new Dictionary<DOErrorCode, PluginStateInfo>
         {
-            { DOErrorCode.TorritixAudioDriverMissing, PluginStateInfo.HardDependencyFailure(DependencyFailCode.AudioDriverMissing) },
-            { DOErrorCode.WavesDeviceMissing, PluginStateInfo.SoftDependencyFailure(DependencyFailCode.AudioDeviceMissing) },
-            { DOErrorCode.DCOMRegistryError, PluginStateInfo.HardDependencyFailure(DependencyFailCode.AudioPluginInitializationFailed) }
+            { DOErrorCode.DriverNotInstalled, PluginStateInfo.HardDependencyFailure(DependencyFailCode.AudioDriverNotFound) },
+            { DOErrorCode.PlatformNotSupported, PluginStateInfo.SoftDependencyFailure(DependencyFailCode.AudioPlatformNotSupported) },
+            { DOErrorCode.RPCFailure, PluginStateInfo.HardDependencyFailure(DependencyFailCode.AudioRPCFailure) }
         };
 
         private IController _WavesController;
@@ -37,7 +37,7 @@ namespace RalveZa.Plugin.Audio.Manager
 
         public bool IsInitialized { get; private set; }
 
-        public bool IsDriverNotInstalled => DOErrorCode.TorritixAudioDriverMissing == _ErrorCode;
+        public bool IsDriverNotInstalled => DOErrorCode.DriverNotInstalled == _ErrorCode;
 
         public bool SampleMethodInvokeISVFunctionality(bool sampleFlag)
         {
@@ -51,7 +51,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 if (null == _WavesController)
                 {
                     ControllerFactory controllerFactory = new ControllerFactory();
-                    _WavesController = controllerFactory.Create(ControllerType.MAXX_AUDIO_ROG, null);
+                    _WavesController = controllerFactory.Create(ControllerType.RalveZa, null);
                     IsInitialized = _WavesController.Initialize("", 0, "");
                     _Logger.Info(string.Format("WavesController Initialize = {0}", IsInitialized));
 
@@ -85,7 +85,7 @@ namespace RalveZa.Plugin.Audio.Manager
             if (IsInitialized)
             {
                 double doflag = 0.0;
-                _WavesController.GetParameter((uint)AMDIMType.AMDIM_CATEGORY_DO_QUERY_FLAG, ref doflag);
+                _WavesController.GetParameter((uint)DOAPIValueType.IsDOPlatform, out doflag);
                 isDOPlatform = 1.0 == doflag;
             }
             return isDOPlatform;
@@ -114,7 +114,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = false;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_GLOBAL_POWER_SWITCH, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.GlobalPower, out doubleValue);
                     if (result)
                     {
                         value = 1.0 == doubleValue;
@@ -126,7 +126,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = false;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_SOURCE_3D_SUPPORT, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.GlobalNXPower, out doubleValue);
                     if (result)
                     {
                         value = 1.0 == doubleValue;
@@ -138,7 +138,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = DOEnvironmentProfile.QuietRoom;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_ROOMCORRECTION_SELECT, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.GlobalVoiceProfile, out doubleValue);
                     if (result)
                     {
                         value = (DOEnvironmentProfile)doubleValue;
@@ -150,7 +150,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = false;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_NXOS_ENABLED, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.IsNXOSEnabled, out doubleValue);
                     if (result)
                     {
                         value = 1.0 == doubleValue;
@@ -162,7 +162,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = false;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_JACK_ALERT_DISABLE, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.DoNotShowJackSenseDialog, out doubleValue);
                     if (result)
                     {
                         value = 0.0 == doubleValue;
@@ -174,7 +174,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = false;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_CAPABILITY_RENDER_DEVICE, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.RenderDeviceState, out doubleValue);
                     if (result)
                     {
                         value = 0.0 == doubleValue ? false : true;
@@ -186,7 +186,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = false;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_CAPABILITY_CAPTURE_DEVICE, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.CaptureDeviceState, out doubleValue);
                     if (result)
                     {
                         value = 0.0 == doubleValue;
@@ -198,7 +198,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = false;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_VOLUME_AUTOMUTE_ENABLE, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.GlobalNoiseGuard, out doubleValue);
                     if (result)
                     {
                         value = 1.0 == doubleValue;
@@ -210,7 +210,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 value = false;
                 if (IsInitialized)
                 {
-                    result = _WavesController.GetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_VOLUME_AUTOMUTE_SUPPORTED, ref doubleValue);
+                    result = _WavesController.GetParameter((uint)DOAPIValueType.IsAutoMuteSupported, out doubleValue);
                     if (result)
                     {
                         value = 1.0 == doubleValue;
@@ -242,7 +242,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 if (propertyName.ToString().Equals("State"))
                 {
                     doubleValue = Convert.ToBoolean(propertyValue) ? 1.0 : 0.0;
-                    result = _WavesController.SetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_GLOBAL_POWER_SWITCH, doubleValue);
+                    result = _WavesController.SetParameter((uint)DOAPIValueType.GlobalPower, doubleValue);
                 }
                 else if (Settings.Settings.State?.Value == false)
                 {
@@ -252,7 +252,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 else if (propertyName.ToString().Equals("Audio3D"))
                 {
                     doubleValue = Convert.ToBoolean(propertyValue) ? 1.0 : 0.0;
-                    result = _WavesController.SetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_SOURCE_3D_SUPPORT, doubleValue);
+                    result = _WavesController.SetParameter((uint)DOAPIValueType.GlobalNXPower, doubleValue);
                 }
                 else if (propertyName.ToString().Equals("Environment"))
                 {
@@ -263,19 +263,19 @@ namespace RalveZa.Plugin.Audio.Manager
                         if (Enum.IsDefined(typeof(DOEnvironmentProfile), environment))
                         {
                             doubleValue = (double)environment;
-                            result = _WavesController.SetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_ROOMCORRECTION_SELECT, doubleValue);
+                            result = _WavesController.SetParameter((uint)DOAPIValueType.GlobalVoiceProfile, doubleValue);
                         }
                     }
                 }
                 else if (propertyName.ToString().Equals("JackNotification"))
                 {
                     doubleValue = Convert.ToBoolean(propertyValue) ? 0.0 : 1.0;
-                    result = _WavesController.SetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_JACK_ALERT_DISABLE, doubleValue);
+                    result = _WavesController.SetParameter((uint)DOAPIValueType.DoNotShowJackSenseDialog, doubleValue);
                 }
                 else if (propertyName.ToString().Equals("AutoMute"))
                 {
                     doubleValue = Convert.ToBoolean(propertyValue) ? 1.0 : 0.0;
-                    result = _WavesController.SetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_VOLUME_AUTOMUTE_ENABLE, doubleValue);
+                    result = _WavesController.SetParameter((uint)DOAPIValueType.GlobalNoiseGuard, doubleValue);
                     failCode = FailCode.ChangeNotAllowed;
                 }
             }
@@ -324,7 +324,7 @@ namespace RalveZa.Plugin.Audio.Manager
             if (IsInitialized &&
                 double.TryParse($"{major}.{minor}", out version))
             {
-                result = _WavesController.SetParameter((uint)RalveZa.Contract.Audio.AMDIMType.AMDIM_CATEGORY_DO_VERSION, version);
+                result = _WavesController.SetParameter((uint)DOAPIValueType.DOVersion, version);
             }
             _Logger.Info($"UpdateDOVersion {version} --> {result}");
 
