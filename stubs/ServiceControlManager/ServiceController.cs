@@ -1,17 +1,16 @@
 // Stands in for System.ServiceProcess.ServiceController (the Service Control Manager, Windows only): GetServices lists the
-// Win32 services of the SCM database, which Windows keeps in the registry under HKLM\SYSTEM\CurrentControlSet\Services
-// (Mono keeps its registry in files): each subkey whose Type value is a Win32 service type (own or shared process).
-using System.Collections.Generic;
-using Microsoft.Win32;
+// services of the SCM database of this machine, a file read at each call: ServiceControlManager.xml beside this assembly
+// (source: stubs/ServiceControlManager/ServiceControlManager.xml), or the file that the environment variable SCM_DATABASE
+// names. (The database Windows keeps under HKLM\SYSTEM\CurrentControlSet\Services cannot serve: Mono's registry keeps key
+// names in lower case, and callers compare service names by case.)
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 
 namespace System.ServiceProcess
 {
     public class ServiceController
     {
-        private const string SERVICES_KEY = @"SYSTEM\CurrentControlSet\Services";
-
-        private const int SERVICE_WIN32 = 0x30;
-
         private ServiceController(string serviceName)
         {
             ServiceName = serviceName;
@@ -21,22 +20,15 @@ namespace System.ServiceProcess
 
         public static ServiceController[] GetServices()
         {
-            var services = new List<ServiceController>();
-            using (RegistryKey servicesKey = Registry.LocalMachine.OpenSubKey(SERVICES_KEY))
+            string database = Environment.GetEnvironmentVariable("SCM_DATABASE");
+            if (string.IsNullOrEmpty(database))
             {
-                foreach (string name in servicesKey?.GetSubKeyNames() ?? new string[0])
-                {
-                    using (RegistryKey serviceKey = servicesKey.OpenSubKey(name))
-                    {
-                        if (serviceKey.GetValue("Type") is int type && (type & SERVICE_WIN32) != 0)
-                        {
-                            services.Add(new ServiceController(name));
-                        }
-                    }
-                }
+                database = Path.Combine(Path.GetDirectoryName(typeof(ServiceController).Assembly.Location), "ServiceControlManager.xml");
             }
 
-            return services.ToArray();
+            return XDocument.Load(database).Root.Elements("Service")
+                .Select(service => new ServiceController((string)service.Attribute("Name")))
+                .ToArray();
         }
     }
 }

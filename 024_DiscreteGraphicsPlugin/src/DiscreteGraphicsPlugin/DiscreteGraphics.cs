@@ -67,7 +67,7 @@ namespace RalveZa.Plugin.DiscreteGraphicsPlugin
             if (!_DiscreteGraphicManager.Initialize())
             {
                 _Logger.Info("DiscreteGraphics: No valid graphic card was found.");
-                PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.PluginPlatformUnsupported);
+                PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.DiscreteGraphicsNotSupported);
             }
         }
 

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace RalveZa.Tests.Apps
 {
+    [Collection("WavesFX")]
     public class MaxxPlayControllerTests
     {
         [Fact]

@@ -158,7 +158,7 @@ namespace RalveZa.Plugin.Audio
                 if (!(bool)Settings.Settings.DriverInstalledStatus.Value)
                 {
                     Settings.Settings.DriverInstalledStatus.Value = true;
-                    _Logger.ActivityNormal(PerformanceFeedStatus.Success, "PerfFeed_Feature_Title_Audio", "AUDIO", "PerfFeed_Audio_InstalledMissingAudioDriver", "Installed missing audio driver");
+                    _Logger.ActivityNormal(PerformanceFeedStatus.OK, "PerfFeed_Feature_Title_Audio", "AUDIO", "PerfFeed_Audio_InstalledMissingAudioDriver", "Installed missing audio driver");
                 }
             }
             else
@@ -167,7 +167,7 @@ namespace RalveZa.Plugin.Audio
                 if (_ExternalService.IsDriverNotInstalled && (bool)Settings.Settings.DriverInstalledStatus.Value)
                 {
                     Settings.Settings.DriverInstalledStatus.Value = false;
-                    _Logger.ActivityNormal(PerformanceFeedStatus.Failure, "PerfFeed_Feature_Title_Audio", "AUDIO", "PerfFeed_Audio_MissingAudioDriver", "Your PC is missing an audio driver which can affect your audio experience.");
+                    _Logger.ActivityNormal(PerformanceFeedStatus.Critical, "PerfFeed_Feature_Title_Audio", "AUDIO", "PerfFeed_Audio_MissingAudioDriver", "Your PC is missing an audio driver which can affect your audio experience.");
                 }
             }
         }

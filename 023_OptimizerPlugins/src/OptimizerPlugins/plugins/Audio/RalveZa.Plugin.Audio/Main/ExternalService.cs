@@ -235,7 +235,7 @@ namespace RalveZa.Plugin.Audio.Manager
             _Logger.Info(string.Format("SetSettingValue {0} --> {1}", propertyName, propertyValue));
             bool result = false;
             double doubleValue = 0.0;
-            FailCode failCode = FailCode.Unexpected;
+            FailCode failCode = FailCode.AudioSetOperationFailed;
 
             if (IsInitialized)
             {
@@ -247,7 +247,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 else if (Settings.Settings.State?.Value == false)
                 {
                     // Torritix has unified behavior where the core Waves audio state disables all other settings when false
-                    return SettingsChangeResult.Fail(FailCode.Unexpected, new DisplayableValue<string>("Cannot change audio setting when Audio.State is false"));
+                    return SettingsChangeResult.Fail(FailCode.AudioSetOperationFailed, new DisplayableValue<string>("Cannot change audio setting when Audio.State is false"));
                 }
                 else if (propertyName.ToString().Equals("Audio3D"))
                 {
@@ -276,7 +276,7 @@ namespace RalveZa.Plugin.Audio.Manager
                 {
                     doubleValue = Convert.ToBoolean(propertyValue) ? 1.0 : 0.0;
                     result = _WavesController.SetParameter((uint)DOAPIValueType.GlobalNoiseGuard, doubleValue);
-                    failCode = FailCode.ChangeNotAllowed;
+                    failCode = FailCode.AudioAutoMuteNotAccessible;
                 }
             }
 
