@@ -13,7 +13,7 @@ namespace Torritix.Enterprise.Client.Framework
         {
             _FileStream = File.Open(pathName, FileMode.Open, FileAccess.Read, FileShare.Read);
 
-            if (!VerificationProvider.IsTorritixSigned(pathName))
+            if (!VerificationProvider.IsTorritixSigned(_FileStream.Name))
             {
                 _FileStream.Dispose();
                 throw new AuthenticationException($"No valid signature found for \"{pathName}\"");

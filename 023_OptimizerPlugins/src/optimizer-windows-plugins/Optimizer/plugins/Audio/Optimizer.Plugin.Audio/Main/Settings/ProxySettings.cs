@@ -37,14 +37,14 @@ namespace RalveZa.Plugin.Audio.Settings
             settingsItems.Add(new ProxySettingsItem(new SettingsName("IsRenderEffectSupported")
                                                         , value => getExternalService().SetSettingValue("IsRenderEffectSupported", value)
                                                         , () => getExternalService().GetSettingValue<bool>("IsRenderEffectSupported")
-                                                        , new SettingsMetadata("Is render effect support on the device", isReadOnly: true, isDeviceSetting:true)));
+                                                        , new SettingsMetadata("Is render effect support on the device", isReadOnly: true)));
 
             //  The meta data for capture effect support.
             //
             settingsItems.Add(new ProxySettingsItem( new SettingsName("IsCaptureEffectSupported")
                                                        , value => getExternalService().SetSettingValue("IsCaptureEffectSupported", value)
                                                        , () => getExternalService().GetSettingValue<bool>("IsCaptureEffectSupported")
-                                                       , new SettingsMetadata("Is capture effect support on the device", isReadOnly: true, isDeviceSetting:true)));
+                                                       , new SettingsMetadata("Is capture effect support on the device", isReadOnly: true)));
 
             if (getExternalService().GetSettingValue<bool>("IsAutoMuteSupported"))
             {
