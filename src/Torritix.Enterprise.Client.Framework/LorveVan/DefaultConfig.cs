@@ -17,6 +17,8 @@ namespace LorveVan
           new Property("Unlicensed", valueList: new ValueList(new List<Value>
           {
             new Value("ISettings"),
+            new Value("IAudio"),
+            new Value("IDiscreteGraphics"),
           })),
         }),
       };
