@@ -22,6 +22,8 @@ namespace LorveVan
             new Value("IBiosAttributes"),
             new Value("IBiosAlert"),
             new Value("IPrivacy"),
+            new Value("IAudio"),
+            new Value("IDiscreteGraphics"),
           })),
         }),
       };
