@@ -1,5 +1,8 @@
 // Stands in for SharpBITS.Base.BitsJob: a download job that Resume() runs over HTTP(S) on a background task
 // into a temporary file beside the target, and that Complete() hands over under the target's name.
+// States as BITS reports them: Suspended, Queued, Connecting, Transferring, Transferred; a failure to reach the server
+// is a TransientError retried after MinimumRetryDelay seconds until NoProgressTimeout seconds pass without progress
+// (0: at once), then an Error, as is an answer of the server that refuses the file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,7 +67,7 @@ namespace SharpBits.Base
                 return;
             }
             _Cancellation = new CancellationTokenSource();
-            SetState(JobState.Connecting);
+            SetState(JobState.Queued);
             var token = _Cancellation.Token;
             Task.Run(() => Transfer(token));
         }
@@ -95,39 +98,59 @@ namespace SharpBits.Base
 
         private void Transfer(CancellationToken token)
         {
-            try
+            var lastProgress = DateTime.UtcNow;
+            while (!token.IsCancellationRequested)
             {
-                foreach (var file in _Files)
+                try
                 {
-                    var request = (HttpWebRequest)WebRequest.Create(file.RemoteName);
-                    SetUp(request);
-                    using (var response = request.GetResponse())
-                    using (var source = response.GetResponseStream())
-                    using (var target = File.Create(TemporaryName(file)))
+                    SetState(JobState.Connecting);
+                    Progress.BytesTotal = 0;
+                    Progress.BytesTransferred = 0;
+                    foreach (var file in _Files)
                     {
-                        Progress.BytesTotal += (ulong)Math.Max(0, response.ContentLength);
-                        SetState(JobState.Transferring);
-                        var buffer = new byte[81920];
-                        int count;
-                        while ((count = source.Read(buffer, 0, buffer.Length)) > 0)
+                        var request = (HttpWebRequest)WebRequest.Create(file.RemoteName);
+                        SetUp(request);
+                        using (var response = request.GetResponse())
+                        using (var source = response.GetResponseStream())
+                        using (var target = File.Create(TemporaryName(file)))
                         {
-                            token.ThrowIfCancellationRequested();
-                            target.Write(buffer, 0, count);
-                            Progress.BytesTransferred += (ulong)count;
+                            Progress.BytesTotal += (ulong)Math.Max(0, response.ContentLength);
+                            SetState(JobState.Transferring);
+                            var buffer = new byte[81920];
+                            int count;
+                            while ((count = source.Read(buffer, 0, buffer.Length)) > 0)
+                            {
+                                token.ThrowIfCancellationRequested();
+                                target.Write(buffer, 0, count);
+                                Progress.BytesTransferred += (ulong)count;
+                                lastProgress = DateTime.UtcNow;
+                            }
                         }
                     }
+                    SetState(JobState.Transferred);
+                    return;
                 }
-                SetState(JobState.Transferred);
-            }
-            catch (OperationCanceledException)
-            {
-            }
-            catch (Exception ex)
-            {
-                if (!token.IsCancellationRequested)
+                catch (OperationCanceledException)
                 {
-                    Error = new BitsError(ex.Message, ex.HResult);
-                    SetState(JobState.Error);
+                    return;
+                }
+                catch (WebException ex) when (ex.Response == null && DateTime.UtcNow - lastProgress < TimeSpan.FromSeconds(NoProgressTimeout))
+                {
+                    if (!token.IsCancellationRequested)
+                    {
+                        Error = new BitsError(ex.Message, ex.HResult);
+                        SetState(JobState.TransientError);
+                        token.WaitHandle.WaitOne(TimeSpan.FromSeconds(MinimumRetryDelay));
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (!token.IsCancellationRequested)
+                    {
+                        Error = new BitsError(ex.Message, ex.HResult);
+                        SetState(JobState.Error);
+                    }
+                    return;
                 }
             }
         }
@@ -180,7 +203,9 @@ namespace SharpBits.Base
         private void SetState(JobState state)
         {
             State = state;
-            _Manager.Changed(this);
+
+            // BITS calls back on its own threads, after the call that changed the job has returned.
+            ThreadPool.QueueUserWorkItem(_ => _Manager.Changed(this, state));
         }
 
         private static string TemporaryName(BitsFile file)

@@ -43,9 +43,9 @@ namespace SharpBits.Base
         {
         }
 
-        internal void Changed(BitsJob job)
+        internal void Changed(BitsJob job, JobState state)
         {
-            switch (job.State)
+            switch (state)
             {
                 case JobState.Transferred:
                     OnJobTransferred?.Invoke(this, new NotificationEventArgs(job));

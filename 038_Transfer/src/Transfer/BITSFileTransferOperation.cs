@@ -25,7 +25,7 @@ namespace Torritix.Obviria.Transfer
 		public IProgress<IFileTransferOperation> Progress { set => _progress = value; }
 		public uint NoProgressTimeout { get => _bitsJob.NoProgressTimeout; set => _bitsJob.NoProgressTimeout = value; }
 
-		bool IsActive { get => (_transferStatus == TransferOperationStatus.New || _transferStatus == TransferOperationStatus.Transferring); }
+		bool IsActive { get => (_transferStatus == TransferOperationStatus.New || _transferStatus == TransferOperationStatus.Waiting || _transferStatus == TransferOperationStatus.Transferring); }
 
 		//private members
 
@@ -176,7 +176,7 @@ namespace Torritix.Obviria.Transfer
 							_bitsJob.Complete();
 
 							//Update status
-							newStatus = TransferOperationStatus.Completed;
+							newStatus = TransferOperationStatus.Success;
 							break;
 						default:
 							// ignore all the other job status

@@ -101,7 +101,7 @@ namespace Torritix.Obviria.Transfer
 				}
 				if (TransferStatus == TransferOperationStatus.Transferring)
 				{
-					TransferStatus = TransferOperationStatus.Completed;
+					TransferStatus = TransferOperationStatus.Success;
 				}
 			}
 			catch (Exception ex)
