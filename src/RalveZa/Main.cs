@@ -46,6 +46,7 @@ namespace RalveZa.Service
             StartHiddenForm();
 
             ConfigurationManager.Initialize();
+            ConfigurationManager.SetupAutoUpdate();
 
             this.SetEventManager(new EventManager());
             _Scheduler = Scheduler.GetScheduler(ApplicationData.GetLocalPathName("Scheduler.dat"));

@@ -35,7 +35,7 @@ namespace LorveVan
         private const string DEFAULT_CONFIG_FILE_UPDATE_INTERVAL_IN_DAYS = "14";
         private const int REGULAR_UPDATE_EVENT_ID = 1;
         private const int ONE_TIME_UPDATE_EVENT_ID = 2;
-        private const string CAB_URL = "https://config-updates.example/Optimizer/Production/AppConfig/AppConfigSettings.cab";
+        private static readonly string CAB_URL = System.Configuration.ConfigurationManager.AppSettings.Get("AppConfigSettingsUrl") ?? "https://config-updates.example/Optimizer/Production/AppConfig/AppConfigSettings.cab";
         private static readonly string _InstallFolder = ApplicationData.InstallFolder;
         private static readonly string _EnvironmentFolder = ApplicationData.EnvironmentFolder;
         private static readonly ILog _Logger = LogManager.GetLogger(typeof(ConfigurationManager));
