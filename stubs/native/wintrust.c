@@ -3,7 +3,9 @@
    On this machine a file's signature is a detached PKCS#7 (CMS) signature beside it, FILE.p7s: the file is trusted
    when that signature verifies over the file's bytes (OpenSSL), its signer holds the code signing usage and chains
    to the one anchor this trust provider trusts, the stand-in root stubs/signing/root.crt, built into this library.
-   A file with no signature, a bad one, or one that does not chain to the anchor is refused. The state of a verified
+   A file may carry that signature itself instead, as Authenticode signs a CAB inside it: the signed bytes, then the
+   DER signature, its length (4 bytes, little-endian) and "P7SE" (stubs/signing/sign.sh -e); gcab and cabextract read
+   such a CAB as before. A file with no signature, a bad one, or one that does not chain to the anchor is refused. The state of a verified
    file is laid out as 036 (Torritix.Obviria.Interop) declares CRYPT_PROVIDER_DATA, _SGNR, _CERT, CMSG_SIGNER_INFO
    and CERT_CONTEXT, each up to its last field read. Each signer of the signature file counts as one signature:
    the first is the primary, the others the secondary ones of WINTRUST_SIGNATURE_SETTINGS. */
@@ -224,6 +226,36 @@ static int32_t fill(STATE *state, WINTRUST_DATA *trust, CMS_SignerInfo *signerIn
     return S_OK;
 }
 
+/* The signature that the file carries at its end; *content then reads the bytes it signs. */
+static CMS_ContentInfo *embedded(const char *path, BIO **content)
+{
+    FILE *file = fopen(path, "rb");
+    unsigned char trailer[8], *bytes = NULL;
+    CMS_ContentInfo *cms = NULL;
+    long size;
+
+    if (file && fseek(file, -8, SEEK_END) == 0 && (size = ftell(file)) >= 0 && fread(trailer, 1, 8, file) == 8 &&
+        memcmp(trailer + 4, "P7SE", 4) == 0)
+    {
+        uint32_t length = trailer[0] | trailer[1] << 8 | trailer[2] << 16 | (uint32_t)trailer[3] << 24;
+        if (length <= (unsigned long)size && (bytes = malloc(size)) && fseek(file, 0, SEEK_SET) == 0 &&
+            fread(bytes, 1, size, file) == (size_t)size)
+        {
+            const unsigned char *der = bytes + size - length;
+            if ((cms = d2i_CMS_ContentInfo(NULL, &der, length)))
+            {
+                BIO_free(*content);
+                *content = BIO_new(BIO_s_mem());
+                BIO_write(*content, bytes, size - length);
+            }
+        }
+    }
+    free(bytes);
+    if (file)
+        fclose(file);
+    return cms;
+}
+
 static int32_t verify(const char *path, WINTRUST_DATA *trust, STATE *state)
 {
     WINTRUST_SIGNATURE_SETTINGS *settings = trust->pSignatureSettings;
@@ -234,7 +266,7 @@ static int32_t verify(const char *path, WINTRUST_DATA *trust, STATE *state)
     char *signaturePath = malloc(strlen(path) + 5);
     strcat(strcpy(signaturePath, path), ".p7s");
     BIO *signature = BIO_new_file(signaturePath, "rb");
-    CMS_ContentInfo *cms = signature ? d2i_CMS_bio(signature, NULL) : NULL;
+    CMS_ContentInfo *cms = signature ? d2i_CMS_bio(signature, NULL) : embedded(path, &content);
     X509_STORE *store = anchors();
     int32_t result;
 

@@ -31,7 +31,6 @@ namespace RalveZa.Tests.Source
         {
             Directory.Delete(_Folder, true);
             File.Delete(_Installed);
-            File.Delete(_Installed + ".p7s");
         }
 
         [Fact]
@@ -40,7 +39,6 @@ namespace RalveZa.Tests.Source
             // The WMI repository makes this machine a "Latitude 7420" with SKU 0A5C.
             Directory.CreateDirectory(Path.GetDirectoryName(_Installed));
             File.Copy(Cab("Level", true), _Installed, true);
-            File.Copy(Cab("Level", true) + ".p7s", _Installed + ".p7s", true);
             File.Delete(Path.Combine(_Current, "Metadata.xml"));
 
             RunInDomain(null, () => ConfigurationManager.Initialize());
@@ -53,16 +51,32 @@ namespace RalveZa.Tests.Source
         }
 
         [Fact]
+        public void DownloadedSignedCabUpdatesCurrentAndMetadata()
+        {
+            Assert.True(Download(Cab("Fresh", true)));
+
+            Assert.Contains("Fresh", File.ReadAllText(Path.Combine(_Current, "Suggestions.xml")));
+            Assert.NotEmpty((string)XDocument.Load(Path.Combine(_Current, "Metadata.xml")).Root.Element("Checksum"));
+        }
+
+        [Fact]
         public void DownloadedCabWithoutSignatureIsRefusedAndCurrentKept()
         {
             RunInDomain(null, () => ConfigurationManager.Initialize());
             string before = CurrentSuggestions();
 
+            Assert.True(Download(Cab("Refused", false)));
+
+            Assert.Equal(before, CurrentSuggestions());
+        }
+
+        /// <summary>StartDownloadAsync with the download address pointed at a local server that serves <paramref name="cab"/>.</summary>
+        bool Download(string cab)
+        {
             int port = FreePort();
             var listener = new HttpListener();
             listener.Prefixes.Add($"http://localhost:{port}/");
             listener.Start();
-            string cab = Cab("Refused", false);
             listener.GetContextAsync().ContinueWith(request =>
             {
                 byte[] bytes = File.ReadAllBytes(cab);
@@ -71,12 +85,14 @@ namespace RalveZa.Tests.Source
             });
             string config = Path.Combine(_Folder, "service.config");
             File.WriteAllText(config, $"<configuration><appSettings><add key='AppConfigSettingsUrl' value='http://localhost:{port}/AppConfigSettings.cab'/></appSettings></configuration>");
-
-            bool downloaded = (bool)RunInDomain(config, () => AppDomain.CurrentDomain.SetData("result", ConfigurationManager.StartDownloadAsync(CancellationToken.None).Result));
-            listener.Close();
-
-            Assert.True(downloaded);
-            Assert.Equal(before, CurrentSuggestions());
+            try
+            {
+                return (bool)RunInDomain(config, () => AppDomain.CurrentDomain.SetData("result", ConfigurationManager.StartDownloadAsync(CancellationToken.None).Result));
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         /// <summary>The files of Current\ and the group the refused CAB carries.</summary>
@@ -102,7 +118,7 @@ namespace RalveZa.Tests.Source
             }
         }
 
-        /// <summary>An AppConfigSettings.cab: default, LOB (Latitude) and platform (0A5C) configs, signed as the build signs.</summary>
+        /// <summary>An AppConfigSettings.cab: default, LOB (Latitude) and platform (0A5C) configs, signed inside as the build signs it.</summary>
         string Cab(string level, bool signed)
         {
             string folder = Directory.CreateDirectory(Path.Combine(_Folder, level + signed)).FullName;
@@ -124,7 +140,7 @@ namespace RalveZa.Tests.Source
                 {
                     root = Path.GetDirectoryName(root.TrimEnd('/'));
                 }
-                Run("sh", $"\"{root}/stubs/signing/sign.sh\" \"{cab}\"");
+                Run("sh", $"\"{root}/stubs/signing/sign.sh\" -e \"{cab}\"");
             }
             return cab;
         }
