@@ -1,0 +1,11 @@
+using System;
+
+namespace Torritix.Client.Framework.Downloader.Interfaces
+{
+    public class JobNotFoundException : Exception
+    {
+        public JobNotFoundException(string message) : base(message)
+        {
+        }
+    }
+}
