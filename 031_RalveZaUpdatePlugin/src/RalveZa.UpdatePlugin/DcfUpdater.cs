@@ -162,8 +162,8 @@ namespace RalveZa.Plugin.Update
                             }
 
                             break;
-                        case AutoUpdateStatus.InstallPackageDownloaded:
-                            _AutoUpdate.RaiseTrigger(StateTrigger.InstallNow);
+                        case AutoUpdateStatus.DownloadComplete:
+                            _AutoUpdate.RaiseTrigger(StateTrigger.Install);
                             Settings.UpgradableVersion.Value = ApplicationData.Version.ToString();
                             break;
                         case AutoUpdateStatus.UpToDate:
@@ -295,7 +295,7 @@ namespace RalveZa.Plugin.Update
             try
             {
                 ShouldDownloadAndInstalled = shouldDownloadAndInstalled;
-                _AutoUpdate.RaiseTrigger(StateTrigger.PollRequest);
+                _AutoUpdate.RaiseTrigger(StateTrigger.Poll);
                 return true;
             }
             catch (Exception ex)

@@ -13,5 +13,7 @@ namespace Torritix.Client.Framework.Downloader.Interfaces
         event EventHandler<DownloadEventArgs> DownloadError;
 
         JobContext Download(string jobName, FileDownload file, NetworkCredential networkCredential);
+
+        bool CancelJob(JobContext context);
     }
 }

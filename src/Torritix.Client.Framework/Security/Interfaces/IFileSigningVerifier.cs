@@ -5,5 +5,6 @@ namespace Torritix.Client.Framework.Security.Interfaces
     /// </summary>
     public interface IFileSigningVerifier
     {
+        bool Verify(string filePath);
     }
 }

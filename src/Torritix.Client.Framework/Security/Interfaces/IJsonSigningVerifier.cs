@@ -5,5 +5,9 @@ namespace Torritix.Client.Framework.Security.Interfaces
     /// </summary>
     public interface IJsonSigningVerifier
     {
+        /// <summary>
+        /// Gives the manifest's JSON when the manifest file is signed, else false.
+        /// </summary>
+        bool Verify(string manifestFilePath, out string json);
     }
 }

@@ -1,3 +1,6 @@
+using System.Net.Security;
+using System.Security.Cryptography.X509Certificates;
+
 namespace Torritix.Client.Framework.Security.Interfaces
 {
     /// <summary>
@@ -5,5 +8,6 @@ namespace Torritix.Client.Framework.Security.Interfaces
     /// </summary>
     public interface ISslCertVerifier
     {
+        bool Verify(X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors);
     }
 }

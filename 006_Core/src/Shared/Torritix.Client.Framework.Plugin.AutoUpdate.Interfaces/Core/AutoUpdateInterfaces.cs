@@ -74,6 +74,11 @@ namespace Torritix.Client.Framework.AutoUpdate.Interfaces
 		DownloadComplete,
 		Upgrading,
 		UpgradeCompleted,
+		Startup,
+		Initialized,
+		PollForAvailableUpdates,
+		UpToDate,
+		UpdateAvailable,
 	}
 
 	public interface IAutoUpdateStatusArgs
@@ -95,6 +100,11 @@ namespace Torritix.Client.Framework.AutoUpdate.Interfaces
 		InstallableItemValidationError,
 		UpgradeSetupError,
 		UpgradeError,
+		Cancelled,
+		CheckForUpdateThrewException,
+		CheckForUpdateTimedOut,
+		DownloadTimedOut,
+		DownloadAndInstallThrewException,
 	}
 
 	public interface IAutoUpdateErrorArgs
@@ -144,6 +154,7 @@ namespace Torritix.Client.Framework.AutoUpdate.Interfaces
 		Download,
 		Install,
 		Cancel,
+		DownloadAndInstallRequested,
 	}
 	
 	/// <summary>
