@@ -103,12 +103,15 @@ namespace Torritix.Client.Framework.AutoUpdate.Plugin
                 _ManifestVerifier = manifestCertificateVerifier;
                 _FileVerifier = fileCertificateVerifier;
                 _RebootSettings = registrationRebootSettingsOverride ?? new RegistrationRebootSettings();
-                _PollTimer?.Dispose();
-                _PollTimer = new Timer(state => ScheduledPoll(), null, Milliseconds(InitialCheckForUpdateDelay), Milliseconds(PollingInterval));
             }
 
             Log.Write(Log.LogMsgType.Info, $"{registrationName} registered for updates from {cdnUri}");
             RaiseStatus(AutoUpdateStatus.Initialized);
+            lock (SyncObject)
+            {
+                _PollTimer?.Dispose();
+                _PollTimer = new Timer(state => ScheduledPoll(), null, Milliseconds(InitialCheckForUpdateDelay), Milliseconds(PollingInterval));
+            }
         }
 
         public void RaiseTrigger(StateTrigger trigger)
@@ -328,6 +331,7 @@ namespace Torritix.Client.Framework.AutoUpdate.Plugin
             {
                 key.SetValue(product, ProtectedData.Protect(queue.ToArray(), sha.ComputeHash(seed), DataProtectionScope.LocalMachine), RegistryValueKind.Binary);
                 key.SetValue(product + "Seed", seed, RegistryValueKind.Binary);
+                key.Flush();
             }
 
             _InstallerPath = null;
