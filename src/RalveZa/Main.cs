@@ -33,7 +33,7 @@ namespace RalveZa.Service
             FailureRecoveryAction = FailureAction.Restart,
             StopAgentOnShutdown = true,
             LogFileScheme = RolloverScheme.Daily,
-            PluginWildcards = new string[0]
+            PluginWildcards = new[] { "Torritix.Client.Framework.AutoUpdate.Plugin.dll" }
         })
         {
         }

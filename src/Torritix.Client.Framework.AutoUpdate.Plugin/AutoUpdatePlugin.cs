@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Net;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -97,7 +98,7 @@ namespace Torritix.Client.Framework.AutoUpdate.Plugin
         {
             lock (SyncObject)
             {
-                _CdnUri = cdnUri;
+                _CdnUri = SiteAddress(cdnUri);
                 _ManifestFileName = manifestFileName;
                 _SslCertVerifier = sslCertVerifier;
                 _ManifestVerifier = manifestCertificateVerifier;
@@ -142,6 +143,23 @@ namespace Torritix.Client.Framework.AutoUpdate.Plugin
                 _PollTimer?.Dispose();
                 _PollTimer = null;
             }
+        }
+
+        /// <summary>
+        /// The address of the update site on this machine: the registered one, unless an entry of this plugin's
+        /// .dll.config maps its beginning to another (key: the registered beginning, value: the one to use).
+        /// </summary>
+        private static Uri SiteAddress(Uri cdnUri)
+        {
+            var sites = ConfigurationManager.OpenExeConfiguration(typeof(AutoUpdatePlugin).Assembly.Location).AppSettings.Settings;
+            foreach (KeyValueConfigurationElement site in sites)
+            {
+                if (cdnUri.AbsoluteUri.StartsWith(site.Key, StringComparison.OrdinalIgnoreCase))
+                {
+                    return new Uri(site.Value + cdnUri.AbsoluteUri.Substring(site.Key.Length));
+                }
+            }
+            return cdnUri;
         }
 
         private static long Milliseconds(int seconds)

@@ -1,6 +1,5 @@
 using System;
 using Torritix.Obviria.Configuration;
-using Torritix.Obviria.Configuration.Adaptor;
 using Torritix.Client.Framework.AutoUpdate.Interfaces;
 using Torritix.Enterprise.Client.Framework;
 using Torritix.Enterprise.Client.Framework.Settings;

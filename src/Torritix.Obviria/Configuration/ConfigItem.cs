@@ -35,6 +35,12 @@ namespace Torritix.Obviria.Configuration
             set => _Scope.SetValue(_Name, value);
         }
 
+        public ConfigMetadata Metadata
+        {
+            get => GetMetadata();
+            set => _Scope.SetMetadata(_Name, value);
+        }
+
         public T GetValue()
         {
 

@@ -1,11 +1,9 @@
-using Torritix.Obviria.Configuration.Interfaces;
 using Torritix.Obviria.Logger;
 using Torritix.Obviria.Scheduler;
 using Torritix.Client.Framework.AutoUpdate;
 using Torritix.Client.Framework.AutoUpdate.Interfaces;
 using Torritix.Client.Framework.Security.Interfaces;
 using Torritix.Enterprise.Client.Framework;
-using Torritix.Enterprise.Client.Framework.FileAssociations;
 using Torritix.Enterprise.Client.Framework.Scheduler;
 using Torritix.Enterprise.Client.Framework.Settings;
 using LorveVan;
@@ -34,12 +32,12 @@ namespace RalveZa.Plugin.Update
 
         private DcfUpdater _Updater { get; set; }
 
-        private Client.Framework.Agent.IAgent _Agent { get; }
+        private Torritix.Client.Framework.Agent.IAgent _Agent { get; }
 
         private System.Timers.Timer _PowerCheckTimer;
         private int _Counter = 0;
 
-        public Update(Client.Framework.Agent.IAgent agent) : base(agent)
+        public Update(Torritix.Client.Framework.Agent.IAgent agent) : base(agent)
         {
             _Agent = agent;
         }
@@ -82,7 +80,7 @@ namespace RalveZa.Plugin.Update
 
             if (!_Updater.RegisterForUpdates())
             {
-                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.UpdaterDllLoadFailure);
+                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.DcfUpatePluginLoadFailure);
                 return;
             }
 
@@ -170,7 +168,7 @@ namespace RalveZa.Plugin.Update
 
         protected override SettingsRequestHandler[] CreateSettingsHandler()
         {
-            return new[] { new StaticSettingsHandler<Settings>(internalManaged: true) };
+            return new[] { new StaticSettingsHandler<Settings>(skipRootClassName: true) };
         }
 
         private void PluginSettings_ValueChanged(object sender, ValueChangedEventArgs e)
