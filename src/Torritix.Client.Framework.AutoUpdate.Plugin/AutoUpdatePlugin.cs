@@ -206,8 +206,16 @@ namespace Torritix.Client.Framework.AutoUpdate.Plugin
             {
                 Fetch(source, manifest);
 
-                // the detached signature the trust provider reads beside a file on this machine (inside the file on Windows)
-                Fetch(new Uri(source.AbsoluteUri + ".p7s"), manifest + ".p7s");
+                // the detached signature the trust provider reads beside a file on this machine (inside the file on
+                // Windows); without one the manifest is unsigned
+                File.Delete(manifest + ".p7s");
+                try
+                {
+                    Fetch(new Uri(source.AbsoluteUri + ".p7s"), manifest + ".p7s");
+                }
+                catch (WebException ex) when ((ex.Response as HttpWebResponse)?.StatusCode == HttpStatusCode.NotFound)
+                {
+                }
             }
             catch (WebException ex) when (ex.Status == WebExceptionStatus.Timeout)
             {
