@@ -37,6 +37,8 @@ namespace Torritix.Client.Framework.AutoUpdate.Plugin
 
         private readonly IDownloader _Downloader = FileDownloader.Instance;
 
+        private readonly ILogger _DownloaderLog = FileDownloader.Instance;
+
         private readonly ConcurrentDictionary<string, TaskCompletionSource<DownloadEventArgs>> _DownloadsEnded = new ConcurrentDictionary<string, TaskCompletionSource<DownloadEventArgs>>();
 
         private readonly object _Work = new object();
@@ -65,7 +67,7 @@ namespace Torritix.Client.Framework.AutoUpdate.Plugin
         {
             _Downloader.DownloadComplete += DownloadEnded;
             _Downloader.DownloadError += DownloadEnded;
-            FileDownloader.Instance.LogEntryRequest += (sender, e) => Log.Write((Log.LogMsgType)Enum.Parse(typeof(Log.LogMsgType), e.Level.ToString()), e.ModuleId + ": " + e.Entry);
+            _DownloaderLog.LogEntryRequest += (sender, e) => Log.Write((Log.LogMsgType)Enum.Parse(typeof(Log.LogMsgType), e.Level.ToString()), e.ModuleId + ": " + e.Entry);
         }
 
         public bool IsAutoUpdateEnabled { get; set; } = true;
