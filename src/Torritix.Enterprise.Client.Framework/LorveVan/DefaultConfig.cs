@@ -20,6 +20,8 @@ namespace LorveVan
             new Value("IBiosAttributes"),
             new Value("IBiosAlert"),
             new Value("IPrivacy"),
+            new Value("IAudio"),
+            new Value("IDiscreteGraphics"),
             new Value("IUpdate"),
           })),
         }),
