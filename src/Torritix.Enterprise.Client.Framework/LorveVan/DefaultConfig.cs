@@ -24,6 +24,7 @@ namespace LorveVan
             new Value("IPrivacy"),
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
+            new Value("IUpdate"),
           })),
         }),
       };
