@@ -27,7 +27,7 @@ namespace RalveZa.Cli
         /// <returns>Returns the requested ICommandAction.</returns>
         public abstract ICommandAction GetCommandAction(Dictionary<string, string> commandOptions);
 
-        public string Help(string optionName)
+        public string Help(string optionName = null)
         {
             StringBuilder builder = new StringBuilder();
             builder.Append(Environment.NewLine).Append("Usage:").Append(Environment.NewLine);

@@ -58,7 +58,7 @@ namespace RalveZa.Cli
         /// <returns>A boolean true or false.</returns>
         private static bool TryGetEnumerableItemType(System.Type settingsValueType, out System.Type itemType)
         {
-            System.Type[] genericArguments = ObjectExtension.System_Type.BaseInterfaces(settingsValueType).FirstOrDefault(item => item.IsGenericType && item.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IEnumerable<>))?.GetGenericArguments();
+            System.Type[] genericArguments = Torritix.Obviria.FrameworkCore.ObjectExtension.System_Type.BaseInterfaces(settingsValueType).FirstOrDefault(item => item.IsGenericType && item.GetGenericTypeDefinition() == typeof(System.Collections.Generic.IEnumerable<>))?.GetGenericArguments();
             if (genericArguments != null && genericArguments.Length == 1)
             {
                 itemType = genericArguments[0];

@@ -1,10 +1,14 @@
 /* Stands in for kernel32.dll (Windows): GetSystemPowerStatus, answered from this machine's power supplies
    (/sys/class/power_supply, or the folder that the environment variable KERNEL32_POWER_SUPPLY names): a mains supply tells whether AC is online; without one, a battery that is discharging
-   means off line; a machine with neither runs on mains and has no system battery. */
+   means off line; a machine with neither runs on mains and has no system battery.
+   IsDebuggerPresent: whether a tracer (debugger) is attached to this process (TracerPid of /proc/self/status).
+   CloseHandle: a handle is a file descriptor of this process; closing one that is not open fails */
 #include <dirent.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <stdint.h>
+#include <unistd.h>
 
 typedef struct
 {
@@ -67,4 +71,23 @@ int GetSystemPowerStatus(SYSTEM_POWER_STATUS *status)
     status->BatteryLifeTime = 0xFFFFFFFF;
     status->BatteryFullLifeTime = 0xFFFFFFFF;
     return 1;
+}
+
+int IsDebuggerPresent(void)
+{
+    char line[256];
+    int tracer = 0;
+    FILE *file = fopen("/proc/self/status", "r");
+
+    while (file && fgets(line, sizeof line, file))
+        if (sscanf(line, "TracerPid: %d", &tracer) == 1)
+            break;
+    if (file)
+        fclose(file);
+    return tracer != 0;
+}
+
+int CloseHandle(intptr_t handle)
+{
+    return handle >= 0 && handle <= INT32_MAX && close((int)handle) == 0;
 }

@@ -147,41 +147,41 @@ namespace RalveZa.Cli
             return true;
         }
 
-        private static readonly CommandOption _ListProfiles = new CommandOption(OPTION_LIST_PROFILES, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _ListProfiles = new CommandOption(OPTION_LIST_PROFILES, true, false, "");
 
-        private static readonly CommandOption _EnableProfile = new CommandOption(OPTION_ENABLE_PROFILE, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _EnableProfile = new CommandOption(OPTION_ENABLE_PROFILE, true, false, "");
 
-        private static readonly CommandOption _DisableProfile = new CommandOption(OPTION_DISABLE_PROFILE, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _DisableProfile = new CommandOption(OPTION_DISABLE_PROFILE, true, false, "");
 
-        private static readonly CommandOption _ImportProfile = new CommandOption(OPTION_IMPORT_PROFILE, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _ImportProfile = new CommandOption(OPTION_IMPORT_PROFILE, true, false, "");
 
-        private static readonly CommandOption _ExportProfile = new CommandOption(OPTION_EXPORT_PROFILE, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _ExportProfile = new CommandOption(OPTION_EXPORT_PROFILE, true, false, "");
 
-        private static readonly CommandOption _ListLearningApps = new CommandOption(OPTION_LIST_LEARNING_APPS, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _ListLearningApps = new CommandOption(OPTION_LIST_LEARNING_APPS, true, false, "");
 
-        private static readonly CommandOption _StartLearning = new CommandOption(OPTION_START_LEARNING, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _StartLearning = new CommandOption(OPTION_START_LEARNING, true, false, "");
 
-        private static readonly CommandOption _PauseLearning = new CommandOption(OPTION_PAUSE_LEARNING, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _PauseLearning = new CommandOption(OPTION_PAUSE_LEARNING, true, false, "");
 
-        private static readonly CommandOption _ResumeLearning = new CommandOption(OPTION_RESUME_LEARNING, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _ResumeLearning = new CommandOption(OPTION_RESUME_LEARNING, true, false, "");
 
-        private static readonly CommandOption _DeleteProfile = new CommandOption(OPTION_DELETE_PROFILE, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _DeleteProfile = new CommandOption(OPTION_DELETE_PROFILE, true, false, "");
 
-        private static readonly CommandOption _SetPriority = new CommandOption(OPTION_SET_PRIORITY, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _SetPriority = new CommandOption(OPTION_SET_PRIORITY, true, false, "");
 
-        private static readonly CommandOption _RestoreToDefault = new CommandOption(OPTION_RESTORE_TO_DEFAULT, hasValue: true, isLiteral: false, description: "");
+        private static readonly CommandOption _RestoreToDefault = new CommandOption(OPTION_RESTORE_TO_DEFAULT, true, false, "");
 
-        private static readonly CommandOption _DisableProfileAndPauseLearning = new CommandOption(OPTION_DISABLE_PROFILE_AND_PAUSE_LEARNING, hasValue: false, isLiteral: true, description: "disable profile & pause learning");
+        private static readonly CommandOption _DisableProfileAndPauseLearning = new CommandOption(OPTION_DISABLE_PROFILE_AND_PAUSE_LEARNING, false, true, "disable profile & pause learning");
 
-        private static readonly CommandOption _ProfileName = new CommandOption(OPTION_PROFILE_NAME, hasValue: true, isLiteral: true, description: "profile name");
+        private static readonly CommandOption _ProfileName = new CommandOption(OPTION_PROFILE_NAME, true, true, "profile name");
 
-        private static readonly CommandOption _ProfileGuid = new CommandOption(OPTION_PROFILE_GUID, hasValue: true, isLiteral: true, description: "profile guid");
+        private static readonly CommandOption _ProfileGuid = new CommandOption(OPTION_PROFILE_GUID, true, true, "profile guid");
 
-        private static readonly CommandOption _ProfilePath = new CommandOption(OPTION_PROFILE_PATH, hasValue: true, isLiteral: true, description: "profile file path");
+        private static readonly CommandOption _ProfilePath = new CommandOption(OPTION_PROFILE_PATH, true, true, "profile file path");
 
-        private static readonly CommandOption _ProcessName = new CommandOption(OPTION_PROCESS_NAME, hasValue: true, isLiteral: true, description: "process name");
+        private static readonly CommandOption _ProcessName = new CommandOption(OPTION_PROCESS_NAME, true, true, "process name");
 
-        private static readonly CommandOption _Priority = new CommandOption(OPTION_PRIORITY, hasValue: true, isLiteral: true, description: "");
+        private static readonly CommandOption _Priority = new CommandOption(OPTION_PRIORITY, true, true, "");
 
         private static readonly CommandOptionRule _ListProfilesRule = new CommandOptionRule(
             new HashSet<CommandOption>()
@@ -594,7 +594,7 @@ namespace RalveZa.Cli
             [ExcludeFromCodeCoverage]
             public override ReturnCodes DoAction()
             {
-                var profilePath = InvokeContractMethod("IAppPerformance", "ExportProfileByName", ParameterArray[0]) as string;
+                var profilePath = InvokeContractMethod("IAppPerformance", "ExportProfileByName", new[]{ParameterArray[0]}) as string;
                 var result = CopyProfile(profilePath, ParameterArray[1] as string);
                 Console.WriteLine(result);
                 return ReturnCodes.Success;
@@ -627,7 +627,7 @@ namespace RalveZa.Cli
             [ExcludeFromCodeCoverage]
             public override ReturnCodes DoAction()
             {
-                var profilePath = InvokeContractMethod("IAppPerformance", "ExportProfileByGuid", ParameterArray[0]) as string;
+                var profilePath = InvokeContractMethod("IAppPerformance", "ExportProfileByGuid", new[]{ParameterArray[0]}) as string;
                 var result = CopyProfile(profilePath, ParameterArray[1] as string);
                 Console.WriteLine(result);
                 return ReturnCodes.Success;

@@ -62,7 +62,7 @@ namespace RalveZa.Contract.Settings
     /// <summary>
     /// Utility class to help creation of <see cref="Result"/>
     /// </summary>
-    public static class SettingsChangeResult
+    public static partial class SettingsChangeResult
     {
         /// <summary>
         /// Creates a <see cref="SuccessChangeResult"/> with <see cref="ValueSetState.Applied"/> state

@@ -19,10 +19,10 @@ namespace RalveZa.Cli
         private const string OPTION_PRIORITY = "priority";
         private const string OPTION_GET_WIFIDIAGS = "getnetworkwifidiags";
 
-        private static readonly CommandOption _SetTrafficPriority = new CommandOption(OPTION_SET_TRAFFIC_PRIORITY, takesValue: true, isMandatory: false);
-        private static readonly CommandOption _GetTrafficPriority = new CommandOption(OPTION_GET_TRAFFIC_PRIORITY, takesValue: true, isMandatory: false);
-        private static readonly CommandOption _Priority = new CommandOption(OPTION_PRIORITY, takesValue: true, isMandatory: true, helpText: "traffic types in priority order and separated by commas");
-        private static readonly CommandOption _GetWiFiDiags = new CommandOption(OPTION_GET_WIFIDIAGS, takesValue: true, isMandatory: false);
+        private static readonly CommandOption _SetTrafficPriority = new CommandOption(OPTION_SET_TRAFFIC_PRIORITY, true, false);
+        private static readonly CommandOption _GetTrafficPriority = new CommandOption(OPTION_GET_TRAFFIC_PRIORITY, true, false);
+        private static readonly CommandOption _Priority = new CommandOption(OPTION_PRIORITY, true, true, "traffic types in priority order and separated by commas");
+        private static readonly CommandOption _GetWiFiDiags = new CommandOption(OPTION_GET_WIFIDIAGS, true, false);
 
         private static readonly CommandOptionRule _SetTrafficPriorityRule = new CommandOptionRule(new HashSet<CommandOption>
         {

@@ -52,7 +52,7 @@ namespace RalveZa.Cli
             /// Restores notification settings by enabling all notifications
             /// Constructor
             /// </summary>
-            public RestoreAction() : base(new CommandOptionRule(new HashSet<CommandOption> { new CommandOption(OPTION_RESTORE, takesValue: true, isMandatory: false) })) { }
+            public RestoreAction() : base(new CommandOptionRule(new HashSet<CommandOption> { new CommandOption(OPTION_RESTORE, true, false) })) { }
 
             /// <summary>
             /// Do Action

@@ -197,7 +197,7 @@ namespace RalveZa.Cli
                 item = GetItem(settingName);
                 if(item == null)
                 {
-                    return SettingsChangeResult.Fail(FailCode.NameNotFound, supplemental: "The setting name may be invalid or not present at this time because the parent feature has been disabled.");
+                    return SettingsChangeResult.Fail(FailCode.MissingSettingsName, supplemental: "The setting name may be invalid or not present at this time because the parent feature has been disabled.");
                 }
             }
 
@@ -219,7 +219,7 @@ namespace RalveZa.Cli
 
                     if (!betaEnabled)
                     {
-                        return SettingsChangeResult.Fail(FailCode.UserBlockedBetaFeature);
+                        return SettingsChangeResult.Fail(FailCode.BetaFeaturesDisabled);
                     }
                 }
             }
@@ -270,7 +270,7 @@ namespace RalveZa.Cli
                 item = GetItem(settingName);
                 if (item == null)
                 {
-                    return SettingsChangeResult.Fail(FailCode.NameNotFound, supplemental: "The setting name may be invalid or not present at this time because the parent feature has been disabled.");
+                    return SettingsChangeResult.Fail(FailCode.MissingSettingsName, supplemental: "The setting name may be invalid or not present at this time because the parent feature has been disabled.");
                 }
             }
 

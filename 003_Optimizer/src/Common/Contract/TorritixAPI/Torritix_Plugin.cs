@@ -170,6 +170,9 @@ namespace RalveZa.Contract
 		NetworkCannotEnableCBP = 50,
 		[System.ComponentModel.Description("Network - Cannot change setting when Network OptimizeTraffic is false")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkCannotChangeTrafficPriority))]
-		NetworkCannotChangeTrafficPriority = 51
+		NetworkCannotChangeTrafficPriority = 51,
+		[System.ComponentModel.Description("Value does not match any of the supported values")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(UnsupportedValue))]
+		UnsupportedValue = 52
 	}
 }
