@@ -19,7 +19,7 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
         public override IChannelFactory<TChannel> BuildChannelFactory<TChannel>(BindingContext context)
         {
 
-            return (IChannelFactory<TChannel>)(object)new ValidatedNamedPipeChannelFactory(context.BuildInnerChannelFactory<IRequestChannel>());
+            return (IChannelFactory<TChannel>)(object)new ValidatedNamedPipeChannelFactory(context.BuildInnerChannelFactory<IRequestChannel>(), context.Binding);
 
         }
 

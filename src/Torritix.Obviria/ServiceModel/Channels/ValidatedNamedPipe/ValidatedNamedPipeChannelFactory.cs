@@ -10,7 +10,7 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
 
         readonly IChannelFactory<IRequestChannel> _InnerFactory;
 
-        public ValidatedNamedPipeChannelFactory(IChannelFactory<IRequestChannel> innerFactory)
+        public ValidatedNamedPipeChannelFactory(IChannelFactory<IRequestChannel> innerFactory, IDefaultCommunicationTimeouts timeouts) : base(timeouts)
         {
 
             _InnerFactory = innerFactory;

@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Security.Principal;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.Threading;
 
 
 namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
@@ -53,8 +56,44 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
 
         }
 
+        /// <summary>
+        ///     As WCF on Windows, fails when no service listens on the pipe within the open timeout: Mono's named pipe
+        ///     client waits for the pipe (the socket <c>CoreFxPipe_&lt;name&gt;</c> in the temporary folder) without end.
+        ///     Between two connections Mono's listener has no socket for a moment, hence the wait.
+        /// </summary>
+        void CheckListening()
+        {
+
+            if (Environment.OSVersion.Platform != PlatformID.Unix)
+            {
+
+                return;
+
+            }
+
+            string pipe = Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + Via.LocalPath.Substring(1).Replace('/', '\\'));
+            Stopwatch waited = Stopwatch.StartNew();
+
+            while (!File.Exists(pipe))
+            {
+
+                if (waited.Elapsed > ((IDefaultCommunicationTimeouts) Manager).OpenTimeout)
+                {
+
+                    throw new EndpointNotFoundException($"There was no endpoint listening at {Via} that could accept the message.");
+
+                }
+
+                Thread.Sleep(10);
+
+            }
+
+        }
+
         public Message Request(Message message)
         {
+
+            CheckListening();
 
             return _InnerChannel.Request(AddSecurityId(message));
 
@@ -62,6 +101,8 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
 
         public Message Request(Message message, TimeSpan timeout)
         {
+
+            CheckListening();
 
             return _InnerChannel.Request(AddSecurityId(message), timeout);
 

@@ -1,0 +1,97 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using RalveZa.Cli;
+using RalveZa.Cli.Exceptions;
+using RalveZa.CommandRouter;
+using Torritix.Enterprise.Client.Framework.Extension;
+using RalveZa.Contract.Settings;
+using RalveZa.Tests.TorritixEnterpriseClientFramework;
+using Xunit;
+using static RalveZa.Tests.Cli.CommandLineTests;
+
+namespace RalveZa.Tests.Cli
+{
+    /// <summary>
+    /// The CLI against the Settings plugin behind a command router on the endpoint the CLI uses, opened once per test run
+    /// (Mono's named pipe listener does not open again on a name it has closed). The CLI leaves its channels open, as
+    /// its process ends after one command; here the collector closes them, and the listener settles, before each test.
+    /// </summary>
+    [Collection(nameof(ServiceFixture))]
+    public class SettingsCommandTests
+    {
+        private static CommandRouterHost _Host;
+
+        private readonly ServiceFixture _Fixture;
+
+        public SettingsCommandTests(ServiceFixture fixture)
+        {
+            _Fixture = fixture;
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Thread.Sleep(200);
+            if (_Host == null)
+            {
+                _Host = new CommandRouterHost(fixture.Agent);
+                _Host.Open();
+            }
+        }
+
+        private ISettings Settings => (ISettings)_Fixture.Agent.FindPluginByContractName(nameof(ISettings), true);
+
+        [Fact]
+        public void GetListsTheCategoriesOfSettings()
+        {
+            Assert.Contains(": MemoryPerformance", Output(() => Assert.Equal(ReturnCodes.Success, Run("/get", "-listcategories"))));
+        }
+
+        [Fact]
+        public void GetTakesACategoryOrSettingNameInAnyCase()
+        {
+            Assert.Contains("Name: MemoryPerformance.Level", Output(() => Run("/get", "-category=memoryperformance")));
+            Assert.Contains("SupportedValues: [ Low, High ]", Output(() => Run("/get", "-name=memoryPerformance.level")));
+        }
+
+        [Fact]
+        public void ConfigureSetsTheSupportedValueMatchingTheGivenOne()
+        {
+            Assert.Equal(ReturnCodes.Success, Run("/configure", "-name=MemoryPerformance.Level", "-value=low"));
+
+            Assert.Equal("Low", Settings.GetValue(new SettingsName("IMemoryPerformance.Level")));
+        }
+
+        [Fact]
+        public void ConfigureFailsForAValueThatIsNotSupported()
+        {
+            Assert.Contains("Code: UnsupportedValue", Output(() => Assert.Equal(ReturnCodes.Failure, Run("/configure", "-name=MemoryPerformance.Level", "-value=Medium"))));
+        }
+
+        [Fact]
+        public void GetOfACategoryWithoutSettingsIsAnUnsupportedSetting()
+        {
+            Assert.Throws<UnsupportedSettingException>(() => Run("/get", "-category=Toast"));
+        }
+
+        [Fact]
+        public void WithoutTheServiceTheCliExitsWithServiceNotRunning()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            var start = new ProcessStartInfo("mono", "RalveZa.Cli.exe /get -listcategories")
+            {
+                WorkingDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "out"),
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            };
+            start.EnvironmentVariables["TMPDIR"] = folder;
+
+            using (var cli = Process.Start(start))
+            {
+                Assert.Contains("Unable to communicate to Torritix Optimizer service", cli.StandardOutput.ReadToEnd());
+                cli.WaitForExit();
+                Assert.Equal((int)ReturnCodes.DoServiceIsNotRunning, cli.ExitCode);
+            }
+        }
+    }
+}
