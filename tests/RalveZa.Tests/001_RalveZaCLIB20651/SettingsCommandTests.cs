@@ -16,7 +16,7 @@ namespace RalveZa.Tests.Cli
     /// <summary>
     /// The CLI against the Settings plugin behind a command router on the endpoint the CLI uses, opened once per test run
     /// (Mono's named pipe listener does not open again on a name it has closed). The CLI leaves its channels open, as
-    /// its process ends after one command; here the collector closes them, and the listener settles, before each test.
+    /// its process ends after one command; here the collector closes them before each test.
     /// </summary>
     [Collection(nameof(ServiceFixture))]
     public class SettingsCommandTests
@@ -30,7 +30,6 @@ namespace RalveZa.Tests.Cli
             _Fixture = fixture;
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            Thread.Sleep(200);
             if (_Host == null)
             {
                 _Host = new CommandRouterHost(fixture.Agent);
@@ -38,25 +37,32 @@ namespace RalveZa.Tests.Cli
             }
         }
 
+        /// <summary>One command, after a pause in which the listener takes up the next connection, as between two CLI runs.</summary>
+        private static string Call(ReturnCodes expected, params string[] args)
+        {
+            Thread.Sleep(200);
+            return Output(() => Assert.Equal(expected, Run(args)));
+        }
+
         private ISettings Settings => (ISettings)_Fixture.Agent.FindPluginByContractName(nameof(ISettings), true);
 
         [Fact]
         public void GetListsTheCategoriesOfSettings()
         {
-            Assert.Contains(": MemoryPerformance", Output(() => Assert.Equal(ReturnCodes.Success, Run("/get", "-listcategories"))));
+            Assert.Contains(": MemoryPerformance", Call(ReturnCodes.Success, "/get", "-listcategories"));
         }
 
         [Fact]
         public void GetTakesACategoryOrSettingNameInAnyCase()
         {
-            Assert.Contains("Name: MemoryPerformance.Level", Output(() => Run("/get", "-category=memoryperformance")));
-            Assert.Contains("SupportedValues: [ Low, High ]", Output(() => Run("/get", "-name=memoryPerformance.level")));
+            Assert.Contains("Name: MemoryPerformance.Level", Call(ReturnCodes.Success, "/get", "-category=memoryperformance"));
+            Assert.Contains("SupportedValues: [ Low, High ]", Call(ReturnCodes.Success, "/get", "-name=memoryPerformance.level"));
         }
 
         [Fact]
         public void ConfigureSetsTheSupportedValueMatchingTheGivenOne()
         {
-            Assert.Equal(ReturnCodes.Success, Run("/configure", "-name=MemoryPerformance.Level", "-value=low"));
+            Call(ReturnCodes.Success, "/configure", "-name=MemoryPerformance.Level", "-value=low");
 
             Assert.Equal("Low", Settings.GetValue(new SettingsName("IMemoryPerformance.Level")));
         }
@@ -64,13 +70,13 @@ namespace RalveZa.Tests.Cli
         [Fact]
         public void ConfigureFailsForAValueThatIsNotSupported()
         {
-            Assert.Contains("Code: UnsupportedValue", Output(() => Assert.Equal(ReturnCodes.Failure, Run("/configure", "-name=MemoryPerformance.Level", "-value=Medium"))));
+            Assert.Contains("Code: UnsupportedValue", Call(ReturnCodes.Failure, "/configure", "-name=MemoryPerformance.Level", "-value=Medium"));
         }
 
         [Fact]
         public void GetOfACategoryWithoutSettingsIsAnUnsupportedSetting()
         {
-            Assert.Throws<UnsupportedSettingException>(() => Run("/get", "-category=Toast"));
+            Assert.Throws<UnsupportedSettingException>(() => Call(ReturnCodes.Failure, "/get", "-category=Toast"));
         }
 
         [Fact]
