@@ -44,11 +44,12 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
     {
     }
 
-    /// <summary>A plugin with one setting, "Level", kept in memory.</summary>
+    /// <summary>A plugin with the settings "Level", "Enabled" and the read-only "Boost", kept in memory.</summary>
     [PluginInfo(Name = "MemoryPerformance", Version = "1.0", Id = "0D7B1E52-3C1E-4F0B-9A57-8B1F2A6C4E10")]
     public sealed class MemoryPerformancePlugin : Plugin<MemoryPerformancePlugin>, IMemoryPerformance
     {
         private static object _Level = "Low";
+        private static object _Enabled = true;
 
         public MemoryPerformancePlugin(IAgent agent) : base(agent)
         {
@@ -60,7 +61,9 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
             {
                 new ProxySettingsHandler(new[]
                 {
-                    new ProxySettingsItem(new SettingsName("Level"), value => _Level = value, () => _Level, new SettingsMetadata("Level", new[] { "Low", "High" }, false, false, false))
+                    new ProxySettingsItem(new SettingsName("Level"), value => _Level = value, () => _Level, new SettingsMetadata("Level", new[] { "Low", "High" }, false, false, false)),
+                    new ProxySettingsItem(new SettingsName("Enabled"), value => _Enabled = value, () => _Enabled, new SettingsMetadata("Enabled", new[] { "True", "False" }, false, false, false)),
+                    new ProxySettingsItem(new SettingsName("Boost"), value => { }, () => true, new SettingsMetadata("Boost", new[] { "True", "False" }, true, false, false))
                 })
             };
         }

@@ -183,6 +183,7 @@ namespace Torritix.Enterprise.Client.Framework
             {
                 case PluginState.Ready:
                 case PluginState.Failed:
+                case PluginState.FailedOnActivate:
                     if (!Execute(() => pluginInfo.ManagedPlugin.OnActivatePlugin(), ON_ACTIVATE_TIMEOUT))
                     {
                         pluginInfo.ManagedPlugin.PluginStateInfo = PluginStateInfo.IgnoredOnActivate;
