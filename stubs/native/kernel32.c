@@ -3,22 +3,16 @@
    means off line; a machine with neither runs on mains and has no system battery.
    WTSGetActiveConsoleSessionId: the session of the physical console, the number of the active virtual console
    (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it.
-<<<<<<< HEAD
-   GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME). */
-=======
+   GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME).
    IsDebuggerPresent: whether a tracer (debugger) is attached to this process (TracerPid of /proc/self/status).
    CloseHandle: a handle is a file descriptor of this process; closing one that is not open fails. */
->>>>>>> cli
 #include <dirent.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
-<<<<<<< HEAD
 #include <time.h>
-=======
 #include <stdint.h>
 #include <unistd.h>
->>>>>>> cli
 
 typedef struct
 {
@@ -95,13 +89,13 @@ unsigned int WTSGetActiveConsoleSessionId(void)
     return found ? session : 0xFFFFFFFF;
 }
 
-<<<<<<< HEAD
 unsigned long long GetTickCount64(void)
 {
     struct timespec now;
     clock_gettime(CLOCK_BOOTTIME, &now);
     return (unsigned long long)now.tv_sec * 1000 + (unsigned long long)now.tv_nsec / 1000000;
-=======
+}
+
 int IsDebuggerPresent(void)
 {
     char line[256];
@@ -119,5 +113,4 @@ int IsDebuggerPresent(void)
 int CloseHandle(intptr_t handle)
 {
     return handle >= 0 && handle <= INT32_MAX && close((int)handle) == 0;
->>>>>>> cli
 }
