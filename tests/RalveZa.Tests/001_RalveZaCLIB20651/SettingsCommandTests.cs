@@ -4,7 +4,6 @@ using System.IO;
 using System.Threading;
 using RalveZa.Cli;
 using RalveZa.Cli.Exceptions;
-using RalveZa.CommandRouter;
 using Torritix.Enterprise.Client.Framework.Extension;
 using RalveZa.Contract.Settings;
 using RalveZa.Tests.TorritixEnterpriseClientFramework;
@@ -21,8 +20,6 @@ namespace RalveZa.Tests.Cli
     [Collection(nameof(ServiceFixture))]
     public class SettingsCommandTests
     {
-        private static CommandRouterHost _Host;
-
         private readonly ServiceFixture _Fixture;
 
         public SettingsCommandTests(ServiceFixture fixture)
@@ -30,11 +27,6 @@ namespace RalveZa.Tests.Cli
             _Fixture = fixture;
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            if (_Host == null)
-            {
-                _Host = new CommandRouterHost(fixture.Agent);
-                _Host.Open();
-            }
         }
 
         /// <summary>One command, after a pause in which the listener takes up the next connection, as between two CLI runs.</summary>
@@ -76,7 +68,7 @@ namespace RalveZa.Tests.Cli
         [Fact]
         public void GetOfACategoryWithoutSettingsIsAnUnsupportedSetting()
         {
-            Assert.Throws<UnsupportedSettingException>(() => Call(ReturnCodes.Failure, "/get", "-category=Toast"));
+            Assert.Throws<UnsupportedSettingException>(() => Call(ReturnCodes.Failure, "/get", "-category=Sample"));
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using LorveVan;
+using RalveZa.CommandRouter;
 using Torritix.Client.Framework.Agent;
 using Torritix.Enterprise.Client.Framework;
 using Torritix.Enterprise.Client.Framework.Extension;
@@ -37,9 +38,14 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
                 Agent.StartPlugin(plugin);
             }
             PluginManager.Initialize(Agent);
+            Host = new CommandRouterHost(Agent);
+            Host.Open();
         }
 
         public AgentService Agent { get; }
+
+        /// <summary>The CommandRouter on its pipe, open for the whole run: Mono does not reopen a closed pipe name.</summary>
+        public CommandRouterHost Host { get; }
     }
 
     [CollectionDefinition(nameof(ServiceFixture))]
@@ -65,7 +71,7 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
                 new ProxySettingsHandler(new[]
                 {
                     new ProxySettingsItem(new SettingsName("Level"), value => _Level = value, () => _Level, new SettingsMetadata("Level", new[] { "Low", "High" }, false, false, false)),
-                    new ProxySettingsItem(new SettingsName("Enabled"), value => _Enabled = value, () => _Enabled, new SettingsMetadata("Enabled", new[] { "True", "False" }, false, false, false)),
+                    new ProxySettingsItem(new SettingsName("Enabled"), value => _Enabled = Convert.ToBoolean(value), () => _Enabled, new SettingsMetadata("Enabled", new[] { "True", "False" }, false, false, false)),
                     new ProxySettingsItem(new SettingsName("Boost"), value => { }, () => true, new SettingsMetadata("Boost", new[] { "True", "False" }, true, false, false))
                 })
             };

@@ -1,5 +1,4 @@
 using System;
-using RalveZa.CommandRouter;
 using RalveZa.Tests.TorritixEnterpriseClientFramework;
 using RalveZa.WmiProvider;
 using Xunit;
@@ -9,36 +8,20 @@ namespace RalveZa.Tests.WmiProvider
     [Collection(nameof(ServiceFixture))]
     public class WmiProviderTests
     {
-        private readonly ServiceFixture _Fixture;
-
-        public WmiProviderTests(ServiceFixture fixture)
-        {
-            _Fixture = fixture;
-        }
-
         [Fact]
         public void OnlyEnumAndBoolSettingsAreAttributesAndSetAttributeReportsItsStatus()
         {
-            var host = new CommandRouterHost(_Fixture.Agent, "CommandRouter");
-            host.Open();
-            try
-            {
-                var notExposed = Assert.ThrowsAny<Exception>(() => new WmiEnumerationAttribute("MemoryPerformance.Level"));
-                Assert.Equal("InstanceNotFoundException", notExposed.GetType().Name);
-                Assert.Equal("True", new WmiEnumerationAttribute("MemoryPerformance.Enabled").CurrentValue);
+            var notExposed = Assert.ThrowsAny<Exception>(() => new WmiEnumerationAttribute("MemoryPerformance.Level"));
+            Assert.Equal("InstanceNotFoundException", notExposed.GetType().Name);
+            Assert.Equal("True", new WmiEnumerationAttribute("MemoryPerformance.Enabled").CurrentValue);
 
-                var service = new WmiRalveZaService("RalveZaService");
-                service.SetAttribute("MemoryPerformance.Enabled", "False", out int status);
-                Assert.Equal(0, status);
-                Assert.Equal("False", new WmiEnumerationAttribute("MemoryPerformance.Enabled").CurrentValue);
+            var service = new WmiRalveZaService("RalveZaService");
+            service.SetAttribute("MemoryPerformance.Enabled", "False", out int status);
+            Assert.Equal(0, status);
+            Assert.Equal("False", new WmiEnumerationAttribute("MemoryPerformance.Enabled").CurrentValue);
 
-                service.SetAttribute("MemoryPerformance.Boost", "False", out status);
-                Assert.Equal(2, status);
-            }
-            finally
-            {
-                host.Close();
-            }
+            service.SetAttribute("MemoryPerformance.Boost", "False", out status);
+            Assert.Equal(2, status);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
 using System.Security.Principal;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
@@ -90,21 +91,70 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
 
         }
 
-        public Message Request(Message message)
+        /// <summary>
+        ///     Sends the request again when its connection was reset before the service took it: Mono's listener takes
+        ///     one connection at a time and closes its socket after it, resetting a connection made to it meanwhile.
+        /// </summary>
+        Message Send(Message message, Func<Message, Message> request)
         {
 
             CheckListening();
 
-            return _InnerChannel.Request(AddSecurityId(message));
+            MessageBuffer buffer = AddSecurityId(message).CreateBufferedCopy(int.MaxValue);
+            Stopwatch waited = Stopwatch.StartNew();
+
+            while (true)
+            {
+
+                try
+                {
+
+                    return request(buffer.CreateMessage());
+
+                }
+                catch (Exception e) when (IsConnectionReset(e) && waited.Elapsed < ((IDefaultCommunicationTimeouts) Manager).OpenTimeout)
+                {
+
+                    Thread.Sleep(50);
+
+                    CheckListening();
+
+                }
+
+            }
+
+        }
+
+        static bool IsConnectionReset(Exception exception)
+        {
+
+            for (; exception != null; exception = exception.InnerException)
+            {
+
+                if (exception is SocketException socketException && socketException.SocketErrorCode == SocketError.ConnectionReset)
+                {
+
+                    return true;
+
+                }
+
+            }
+
+            return false;
+
+        }
+
+        public Message Request(Message message)
+        {
+
+            return Send(message, _InnerChannel.Request);
 
         }
 
         public Message Request(Message message, TimeSpan timeout)
         {
 
-            CheckListening();
-
-            return _InnerChannel.Request(AddSecurityId(message), timeout);
+            return Send(message, request => _InnerChannel.Request(request, timeout));
 
         }
 
