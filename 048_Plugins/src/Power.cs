@@ -69,13 +69,13 @@ namespace RalveZa.Plugin.PowerManager.Power
         {
             switch (overlay)
             {
-                case EffectivePowerMode.BatterySaver:
+                case EffectivePowerMode.BestBatteryLife:
                     return SetEPP_Overlay(WindowsDefns.GUID_BESTBATTERYOVERLAY);
                 case EffectivePowerMode.BetterPerformance:
                     return SetEPP_Overlay(WindowsDefns.GUID_BESTPERFORMOVERLAY);
                 case EffectivePowerMode.BetterBattery:
                     return SetEPP_Overlay(WindowsDefns.GUID_BETTERBATTERYOVERLAY);
-                case EffectivePowerMode.Performance:
+                case EffectivePowerMode.BestPerformance:
                     return SetEPP_Overlay(WindowsDefns.GUID_BETTERPERFORMOVERLAY);
 
                 default:
@@ -91,7 +91,7 @@ namespace RalveZa.Plugin.PowerManager.Power
             {
                 _Logger.Error(
                     "GetEPP: Failed to set power overlay callback " + status);
-                return EffectivePowerMode.Unsupported;
+                return EffectivePowerMode.Invalid;
             }
             await Task.Delay(_WaitTimeSec);
             _UnregisterHandler(handler);

@@ -4,6 +4,9 @@
  *   setting NAME VALUE      a setup value (the BIOS's NVRAM); a BIOS attribute is read and written by its NAME
  *   token ID NAME=VALUE     an activating token: reads 1 while NAME is VALUE, 0 otherwise; writing it makes NAME VALUE
  *   token ID NAME max=N     a value token: reads NAME's value (0..N) with N as its maximum; writing it sets NAME
+ * DA calls: class 17 selector 19, the User Selectable Thermal Tables, reads (cbArg1 0) the modes the BIOS offers
+ * (setting ThermalTablesSupported, one bit a mode) and the current one (setting ThermalTable), and sets (cbArg1 1) the
+ * mode cbArg2 if offered; other calls are not supported.
  * A written setting takes effect at the next boot, as on the machine; reads give the value written. */
 #define _GNU_SOURCE
 #include <dlfcn.h>
@@ -162,4 +165,40 @@ int BiosAttributeWrite(const char *name, const char *value)
     if (!load() || strchr(value, '\n') || !*value)
         return -1;
     return write_setting(name, value);
+}
+
+enum { DA_ARG1, DA_ARG2, DA_ARG3, DA_ARG4, DA_RES1, DA_RES2, DA_RES3, DA_RES4 };
+
+/* A DA call: 0 with the results in buffer (cbRes1 0 done, -1 refused, -2 not supported), or -1 when the BIOS has no
+ * such call. */
+int BiosDACall(unsigned short cls, unsigned short selector, unsigned int *buffer)
+{
+    char value[LINE_SIZE], number[16];
+    unsigned int supported;
+
+    if (cls != 17 || selector != 19 || !load() || find_setting("ThermalTablesSupported", value, sizeof(value)) < 0)
+        return -1;
+    supported = (unsigned int)strtoul(value, NULL, 0);
+    switch (buffer[DA_ARG1])
+    {
+    case 0:
+        if (find_setting("ThermalTable", value, sizeof(value)) < 0)
+            return -1;
+        buffer[DA_RES1] = 0;
+        buffer[DA_RES2] = supported;
+        buffer[DA_RES3] = (unsigned int)strtoul(value, NULL, 0);
+        return 0;
+    case 1:
+        if (!buffer[DA_ARG2] || (buffer[DA_ARG2] & (buffer[DA_ARG2] - 1)) || !(buffer[DA_ARG2] & supported))
+        {
+            buffer[DA_RES1] = (unsigned int)-1;
+            return 0;
+        }
+        snprintf(number, sizeof(number), "%u", buffer[DA_ARG2]);
+        buffer[DA_RES1] = write_setting("ThermalTable", number) == 0 ? 0 : (unsigned int)-1;
+        return 0;
+    default:
+        buffer[DA_RES1] = (unsigned int)-2;
+        return 0;
+    }
 }

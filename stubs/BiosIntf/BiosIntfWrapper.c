@@ -1,7 +1,7 @@
 /* Stand-in for the vendor's BiosIntfWrapper.dll that 022's BiosIntfWrapper P/Invokes: CreateBiosIntf,
- * InitializeBiosIntf, DeleteBiosIntf, Get/SetToken and Get/SetAttribute. It loads BIOSIntf.dll from its own folder
+ * InitializeBiosIntf, DeleteBiosIntf, Get/SetToken, Get/SetAttribute and ExecuteDACI. It loads BIOSIntf.dll from its own folder
  * and passes the calls on; token results come back in MarshalBiosData as the BIOS gives them (cbRes1 0 or -1,
- * cbRes2 the token's state or value, cbRes4 a value token's maximum). Strings are BSTRs as Mono lays them out
+ * cbRes2 the token's state or value, cbRes4 a value token's maximum); a DA call gets cbArg1..4 and gives cbRes1..4. Strings are BSTRs as Mono lays them out
  * (a 4-byte byte count before the UTF-16 characters, allocated with malloc). */
 #define _GNU_SOURCE
 #include <dlfcn.h>
@@ -29,6 +29,7 @@ typedef struct
     int (*token_write)(unsigned short, unsigned short);
     int (*attribute_read)(const char *, char *, size_t);
     int (*attribute_write)(const char *, const char *);
+    int (*da_call)(unsigned short, unsigned short, uint32_t *);
 } BiosIntf;
 
 void *CreateBiosIntf(void)
@@ -55,7 +56,9 @@ int InitializeBiosIntf(BiosIntf *intf)
     intf->token_write = dlsym(intf->library, "BiosTokenWrite");
     intf->attribute_read = dlsym(intf->library, "BiosAttributeRead");
     intf->attribute_write = dlsym(intf->library, "BiosAttributeWrite");
-    return intf->token_read && intf->token_write && intf->attribute_read && intf->attribute_write ? SUCCESS : LOAD_LIB_ERROR;
+    intf->da_call = dlsym(intf->library, "BiosDACall");
+    return intf->token_read && intf->token_write && intf->attribute_read && intf->attribute_write && intf->da_call
+        ? SUCCESS : LOAD_LIB_ERROR;
 }
 
 void DeleteBiosIntf(BiosIntf *intf)
@@ -75,6 +78,15 @@ int GetToken(BiosIntf *intf, unsigned short tokenId, MarshalBiosData *data)
     data->cbRes2 = state;
     data->cbRes4 = max;
     return SUCCESS;
+}
+
+/* A DA call (class, selector) with the buffer cbArg1..4, cbRes1..4; the BIOS's own checks decide, no password is needed. */
+int ExecuteDACI(BiosIntf *intf, unsigned short cbClass, unsigned short cbSelect, MarshalBiosData *data, const char *pwd,
+                int pwdType)
+{
+    if (!intf || !intf->library || !data)
+        return FAILURE;
+    return intf->da_call(cbClass, cbSelect, &data->cbArg1) == 0 ? SUCCESS : FUNC_NOT_SUPPORTED;
 }
 
 /* value 0xFFFF: no value (an activating token). */

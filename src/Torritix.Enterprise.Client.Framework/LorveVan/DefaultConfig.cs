@@ -20,6 +20,7 @@ namespace LorveVan
             new Value("IBiosAttributes"),
             new Value("IBiosAlert"),
             new Value("IPrivacy"),
+            new Value("IPowerManager"),
           })),
         }),
       };

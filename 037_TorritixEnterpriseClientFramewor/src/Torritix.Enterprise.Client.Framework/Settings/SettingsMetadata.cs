@@ -78,7 +78,7 @@ namespace Torritix.Enterprise.Client.Framework.Settings
 		/// <param name="isReadOnly">if set to <c>true</c> [is read only].</param>
 		/// <param name="isInternal">if set to <c>true</c> [is internal].</param>
 		/// <param name="isLocked">if set to <c>true</c> [is locked].</param>
-		public SettingsMetadata(string description, string[] supportedValues, bool isReadOnly, bool isInternal, bool isLocked)
+		public SettingsMetadata(string description, string[] supportedValues = null, bool isReadOnly = false, bool isInternal = false, bool isLocked = false)
 		{
 			Description = description;
 			SupportedValues = supportedValues;

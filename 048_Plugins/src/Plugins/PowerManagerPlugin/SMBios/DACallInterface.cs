@@ -97,7 +97,7 @@ namespace RalveZa.Plugin.PowerManager.SMBios
                                                                 commandData.DASelector,
                                                                 ref marshalBiosData);
 
-                if (status == BiosIntfStatus.Success)
+                if (status == BiosIntfStatus.SUCCESS)
                 {
                     commandData.ParseBiosData(marshalBiosData);
                     return true;
