@@ -20,12 +20,9 @@ namespace LorveVan
             new Value("IBiosAttributes"),
             new Value("IBiosAlert"),
             new Value("IPrivacy"),
-<<<<<<< HEAD
-            new Value("IPowerManager"),
-=======
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
->>>>>>> main
+            new Value("IPowerManager"),
           })),
         }),
       };
