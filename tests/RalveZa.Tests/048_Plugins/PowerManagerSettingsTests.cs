@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using RalveZa.Contract;
 using RalveZa.Contract.PowerManager;
+using RalveZa.Contract.Settings;
 using RalveZa.Plugin.PowerManager;
 using RalveZa.Plugin.PowerManager.Power;
 using Torritix.Enterprise.Client.Framework.Settings;
