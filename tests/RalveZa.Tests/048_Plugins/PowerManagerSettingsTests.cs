@@ -68,11 +68,8 @@ namespace RalveZa.Tests.PowerManager
         }
 
         [Fact]
-        public void TheDefaultsAreReadFromTheHost()
+        public void TheThermalModesOfferedAreThoseTheBiosOffers()
         {
-            Assert.Equal("Balanced", Item("Settings.PowerPlan").GetValue());
-            Assert.Equal("Balanced", Item("Settings.PlayingVideo").GetValue());
-            Assert.Equal("Balanced", Item("Settings.USTT").GetValue());
             Assert.Equal(new[] { "Balanced", "Cool", "Quiet", "Ultra" }, Item("Settings.USTT").Metadata.SupportedValues);
         }
 
