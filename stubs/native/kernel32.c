@@ -2,11 +2,13 @@
    (/sys/class/power_supply, or the folder that the environment variable KERNEL32_POWER_SUPPLY names): a mains supply tells whether AC is online; without one, a battery that is discharging
    means off line; a machine with neither runs on mains and has no system battery.
    WTSGetActiveConsoleSessionId: the session of the physical console, the number of the active virtual console
-   (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it. */
+   (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it.
+   GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME). */
 #include <dirent.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
 
 typedef struct
 {
@@ -81,4 +83,11 @@ unsigned int WTSGetActiveConsoleSessionId(void)
     if (file)
         fclose(file);
     return found ? session : 0xFFFFFFFF;
+}
+
+unsigned long long GetTickCount64(void)
+{
+    struct timespec now;
+    clock_gettime(CLOCK_BOOTTIME, &now);
+    return (unsigned long long)now.tv_sec * 1000 + (unsigned long long)now.tv_nsec / 1000000;
 }

@@ -22,7 +22,10 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
         {
             var folder = AppDomain.CurrentDomain.BaseDirectory;
             Directory.CreateDirectory(Path.Combine(folder, "Plugins"));
-            File.Copy(Path.Combine(folder, "Torritix.Optimizer.Plugin.Settings.dll"), Path.Combine(folder, "Plugins", "Torritix.Optimizer.Plugin.Settings.dll"), true);
+            foreach (var plugin in new[] { "Settings.dll", "Toast.dll", "Toast.dll.config", "ClientAnnunciator.dll" })
+            {
+                File.Copy(Path.Combine(folder, "Torritix.Optimizer.Plugin." + plugin), Path.Combine(folder, "Plugins", "Torritix.Optimizer.Plugin." + plugin), true);
+            }
 
             ConfigurationManager.Initialize();
 

@@ -84,7 +84,7 @@ namespace Torritix.Obviria.ServiceModel.Description
 
                     }
 
-                    foreach (Type type in types.Where(item => !item.ContainsGenericParameters && item.IsDefined(typeof(DataContractAttribute), false)))
+                    foreach (Type type in types.Where(item => !item.ContainsGenericParameters && (item.IsDefined(typeof(DataContractAttribute), false) || item.IsEnum && item.IsPublic)))
                     {
 
                         Add(type);
@@ -101,6 +101,10 @@ namespace Torritix.Obviria.ServiceModel.Description
                     Add(typeof(List<>).MakeGenericType(type));
 
                 }
+
+                // A System.Type member (the Source of a ClientAnnunciator message) travels as RuntimeType, rebuilt by its factory.
+                Add(typeof(Type).GetType());
+                Add(Type.GetType("System.UnitySerializationHolder"));
 
             }
 
