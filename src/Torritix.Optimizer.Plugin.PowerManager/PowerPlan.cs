@@ -1,6 +1,5 @@
 using Torritix.Obviria.Logger;
 using RalveZa.Contract;
-using RalveZa.Contract.Common;
 using RalveZa.Contract.Settings;
 using RalveZa.Plugin.PowerManager.Power;
 using System;
