@@ -10,17 +10,13 @@ using System.Windows.Forms;
 using System;
 using System.Runtime.InteropServices;
 using System.Security.Authentication;
-using Torritix.Client.Framework.AgentExtension;
 using Torritix.Obviria.Scheduler;
 using System.Diagnostics.CodeAnalysis;
 using Torritix.Enterprise.Client.Framework.Scheduler;
 using System.Collections.Generic;
-using RalveZa.Contract.CFDData;
 using System.Management;
 using System.Management.Instrumentation;
 using RalveZa.Contract;
-using RalveZa.Contract.Settings.Exceptions;
-using RalveZa.Contract.Settings.Backup;
 using RalveZa.Contract.PowerManager;
 using RalveZa.Contract.Telemetry;
 
@@ -111,17 +107,17 @@ namespace RalveZa.Plugin.BatteryExtender
             _Logger.Error("Unable to start BatteryExtender");
             switch (result.Code)
             {
-                case FailCode.ServiceNotAvailable_Battery:
-                case FailCode.BatteryExtenderModelNotSupported:
-                case FailCode.ServiceNotAvailable_PowerManager:
-                    Plugin<BatteryExtender>.Instance.SetPluginStateInfo(PluginStateInfo.SoftDependencyFailure(DependencyFailCode.PLPluginNotInitialized, result.Reason.Invariant));
+                case FailCode.BatteryPluginUnavailable:
+                case FailCode.BatteryExtenderFailedToStart:
+                case FailCode.PowerManagerPluginUnavailable:
+                    Plugin<BatteryExtender>.Instance.SetPluginStateInfo(PluginStateInfo.SoftDependencyFailure(DependencyFailCode.BatteryExtenderPluginUnavailable, result.Reason.Invariant));
                     break;
-                case FailCode.ProfileFailure_Battery:
-                case FailCode.ProfileFailure_BatteryExtender:
-                    Plugin<BatteryExtender>.Instance.SetPluginStateInfo(PluginStateInfo.HardDependencyFailure(DependencyFailCode.PLPluginProfileFailure, result.Reason.Invariant));
+                case FailCode.BatteryPluginNotSupported:
+                case FailCode.PowerManagerPluginNotSupported:
+                    Plugin<BatteryExtender>.Instance.SetPluginStateInfo(PluginStateInfo.HardDependencyFailure(DependencyFailCode.BatteryExtenderPluginNotSupported, result.Reason.Invariant));
                     return;
                 default:
-                    Plugin<BatteryExtender>.Instance.SetPluginStateInfo(PluginStateInfo.SoftDependencyFailure(DependencyFailCode.PLPluginNotInitialized, result.Reason.Invariant));
+                    Plugin<BatteryExtender>.Instance.SetPluginStateInfo(PluginStateInfo.SoftDependencyFailure(DependencyFailCode.BatteryExtenderPluginUnavailable, result.Reason.Invariant));
                     break;
             }
             PersistentSettings.retryCount = (int)PersistentSettings.retryCount + 1;
@@ -188,7 +184,7 @@ namespace RalveZa.Plugin.BatteryExtender
 
                     if (!Start())
                     {
-                        SetDependencyFailure(new FailResult(FailCode.BatteryExtenderModelNotSupported));
+                        SetDependencyFailure(new FailResult(FailCode.BatteryExtenderFailedToStart));
                         return false;
                     }
 
@@ -368,7 +364,7 @@ namespace RalveZa.Plugin.BatteryExtender
 
                 if (battery == null)
                 {
-                    return new FailResult(FailCode.ServiceNotAvailable_Battery);
+                    return new FailResult(FailCode.BatteryPluginUnavailable);
                 }
 
                 var pluginStateInfo = battery.GetPluginState();
@@ -376,21 +372,21 @@ namespace RalveZa.Plugin.BatteryExtender
                 switch (pluginStateInfo.State)
                 {
                     case PluginState.HardDependencyFailure:
-                        return new FailResult(FailCode.ProfileFailure_Battery, new DisplayableValue<string>(pluginStateInfo.Reason));
+                        return new FailResult(FailCode.BatteryPluginNotSupported, new DisplayableValue<string>(pluginStateInfo.Reason));
                     case PluginState.SoftDependencyFailure:
-                        return new FailResult(FailCode.ServiceNotAvailable_Battery, new DisplayableValue<string>(pluginStateInfo.Reason));
+                        return new FailResult(FailCode.BatteryPluginUnavailable, new DisplayableValue<string>(pluginStateInfo.Reason));
                 }
 
                 if ((string)Plugin<BatteryExtender>.Instance.CommandRouter.Get<ISettings>().GetValue("IBattery.BMUData") == string.Empty)
                 {
                     _Logger.Info("BatteryExtenderController: battery plugin not supported");
-                    return new FailResult(FailCode.ProfileFailure_Battery);
+                    return new FailResult(FailCode.BatteryPluginNotSupported);
                 }
             }
             catch (Exception ex)
             {
                 _Logger.Info("BatteryExtenderController: battery plugin not available", ex);
-                return new FailResult(FailCode.ServiceNotAvailable_Battery);
+                return new FailResult(FailCode.BatteryPluginUnavailable);
             }
 
             // check for runtimeExtension settings
@@ -400,7 +396,7 @@ namespace RalveZa.Plugin.BatteryExtender
 
                 if (power == null)
                 {
-                    return new FailResult(FailCode.ServiceNotAvailable_PowerManager);
+                    return new FailResult(FailCode.PowerManagerPluginUnavailable);
                 }
 
                 var pluginStateInfo = power.GetPluginState();
@@ -408,20 +404,20 @@ namespace RalveZa.Plugin.BatteryExtender
                 switch (pluginStateInfo.State)
                 {
                     case PluginState.HardDependencyFailure:
-                        return new FailResult(FailCode.ProfileFailure_BatteryExtender, new DisplayableValue<string>(pluginStateInfo.Reason));
+                        return new FailResult(FailCode.PowerManagerPluginNotSupported, new DisplayableValue<string>(pluginStateInfo.Reason));
                     case PluginState.SoftDependencyFailure:
-                        return new FailResult(FailCode.ServiceNotAvailable_PowerManager, new DisplayableValue<string>(pluginStateInfo.Reason));
+                        return new FailResult(FailCode.PowerManagerPluginUnavailable, new DisplayableValue<string>(pluginStateInfo.Reason));
                 }
 
                 if ((string)Plugin<BatteryExtender>.Instance.CommandRouter.Get<ISettings>().GetValue("IPowerManager.Settings.PlayingVideo") == string.Empty)
                 {
-                    return new FailResult(FailCode.ProfileFailure_BatteryExtender);
+                    return new FailResult(FailCode.PowerManagerPluginNotSupported);
                 }
             }
             catch (Exception ex)
             {
                 _Logger.Info("BatteryExtenderController: runtime extension settings not available", ex);
-                return new FailResult(FailCode.ServiceNotAvailable_PowerManager);
+                return new FailResult(FailCode.PowerManagerPluginUnavailable);
             }
 
             if ((int)PersistentSettings.retryCount > 0)
@@ -492,7 +488,7 @@ namespace RalveZa.Plugin.BatteryExtender
                         {
                             PersistentSettings.lastPersonaSet = (Persona)PersistentSettings.personaDetected;
                             _Logger.Info($"Sending Performance feed about changed system settings to extend battery run-time.");
-                            _Logger.ActivityNormal(PerformanceFeedStatus.Monitored, "PerfFeed_Feature_Title_POWER", "POWER", "PerfFeed_Power_ChangeToExtendBattery", "Changed system settings to extend battery runtime");
+                            _Logger.ActivityNormal(PerformanceFeedStatus.Info, "PerfFeed_Feature_Title_POWER", "POWER", "PerfFeed_Power_ChangeToExtendBattery", "Changed system settings to extend battery runtime");
                         }
 
                         TurnOnBatteryLifeMonitor();
@@ -521,7 +517,7 @@ namespace RalveZa.Plugin.BatteryExtender
             {
                 //Set EPP to best battery life
                 SetPersonaState setPersonaState = new SetPersonaState();
-                setPersonaState.SetEPP(EffectivePowerMode.EPP_100);
+                setPersonaState.SetEPP(EffectivePowerMode.BestBatteryLife);
                 _Logger.Info("Changed EPP to Best Battery Life");
             }
             else if (batteryPercent >= _PercentageToCheck + 0.2)

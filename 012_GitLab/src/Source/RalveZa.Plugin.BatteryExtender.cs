@@ -5,11 +5,9 @@ using Torritix.Obviria.Configuration.Storage;
 using Torritix.Obviria.Logger;
 using Torritix.Obviria.Scheduler;
 using Torritix.Enterprise.Client.Framework;
-using Torritix.Enterprise.Client.Framework.Exceptions;
 using Torritix.Enterprise.Client.Framework.Extension;
 using Torritix.Enterprise.Client.Framework.Scheduler;
 using Torritix.Enterprise.Client.Framework.Settings;
-using Torritix.Observer;
 using LorveVan;
 using RalveZa.Contract.Battery;
 using RalveZa.Contract.BatteryExtender;
@@ -22,11 +20,7 @@ using LorveVan.ManagementEvent;
 using System.Management;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
-using Torritix.Obviria.Configuration.Storage.Ini;
 using system = System;
-using LorveVan.Storage;
-using RalveZa.Contract.Proximity;
-using DCF.CloudPlatform;
 using System.Windows.Forms;
 
 

@@ -2,9 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using RalveZa.Contract.Battery;
-using RalveZa.Diag;
-using RalveZa.Global;
-using RalveZa.Notify;
 
 namespace RalveZa.Plugin.Battery.BiosInterface
 {

@@ -1,7 +1,4 @@
 using RalveZa.Contract.Battery;
-using RalveZa.Diag;
-using RalveZa.Global;
-using RalveZa.Notify;
 
 namespace RalveZa.Plugin.Battery.BiosInterface
 {

@@ -1,8 +1,3 @@
-using Torritix.Enterprise.Client.Framework.Hardware;
-using RalveZa.Notify;
-using RalveZa.Global;
-using RalveZa.Diag;
-using RalveZa.Services;
 
 using System.Management;
 

@@ -1,8 +1,4 @@
 using RalveZa.Contract.Battery;
-using RalveZa.Diag;
-using RalveZa.Global;
-using RalveZa.Notify;
-using RalveZa.Services;
 using System.Management;
 
 namespace RalveZa.Plugin.Battery.BiosInterface

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using Torritix.Obviria.Lib;
 using RalveZa.Contract.Battery;
 
 namespace RalveZa.Plugin.Battery.BiosInterface
@@ -162,7 +161,7 @@ namespace RalveZa.Plugin.Battery.BiosInterface
             {
                 _Logger.Error($"{nameof(BiosBatteryInterface)}: GetChargingMode method Exception", ex);
             }
-            return ChargingModes.Unknown;
+            return ChargingModes.UnknownMode;
         }
 
         public bool SetChargingMode(ChargingModes NewMode, byte NewStartChargeLimit, byte NewStopChargeLimit)

@@ -25,7 +25,7 @@ namespace RalveZa.Plugin.Battery.BiosInterface
 
         public string GetString(byte Index)
         {
-            if (Strings != null)
+            if (Strings != null && Index > 0)
                 return Strings[Index - 1];
             else
                 return "";

@@ -8,6 +8,7 @@ namespace RalveZa.Contract.Settings
         Undefined,
         Invalid,
         Applied,
-        Reboot
+        Reboot,
+        Pending
     }
 }

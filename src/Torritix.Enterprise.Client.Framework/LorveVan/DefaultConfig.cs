@@ -22,6 +22,9 @@ namespace LorveVan
             new Value("IPrivacy"),
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
+            new Value("IBattery"),
+            new Value("IBatteryExtender"),
+            new Value("IDynamicCharge"),
           })),
         }),
       };

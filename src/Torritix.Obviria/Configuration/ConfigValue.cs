@@ -22,6 +22,11 @@ namespace Torritix.Obviria.Configuration
         /// </summary>
         public static ConfigValue<T> Default => new ConfigValue<T>(default, true);
 
+        /// <summary>
+        ///     The value.
+        /// </summary>
+        public T Value => _Value;
+
         bool? IConfigValue.IsDefault => _IsDefault;
 
         object IConfigValue.Value => _Value;

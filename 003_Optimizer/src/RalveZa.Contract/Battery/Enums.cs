@@ -61,6 +61,12 @@ namespace RalveZa.Contract.Battery
         /// <summary>
         /// Unknown Mode</summary>
         [EnumMember]
-        UnknownMode = 0xFF
+        UnknownMode = 0xFF,
+
+        [EnumMember]
+        DisabledLl,
+
+        [EnumMember]
+        BatteryIncapable
     }
 }

@@ -421,5 +421,33 @@ namespace RalveZa.Contract.Common
         [Description("Network - Failed to validate Network Service Database")]
         [EnumMember(Value = "NetworkCannotValidateServiceDB")]
         NetworkCannotValidateServiceDB,
+
+        [Description("CPU is not suitable")]
+        [EnumMember(Value = "CpuIsNotSuitable")]
+        CpuIsNotSuitable,
+
+        [Description("Telemetry error")]
+        [EnumMember(Value = "TelemetryError")]
+        TelemetryError,
+
+        [Description("Context error")]
+        [EnumMember(Value = "ContextError")]
+        ContextError,
+
+        [Description("Not initialized")]
+        [EnumMember(Value = "NotInitialized")]
+        NotInitialized,
+
+        [Description("Failed to create provisioning data")]
+        [EnumMember(Value = "FailedToCreateProvisioningData")]
+        FailedToCreateProvisioningData,
+
+        [Description("Plugin is disabled")]
+        [EnumMember(Value = "PluginDisabled")]
+        PluginDisabled,
+
+        [Description("Database schema is invalid")]
+        [EnumMember(Value = "BadSchema")]
+        BadSchema,
     }
 }

@@ -47,7 +47,7 @@ namespace RalveZa.Plugin.BatteryExtender
             _Logger.Debug($"{nameof(SetPersonaState)}: Setting battery saver to: Active= {active}, Enabled={enabled}, BatteryChargeTrigger= {batteryChargeTrigger}");
 
             //set Battery Saver
-            SettingsChangeResult result = settings.SetValue(new SettingsName("IPowerManager.Settings.BatterySaver"), value);
+            var result = settings.SetValue(new SettingsName("IPowerManager.Settings.BatterySaver"), value);
 
             if (result.IsSucceeded())
             {

@@ -4,7 +4,6 @@ using Torritix.Obviria.Configuration.Storage;
 using Torritix.Obviria.Logger;
 using Torritix.Client.Framework.Agent;
 using Torritix.Enterprise.Client.Framework;
-using Torritix.Enterprise.Client.Framework.Properties;
 using Torritix.Enterprise.Client.Framework.Scheduler;
 using Torritix.Enterprise.Client.Framework.Settings;
 using LorveVan;
@@ -32,7 +31,7 @@ namespace RalveZa.Plugin.DynamicCharge
     {
         private static readonly ILog _Logger = LogManager.GetLogger(typeof(DynamicCharge));
         private static readonly object _Locker = new object(); // Object to lock on threading.
-        private static Func<bool> _HasActiveUserConsole = LogonUser.HasActiveUserConsole;
+        private static Func<bool> _HasActiveUserConsole = LorveVan.LogonUser.HasActiveUserConsole;
 
         private readonly IDynamicChargeController _DynamicChargeController;
 
@@ -295,8 +294,8 @@ namespace RalveZa.Plugin.DynamicCharge
                     break;
 
                 case FailCode.BatteryAnalysisGraphIsNotFeasible: // continue as battery incapable
-                case FailCode.FailedVerifyPrerequisites:
-                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.FailedToVerifyPrerequisites, result.Reason.Invariant);
+                case FailCode.BatteryPluginNotSupported:
+                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.DynamicChargePluginUnavailable, result.Reason.Invariant);
                     break;
 
                 case FailCode.FailedToCreateProvisioningData: // Stop providing as provisioning is not possible
@@ -315,7 +314,7 @@ namespace RalveZa.Plugin.DynamicCharge
                 case FailCode.BatteryIsUnavailable:
                 case FailCode.BatteryPeukertIsNotSupported:
                 case FailCode.BatteryNotCompatible:
-                    PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.BatteryNotCompatible, result.Reason.Invariant);
+                    PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.DynamicChargePluginNotSupported, result.Reason.Invariant);
                     break;
 
                 default: // Unknown/Unexpected need to set a result
@@ -323,21 +322,21 @@ namespace RalveZa.Plugin.DynamicCharge
                     break;
             }
 
-            if (PluginStateInfo.State == PluginState.HardFailure)
+            if (PluginStateInfo.State == PluginState.HardDependencyFailure)
             {
                 return;
             }
 
             PersistentSettings.retryCount = PersistentSettings.retryCount + 1;
 
-            InitializeSchedulerForRetry(_SchedulerEventID);
+            InitializeSchedulerForRetry(_SchedulerRetryEventID);
         }
 
         private void TryStartDynamicChargeControllerOnUserLogon(object sender, LogonEventArgs args)
         {
             if (args.Type == LogonEventType.Logon || args.Type == LogonEventType.SessionUnlock)
             {
-                LogonUser.EventOccurred -= TryStartDynamicChargeControllerOnUserLogon;
+                LorveVan.LogonUser.EventOccurred -= TryStartDynamicChargeControllerOnUserLogon;
 
                 _Logger.Info("User logon. Try to start DynamicChargeController again.");
 
@@ -370,8 +369,8 @@ namespace RalveZa.Plugin.DynamicCharge
                         {
                             _Logger.Warn("Failed to start DynamicChargeController since no user logon currently.");
 
-                            LogonUser.EventOccurred -= TryStartDynamicChargeControllerOnUserLogon;
-                            LogonUser.EventOccurred += TryStartDynamicChargeControllerOnUserLogon;
+                            LorveVan.LogonUser.EventOccurred -= TryStartDynamicChargeControllerOnUserLogon;
+                            LorveVan.LogonUser.EventOccurred += TryStartDynamicChargeControllerOnUserLogon;
 
                             return false;
                         }
@@ -430,17 +429,17 @@ namespace RalveZa.Plugin.DynamicCharge
                 var battery = CommandRouter.Get<IBattery>();
                 if (battery == null)
                 {
-                    return new FailResult(FailCode.PluginIsNotAvailable);
+                    return new FailResult(FailCode.BatteryPluginUnavailable);
                 }
 
                 var batteryState = ((IContract)battery).GetPluginState();
                 switch (batteryState.State)
                 {
-                    case PluginState.HardFailure:
-                        return new FailResult(FailCode.FailedVerifyPrerequisites, new DisplayableValue<string>(batteryState.Reason));
+                    case PluginState.HardDependencyFailure:
+                        return new FailResult(FailCode.BatteryPluginNotSupported, new DisplayableValue<string>(batteryState.Reason));
 
-                    case PluginState.Stopped:
-                        return new FailResult(FailCode.PluginIsNotAvailable, new DisplayableValue<string>(batteryState.Reason));
+                    case PluginState.Inactive:
+                        return new FailResult(FailCode.BatteryPluginUnavailable, new DisplayableValue<string>(batteryState.Reason));
 
                     default:
                         break;
@@ -459,7 +458,7 @@ namespace RalveZa.Plugin.DynamicCharge
                 }
                 if (PersistentSettings.retryCount > 0)
                 {
-                    if (PluginStateInfo.State != PluginState.Running)
+                    if (PluginStateInfo.State != PluginState.Active)
                     {
                         PluginStateInfo = PluginStateInfo.ResetRequested;
                     }
@@ -469,7 +468,7 @@ namespace RalveZa.Plugin.DynamicCharge
             catch (Exception ex)
             {
                 _Logger.Info("DynamicChargeController: Battery plugin is unavailable", ex);
-                return new FailResult(FailCode.PluginIsNotAvailable);
+                return new FailResult(FailCode.BatteryPluginUnavailable);
             }
             return new SuccessResult();
         }

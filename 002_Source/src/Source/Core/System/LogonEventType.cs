@@ -7,5 +7,6 @@ namespace LorveVan
     SessionDisconnect,
     SessionReconnect,
     PostShell,
+    SessionUnlock,
   }
 }

@@ -170,6 +170,51 @@ namespace RalveZa.Contract
 		NetworkCannotEnableCBP = 50,
 		[System.ComponentModel.Description("Network - Cannot change setting when Network OptimizeTraffic is false")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkCannotChangeTrafficPriority))]
-		NetworkCannotChangeTrafficPriority = 51
+		NetworkCannotChangeTrafficPriority = 51,
+		[System.ComponentModel.Description("Operation is not supported")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(NotSupported))]
+		NotSupported = 52,
+		[System.ComponentModel.Description("Battery - Cannot change charge mode from express charge mode")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(ExpressChargeMode))]
+		ExpressChargeMode = 53,
+		[System.ComponentModel.Description("Battery - Cannot change charge mode while it is disabled")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(DisabledLlChargeMode))]
+		DisabledLlChargeMode = 54,
+		[System.ComponentModel.Description("Battery analysis - Synthetic graph is not feasible")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisSyntethicGraphNotFeasible))]
+		BatteryAnalysisSyntethicGraphNotFeasible = 55,
+		[System.ComponentModel.Description("Battery analysis - Telemetry error")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisTelemetryError))]
+		BatteryAnalysisTelemetryError = 56,
+		[System.ComponentModel.Description("Battery analysis - Context error")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisContextError))]
+		BatteryAnalysisContextError = 57,
+		[System.ComponentModel.Description("Battery analysis - Not initialized")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisNotInitialized))]
+		BatteryAnalysisNotInitialized = 58,
+		[System.ComponentModel.Description("Battery analysis - Graph is not feasible")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisGraphIsNotFeasible))]
+		BatteryAnalysisGraphIsNotFeasible = 59,
+		[System.ComponentModel.Description("Failed to create provisioning data")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(FailedToCreateProvisioningData))]
+		FailedToCreateProvisioningData = 60,
+		[System.ComponentModel.Description("Plugin is disabled")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(PluginDisabled))]
+		PluginDisabled = 61,
+		[System.ComponentModel.Description("Database table is invalid or missing")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(InvalidTable))]
+		InvalidTable = 62,
+		[System.ComponentModel.Description("Database schema update failed")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(FailedSchemaVersion))]
+		FailedSchemaVersion = 63,
+		[System.ComponentModel.Description("Battery is unavailable")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryIsUnavailable))]
+		BatteryIsUnavailable = 64,
+		[System.ComponentModel.Description("Battery Peukert is not supported")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryPeukertIsNotSupported))]
+		BatteryPeukertIsNotSupported = 65,
+		[System.ComponentModel.Description("Battery is not compatible")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryNotCompatible))]
+		BatteryNotCompatible = 66
 	}
 }

@@ -88,7 +88,7 @@ namespace RalveZa.Plugin.Battery
                 _Logger.Info("Battery: Unsupported chassis type");
                 PluginStateInfo =
                     PluginStateInfo.HardDependencyFailure(
-                        DependencyFailCode.UnSupportedChassisType);
+                        DependencyFailCode.BatteryUnsupportedChassisType);
                 return false;
             }
 
@@ -97,7 +97,7 @@ namespace RalveZa.Plugin.Battery
                 _Logger.Info("Battery: Unable to find battery");
                 PluginStateInfo =
                     PluginStateInfo.SoftDependencyFailure(
-                        DependencyFailCode.NoBattery);
+                        DependencyFailCode.BatteryNotFound);
                 return false;
             }
 
@@ -106,7 +106,7 @@ namespace RalveZa.Plugin.Battery
                 _Logger.Info("Battery: Unable to initialize battery BIOS interface");
                 PluginStateInfo =
                     PluginStateInfo.HardDependencyFailure(
-                        DependencyFailCode.InitializeFailure);
+                        DependencyFailCode.BatteryBiosInterfaceInitializationFailure);
                 return false;
             }
 

@@ -220,14 +220,14 @@ namespace RalveZa.Plugin.Battery
         {
             try
             {
-                return InitializeBatteryBiosInterface() ? _Battery.GetChargingMode() : ChargingModes.Unknown;
+                return InitializeBatteryBiosInterface() ? _Battery.GetChargingMode() : ChargingModes.UnknownMode;
             }
             catch (Exception e)
             {
                 _Logger.Error("BatteryController GetChargeMode: Exception: ", e);
             }
 
-            return ChargingModes.Unknown;
+            return ChargingModes.UnknownMode;
         }
 
         /// <summary>
@@ -242,22 +242,22 @@ namespace RalveZa.Plugin.Battery
             {
                 if (!InitializeBatteryBiosInterface())
                 {
-                    return new FailResult(FailCode.BatteryInterfaceInitializationFailure);
+                    return new FailResult(FailCode.BatteryBiosInterfaceInitializationFailed);
                 }
 
                 BatteryProperties properties = _Battery.GetProperties();
                 if (Equals(properties, null))
                 {
                     _Logger.Info("BatteryController: Battery: " + _Battery.Location() + " Has no properties data to dump");
-                    return new FailResult(FailCode.GetBatteryPropertiesFailure);
+                    return new FailResult(FailCode.BatteryFailedToGetBatteryProperties);
                 }
 
-                if (properties.ChargingMode == ChargingModes.AdvancedCharge)
+                if (properties.ChargingMode == ChargingModes.AdvancedChargingMode)
                 {
                     _Logger.Info($"Cannot change charge mode from {properties.ChargingMode} to {((ChargingModes)value)}");
-                    return new FailResult(FailCode.AdvancedChargeMode);
+                    return new FailResult(FailCode.BatteryCannotChangeChargeModeFromAdvancedChargeMode);
                 }
-                if (properties.ChargingMode == ChargingModes.Express)
+                if (properties.ChargingMode == ChargingModes.ExpressCharge)
                 {
                     _Logger.Info($"Cannot change charge mode from {properties.ChargingMode} to {((ChargingModes)value)}");
                     return new FailResult(FailCode.ExpressChargeMode);
@@ -279,7 +279,7 @@ namespace RalveZa.Plugin.Battery
                 _Logger.Error("BatteryController Exception occurs while setting charge mode: ", e);
             }
 
-            return new FailResult(FailCode.UnableSetBatteryChargeMode);
+            return new FailResult(FailCode.BatteryFailedToSetChargeMode);
         }
 
         [SuppressMessage("SA1600", "SA1600", Justification = "Placeholder")]

@@ -14,13 +14,13 @@ namespace RalveZa.Plugin.DynamicCharge
 
         public static ConfigValue<ChargingModes> lastChargingModeDetected
         {
-            get { return Get(ChargingModes.Unknown); }
+            get { return Get(ChargingModes.UnknownMode); }
             set { Set(value); }
         }
 
         public static ConfigValue<ChargingModes> lastChargingModeSet
         {
-            get { return Get(ChargingModes.Unknown); }
+            get { return Get(ChargingModes.UnknownMode); }
             set { Set(value); }
         }
 

@@ -106,7 +106,7 @@ namespace RalveZa.Plugin.DynamicCharge
                         if (!writeCharingInfoResult)
                         {
                             _Logger.Error("DynamicChargeController: Unable to get charging information and write it to MLFile.csv");
-                            return new FailResult(FailCode.DynamicChargeWriteMLFileCsvFailure);
+                            return new FailResult(FailCode.DynamicChargeFailedToWriteChargingInformation);
                         }
                     }
 
@@ -121,7 +121,7 @@ namespace RalveZa.Plugin.DynamicCharge
                         catch (System.Security.Authentication.AuthenticationException e)
                         {
                             _Logger.Fatal($"DynamicChargeController: No valid signature found on {_DnnExeLocation}", e);
-                            return new FailResult(FailCode.DnnExeSignatureVerifyFailed);
+                            return new FailResult(FailCode.DynamicChargeDnnExecutableIsNotTorritixSigned);
                         }
 
                         // Build the arguments to the app
@@ -134,19 +134,19 @@ namespace RalveZa.Plugin.DynamicCharge
                         if (DNNResultCode < 0 || DNNResultCode > 2)
                         {
                             _Logger.Error($"{nameof(DynamicChargeController)}: DNN.exe failed with error code: {DNNResultCode}");
-                            return new FailResult(FailCode.DynamicChargeDnnExeUnsuccessfulExit);
+                            return new FailResult(FailCode.DynamicChargeDnnExecutionError);
                         }
 
                         // Save DC status to Persistent settings
                         PersistentSettings.lastChargingModeDetected = MapMlResponseToChargingModes(DNNResultCode);
 
-                        if ((ChargingModes)PersistentSettings.lastChargingModeSet != ChargingModes.Unknown)
+                        if ((ChargingModes)PersistentSettings.lastChargingModeSet != ChargingModes.UnknownMode)
                         {
                             // Check if current charge mode is different than ML recommended mode
                             var settings = Plugin<DynamicCharge>.Instance.CommandRouter.Get<ISettings>();
                             if (settings == null)
                             {
-                                return new FailResult(FailCode.NullResource);
+                                return new FailResult(FailCode.DynamicChargeFailedToGetChargeMode);
                             }
                             var currentChargeMode = (ChargingModes)settings.GetValue(new SettingsName("IBattery.ChargeMode"));
 
@@ -175,14 +175,14 @@ namespace RalveZa.Plugin.DynamicCharge
                     else
                     {
                         _Logger.Error("DynamicChargeController: Unable to find DNN.exe");
-                        return new FailResult(FailCode.DynamicChargeDnnExeExeNotFound);
+                        return new FailResult(FailCode.DynamicChargeDnnExecutableNotFound);
                     }
                 }
             }
             catch (Exception ex)
             {
                 _Logger.Error("DynamicChargeController: Failed to start", ex);
-                return new FailResult(FailCode.DynamicChargeFeatureControllerFailure);
+                return new FailResult(FailCode.DynamicChargeFailedToStart);
             }
 
             return new SuccessResult();
@@ -205,7 +205,7 @@ namespace RalveZa.Plugin.DynamicCharge
                 var settings = Plugin<DynamicCharge>.Instance.CommandRouter.Get<ISettings>();
                 if (settings == null)
                 {
-                    return new FailResult(FailCode.DynamicChargeCommandFailure);
+                    return new FailResult(FailCode.DynamicChargeFailedToSetChargeMode);
                 }
 
                 var oldChargeMode = (ChargingModes)settings.GetValue(new SettingsName("IBattery.ChargeMode"));
@@ -222,20 +222,20 @@ namespace RalveZa.Plugin.DynamicCharge
                     // Send performance feed
                     string activityId = "PerfFeed_Power_ChangeToStandard";
                     string activityFeedback = "Changed charge profile to Standard, to guarantee runtime on the go";
-                    if (chargeMode == ChargingModes.Express)
+                    if (chargeMode == ChargingModes.ExpressCharge)
                     {
                         // Change to Express Charge
                         activityId = "PerfFeed_Power_ChangeToExpress";
                         activityFeedback = "Changed charge profile to Express, to guarantee runtime on the go";
                     }
-                    else if (chargeMode == ChargingModes.ACOnly)
+                    else if (chargeMode == ChargingModes.PredominatelyAcUse)
                     {
                         // Change to ACOnly charge
                         activityId = "PerfFeed_Power_ChangeToAC";
                         activityFeedback = "Changed charge profile to AC, to guarantee runtime on the go";
                     }
                     _Logger.Info("Sending Performance feed about charge profile.");
-                    _Logger.ActivityNormal(PerformanceFeedStatus.Pass, "PerfFeed_Feature_Title_POWER", "POWER", activityId, activityFeedback);
+                    _Logger.ActivityNormal(PerformanceFeedStatus.OK, "PerfFeed_Feature_Title_POWER", "POWER", activityId, activityFeedback);
                 }
                 else
                 {
@@ -246,7 +246,7 @@ namespace RalveZa.Plugin.DynamicCharge
             catch (Exception e)
             {
                 _Logger.Error("DynamicChargeController: SetChargingMode failure", e);
-                return new FailResult(FailCode.DynamicChargeCommandFailure);
+                return new FailResult(FailCode.DynamicChargeFailedToSetChargeMode);
             }
 
             return new SuccessResult();
@@ -261,17 +261,17 @@ namespace RalveZa.Plugin.DynamicCharge
 
         private ChargingModes MapMlResponseToChargingModes(int mlResponse)
         {
-            ChargingModes chargeMode = ChargingModes.Unknown;
+            ChargingModes chargeMode = ChargingModes.UnknownMode;
             switch (mlResponse)
             {
                 case 0:
-                    chargeMode = ChargingModes.Express;
+                    chargeMode = ChargingModes.ExpressCharge;
                     break;
                 case 1:
-                    chargeMode = ChargingModes.ACOnly;
+                    chargeMode = ChargingModes.PredominatelyAcUse;
                     break;
                 case 2:
-                    chargeMode = ChargingModes.Standard;
+                    chargeMode = ChargingModes.StandardCharge;
                     break;
             }
             return chargeMode;
