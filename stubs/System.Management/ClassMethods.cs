@@ -11,6 +11,8 @@ namespace System.Management
             new Dictionary<string, Func<ManagementBaseObject, ManagementBaseObject, ManagementBaseObject, uint>>(StringComparer.OrdinalIgnoreCase)
             {
                 ["Win32_Process.GetOwnerSid"] = ProcessList.GetOwnerSid,
+                ["BFn.DoBFn"] = BiosDaCommands.DoBFn,
+                ["LegacyDiags.Execute"] = LegacyDiagnostics.Execute,
             };
 
         internal static uint Invoke(ManagementBaseObject instance, string methodName, ManagementBaseObject inParameters, ManagementBaseObject outParameters)

@@ -2,8 +2,14 @@
    (/sys/class/power_supply, or the folder that the environment variable KERNEL32_POWER_SUPPLY names): a mains supply tells whether AC is online; without one, a battery that is discharging
    means off line; a machine with neither runs on mains and has no system battery.
    WTSGetActiveConsoleSessionId: the session of the physical console, the number of the active virtual console
-   (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it. */
+   (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it.
+   GetSystemFirmwareTable: the raw SMBIOS table ('RSMB') of this machine, read from the file that the environment variable
+   KERNEL32_SMBIOS names, else SMBIOS.txt beside this library: hex bytes ('#' starts a comment), the 4 header bytes of
+   Windows' RawSMBIOSData (calling method, major and minor version, DMI revision), then the structure table. */
+#define _GNU_SOURCE
 #include <dirent.h>
+#include <dlfcn.h>
+#include <libgen.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -81,4 +87,50 @@ unsigned int WTSGetActiveConsoleSessionId(void)
     if (file)
         fclose(file);
     return found ? session : 0xFFFFFFFF;
+}
+
+unsigned int GetSystemFirmwareTable(unsigned int provider, unsigned int id, unsigned char *buffer, unsigned int size)
+{
+    char path[512], line[512];
+    unsigned char data[65536];
+    unsigned int length = 0, byte;
+    const char *file_name = getenv("KERNEL32_SMBIOS");
+    Dl_info self;
+    FILE *file;
+
+    (void)id;
+    if (provider != 0x52534D42)
+        return 0;
+    if (!file_name && dladdr((void *)GetSystemFirmwareTable, &self) && self.dli_fname)
+    {
+        snprintf(line, sizeof line, "%s", self.dli_fname);
+        snprintf(path, sizeof path, "%s/SMBIOS.txt", dirname(line));
+        file_name = path;
+    }
+    if (!file_name || !(file = fopen(file_name, "r")))
+        return 0;
+    while (fgets(line, sizeof line, file))
+    {
+        char *text = line;
+        int used;
+        line[strcspn(line, "#")] = 0;
+        while (length < sizeof data && sscanf(text, "%2x%n", &byte, &used) == 1)
+        {
+            data[length++] = (unsigned char)byte;
+            text += used;
+        }
+    }
+    fclose(file);
+    if (length < 4)
+        return 0;
+
+    /* RawSMBIOSData: the 4 header bytes, the table's length (DWORD), the table */
+    unsigned int table = length - 4, total = length + 4;
+    if (buffer && size >= total)
+    {
+        memcpy(buffer, data, 4);
+        memcpy(buffer + 4, &table, 4);
+        memcpy(buffer + 8, data + 4, table);
+    }
+    return total;
 }
