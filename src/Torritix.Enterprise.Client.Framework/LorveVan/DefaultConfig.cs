@@ -22,6 +22,7 @@ namespace LorveVan
             new Value("IPrivacy"),
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
+            new Value("IUpdate"),
             new Value("IBattery"),
             new Value("IBatteryExtender"),
             new Value("IDynamicCharge"),
