@@ -3,6 +3,7 @@
    means off line; a machine with neither runs on mains and has no system battery.
    WTSGetActiveConsoleSessionId: the session of the physical console, the number of the active virtual console
    (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it.
+   GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME).
    GetSystemFirmwareTable: the raw SMBIOS table ('RSMB') of this machine, read from the file that the environment variable
    KERNEL32_SMBIOS names, else SMBIOS.txt beside this library: hex bytes ('#' starts a comment), the 4 header bytes of
    Windows' RawSMBIOSData (calling method, major and minor version, DMI revision), then the structure table. */
@@ -13,6 +14,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
 
 typedef struct
 {
@@ -87,6 +89,13 @@ unsigned int WTSGetActiveConsoleSessionId(void)
     if (file)
         fclose(file);
     return found ? session : 0xFFFFFFFF;
+}
+
+unsigned long long GetTickCount64(void)
+{
+    struct timespec now;
+    clock_gettime(CLOCK_BOOTTIME, &now);
+    return (unsigned long long)now.tv_sec * 1000 + (unsigned long long)now.tv_nsec / 1000000;
 }
 
 unsigned int GetSystemFirmwareTable(unsigned int provider, unsigned int id, unsigned char *buffer, unsigned int size)
