@@ -4,6 +4,8 @@
    WTSGetActiveConsoleSessionId: the session of the physical console, the number of the active virtual console
    (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it.
    GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME).
+   IsDebuggerPresent: whether a tracer (debugger) is attached to this process (TracerPid of /proc/self/status).
+   CloseHandle: a handle is a file descriptor of this process; closing one that is not open fails.
    GetSystemFirmwareTable: the raw SMBIOS table ('RSMB') of this machine, read from the file that the environment variable
    KERNEL32_SMBIOS names, else SMBIOS.txt beside this library: hex bytes ('#' starts a comment), the 4 header bytes of
    Windows' RawSMBIOSData (calling method, major and minor version, DMI revision), then the structure table. */
@@ -15,6 +17,8 @@
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include <stdint.h>
+#include <unistd.h>
 
 typedef struct
 {
@@ -96,6 +100,25 @@ unsigned long long GetTickCount64(void)
     struct timespec now;
     clock_gettime(CLOCK_BOOTTIME, &now);
     return (unsigned long long)now.tv_sec * 1000 + (unsigned long long)now.tv_nsec / 1000000;
+}
+
+int IsDebuggerPresent(void)
+{
+    char line[256];
+    int tracer = 0;
+    FILE *file = fopen("/proc/self/status", "r");
+
+    while (file && fgets(line, sizeof line, file))
+        if (sscanf(line, "TracerPid: %d", &tracer) == 1)
+            break;
+    if (file)
+        fclose(file);
+    return tracer != 0;
+}
+
+int CloseHandle(intptr_t handle)
+{
+    return handle >= 0 && handle <= INT32_MAX && close((int)handle) == 0;
 }
 
 unsigned int GetSystemFirmwareTable(unsigned int provider, unsigned int id, unsigned char *buffer, unsigned int size)
