@@ -13,6 +13,8 @@ namespace System.Management
                 ["Win32_Process.GetOwnerSid"] = ProcessList.GetOwnerSid,
                 ["Win32_PnPEntity.Enable"] = PnPDevices.Enable,
                 ["Win32_PnPEntity.Disable"] = PnPDevices.Disable,
+                ["BFn.DoBFn"] = BiosDaCommands.DoBFn,
+                ["LegacyDiags.Execute"] = LegacyDiagnostics.Execute,
             };
 
         internal static uint Invoke(ManagementBaseObject instance, string methodName, ManagementBaseObject inParameters, ManagementBaseObject outParameters)

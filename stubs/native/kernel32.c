@@ -5,8 +5,14 @@
    (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it.
    GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME).
    IsDebuggerPresent: whether a tracer (debugger) is attached to this process (TracerPid of /proc/self/status).
-   CloseHandle: a handle is a file descriptor of this process; closing one that is not open fails. */
+   CloseHandle: a handle is a file descriptor of this process; closing one that is not open fails.
+   GetSystemFirmwareTable: the raw SMBIOS table ('RSMB') of this machine, read from the file that the environment variable
+   KERNEL32_SMBIOS names, else SMBIOS.txt beside this library: hex bytes ('#' starts a comment), the 4 header bytes of
+   Windows' RawSMBIOSData (calling method, major and minor version, DMI revision), then the structure table. */
+#define _GNU_SOURCE
 #include <dirent.h>
+#include <dlfcn.h>
+#include <libgen.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -113,4 +119,50 @@ int IsDebuggerPresent(void)
 int CloseHandle(intptr_t handle)
 {
     return handle >= 0 && handle <= INT32_MAX && close((int)handle) == 0;
+}
+
+unsigned int GetSystemFirmwareTable(unsigned int provider, unsigned int id, unsigned char *buffer, unsigned int size)
+{
+    char path[512], line[512];
+    unsigned char data[65536];
+    unsigned int length = 0, byte;
+    const char *file_name = getenv("KERNEL32_SMBIOS");
+    Dl_info self;
+    FILE *file;
+
+    (void)id;
+    if (provider != 0x52534D42)
+        return 0;
+    if (!file_name && dladdr((void *)GetSystemFirmwareTable, &self) && self.dli_fname)
+    {
+        snprintf(line, sizeof line, "%s", self.dli_fname);
+        snprintf(path, sizeof path, "%s/SMBIOS.txt", dirname(line));
+        file_name = path;
+    }
+    if (!file_name || !(file = fopen(file_name, "r")))
+        return 0;
+    while (fgets(line, sizeof line, file))
+    {
+        char *text = line;
+        int used;
+        line[strcspn(line, "#")] = 0;
+        while (length < sizeof data && sscanf(text, "%2x%n", &byte, &used) == 1)
+        {
+            data[length++] = (unsigned char)byte;
+            text += used;
+        }
+    }
+    fclose(file);
+    if (length < 4)
+        return 0;
+
+    /* RawSMBIOSData: the 4 header bytes, the table's length (DWORD), the table */
+    unsigned int table = length - 4, total = length + 4;
+    if (buffer && size >= total)
+    {
+        memcpy(buffer, data, 4);
+        memcpy(buffer + 4, &table, 4);
+        memcpy(buffer + 8, data + 4, table);
+    }
+    return total;
 }

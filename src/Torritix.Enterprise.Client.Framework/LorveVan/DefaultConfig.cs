@@ -26,6 +26,9 @@ namespace LorveVan
             new Value("IDiscreteGraphics"),
             new Value("IUpdate"),
             new Value("IPowerManager"),
+            new Value("IBattery"),
+            new Value("IBatteryExtender"),
+            new Value("IDynamicCharge"),
           })),
         }),
       };
