@@ -3,30 +3,75 @@
 // (source: stubs/ServiceControlManager/ServiceControlManager.xml), or the file that the environment variable SCM_DATABASE
 // names. (The database Windows keeps under HKLM\SYSTEM\CurrentControlSet\Services cannot serve: Mono's registry keeps key
 // names in lower case, and callers compare service names by case.)
+// A service's Status and StartType are its attributes there (Running and Automatic when absent); Start and Stop write
+// Status back to that file.
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Xml.Linq;
 
 namespace System.ServiceProcess
 {
     public class ServiceController
     {
-        private ServiceController(string serviceName)
+        public ServiceController(string serviceName)
         {
             ServiceName = serviceName;
         }
 
         public string ServiceName { get; }
 
-        public static ServiceController[] GetServices()
+        public ServiceControllerStatus Status => (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), (string)Find().Attribute("Status") ?? "Running");
+
+        public ServiceStartMode StartType => (ServiceStartMode)Enum.Parse(typeof(ServiceStartMode), (string)Find().Attribute("StartType") ?? "Automatic");
+
+        public SafeHandle ServiceHandle => new ServiceSafeHandle(Find().ElementsBeforeSelf().Count() + 1);
+
+        public void Start()
+        {
+            SetStatus(ServiceControllerStatus.Running);
+        }
+
+        public void Stop()
+        {
+            SetStatus(ServiceControllerStatus.Stopped);
+        }
+
+        private static string Database()
         {
             string database = Environment.GetEnvironmentVariable("SCM_DATABASE");
-            if (string.IsNullOrEmpty(database))
+            return string.IsNullOrEmpty(database) ? Path.Combine(Path.GetDirectoryName(typeof(ServiceController).Assembly.Location), "ServiceControlManager.xml") : database;
+        }
+
+        private XElement Find(XDocument document = null)
+        {
+            return (document ?? XDocument.Load(Database())).Root.Elements("Service").FirstOrDefault(service => (string)service.Attribute("Name") == ServiceName)
+                ?? throw new InvalidOperationException($"Service {ServiceName} was not found on computer '.'.");
+        }
+
+        private void SetStatus(ServiceControllerStatus status)
+        {
+            XDocument document = XDocument.Load(Database());
+            Find(document).SetAttributeValue("Status", status);
+            document.Save(Database());
+        }
+
+        private sealed class ServiceSafeHandle : SafeHandle
+        {
+            public ServiceSafeHandle(int index)
+                : base(IntPtr.Zero, true)
             {
-                database = Path.Combine(Path.GetDirectoryName(typeof(ServiceController).Assembly.Location), "ServiceControlManager.xml");
+                SetHandle((IntPtr)index);
             }
 
-            return XDocument.Load(database).Root.Elements("Service")
+            public override bool IsInvalid => handle == IntPtr.Zero;
+
+            protected override bool ReleaseHandle() => true;
+        }
+
+        public static ServiceController[] GetServices()
+        {
+            return XDocument.Load(Database()).Root.Elements("Service")
                 .Select(service => new ServiceController((string)service.Attribute("Name")))
                 .ToArray();
         }

@@ -421,5 +421,9 @@ namespace RalveZa.Contract.Common
         [Description("Network - Failed to validate Network Service Database")]
         [EnumMember(Value = "NetworkCannotValidateServiceDB")]
         NetworkCannotValidateServiceDB,
+
+        [Description("Telemetry - Failed to send telemetry data")]
+        [EnumMember(Value = "TelemetryFailure")]
+        TelemetryFailure,
     }
 }

@@ -4,7 +4,6 @@ namespace NetworkPlugin.Settings
     using Torritix.Enterprise.Client.Framework;
     using Torritix.Enterprise.Client.Framework.Settings;
     using System.Diagnostics.CodeAnalysis;
-    using NetworkPlugin.Network_Log_;
 
     internal sealed class SettingsLocalization : ISettingsLocalization
     {

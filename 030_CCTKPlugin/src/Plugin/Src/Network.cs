@@ -47,7 +47,7 @@ namespace NetworkPlugin
     ]
     public sealed class Network : Plugin<Network>, INetwork, IExpressConnectNotifyClient
     {
-        internal static readonly Torritix.Asimov.Logger.ILog _Logger = LogManager.GetLogger(typeof(Network));
+        internal static readonly Torritix.Obviria.Logger.ILog _Logger = LogManager.GetLogger(typeof(Network));
 
         internal static readonly string _ecnsdriver = "smbcosvc";
         internal static readonly string _dbwmsvc = "ecdbwm";
@@ -615,7 +615,7 @@ namespace NetworkPlugin
             {
                 string errS = "OnActivate: Failed to create ExternalService";
                 _Logger.Error(errS);
-                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.Rundll32, "Failed to create ExternalService");
+                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.NetworkCannotCreateExternalService, "Failed to create ExternalService");
                 return;
             }
 
@@ -630,7 +630,7 @@ namespace NetworkPlugin
                 string errS = "OnActivate: ExpressConnect Network Services is not available";
                 _Logger.Error(errS);
                 _ExternalService.OnStop();
-                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.CmdServer, "ExpressConnect Network Optimizer Services not available");
+                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.NetworkOptimizerServicesNotRunning, "ExpressConnect Network Optimizer Services not available");
                 return;
             }
 
@@ -652,7 +652,7 @@ namespace NetworkPlugin
                         string errS = string.Format("OnActivate: Network Service Driver '{0}' not running - {1}", _ecnsdriver, sc.Status);
                         _Logger.Error(errS);
                         _ExternalService.OnStop();
-                        PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.SmbusServices, "Network Service Driver not running");
+                        PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.NetworkServiceDriverNotRunning, "Network Service Driver not running");
                         return;
                 }
             }
@@ -661,7 +661,7 @@ namespace NetworkPlugin
                 string errS = "OnActivate: Network Service Driver " + _ecnsdriver + " not found";
                 _Logger.Error(errS);
                 _ExternalService.OnStop();
-                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.SmbusDriverStop, "Network Service Driver not found");
+                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.NetworkServiceDriverNotFound, "Network Service Driver not found");
                 return;
             }
 
@@ -684,7 +684,7 @@ namespace NetworkPlugin
                         string errS = string.Format("OnActivate: Dynamic bandwidth manager service, {0}, is not running - {1}", _dbwmsvc, sc.Status);
                         _Logger.Error(errS);
                         _ExternalService.OnStop();
-                        PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.VirtualMachine, "Dynamic bandwidth manager service is not running");
+                        PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.NetworkDynamicBWServiceNotRunning, "Dynamic bandwidth manager service is not running");
                         return;
                 }
             }
@@ -693,7 +693,7 @@ namespace NetworkPlugin
                 string errS = "OnActivate: Dynamic bandwidth manager service, " + _dbwmsvc + ", not found";
                 _Logger.Error(errS);
                 _ExternalService.OnStop();
-                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.VirtualMachineStop, "Dynamic bandwidth manager service not found");
+                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.NetworkDynamicBWServiceNotFound, "Dynamic bandwidth manager service not found");
                 return;
             }
 
@@ -714,7 +714,7 @@ namespace NetworkPlugin
                 string errS = "OnActivate: Failed to validate Network Service Database from dir = " + dir + ", path = " + path + ", EXCEPTION " + e.Message;
                 _Logger.Error(errS);
                 _ExternalService.OnStop();
-                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.DependentServiceFailure, "Failed to validate Network Service Database");
+                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.NetworkCannotValidateServiceDB, "Failed to validate Network Service Database");
                 return;
             }
 
@@ -729,7 +729,7 @@ namespace NetworkPlugin
                 string errS = "OnActivate: Failed read Machine GUID, EXCEPTION " + e.Message;
                 _Logger.Error(errS);
                 _ExternalService.OnStop();
-                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.DependentServiceFailure, "Failed to validate Network Service Database");
+                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.NetworkCannotValidateServiceDB, "Failed to validate Network Service Database");
                 return;
             }
 
@@ -761,7 +761,7 @@ namespace NetworkPlugin
             Scheduler.EventExpired += Scheduler_EventExpired;
 
             // Validate one-shot Timer still in Scheduler from a session prior boot up...
-            if (Scheduler.GetEvents().FirstOrDefault(e => e.EventID == (Torritix.Asimov.Scheduler.EventID)ECNS_TIMER_EVENT_ID) == null)
+            if (Scheduler.GetEvents().FirstOrDefault(e => e.EventID == (Torritix.Obviria.Scheduler.EventID)ECNS_TIMER_EVENT_ID) == null)
             {
                 if (_TelemetryTimerIntervalHours != 0)
                 {
@@ -794,7 +794,7 @@ namespace NetworkPlugin
 
             _ExpressConnect.UpdateArt = Art.Make(null);
             _ExpressConnect.NotificationClient = null;
-            _ExpressConnect.Bye((uint)ExpressConnectApi.ExpressConnect.STATE_WHEN_EC_DIED.NOT_TERMINATED);
+            _ExpressConnect.Bye((int)ExpressConnectApi.ExpressConnect.STATE_WHEN_EC_DIED.NOT_TERMINATED);
             NotificationClient_is_set = false;
 
             // This makes sure file IO on the telemetry log files happens within bounds of Plugin.OnActivate()/OnDeactivate().
@@ -903,7 +903,7 @@ namespace NetworkPlugin
 
             _ExpressConnect.UpdateArt = Art.Make(null);
             _ExpressConnect.NotificationClient = null;
-            _ExpressConnect.Bye((uint)ExpressConnectApi.ExpressConnect.STATE_WHEN_EC_DIED.TERMINATED_BY_OPTIMIZER);
+            _ExpressConnect.Bye((int)ExpressConnectApi.ExpressConnect.STATE_WHEN_EC_DIED.TERMINATED_BY_OPTIMIZER);
             NotificationClient_is_set = false;
 
             if (_ExternalService != null)
@@ -923,7 +923,7 @@ namespace NetworkPlugin
         {
             _Logger.Info($"Event {e.ScheduledEvent.EventID} triggered for {e.ScheduledFor}");
 
-            if (e.ScheduledEvent.EventID == (Torritix.Asimov.Scheduler.EventID)ECNS_TIMER_EVENT_ID)
+            if (e.ScheduledEvent.EventID == (Torritix.Obviria.Scheduler.EventID)ECNS_TIMER_EVENT_ID)
             {
                 OnECTelemetryTimerEvent(source, e, this);
 
@@ -1349,7 +1349,7 @@ namespace NetworkPlugin
                 {
                     _Logger.Error(errStr);
                 }
-                throw new PluginSettingException(RalveZa.Contract.FailCode.NetServiceNotEnabled, errStr);
+                throw new PluginSettingException(RalveZa.Contract.FailCode.NetworkSetOperationFailed, errStr);
 
             }
 
@@ -1360,7 +1360,7 @@ namespace NetworkPlugin
                 {
                     _Logger.Error(errStr);
                 }
-                throw new PluginSettingException(RalveZa.Contract.FailCode.NetServiceOptimizeTraffic, errStr);
+                throw new PluginSettingException(RalveZa.Contract.FailCode.NetworkCannotChangeTrafficPriority, errStr);
             }
 
             if (TrafficPriorityList.Length == 0)
@@ -1375,7 +1375,7 @@ namespace NetworkPlugin
                 {
                     _Logger.Error(errStr);
                 }
-                throw new PluginSettingException(RalveZa.Contract.FailCode.InvalidParameter, errStr);
+                throw new PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, errStr);
 
             }
 
@@ -1389,7 +1389,7 @@ namespace NetworkPlugin
                     {
                         _Logger.Error(errstr);
                     }
-                    throw new PluginSettingException(RalveZa.Contract.FailCode.InvalidParameter, errstr);
+                    throw new PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, errstr);
                 }
 
                 // create complete name array for new (single) value - make it 1st element of array
@@ -1428,7 +1428,7 @@ namespace NetworkPlugin
                     {
                         _Logger.Error(errstr);
                     }
-                    throw new PluginSettingException(RalveZa.Contract.FailCode.InvalidParameter, errstr);
+                    throw new PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, errstr);
                 }
 
                 if ( checkedCategoryNames.Contains(ptype) )
@@ -1438,7 +1438,7 @@ namespace NetworkPlugin
                     {
                         _Logger.Error(errstr);
                     }
-                    throw new PluginSettingException(RalveZa.Contract.FailCode.InvalidParameter, errstr);
+                    throw new PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, errstr);
                 }
 
                 if (append)
@@ -1478,7 +1478,7 @@ namespace NetworkPlugin
             {
                 _Logger.Error(errStr);
             }
-            throw new PluginSettingException(RalveZa.Contract.FailCode.NetServiceNotEnabled, errStr);
+            throw new PluginSettingException(RalveZa.Contract.FailCode.NetworkSetOperationFailed, errStr);
         }
 
         private bool InspectWifiLink(ref InspectWifiLinkResult result)
@@ -1769,18 +1769,18 @@ namespace NetworkPlugin
         {
             // test feedlogging
             _Logger.ActivityNormal
-                (Torritix.Enterprise.Client.Framework.Extension.PerformanceFeedStatus.Success,
+                (Torritix.Enterprise.Client.Framework.Extension.PerformanceFeedStatus.OK,
                 "CATEGORY1_ID_IN_UI_RESOURCE_STRING_TABLE",
                 "CATEGORY1",
                 "MESSAGE1_ID_IN_UI_RESOURCE_STRING_TABLE",
                 "A sample message contains a number: {NUMBER} and a string: {TO_BE_REPLACED} to be replaced.",
-                new Torritix.Asimov.Logger.LogPropertyDictionary
+                new Torritix.Obviria.Logger.LogPropertyDictionary
                 {
                     { "NUMBER", 100 },
                     { "TO_BE_REPLACED", "Show in GUI" },
                 });
 
-            _Logger.ActivityDiagnostic(Torritix.Enterprise.Client.Framework.Extension.PerformanceFeedStatus.Success, "CategoryId2", "CATEGORY2", "MessageId2", "A sample diagnostic message that isn't showed in performance feed.");
+            _Logger.ActivityDiagnostic(Torritix.Enterprise.Client.Framework.Extension.PerformanceFeedStatus.OK, "CategoryId2", "CATEGORY2", "MessageId2", "A sample diagnostic message that isn't showed in performance feed.");
 
             return true;
         }
@@ -1794,7 +1794,7 @@ namespace NetworkPlugin
                 var permission = context.PermissionLevel;
             }
 
-            ClientPermission.Demand(ClientPermissionLevel.System);
+            ClientPermission.Demand(ClientPermissionLevel.Administrator);
 
             return argument?.Length ?? 0;
         }

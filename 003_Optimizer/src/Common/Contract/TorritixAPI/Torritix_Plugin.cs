@@ -170,6 +170,27 @@ namespace RalveZa.Contract
 		NetworkCannotEnableCBP = 50,
 		[System.ComponentModel.Description("Network - Cannot change setting when Network OptimizeTraffic is false")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkCannotChangeTrafficPriority))]
-		NetworkCannotChangeTrafficPriority = 51
+		NetworkCannotChangeTrafficPriority = 51,
+		[System.ComponentModel.Description("Network - The setting cannot be read or changed")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkSSIDInRangeListError))]
+		NetworkSSIDInRangeListError = 52,
+		[System.ComponentModel.Description("General failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(GeneralFailure))]
+		GeneralFailure = 53,
+		[System.ComponentModel.Description("Platform specific failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(PlatformSpecificFailure))]
+		PlatformSpecificFailure = 54,
+		[System.ComponentModel.Description("Network - Invalid preferred SSID list")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkSSIDPreferredListError))]
+		NetworkSSIDPreferredListError = 55,
+		[System.ComponentModel.Description("Network - Cannot connect to the network")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(EstablishingConnectingErr))]
+		EstablishingConnectingErr = 56,
+		[System.ComponentModel.Description("No failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(None))]
+		None = 0,
+		[System.ComponentModel.Description("Network - Bandwidth control is not available")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(Last))]
+		Last = 57
 	}
 }

@@ -2461,7 +2461,7 @@ namespace NetworkPlugin.External
                             this._Logger.Error(strError);
                         }
 
-                        throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.IllegalArgument, strError);
+                        throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, strError);
                     }
 
                     string strOutlist = "[\"" + inlist + "\"";
@@ -2496,7 +2496,7 @@ namespace NetworkPlugin.External
                                 this._Logger.Error(strError);
                             }
 
-                            throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.UnknownTrafficPriority, strError);
+                            throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, strError);
                         }
 
                         // verify the array
@@ -2512,7 +2512,7 @@ namespace NetworkPlugin.External
                                     this._Logger.Error(strError);
                                 }
 
-                                throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.IllegalArgument, strError);
+                                throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, strError);
                             }
 
                             if (true == checklist.Contains(sc))
@@ -2524,7 +2524,7 @@ namespace NetworkPlugin.External
                                     this._Logger.Error(strError);
                                 }
 
-                                throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.IllegalArgument, strError);
+                                throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, strError);
                             }
 
                             checklist.Add(sc);
@@ -3018,7 +3018,7 @@ namespace NetworkPlugin.External
             try
             {
                 // dummy sample call as Art work around.  the impl. of this call needs to change in ECNS
-                bool dummy =
+                var dummy =
                     NetworkPlugin.Network._ExpressConnect.APScoreMaxDefault;
 
                 max_possible_score =
