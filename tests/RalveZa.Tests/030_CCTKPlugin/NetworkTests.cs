@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using ExpressConnectApi;
+using Microsoft.Win32;
+using NetworkPlugin.External;
+using NetworkPlugin.Settings;
+using RalveZa.Contract;
+using RalveZa.Contract.Network;
+using RalveZa.Contract.Toast;
+using Torritix.Enterprise.Client.Framework;
+using Xunit;
+
+namespace RalveZa.Tests.Network
+{
+    public class NetworkTests
+    {
+        private static readonly NetworkPlugin.Network _Plugin = Activate();
+        private static readonly List<ToastNotificationModel> _Toasts = new List<ToastNotificationModel>();
+
+        /// <summary>
+        /// A contract whose calls are answered by a function.
+        /// </summary>
+        private sealed class Recorder<T> : RealProxy
+        {
+            private readonly Func<IMethodCallMessage, object> _Answer;
+
+            public Recorder(Func<IMethodCallMessage, object> answer) : base(typeof(T))
+            {
+                _Answer = answer;
+            }
+
+            public T Object => (T)GetTransparentProxy();
+
+            public override IMessage Invoke(IMessage message)
+            {
+                var call = (IMethodCallMessage)message;
+                return new ReturnMessage(_Answer(call), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>
+        /// Starts the ExpressConnect service's stand-in in this process, then activates the plugin as the service does
+        /// (without the bandwidth-control server the plugin reports its services unavailable, and the framework marks it
+        /// failed on activation; its calls still reach the ExpressConnect service).
+        /// </summary>
+        private static NetworkPlugin.Network Activate()
+        {
+            string folder = Path.GetDirectoryName(new Uri(typeof(NetworkTests).Assembly.CodeBase).LocalPath);
+            string service = Path.GetFullPath(Path.Combine(folder, "..", "..", "out", "ExpressConnectService.exe"));
+            string environment = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.Copy(Path.Combine(Path.GetDirectoryName(service), "ExpressConnect.xml"), environment);
+            MethodInfo main = Assembly.LoadFrom(service).EntryPoint;
+            new Thread(() => main.Invoke(null, new object[] { new[] { environment } })) { IsBackground = true }.Start();
+            Thread.Sleep(2000);
+
+            var toast = new Recorder<IToast>(call =>
+            {
+                if (call.MethodName == nameof(IToast.Add))
+                {
+                    _Toasts.Add((ToastNotificationModel)call.InArgs[0]);
+                }
+
+                return ToastAddRemoveResult.Success;
+            });
+            var router = new Recorder<IPluginCommandRouter>(call => toast.Object);
+            var plugin = new NetworkPlugin.Network(null);
+            typeof(Plugin<NetworkPlugin.Network>).GetProperty("CommandRouter").SetValue(plugin, router.Object);
+            ((IManagedPlugin)plugin).OnActivatePlugin();
+            return plugin;
+        }
+
+        private static ExternalService External => (ExternalService)typeof(NetworkPlugin.Network).GetField("_ExternalService", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_Plugin);
+
+        [Fact]
+        public void TheTrafficPrioritySetIsTheOneGotAndABadOneIsRefused()
+        {
+            External.SetSettingValue("OptimizeTraffic", false);
+            External.SetSettingValue("OptimizeTraffic", true);
+            _Plugin.SetNetworkTrafficPriority(new List<TrafficType> { TrafficType.Streaming, TrafficType.Conference, TrafficType.Cloud });
+
+            Assert.Equal(new[] { TrafficType.Streaming, TrafficType.Conference, TrafficType.Cloud }, _Plugin.GetNetworkTrafficPriority().ToArray());
+            Assert.Equal(FailCode.ValueOutOfRange, Assert.Throws<PluginSettingException>(() => _Plugin.SetNetworkTrafficPriority(new List<TrafficType> { TrafficType.Cloud, TrafficType.Streaming })).GetFailCode());
+            Assert.Throws<PluginSettingException>(() => _Plugin.SetNetworkTrafficPriorityStringArray(new[] { "Gaming", "Cloud", "Streaming" }));
+            Assert.Equal(new[] { TrafficType.Streaming, TrafficType.Conference, TrafficType.Cloud }, _Plugin.GetNetworkTrafficPriority().ToArray());
+        }
+
+        [Fact]
+        public void OptimizeTrafficOffTurnsTheServicesBandwidthManagerOffAndFreezesThePriority()
+        {
+            External.SetSettingValue("OptimizeTraffic", true);
+            External.SetSettingValue("OptimizeTraffic", false);
+            try
+            {
+                Assert.Equal(0, Registry.LocalMachine.OpenSubKey(@"SOFTWARE\CalviVel\ExpressConnect").GetValue("DBWMEnable"));
+                Assert.False(External.GetSettingValue<bool>("OptimizeTraffic"));
+                Assert.Equal(FailCode.NetworkCannotChangeTrafficPriority, Assert.Throws<PluginSettingException>(() => _Plugin.SetNetworkTrafficPriority(new List<TrafficType> { TrafficType.Cloud })).GetFailCode());
+            }
+            finally
+            {
+                External.SetSettingValue("OptimizeTraffic", true);
+            }
+        }
+
+        [Fact]
+        public void AnAPSuggestionOfTheServiceBecomesTheBetterNetworkToast()
+        {
+            Settings.EnableToasting.Value = true;
+            _Plugin.OnExpressConnectNotification(new ExpressConnectEvent
+            {
+                evtNamespace = "ExpressConnect", evtCategory = "Suggestion", evtType = "AP", evtState = true, evtData1 = "Office-6E",
+                evtData2 = "Score 140,A0:04:60:11:22:34,5,149,ax,Office-6E", evtData3 = "Score 120,A0:04:60:11:22:33,5,36,ac,Office", evtData4 = "", evtData5 = ""
+            });
+
+            ToastNotificationModel toast = _Toasts.Last();
+            Assert.Equal("BetterScoringNetwork", toast.FriendlyName);
+            Assert.Contains(toast.VisualChildren.OfType<ToastAdaptiveText>(), text => text.Text.StartsWith("'Office-6E' appears to be a better network connection"));
+            Assert.Equal(new[] { "LaunchNetworkSettingPage", "CancelSuggested" }, toast.Buttons.Select(b => b.Id));
+        }
+    }
+}
