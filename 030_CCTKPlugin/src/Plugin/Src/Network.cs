@@ -704,7 +704,7 @@ namespace NetworkPlugin
             try
             {
                 dir = AppDomain.CurrentDomain.BaseDirectory;
-                path = dir + @"Plugins\ExpressConnectApi.dll";
+                path = Path.Combine(dir, @"Plugins\ExpressConnectApi.dll");
 
                 FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(path);
                 _Logger.Info(string.Format("OnActivate: Network Plugin version: {0}, ExpressConnectApi.dll version = {1}", typeof(Network).Assembly.GetName().Version, versionInfo.FileVersion));

@@ -84,7 +84,7 @@ namespace Torritix.Obviria.ServiceModel.Description
 
                     }
 
-                    foreach (Type type in types.Where(item => !item.ContainsGenericParameters && item.IsDefined(typeof(DataContractAttribute), false)))
+                    foreach (Type type in types.Where(item => !item.ContainsGenericParameters && (item.IsDefined(typeof(DataContractAttribute), false) || item.IsEnum && item.IsPublic)))
                     {
 
                         Add(type);

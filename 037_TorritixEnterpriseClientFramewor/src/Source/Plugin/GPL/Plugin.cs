@@ -97,6 +97,8 @@ namespace Torritix.Enterprise.Client.Framework
                     case PluginState.FailedOnStart:
                     case PluginState.FailedOnStop:
                     case PluginState.FailedOnActivate:
+                    case PluginState.Busy:
+                    case PluginState.SoftDependencyFailure:
                         PrivatePluginStateInfo = value;
                         break;
                     default:
@@ -351,7 +353,7 @@ namespace Torritix.Enterprise.Client.Framework
                         PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.Active;
                     }
 
-                    if (PrivatePluginStateInfo.State == PluginState.Active || PrivatePluginStateInfo.State == PluginState.OnDemand ||
+                    if (PrivatePluginStateInfo.State == PluginState.Active || PrivatePluginStateInfo.State == PluginState.OnDemand || PrivatePluginStateInfo.State == PluginState.Busy ||
                         PrivatePluginStateInfo.State == PluginState.Failure)
                     {
                         if (!_IsSettingsHandlerArrayInUse)

@@ -190,7 +190,7 @@ namespace Torritix.Enterprise.Client.Framework
                             + " contract is timed out");
                     }
                     var currentState = pluginInfo.ManagedPlugin.PluginStateInfo;
-                    if ((currentState.State == PluginState.Active)
+                    if ((currentState.State == PluginState.Active) || (currentState.State == PluginState.Busy)
                         || (currentState.State == PluginState.Loading))
                     {
                         goto case PluginState.Active;
@@ -236,6 +236,7 @@ namespace Torritix.Enterprise.Client.Framework
                     return false;
 
                 case PluginState.Active:
+                case PluginState.Busy:
                 case PluginState.Loading:
                     exception = null;
                     return true;
