@@ -171,26 +171,29 @@ namespace RalveZa.Contract
 		[System.ComponentModel.Description("Network - Cannot change setting when Network OptimizeTraffic is false")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkCannotChangeTrafficPriority))]
 		NetworkCannotChangeTrafficPriority = 51,
+		[System.ComponentModel.Description("Value does not match any of the supported values")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(UnsupportedValue))]
+		UnsupportedValue = 52,
 		[System.ComponentModel.Description("Network - The setting cannot be read or changed")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkSSIDInRangeListError))]
-		NetworkSSIDInRangeListError = 52,
+		NetworkSSIDInRangeListError = 53,
 		[System.ComponentModel.Description("General failure")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(GeneralFailure))]
-		GeneralFailure = 53,
+		GeneralFailure = 54,
 		[System.ComponentModel.Description("Platform specific failure")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(PlatformSpecificFailure))]
-		PlatformSpecificFailure = 54,
+		PlatformSpecificFailure = 55,
 		[System.ComponentModel.Description("Network - Invalid preferred SSID list")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkSSIDPreferredListError))]
-		NetworkSSIDPreferredListError = 55,
+		NetworkSSIDPreferredListError = 56,
 		[System.ComponentModel.Description("Network - Cannot connect to the network")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(EstablishingConnectingErr))]
-		EstablishingConnectingErr = 56,
+		EstablishingConnectingErr = 57,
 		[System.ComponentModel.Description("No failure")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(None))]
 		None = 0,
 		[System.ComponentModel.Description("Network - Bandwidth control is not available")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(Last))]
-		Last = 57
+		Last = 58
 	}
 }

@@ -2496,7 +2496,7 @@ namespace NetworkPlugin.External
                                 this._Logger.Error(strError);
                             }
 
-                            throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.ValueOutOfRange, strError);
+                            throw new NetworkPlugin.Settings.PluginSettingException(RalveZa.Contract.FailCode.UnsupportedValue, strError);
                         }
 
                         // verify the array
