@@ -46,8 +46,8 @@ namespace RalveZa.Tests.Network
 
         /// <summary>
         /// Starts the ExpressConnect service's stand-in in this process, then activates the plugin as the service does
-        /// (without the bandwidth-control server the plugin reports its services unavailable, and the framework marks it
-        /// failed on activation; its calls still reach the ExpressConnect service).
+        /// (without the bandwidth-control server on the library path the plugin reports a soft dependency failure; its
+        /// calls still reach the ExpressConnect service).
         /// </summary>
         private static NetworkPlugin.Network Activate()
         {
