@@ -29,6 +29,7 @@ namespace LorveVan
             new Value("IBattery"),
             new Value("IBatteryExtender"),
             new Value("IDynamicCharge"),
+            new Value("INetwork"),
           })),
         }),
       };

@@ -449,5 +449,8 @@ namespace RalveZa.Contract.Common
         [Description("Database schema is invalid")]
         [EnumMember(Value = "BadSchema")]
         BadSchema,
+        [Description("Telemetry - Failed to send telemetry data")]
+        [EnumMember(Value = "TelemetryFailure")]
+        TelemetryFailure,
     }
 }

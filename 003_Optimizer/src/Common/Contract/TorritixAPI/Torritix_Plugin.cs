@@ -218,6 +218,27 @@ namespace RalveZa.Contract
 		BatteryPeukertIsNotSupported = 66,
 		[System.ComponentModel.Description("Battery is not compatible")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryNotCompatible))]
-		BatteryNotCompatible = 67
+		BatteryNotCompatible = 67,
+		[System.ComponentModel.Description("Network - The setting cannot be read or changed")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkSSIDInRangeListError))]
+		NetworkSSIDInRangeListError = 68,
+		[System.ComponentModel.Description("General failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(GeneralFailure))]
+		GeneralFailure = 69,
+		[System.ComponentModel.Description("Platform specific failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(PlatformSpecificFailure))]
+		PlatformSpecificFailure = 70,
+		[System.ComponentModel.Description("Network - Invalid preferred SSID list")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkSSIDPreferredListError))]
+		NetworkSSIDPreferredListError = 71,
+		[System.ComponentModel.Description("Network - Cannot connect to the network")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(EstablishingConnectingErr))]
+		EstablishingConnectingErr = 72,
+		[System.ComponentModel.Description("No failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(None))]
+		None = 0,
+		[System.ComponentModel.Description("Network - Bandwidth control is not available")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(Last))]
+		Last = 73
 	}
 }
