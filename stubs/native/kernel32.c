@@ -68,3 +68,33 @@ int GetSystemPowerStatus(SYSTEM_POWER_STATUS *status)
     status->BatteryFullLifeTime = 0xFFFFFFFF;
     return 1;
 }
+
+/* OpenProcess: a handle to a process of this machine (/proc/<pid>) is its id with a tag bit; CloseHandle has nothing
+   to release for these handles, nor for the tokens of advapi32.c. */
+#include <errno.h>
+#include <stdint.h>
+#include <sys/stat.h>
+
+#define PROCESS_HANDLE_TAG 0x40000000u
+
+void *OpenProcess(unsigned int access, int inherit, unsigned int pid)
+{
+    char path[32];
+    struct stat info;
+
+    (void)access;
+    (void)inherit;
+    snprintf(path, sizeof path, "/proc/%u", pid);
+    if (stat(path, &info) != 0)
+    {
+        errno = 87; /* ERROR_INVALID_PARAMETER, as for a process id that does not exist */
+        return NULL;
+    }
+    return (void *)(uintptr_t)(pid | PROCESS_HANDLE_TAG);
+}
+
+int CloseHandle(void *handle)
+{
+    (void)handle;
+    return 1;
+}
