@@ -1,4 +1,3 @@
-using Torritix.Obviria.Impersonate;
 using Torritix.Obviria.Logger;
 using Torritix.Obviria.FrameworkCore.ObjectExtension;
 using LorveVan;
@@ -101,7 +100,7 @@ namespace RalveZa.Plugin.Telemetry
                 try
                 {
                     if (Path.GetExtension(eventFile.FullName).ToLower() != EVENT_EXTENSION
-                        || !ConfigurationFile.ReadFromFile(ref platinumEvent, eventFile.FullName))
+                        || !ConfigurationFile.ReadFromFile(out platinumEvent, eventFile.FullName))
                     {
                         continue;
                     }

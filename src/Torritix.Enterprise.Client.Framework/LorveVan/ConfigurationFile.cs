@@ -31,12 +31,13 @@ namespace LorveVan
       }
     }
 
-    public static void WriteToFile(object obj, string filePath)
+    public static bool WriteToFile(object obj, string filePath)
     {
       using (var stream = File.Create(filePath))
       {
         new XmlSerializer(obj.GetType()).Serialize(stream, obj);
       }
+      return true;
     }
   }
 }

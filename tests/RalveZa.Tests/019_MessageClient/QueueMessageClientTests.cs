@@ -5,6 +5,7 @@ using Xunit;
 
 namespace RalveZa.Tests.MessageClient
 {
+    [Collection(nameof(QueueMessageClient))]
     public class QueueMessageClientTests
     {
         [Fact]
