@@ -1,6 +1,3 @@
-using Torritix.Obviria.Configuration;
-using Torritix.Obviria.Configuration.Selector;
-using Torritix.Obviria.Configuration.Storage;
 using Torritix.Obviria.Logger;
 using Torritix.Client.Framework.Agent;
 using Torritix.Enterprise.Client.Framework;
@@ -39,12 +36,6 @@ namespace RalveZa.Plugin.Telemetry
         protected override SettingsRequestHandler[] CreateSettingsHandler()
         {
             return new SettingsRequestHandler[] { new StaticSettingsHandler<PersistentSetting>(true) };
-        }
-
-        protected override void OnStart()
-        {
-            var storage = new XmlFileStorage(ApplicationData.GetLocalPathName("Telemetry.cfg"));
-            ConfigManager.Configure(typeof(PersistentSetting), new FirstReadLastWriteSelector(storage), true);
         }
 
         protected override void OnActivate()
