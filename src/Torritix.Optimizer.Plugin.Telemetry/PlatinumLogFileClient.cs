@@ -52,7 +52,7 @@ namespace RalveZa.Plugin.Telemetry
         private static string _ApplicationVersion;
 
         /// <summary>
-        /// Proxy in use, null for a direct connection.
+        /// Proxy in use, null when it is not to be used.
         /// </summary>
         private static IWebProxy _Proxy;
 
@@ -185,7 +185,7 @@ namespace RalveZa.Plugin.Telemetry
             }
             catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
             {
-                if (_Proxy != null)
+                if (_Proxy != null && !_Proxy.IsBypassed(_Client.BaseAddress))
                 {
                     throw new ProxySettingException($"Proxy {_Proxy.GetProxy(_Client.BaseAddress)}: {ex.InnerException.Message}");
                 }

@@ -9,20 +9,20 @@ namespace Torritix.Obviria.FrameworkCore.Net
     public static class Proxy
     {
         /// <summary>
-        ///     The proxy the system settings (automatic detection, configuration script or fixed proxy) choose for
-        ///     <paramref name="destination" />, with the default credentials; null when the destination is reached directly.
+        ///     The proxy that the system settings (automatic detection, configuration script or fixed proxy) choose for
+        ///     <paramref name="destination" />, with the default credentials; for a destination they reach directly, the
+        ///     system proxy itself, which sends it directly.
         /// </summary>
         public static IWebProxy AutoSelect(Uri destination)
         {
             var proxy = WebRequest.GetSystemWebProxy();
-            if (proxy == null || proxy.IsBypassed(destination))
+            proxy.Credentials = CredentialCache.DefaultCredentials;
+            if (proxy.IsBypassed(destination))
             {
-                return null;
+                return proxy;
             }
 
-            proxy.Credentials = CredentialCache.DefaultCredentials;
-
-            return proxy;
+            return new WebProxy(proxy.GetProxy(destination)) { Credentials = CredentialCache.DefaultCredentials };
         }
     }
 }
