@@ -18,6 +18,9 @@ namespace LorveVan
           {
             new Value("ISettings"),
             new Value("ITelemetry"),
+            new Value("IBiosAttributes"),
+            new Value("IBiosAlert"),
+            new Value("IPrivacy"),
           })),
         }),
       };

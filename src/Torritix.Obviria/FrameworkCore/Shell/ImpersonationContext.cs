@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Security.Principal;
+using Torritix.Obviria.Interop;
 
 namespace Torritix.Obviria.FrameworkCore.Shell
 {
@@ -14,7 +15,6 @@ namespace Torritix.Obviria.FrameworkCore.Shell
         private const uint PROCESS_QUERY_INFORMATION = 0x0400;
         private const uint TOKEN_DUPLICATE = 0x0002;
         private const uint TOKEN_QUERY = 0x0008;
-        private const int SECURITY_IMPERSONATION = 2;
 
         private readonly WindowsIdentity _Identity;
 
@@ -39,7 +39,7 @@ namespace Torritix.Obviria.FrameworkCore.Shell
             try
             {
                 if (!OpenProcessToken(processHandle, TOKEN_DUPLICATE | TOKEN_QUERY, out token)
-                    || !DuplicateToken(token, SECURITY_IMPERSONATION, out duplicate))
+                    || !AdvAPI.DuplicateToken(token, SECURITY_IMPERSONATION_LEVEL.SecurityImpersonation, out duplicate))
                 {
                     throw new Win32Exception(Marshal.GetLastWin32Error());
                 }
@@ -78,8 +78,5 @@ namespace Torritix.Obviria.FrameworkCore.Shell
 
         [DllImport("advapi32.dll", SetLastError = true)]
         private static extern bool OpenProcessToken(IntPtr processHandle, uint desiredAccess, out IntPtr tokenHandle);
-
-        [DllImport("advapi32.dll", SetLastError = true)]
-        private static extern bool DuplicateToken(IntPtr existingTokenHandle, int impersonationLevel, out IntPtr duplicateTokenHandle);
     }
 }
