@@ -18,6 +18,8 @@ namespace LorveVan
           {
             new Value("ISettings"),
             new Value("ITelemetry"),
+            new Value("IToast"),
+            new Value("IClientAnnunciator"),
             new Value("IBiosAttributes"),
             new Value("IBiosAlert"),
             new Value("IPrivacy"),
