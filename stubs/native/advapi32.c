@@ -51,12 +51,14 @@ int DuplicateToken(void *token, int level, void **duplicate)
     return 1;
 }
 
-/* OpenProcessToken: the token of a process of kernel32.c's OpenProcess (its id with a tag bit) is its owner's uid,
-   the owner of /proc/<pid>. */
+/* OpenProcessToken: the token of a process of kernel32.c's OpenProcess (its id with the tag bit 40) is its owner's
+   uid (the owner of /proc/<pid>) with that tag bit; Mono's WindowsIdentity takes the low 32 bits as the uid. */
 #include <errno.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <sys/stat.h>
+
+#define HANDLE_TAG ((uintptr_t)1 << 40)
 
 int OpenProcessToken(void *process, unsigned int access, void **token)
 {
@@ -64,12 +66,12 @@ int OpenProcessToken(void *process, unsigned int access, void **token)
     struct stat info;
 
     (void)access;
-    snprintf(path, sizeof path, "/proc/%u", (unsigned int)((uintptr_t)process & ~0x40000000u));
-    if (stat(path, &info) != 0)
+    snprintf(path, sizeof path, "/proc/%u", (unsigned int)((uintptr_t)process & ~HANDLE_TAG));
+    if (((uintptr_t)process & HANDLE_TAG) == 0 || stat(path, &info) != 0)
     {
         errno = 6; /* ERROR_INVALID_HANDLE */
         return 0;
     }
-    *token = (void *)(uintptr_t)info.st_uid;
+    *token = (void *)(HANDLE_TAG | info.st_uid);
     return 1;
 }

@@ -92,13 +92,13 @@ unsigned long long GetTickCount64(void)
     return (unsigned long long)now.tv_sec * 1000 + (unsigned long long)now.tv_nsec / 1000000;
 }
 
-/* OpenProcess: a handle to a process of this machine (/proc/<pid>) is its id with a tag bit; CloseHandle has nothing
-   to release for these handles, nor for the tokens of advapi32.c. */
+/* OpenProcess: a handle to a process of this machine (/proc/<pid>) is its id with HANDLE_TAG (bit 40, above any file
+   descriptor); advapi32.c's tokens carry it too. CloseHandle has nothing to release for these handles. */
 #include <errno.h>
 #include <stdint.h>
 #include <sys/stat.h>
 
-#define PROCESS_HANDLE_TAG 0x40000000u
+#define HANDLE_TAG ((uintptr_t)1 << 40)
 
 void *OpenProcess(unsigned int access, int inherit, unsigned int pid)
 {
@@ -113,11 +113,10 @@ void *OpenProcess(unsigned int access, int inherit, unsigned int pid)
         errno = 87; /* ERROR_INVALID_PARAMETER, as for a process id that does not exist */
         return NULL;
     }
-    return (void *)(uintptr_t)(pid | PROCESS_HANDLE_TAG);
+    return (void *)(HANDLE_TAG | pid);
 }
 
 int CloseHandle(void *handle)
 {
-    (void)handle;
-    return 1;
+    return ((uintptr_t)handle & HANDLE_TAG) != 0;
 }
