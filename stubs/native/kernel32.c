@@ -3,12 +3,16 @@
    means off line; a machine with neither runs on mains and has no system battery.
    WTSGetActiveConsoleSessionId: the session of the physical console, the number of the active virtual console
    (/sys/class/tty/tty0/active, "ttyN"), or 0xFFFFFFFF when no session is attached to it.
-   GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME). */
+   GetTickCount64: the milliseconds since this machine started (CLOCK_BOOTTIME).
+   IsDebuggerPresent: whether a tracer (debugger) is attached to this process (TracerPid of /proc/self/status).
+   CloseHandle: a handle is a file descriptor of this process; closing one that is not open fails. */
 #include <dirent.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
+#include <stdint.h>
+#include <unistd.h>
 
 typedef struct
 {
@@ -92,8 +96,23 @@ unsigned long long GetTickCount64(void)
     return (unsigned long long)now.tv_sec * 1000 + (unsigned long long)now.tv_nsec / 1000000;
 }
 
+int IsDebuggerPresent(void)
+{
+    char line[256];
+    int tracer = 0;
+    FILE *file = fopen("/proc/self/status", "r");
+
+    while (file && fgets(line, sizeof line, file))
+        if (sscanf(line, "TracerPid: %d", &tracer) == 1)
+            break;
+    if (file)
+        fclose(file);
+    return tracer != 0;
+}
+
 /* OpenProcess: a handle to a process of this machine (/proc/<pid>) is its id with HANDLE_TAG (bit 40, above any file
-   descriptor); advapi32.c's tokens carry it too. CloseHandle has nothing to release for these handles. */
+   descriptor); advapi32.c's tokens carry it too. CloseHandle has nothing to release for these; any other handle is a file
+   descriptor. */
 #include <errno.h>
 #include <stdint.h>
 #include <sys/stat.h>
@@ -116,7 +135,9 @@ void *OpenProcess(unsigned int access, int inherit, unsigned int pid)
     return (void *)(HANDLE_TAG | pid);
 }
 
-int CloseHandle(void *handle)
+int CloseHandle(intptr_t handle)
 {
-    return ((uintptr_t)handle & HANDLE_TAG) != 0;
+    if ((uintptr_t)handle & HANDLE_TAG)
+        return 1;
+    return handle >= 0 && handle <= INT32_MAX && close((int)handle) == 0;
 }
