@@ -116,8 +116,35 @@ int IsDebuggerPresent(void)
     return tracer != 0;
 }
 
+/* OpenProcess: a handle to a process of this machine (/proc/<pid>) is its id with HANDLE_TAG (bit 40, above any file
+   descriptor); advapi32.c's tokens carry it too. CloseHandle has nothing to release for these; any other handle is a file
+   descriptor. */
+#include <errno.h>
+#include <stdint.h>
+#include <sys/stat.h>
+
+#define HANDLE_TAG ((uintptr_t)1 << 40)
+
+void *OpenProcess(unsigned int access, int inherit, unsigned int pid)
+{
+    char path[32];
+    struct stat info;
+
+    (void)access;
+    (void)inherit;
+    snprintf(path, sizeof path, "/proc/%u", pid);
+    if (stat(path, &info) != 0)
+    {
+        errno = 87; /* ERROR_INVALID_PARAMETER, as for a process id that does not exist */
+        return NULL;
+    }
+    return (void *)(HANDLE_TAG | pid);
+}
+
 int CloseHandle(intptr_t handle)
 {
+    if ((uintptr_t)handle & HANDLE_TAG)
+        return 1;
     return handle >= 0 && handle <= INT32_MAX && close((int)handle) == 0;
 }
 
