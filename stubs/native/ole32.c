@@ -4,8 +4,12 @@
    table of its dual interface as MibeNo orders it (IUnknown, IDispatch, then the methods; HRESULT returns, results in
    the last pointer). The server's state: its API version (Initialize accepts 5.1 only), the bandwidth-control and
    multi-interface switches, and the traffic categories with their rules (RealTime, Streaming, Default, Gaming,
-   Browsing; SetCategoryRule changes one, GetCategoryRule reads it back). What 030 does not call answers E_NOTIMPL. */
+   Browsing; SetCategoryRule changes one, GetCategoryRule reads it back). What 030 does not call answers E_NOTIMPL.
+   For 042 ZaldeLio's connection: the factory also hands out the speed-test, service, configuration-file, activity and
+   group-boost managers, the multi-interface manager names its routing manager (type 1) and hands it out, and the rules
+   manager keeps process rules (SetProcessRule stores one by process name, GetProcessRule reads it back). */
 #include <stdint.h>
+#include <stdlib.h>
 #include <string.h>
 
 typedef int32_t HRESULT;
@@ -16,6 +20,7 @@ typedef struct object { void **vtable; const GUID *iid; } object;
 #define E_NOINTERFACE ((HRESULT)0x80004002)
 #define E_NOTIMPL ((HRESULT)0x80004001)
 #define E_INVALIDARG ((HRESULT)0x80070057)
+#define E_OUTOFMEMORY ((HRESULT)0x8007000E)
 #define REGDB_E_CLASSNOTREG ((HRESULT)0x80040154)
 #define SLOTS 48
 #define VARIANT_TRUE ((int16_t)-1)
@@ -30,6 +35,12 @@ static const GUID IID_ICategoriesManager = {0xDE1724BD, 0x429C, 0x48E0, {0xB9, 0
 static const GUID IID_IRulesManager = {0x5C103529, 0x51EB, 0x4047, {0x9C, 0xCF, 0xDB, 0xBA, 0xFA, 0x19, 0xDB, 0xDC}};
 static const GUID IID_INetworkManager = {0xED99172A, 0x4AEA, 0x46B7, {0x88, 0x5E, 0xCB, 0x41, 0x88, 0xB6, 0x25, 0x30}};
 static const GUID IID_IMultiInterfaceManager = {0xA4ACC59F, 0xFF6C, 0x43CD, {0x86, 0x74, 0x30, 0xFE, 0xD9, 0x0E, 0x59, 0x2F}};
+static const GUID IID_ISpeedTestManager = {0x55BC215D, 0x8B04, 0x422F, {0x9B, 0x78, 0x94, 0x6C, 0xA5, 0xDF, 0x6C, 0x12}};
+static const GUID IID_IServiceManager = {0xDB7A2977, 0x559A, 0x49A8, {0x93, 0x8B, 0x97, 0xE3, 0xBE, 0x48, 0x0A, 0xD8}};
+static const GUID IID_IConfigurationFileManager = {0xD2C9E9FB, 0x4755, 0x46D4, {0xA5, 0x35, 0x47, 0xF7, 0xBF, 0xDA, 0xB4, 0x7D}};
+static const GUID IID_IActivityManager = {0x11DF4D83, 0x8669, 0x42C8, {0xA8, 0xD7, 0x93, 0x17, 0xDE, 0xD8, 0x74, 0x86}};
+static const GUID IID_IGroupBoostManager = {0x46DF2FE4, 0xD188, 0x4811, {0xB9, 0x49, 0x07, 0x95, 0x36, 0x4D, 0x82, 0xC3}};
+static const GUID IID_IMultiInterfaceRoutingManagerType1 = {0x1B2A0F0C, 0x2731, 0x4ABD, {0x98, 0xC2, 0x72, 0xEB, 0x02, 0xF1, 0x85, 0xFB}};
 
 typedef struct { const char *name; int16_t hidden, pinned; int32_t priority, up, down; } category;
 
@@ -43,6 +54,17 @@ static void *table_bcm[SLOTS], *table_factory[SLOTS], *table_config[SLOTS], *tab
 static object bcm = {table_bcm, &IID_IBandwidthControlManager}, factory = {table_factory, &IID_IFactoryManager},
     config = {table_config, &IID_IConfigurationManager}, categories_manager = {table_categories, &IID_ICategoriesManager},
     rules = {table_rules, &IID_IRulesManager}, network = {table_network, &IID_INetworkManager}, multi = {table_multi, &IID_IMultiInterfaceManager};
+static void *table_speed[SLOTS], *table_service[SLOTS], *table_file[SLOTS], *table_activity[SLOTS], *table_boost[SLOTS], *table_routing[SLOTS];
+static object speed = {table_speed, &IID_ISpeedTestManager}, service = {table_service, &IID_IServiceManager},
+    file = {table_file, &IID_IConfigurationFileManager}, activity = {table_activity, &IID_IActivityManager},
+    boost = {table_boost, &IID_IGroupBoostManager}, routing = {table_routing, &IID_IMultiInterfaceRoutingManagerType1};
+
+/* Process rules: name, category, hidden, pinned, priority, limits up and down. */
+#define RULES 64
+#define TEXT 128
+typedef struct { uint16_t name[TEXT], category[TEXT]; int16_t hidden, pinned; int32_t priority, up, down; } rule;
+static rule process_rules[RULES];
+static int process_rule_count;
 
 static HRESULT QueryInterface(object *self, const GUID *iid, void **result)
 {
@@ -84,6 +106,13 @@ static HRESULT GetCategoriesManager(object *self, void **result) { return Hand(&
 static HRESULT GetNetworkManager(object *self, void **result) { return Hand(&network, result); }
 static HRESULT GetConfigurationManager(object *self, void **result) { return Hand(&config, result); }
 static HRESULT GetMultiInterfaceManager(object *self, void **result) { return Hand(&multi, result); }
+static HRESULT GetSpeedTestManager(object *self, void **result) { return Hand(&speed, result); }
+static HRESULT GetServiceManager(object *self, void **result) { return Hand(&service, result); }
+static HRESULT GetConfigurationFileManager(object *self, void **result) { return Hand(&file, result); }
+static HRESULT GetActivityManager(object *self, void **result) { return Hand(&activity, result); }
+static HRESULT GetGroupBoostManager(object *self, void **result) { return Hand(&boost, result); }
+static HRESULT GetRoutingManagerType(object *self, int32_t *type) { *type = 1; return S_OK; }
+static HRESULT GetRoutingManager(object *self, int32_t type, void **result) { return type == 1 ? Hand(&routing, result) : E_INVALIDARG; }
 static HRESULT GetBandwidthControl(object *self, int16_t *on) { *on = bandwidth_control ? VARIANT_TRUE : 0; return S_OK; }
 static HRESULT PutBandwidthControl(object *self, int16_t on) { bandwidth_control = on != 0; return S_OK; }
 static HRESULT GetMultiInterface(object *self, int16_t *on) { *on = multi_interface ? VARIANT_TRUE : 0; return S_OK; }
@@ -129,6 +158,86 @@ static HRESULT SetCategoryRule(object *self, const uint16_t *name, int16_t hidde
     return S_OK;
 }
 
+/* A BSTR (or null, the empty string) copied into a fixed field; 0 when it does not fit. */
+static int CopyText(uint16_t *to, const uint16_t *from)
+{
+    int n = 0;
+    while (from && from[n])
+        if (++n >= TEXT)
+            return 0;
+    memcpy(to, from, n * sizeof(uint16_t));
+    to[n] = 0;
+    return 1;
+}
+
+static rule *FindRule(const uint16_t *name)
+{
+    for (int i = 0; name && i < process_rule_count; i++)
+    {
+        const uint16_t *a = process_rules[i].name, *b = name;
+        while (*a && *a == *b)
+            a++, b++;
+        if (*a == *b)
+            return &process_rules[i];
+    }
+    return 0;
+}
+
+/* A BSTR as Windows lays it out: the byte length before the characters, a terminating 0 after them. */
+static uint16_t *AllocText(const uint16_t *text)
+{
+    uint32_t n = 0;
+    while (text[n])
+        n++;
+    uint32_t *block = malloc(sizeof(uint32_t) + (n + 1) * sizeof(uint16_t));
+    if (!block)
+        return 0;
+    *block = n * sizeof(uint16_t);
+    memcpy(block + 1, text, (n + 1) * sizeof(uint16_t));
+    return (uint16_t *)(block + 1);
+}
+
+static HRESULT SetProcessRule(object *self, const uint16_t *name, const uint16_t *filter, const uint16_t *category, int16_t hidden, int16_t pinned, int32_t priority, int32_t up, int32_t down)
+{
+    rule *r = FindRule(name);
+    if (!name || !name[0])
+        return E_INVALIDARG;
+    if (!r)
+    {
+        if (process_rule_count == RULES)
+            return E_OUTOFMEMORY;
+        r = &process_rules[process_rule_count];
+        if (!CopyText(r->name, name))
+            return E_INVALIDARG;
+    }
+    if (!CopyText(r->category, category))
+        return E_INVALIDARG;
+    if (r == &process_rules[process_rule_count])
+        process_rule_count++;
+    r->hidden = hidden ? VARIANT_TRUE : 0;
+    r->pinned = pinned ? VARIANT_TRUE : 0;
+    r->priority = priority;
+    r->up = up;
+    r->down = down;
+    return S_OK;
+}
+
+static HRESULT GetProcessRule(object *self, const uint16_t *name, uint16_t **category, int16_t *hidden, int16_t *pinned, int32_t *priority, int32_t *up, int32_t *down)
+{
+    rule *r = FindRule(name);
+    if (!r)
+        return E_INVALIDARG;
+    *category = AllocText(r->category);
+    if (!*category)
+        return E_OUTOFMEMORY;
+    *hidden = r->hidden;
+    *pinned = r->pinned;
+    *priority = r->priority;
+    *up = r->up;
+    *down = r->down;
+    return S_OK;
+}
+
 static void Fill(void **table)
 {
     table[0] = (void *)QueryInterface;
@@ -153,6 +262,11 @@ static void Build(void)
     SLOT(table_config, 7, GetBandwidthControl); SLOT(table_config, 8, PutBandwidthControl);
     SLOT(table_categories, 2, GetCategoryRule); SLOT(table_categories, 3, SetCategoryRule);
     SLOT(table_multi, 0, GetMultiInterface); SLOT(table_multi, 1, PutMultiInterface);
+    Fill(table_speed); Fill(table_service); Fill(table_file); Fill(table_activity); Fill(table_boost); Fill(table_routing);
+    SLOT(table_factory, 4, GetSpeedTestManager); SLOT(table_factory, 5, GetServiceManager); SLOT(table_factory, 6, GetConfigurationFileManager);
+    SLOT(table_factory, 8, GetActivityManager); SLOT(table_factory, 9, GetGroupBoostManager);
+    SLOT(table_multi, 2, GetRoutingManagerType); SLOT(table_multi, 3, GetRoutingManager);
+    SLOT(table_rules, 2, GetProcessRule); SLOT(table_rules, 3, SetProcessRule);
     built = 1;
 }
 
