@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net.NetworkInformation;
 using System.Threading;
 using ZaldeLio;
 
@@ -33,6 +34,17 @@ namespace ZaldeLio.Example
                 foreach (INetworkInfo network in networks)
                 {
                     Console.WriteLine($"  {network.ID} {network.Name} ({network.DisplayName})");
+                }
+                foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+                {
+                    string mac = BitConverter.ToString(adapter.GetPhysicalAddress().GetAddressBytes());
+                    if (adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback &&
+                        service.NetworkManager.GetNetworkInterfaceDetails(mac, out INetworkInterfaceInfoDetailed details))
+                    {
+                        Console.WriteLine($"  Interface {mac}: {details.Name}, ID {details.ID}, network {details.NetworkInfoID}, " +
+                            $"{details.NetworkInterfaceType.InterfaceType}, connected {details.Connected}, IPv4 {details.IPV4Address}/{details.SubnetMask}, " +
+                            $"gateway {details.DefaultGateway}, IPv6 {details.IPV6Address}, {details.LinkSpeedDown} Mbit/s");
+                    }
                 }
 
                 IProcessDomainInfo rule = ProcessDomainInfoFactory.CreateProcessDomainInfo(process, "Gaming", ProcessDomainType.eProcess);

@@ -7,10 +7,18 @@
    Browsing; SetCategoryRule changes one, GetCategoryRule reads it back). What 030 does not call answers E_NOTIMPL.
    For 042 ZaldeLio's connection: the factory also hands out the speed-test, service, configuration-file, activity and
    group-boost managers, the multi-interface manager names its routing manager (type 1) and hands it out, and the rules
-   manager keeps process rules (SetProcessRule stores one by process name, GetProcessRule reads it back). */
+   manager keeps process rules (SetProcessRule stores one by process name, GetProcessRule reads it back), and the network
+   manager gives the details of this machine's interfaces by MAC address (GetNetworkInterfaceDetails: /sys/class/net,
+   the addresses, the default gateway of /proc/net/route, the link speed in Mbit/s, the signal of /proc/net/wireless). */
+#include <dirent.h>
+#include <ifaddrs.h>
+#include <netinet/in.h>
+#include <arpa/inet.h>
 #include <stdint.h>
+#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <unistd.h>
 
 typedef int32_t HRESULT;
 typedef struct { uint32_t a; uint16_t b, c; uint8_t d[8]; } GUID;
@@ -238,6 +246,133 @@ static HRESULT GetProcessRule(object *self, const uint16_t *name, uint16_t **cat
     return S_OK;
 }
 
+/* An ASCII text as a BSTR. */
+static uint16_t *AllocAscii(const char *text)
+{
+    uint16_t wide[TEXT];
+    int n = 0;
+    for (; text[n] && n < TEXT - 1; n++)
+        wide[n] = (unsigned char)text[n];
+    wide[n] = 0;
+    return AllocText(wide);
+}
+
+/* The first line of /sys/class/net/NAME/FILE; 0 when there is none. */
+static int ReadNet(const char *name, const char *file, char *line, int size)
+{
+    char path[400];
+    snprintf(path, sizeof path, "/sys/class/net/%s/%s", name, file);
+    FILE *f = fopen(path, "r");
+    if (!f)
+        return 0;
+    int ok = fgets(line, size, f) != 0;
+    fclose(f);
+    line[strcspn(line, "\n")] = 0;
+    return ok;
+}
+
+/* The hexadecimal digits of a MAC address, lower case, whatever the separators. */
+static void MacDigits(const char *from, const uint16_t *wide, char *to)
+{
+    int n = 0;
+    for (int i = 0; n < 12 && (from ? from[i] : wide[i]); i++)
+    {
+        int c = from ? from[i] : wide[i];
+        if ((c >= '0' && c <= '9') || (c >= 'a' && c <= 'f') || (c >= 'A' && c <= 'F'))
+            to[n++] = c | 0x20;
+    }
+    to[n] = 0;
+}
+
+static void Gateway(const char *name, char *text)
+{
+    char line[256], iface[64];
+    unsigned destination, gateway;
+    FILE *f = fopen("/proc/net/route", "r");
+    text[0] = 0;
+    while (f && fgets(line, sizeof line, f))
+        if (sscanf(line, "%63s %x %x", iface, &destination, &gateway) == 3 && !strcmp(iface, name) && !destination)
+        {
+            struct in_addr a = {gateway};
+            inet_ntop(AF_INET, &a, text, 64);
+            break;
+        }
+    if (f)
+        fclose(f);
+}
+
+static int32_t Signal(const char *name)
+{
+    char line[256], iface[64];
+    float link;
+    FILE *f = fopen("/proc/net/wireless", "r");
+    int32_t signal = 0;
+    while (f && fgets(line, sizeof line, f))
+        if (sscanf(line, " %63[^:]: %*x %f", iface, &link) == 2 && !strcmp(iface, name))
+            signal = (int32_t)link;
+    if (f)
+        fclose(f);
+    return signal;
+}
+
+static HRESULT GetNetworkInterfaceDetails(object *self, const uint16_t *mac, uint16_t **name, int32_t *id, int32_t *network_id,
+    int32_t *type, int32_t *state, uint16_t **ipv4, uint16_t **ipv6, uint16_t **gateway, uint16_t **mask, int32_t *up,
+    int32_t *down, int32_t *link_mode, int32_t *band, int32_t *signal)
+{
+    char wanted[13], digits[13], line[64], found[256] = "", v4[64] = "", v6[64] = "", v4mask[64] = "", gw[64];
+    DIR *dir = opendir("/sys/class/net");
+    struct dirent *entry;
+    static const uint16_t none[1];
+    MacDigits(0, mac ? mac : none, wanted);
+    while (dir && (entry = readdir(dir)))
+        if (entry->d_name[0] != '.' && ReadNet(entry->d_name, "address", line, sizeof line))
+        {
+            MacDigits(line, 0, digits);
+            if (strlen(wanted) == 12 && !strcmp(digits, wanted))
+            {
+                snprintf(found, sizeof found, "%s", entry->d_name);
+                break;
+            }
+        }
+    if (dir)
+        closedir(dir);
+    if (!found[0])
+        return E_INVALIDARG;
+    struct ifaddrs *list, *a;
+    if (!getifaddrs(&list))
+    {
+        for (a = list; a; a = a->ifa_next)
+            if (a->ifa_addr && !strcmp(a->ifa_name, found))
+            {
+                if (a->ifa_addr->sa_family == AF_INET && !v4[0])
+                {
+                    inet_ntop(AF_INET, &((struct sockaddr_in *)a->ifa_addr)->sin_addr, v4, sizeof v4);
+                    inet_ntop(AF_INET, &((struct sockaddr_in *)a->ifa_netmask)->sin_addr, v4mask, sizeof v4mask);
+                }
+                if (a->ifa_addr->sa_family == AF_INET6 && !v6[0])
+                    inet_ntop(AF_INET6, &((struct sockaddr_in6 *)a->ifa_addr)->sin6_addr, v6, sizeof v6);
+            }
+        freeifaddrs(list);
+    }
+    Gateway(found, gw);
+    int connected = ReadNet(found, "operstate", line, sizeof line) && !strcmp(line, "up");
+    *id = ReadNet(found, "ifindex", line, sizeof line) ? atoi(line) : -1;
+    *network_id = connected ? *id : -1;
+    char path[300];
+    snprintf(path, sizeof path, "/sys/class/net/%s/wireless", found);
+    *type = (access(path, F_OK) ? 1 : 2) << 8; /* NETWORKINTERFACETYPE_TYPE_WIRED or _WIRELESS above the device (0, unknown) */
+    *state = connected;
+    *up = *down = ReadNet(found, "speed", line, sizeof line) && atoi(line) > 0 ? atoi(line) : 0;
+    *link_mode = *band = 0;
+    *signal = Signal(found);
+    *name = AllocAscii(found);
+    *ipv4 = AllocAscii(v4);
+    *ipv6 = AllocAscii(v6);
+    *gateway = AllocAscii(gw);
+    *mask = AllocAscii(v4mask);
+    return S_OK;
+}
+
 static void Fill(void **table)
 {
     table[0] = (void *)QueryInterface;
@@ -267,6 +402,7 @@ static void Build(void)
     SLOT(table_factory, 8, GetActivityManager); SLOT(table_factory, 9, GetGroupBoostManager);
     SLOT(table_multi, 2, GetRoutingManagerType); SLOT(table_multi, 3, GetRoutingManager);
     SLOT(table_rules, 2, GetProcessRule); SLOT(table_rules, 3, SetProcessRule);
+    SLOT(table_network, 2, GetNetworkInterfaceDetails);
     built = 1;
 }
 
