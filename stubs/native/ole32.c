@@ -6,8 +6,8 @@
    multi-interface switches, and the traffic categories with their rules (RealTime, Streaming, Default, Gaming,
    Browsing; SetCategoryRule changes one, GetCategoryRule reads it back). What 030 does not call answers E_NOTIMPL.
    For 042 ZaldeLio's connection: the factory also hands out the speed-test, service, configuration-file, activity and
-   group-boost managers, the multi-interface manager names its routing manager (type 1) and hands it out, and the rules
-   manager keeps process rules (SetProcessRule stores one by process name, GetProcessRule reads it back), and the network
+   group-boost managers, the multi-interface manager names its routing manager (type 1) and hands it out; the rules
+   manager keeps process rules (SetProcessRule stores one by process name, GetProcessRule reads it back); the network
    manager gives the details of this machine's interfaces by MAC address (GetNetworkInterfaceDetails: /sys/class/net,
    the addresses, the default gateway of /proc/net/route, the link speed in Mbit/s, the signal of /proc/net/wireless). */
 #include <dirent.h>
