@@ -53,6 +53,8 @@ namespace RalveZa.Tests.Source
         [Fact]
         public void DownloadedSignedCabUpdatesCurrentAndMetadata()
         {
+            RunInDomain(null, () => ConfigurationManager.Initialize());
+
             Assert.True(Download(Cab("Fresh", true)));
 
             Assert.Contains("Fresh", File.ReadAllText(Path.Combine(_Current, "Suggestions.xml")));
