@@ -51,6 +51,21 @@ namespace RalveZa.Tests.Source
         }
 
         [Fact]
+        public void BuiltCabListsThePluginsOfTheBuiltInConfig()
+        {
+            // The CAB the build installs (out/AppConfig) must keep the plugin list of DefaultConfig, which it replaces.
+            Directory.CreateDirectory(Path.GetDirectoryName(_Installed));
+            File.Copy(Path.Combine(Root(), "out/AppConfig/AppConfigSettings.cab"), _Installed, true);
+            File.Delete(Path.Combine(_Current, "Metadata.xml"));
+
+            RunInDomain(null, () => ConfigurationManager.Initialize());
+
+            var plugins = new DefaultConfig().Groups.Single(g => g.Name == "Plugins").Properties.Single().ValueList.Values.Select(v => v.Text);
+            Assert.Equal(plugins, XDocument.Load(Path.Combine(_Current, "Plugins.xml")).Descendants("Value").Select(v => v.Value));
+            Assert.Equal("DefaultConfig", (string)XDocument.Load(Path.Combine(_Current, "Metadata.xml")).Root.Element("DefaultConfig"));
+        }
+
+        [Fact]
         public void DownloadedSignedCabUpdatesCurrentAndMetadata()
         {
             Assert.True(Download(Cab("Fresh", true)));
@@ -135,14 +150,19 @@ namespace RalveZa.Tests.Source
             Run("gcab", $"-c -n \"{cab}\" " + string.Join(" ", Directory.GetFiles(folder, "*.xml").Select(f => $"\"{f}\"")));
             if (signed)
             {
-                string root = AppDomain.CurrentDomain.BaseDirectory;
-                while (!File.Exists(Path.Combine(root, "stubs/signing/sign.sh")))
-                {
-                    root = Path.GetDirectoryName(root.TrimEnd('/'));
-                }
-                Run("sh", $"\"{root}/stubs/signing/sign.sh\" -e \"{cab}\"");
+                Run("sh", $"\"{Root()}/stubs/signing/sign.sh\" -e \"{cab}\"");
             }
             return cab;
+        }
+
+        static string Root()
+        {
+            string root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "stubs/signing/sign.sh")))
+            {
+                root = Path.GetDirectoryName(root.TrimEnd('/'));
+            }
+            return root;
         }
 
         static void Run(string program, string arguments)
