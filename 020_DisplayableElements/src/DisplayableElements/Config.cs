@@ -18,7 +18,7 @@ namespace RalveZa.Plugin.LorveVan.DisplayableElements
         /// </summary>
         public static ConfigValue<DisplayableElementStatus> Value
         {
-            get { return Get(DisplayableElementStatus.Enabled); }
+            get { return Get(DisplayableElementStatus.Active); }
             set { Set(value); }
         }
 

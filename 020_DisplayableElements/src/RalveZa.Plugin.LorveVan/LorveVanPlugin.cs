@@ -93,7 +93,7 @@ namespace RalveZa.Plugin.LorveVan
                     ConfigFile.SetAttributes(_UISuggestionsXmlPath, FileAttributes.ReadOnly);
 
                     UISuggestions uiSuggestions;
-                    if (LorveVan.ConfigurationFile.ReadFromFile(out uiSuggestions, _UISuggestionsXmlPath))
+                    if (global::LorveVan.ConfigurationFile.ReadFromFile(out uiSuggestions, _UISuggestionsXmlPath))
                     {
                         SupportedSuggestions = uiSuggestions.Group.Suggestions;
                     }
@@ -111,7 +111,7 @@ namespace RalveZa.Plugin.LorveVan
                     ConfigFile.SetAttributes(_UIStickiesXmlPath, FileAttributes.ReadOnly);
 
                     UIStickies uiStickies;
-                    if (LorveVan.ConfigurationFile.ReadFromFile(out uiStickies, _UIStickiesXmlPath))
+                    if (global::LorveVan.ConfigurationFile.ReadFromFile(out uiStickies, _UIStickiesXmlPath))
                     {
                         SupportedStickies = uiStickies.Group.Stickies;
                     }
@@ -136,7 +136,7 @@ namespace RalveZa.Plugin.LorveVan
         {
             return new SettingsRequestHandler[]
             {
-                new StaticSettingsHandler<Settings>(uninstallWhenNoClients: true),
+                new StaticSettingsHandler<Settings>(skipRootClassName: true),
                 new ProxySettingsHandler(ProxySettings.ProxySettingsItems, null),
             };
         }
@@ -150,7 +150,7 @@ namespace RalveZa.Plugin.LorveVan
         {
             if (Agent != null)
             {
-                EnableNotifying(NotifyingActivationMode.ClientsOnly,
+                EnableNotifying(NotifyingActivationMode.Activate,
                                 new NotifyIncluding(TelemetryEvent.OnEnable,
                                                     TelemetryEvent.OnDisable));
             }
@@ -188,7 +188,7 @@ namespace RalveZa.Plugin.LorveVan
             else if (eventId == TelemetryEvent.OnDisable)
             {
                 // Unregister the scheduled event when telemetry OnDisable.
-                Scheduler.UnregisterEvent((int)EventId.SendTelemetryInitialSettings);
+                Scheduler.UnregisterEvent((int)EventId.SendTelemetrySettings);
                 Scheduler.UnregisterEvent((int)EventId.SendTelemetryMonthlySettings);
             }
         }
@@ -485,7 +485,7 @@ namespace RalveZa.Plugin.LorveVan
                             break;
                         }
                         break;
-                    case EventId.SendTelemetryInitialSettings:
+                    case EventId.SendTelemetrySettings:
                     case EventId.SendTelemetryMonthlySettings:
                         try
                         {
@@ -549,13 +549,13 @@ namespace RalveZa.Plugin.LorveVan
                         int eventId = GetDisplayableElementEventId(type, key, true);
                         int disableEventId = GetDisplayableElementEventId(type, key, false);
 
-                        if ((Asimov.Scheduler.EventID)eventId == e.ScheduledEvent.EventID)
+                        if ((Torritix.Obviria.Scheduler.EventID)eventId == e.ScheduledEvent.EventID)
                         {
-                            item.SetValue(DisplayableElementStatus.Enabled);
+                            item.SetValue(DisplayableElementStatus.Active);
 
                             // HACK - when Analytical report failed to upload, suggestion state will be hidden for 2 months
                             // since telemetry is only exist in DFP version, so implement here instead of in its own scheduler
-                            if ((type == nameof(ILorveVan.Suggestions)) && (key == nameof(OptimizerSuggestions.AnalyticsReportUtilization)))
+                            if ((type == nameof(ILorveVan.Suggestions)) && (key == nameof(SuggestionId.AnalyticsReportUtilization)))
                             {
                                 Scheduler.RegisterOneTimeEvent(disableEventId, DateTime.Now.AddMonths(2));
                             }
@@ -563,7 +563,7 @@ namespace RalveZa.Plugin.LorveVan
                             return;
                         }
 
-                        if ((Asimov.Scheduler.EventID)disableEventId == e.ScheduledEvent.EventID)
+                        if ((Torritix.Obviria.Scheduler.EventID)disableEventId == e.ScheduledEvent.EventID)
                         {
                             item.SetValue(DisplayableElementStatus.Disabled);
                             return;
@@ -743,7 +743,7 @@ namespace RalveZa.Plugin.LorveVan
                 case nameof(ILorveVan.Suggestions):
                 case nameof(ILorveVan.StickyBanners):
                     CommandRouter.Get<IClientAnnunciator>().SendMessage(new SettingsChangedMessage(typeof(ILorveVan),
-                                                                                                   new[] { new ChangedSettings(new SettingsName($"{nameof(ILorveVan)}.{e.Name.LastPart}"), e.ValueFrom, e.ValueTo) }));
+                                                                                                   new[] { new ChangedSettings(new SettingsName($"{nameof(ILorveVan)}.{e.Name.LastPart}"), e.ValueFrom, e.ValueTo) }.ToList()));
                     break;
             }
         }

@@ -7,6 +7,8 @@ namespace RalveZa.Contract.Toast
     {
         Suppression,
         RestartLater,
-        RestartNow
+        RestartNow,
+        Open_Optimizer_OOBE_Dialog,
+        Open_Optimizer_GUI
     }
 }

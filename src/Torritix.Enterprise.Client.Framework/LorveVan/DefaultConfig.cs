@@ -17,6 +17,7 @@ namespace LorveVan
           new Property("Unlicensed", valueList: new ValueList(new List<Value>
           {
             new Value("ISettings"),
+            new Value("ILorveVan"),
           })),
         }),
       };

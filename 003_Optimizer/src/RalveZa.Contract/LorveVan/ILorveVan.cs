@@ -3,7 +3,7 @@ namespace RalveZa.Contract.LorveVan
     /// <summary>
     /// ILorveVan contract interface
     /// </summary>
-    public interface ILorveVan : IContract
+    public partial interface ILorveVan : IContract
     {
         /// <summary>
         /// Retrieves list of beta features

@@ -62,11 +62,11 @@ namespace RalveZa.Plugin.LorveVan
                         false)),
             }.Concat(
                 SetupDisplayableElementSettings(
-                    DisplayableElementType.Suggestion,
+                    DisplayableElementType.Suggestions,
                     LorveVan.SupportedSuggestions))
                 .Concat(
                     SetupDisplayableElementSettings(
-                        DisplayableElementType.Sticky,
+                        DisplayableElementType.StickyBanners,
                         LorveVan.SupportedStickies)).ToArray();
 
         private static IEnumerable<ProxySettingsItem> SetupDisplayableElementSettings(
@@ -150,7 +150,7 @@ namespace RalveZa.Plugin.LorveVan
 
                             if (currentStatus == DisplayableElementStatus.Disabled)
                             {
-                                return SettingsChangeResult.Fail(FailCode.ContractViolation);
+                                return SettingsChangeResult.Fail(FailCode.DisplayableElementDisabled);
                             }
 
                             currentStatus = newStatus;
