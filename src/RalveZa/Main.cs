@@ -49,12 +49,14 @@ namespace RalveZa.Service
 
             this.SetEventManager(new EventManager());
             _Scheduler = Scheduler.GetScheduler(ApplicationData.GetLocalPathName("Scheduler.dat"));
-            _Scheduler.Start();
             this.SetScheduler(_Scheduler);
 
             base.OnStart(args);
 
             PluginManager.Initialize(this);
+
+            // started once the plugins listen, so that the events that fell due while the service was stopped reach them
+            _Scheduler.Start();
 
             _CommandRouterHost = new CommandRouterHost(this);
             _CommandRouterHost.Open();

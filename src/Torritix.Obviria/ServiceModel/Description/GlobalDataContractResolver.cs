@@ -13,10 +13,13 @@ namespace Torritix.Obviria.ServiceModel.Description
     /// <summary>
     ///     Lets <see cref="object" /> members and arguments carry any data contract type of the loaded assemblies:
     ///     an unknown type is written under its own contract name and read back by looking that name up
-    ///     among the data contracts (and lists of them) of every loaded assembly.
+    ///     among the data contracts and public enums (and lists of them) of every loaded assembly.
     /// </summary>
     public sealed class GlobalDataContractResolver : DataContractResolver
     {
+
+        // An array and a list of one item type share a contract name: an array travels under this mark on its namespace.
+        const string _ArrayMark = "#array";
 
         static readonly XsdDataContractExporter _Exporter = new XsdDataContractExporter();
         static readonly ConcurrentDictionary<XmlQualifiedName, Type> _ContractTypes = new ConcurrentDictionary<XmlQualifiedName, Type>();
@@ -25,7 +28,9 @@ namespace Torritix.Obviria.ServiceModel.Description
         public override bool TryResolveType(Type type, Type declaredType, DataContractResolver knownTypeResolver, out XmlDictionaryString typeName, out XmlDictionaryString typeNamespace)
         {
 
-            if (knownTypeResolver.TryResolveType(type, declaredType, null, out typeName, out typeNamespace))
+            bool isArray = type.IsArray && type != typeof(byte[]);
+
+            if (!isArray && knownTypeResolver.TryResolveType(type, declaredType, null, out typeName, out typeNamespace))
             {
 
                 return true;
@@ -36,7 +41,7 @@ namespace Torritix.Obviria.ServiceModel.Description
             XmlDictionary dictionary = new XmlDictionary();
 
             typeName = dictionary.Add(name.Name);
-            typeNamespace = dictionary.Add(name.Namespace);
+            typeNamespace = dictionary.Add(name.Namespace + (isArray ? _ArrayMark : string.Empty));
 
             return true;
 
@@ -44,6 +49,15 @@ namespace Torritix.Obviria.ServiceModel.Description
 
         public override Type ResolveName(string typeName, string typeNamespace, Type declaredType, DataContractResolver knownTypeResolver)
         {
+
+            if (typeNamespace.EndsWith(_ArrayMark))
+            {
+
+                Type list = ResolveName(typeName, typeNamespace.Substring(0, typeNamespace.Length - _ArrayMark.Length), declaredType, knownTypeResolver);
+
+                return list?.GetGenericArguments()[0].MakeArrayType();
+
+            }
 
             Type type = knownTypeResolver.ResolveName(typeName, typeNamespace, declaredType, null);
             XmlQualifiedName name = new XmlQualifiedName(typeName, typeNamespace);
@@ -84,7 +98,7 @@ namespace Torritix.Obviria.ServiceModel.Description
 
                     }
 
-                    foreach (Type type in types.Where(item => !item.ContainsGenericParameters && item.IsDefined(typeof(DataContractAttribute), false)))
+                    foreach (Type type in types.Where(item => !item.ContainsGenericParameters && (item.IsDefined(typeof(DataContractAttribute), false) || item.IsEnum && item.IsPublic)))
                     {
 
                         Add(type);
