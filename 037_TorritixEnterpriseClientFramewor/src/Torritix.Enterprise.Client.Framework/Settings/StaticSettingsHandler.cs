@@ -110,7 +110,7 @@ namespace Torritix.Enterprise.Client.Framework.Settings
 				ConfigMetadata metadata = Config<TSettings>.GetMetadata(path.Value);
 				if (metadata is SettingsMetadata itemMetadata)
 				{
-					return SettingsItemBuilder.Create(SettingsOwner.APP, name, value, itemMetadata.Description, itemMetadata.SupportedValues, itemMetadata.IsReadOnly, itemMetadata.IsInternal, itemMetadata.IsLocked);
+					return SettingsItemBuilder.Create(SettingsOwner.Plugin, name, value, itemMetadata.Description, itemMetadata.SupportedValues, itemMetadata.IsReadOnly, itemMetadata.IsInternal, itemMetadata.IsLocked);
 				}
 
 				throw new ArgumentException("\"" + metadata.GetType().FullName + "\" type does not match expected \"" + typeof(SettingsMetadata).FullName + "\" config metadata type");

@@ -1,0 +1,130 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using RalveZa.Contract.ClientAnnunciator;
+using RalveZa.Contract.LorveVan;
+using RalveZa.Contract.Settings;
+using RalveZa.Plugin.LorveVan;
+using RalveZa.Tests.TorritixEnterpriseClientFramework;
+using Torritix.Client.Framework.Agent;
+using Torritix.Enterprise.Client.Framework;
+using Torritix.Enterprise.Client.Framework.Extension;
+using Torritix.Enterprise.Client.Framework.Scheduler;
+using Torritix.Enterprise.Client.Framework.Settings;
+using Torritix.Obviria.Scheduler;
+using Xunit;
+using LorveVanPlugin = RalveZa.Plugin.LorveVan.LorveVan;
+
+namespace RalveZa.Tests.DisplayableElements
+{
+    [Collection(nameof(ServiceFixture))]
+    public class LorveVanTests
+    {
+        private static LorveVanPlugin _Plugin;
+        private readonly ServiceFixture _Fixture;
+
+        public LorveVanTests(ServiceFixture fixture)
+        {
+            _Fixture = fixture;
+            if (_Plugin == null)
+            {
+                // The default AppConfig's UISuggestions.xml and UIStickies.xml, where the expanded AppConfig keeps them.
+                var extracted = Path.Combine(global::LorveVan.ApplicationData.EnvironmentFolder, "AppConfig", "Extracted");
+                Directory.CreateDirectory(extracted);
+                foreach (var file in new[] { "UISuggestions.xml", "UIStickies.xml" })
+                {
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../src/RalveZa/AppConfig/Default", file), Path.Combine(extracted, file), true);
+                }
+
+                Load(typeof(AnnunciatorPlugin), typeof(IClientAnnunciator));
+                _Plugin = (LorveVanPlugin)Load(typeof(LorveVanPlugin), typeof(ILorveVan));
+            }
+        }
+
+        /// <summary>Loads a plugin as PluginManager loads those of Plugins\ (here from the tests' own copy of the assembly).</summary>
+        private IAgentPlugin Load(Type pluginType, Type contractType)
+        {
+            var plugin = _Fixture.Agent.LoadPlugins<IAgentPlugin>(new[] { pluginType }).Single();
+            _Fixture.Agent.StartPlugin(plugin);
+            var map = (IDictionary)typeof(PluginManager).GetField("_ContractTypePluginInfoMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var info = Activator.CreateInstance(typeof(PluginManager).GetNestedType("PluginInfo", BindingFlags.NonPublic));
+            info.GetType().GetProperty("ContractName").SetValue(info, contractType.Name);
+            info.GetType().GetProperty("ManagedPlugin").SetValue(info, plugin);
+            map[contractType] = info;
+            return plugin;
+        }
+
+        private static ProxySettingsItem Item(string name) => ProxySettings.ProxySettingsItems.SingleOrDefault(item => item.Name.ToString() == name);
+
+        [Fact]
+        public void EachSuggestionAndStickyOfTheXmlHasItsSettings()
+        {
+            Assert.Equal("https://www.torritix.example/optimizer/analytics", Item("Suggestions.AnalyticsReportUtilization.URL").GetValue());
+            Assert.Equal("14", Item("StickyBanners.PowerPersona.Duration").GetValue());
+            Assert.NotNull(Item("StickyBanners.AudioDriver.Status"));
+            Assert.Null(Item("StickyBanners.AudioDriver.Duration"));
+        }
+
+        [Fact]
+        public void TurningBetaFeaturesOffTurnsOffEachFeatureOfTheList()
+        {
+            var settings = _Plugin.CommandRouter.Get<ISettings>();
+            var feature = new SettingsName("ILorveVan.Suggestions");
+            BetaFeatures.FeatureList = new[] { feature.ToString() };
+            try
+            {
+                Assert.True(settings.SetValue(new SettingsName("ILorveVan.BetaFeatures"), false).IsSucceeded());
+
+                Assert.Equal(false, settings.GetValue(feature));
+                var changed = ((SettingsChangedMessage)AnnunciatorPlugin.Messages.Last()).ChangedSettingsList.Single();
+                Assert.Equal("ILorveVan.Suggestions", changed.Name.ToString());
+            }
+            finally
+            {
+                BetaFeatures.FeatureList = new[] { "INetwork.OptimizeTraffic" };
+                settings.SetValue(new SettingsName("ILorveVan.BetaFeatures"), true);
+                settings.SetValue(feature, true);
+            }
+        }
+
+        [Fact]
+        public void StartSSBTimerReEnablesTheElementWhenItsEventFallsDue()
+        {
+            var status = Item("Suggestions.AppPerformanceSelectApplications.Status");
+            status.SetValue(DisplayableElementStatus.Inactive);
+
+            _Plugin.StartSSBTimer("Suggestions", "AppPerformanceSelectApplications", 7, true);
+
+            var due = _Fixture.Agent.GetScheduler().GetEvents(nameof(ILorveVan)).Single(e => e.ExactTime > DateTime.Now.AddDays(6.9));
+            typeof(LorveVanPlugin).GetMethod("EventExpired", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(_Plugin, new object[] { null, new PluginSchedulerEventArgs(new SchedulerEventArgs(due, due.ExactTime.Value)) });
+            Assert.Equal(DisplayableElementStatus.Active, status.GetValue());
+        }
+    }
+
+    /// <summary>A ClientAnnunciator that keeps the messages sent to the clients.</summary>
+    [PluginInfo(Name = "ClientAnnunciator", Version = "1.0", Id = "5C0B4E0A-7D64-4F3E-9B0E-2E8A2C1D7F31")]
+    public sealed class AnnunciatorPlugin : Plugin<AnnunciatorPlugin>, IClientAnnunciator
+    {
+        public static readonly List<Message> Messages = new List<Message>();
+
+        public AnnunciatorPlugin(IAgent agent) : base(agent)
+        {
+        }
+
+        public ConnectionContext RegisterClient(ClientDescriptor descriptor) => null;
+
+        public bool UnregisterClient(ClientDescriptor descriptor) => false;
+
+        public bool ListenersExist() => true;
+
+        public SendMessageResult SendMessage(Message message)
+        {
+            Messages.Add(message);
+            return default(SendMessageResult);
+        }
+    }
+}
