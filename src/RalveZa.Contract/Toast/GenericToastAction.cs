@@ -8,6 +8,7 @@ namespace RalveZa.Contract.Toast
         Suppression,
         RestartLater,
         RestartNow,
+        FindOutMore,
         Open_Optimizer_OOBE_Dialog,
         Open_Optimizer_GUI
     }

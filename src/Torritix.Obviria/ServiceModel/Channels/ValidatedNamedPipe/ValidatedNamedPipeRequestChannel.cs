@@ -1,7 +1,11 @@
 using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
 using System.Security.Principal;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
+using System.Threading;
 
 
 namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
@@ -53,17 +57,104 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
 
         }
 
+        /// <summary>
+        ///     As WCF on Windows, fails when no service listens on the pipe within the open timeout: Mono's named pipe
+        ///     client waits for the pipe (the socket <c>CoreFxPipe_&lt;name&gt;</c> in the temporary folder) without end.
+        ///     Between two connections Mono's listener has no socket for a moment, hence the wait.
+        /// </summary>
+        void CheckListening()
+        {
+
+            if (Environment.OSVersion.Platform != PlatformID.Unix)
+            {
+
+                return;
+
+            }
+
+            string pipe = Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + Via.LocalPath.Substring(1).Replace('/', '\\'));
+            Stopwatch waited = Stopwatch.StartNew();
+
+            while (!File.Exists(pipe))
+            {
+
+                if (waited.Elapsed > ((IDefaultCommunicationTimeouts) Manager).OpenTimeout)
+                {
+
+                    throw new EndpointNotFoundException($"There was no endpoint listening at {Via} that could accept the message.");
+
+                }
+
+                Thread.Sleep(10);
+
+            }
+
+        }
+
+        /// <summary>
+        ///     Sends the request again when its connection was reset before the service took it: Mono's listener takes
+        ///     one connection at a time and closes its socket after it, resetting a connection made to it meanwhile.
+        /// </summary>
+        Message Send(Message message, Func<Message, Message> request)
+        {
+
+            CheckListening();
+
+            MessageBuffer buffer = AddSecurityId(message).CreateBufferedCopy(int.MaxValue);
+            Stopwatch waited = Stopwatch.StartNew();
+
+            while (true)
+            {
+
+                try
+                {
+
+                    return request(buffer.CreateMessage());
+
+                }
+                catch (Exception e) when (IsConnectionReset(e) && waited.Elapsed < ((IDefaultCommunicationTimeouts) Manager).OpenTimeout)
+                {
+
+                    Thread.Sleep(50);
+
+                    CheckListening();
+
+                }
+
+            }
+
+        }
+
+        static bool IsConnectionReset(Exception exception)
+        {
+
+            for (; exception != null; exception = exception.InnerException)
+            {
+
+                if (exception is SocketException socketException && socketException.SocketErrorCode == SocketError.ConnectionReset)
+                {
+
+                    return true;
+
+                }
+
+            }
+
+            return false;
+
+        }
+
         public Message Request(Message message)
         {
 
-            return _InnerChannel.Request(AddSecurityId(message));
+            return Send(message, _InnerChannel.Request);
 
         }
 
         public Message Request(Message message, TimeSpan timeout)
         {
 
-            return _InnerChannel.Request(AddSecurityId(message), timeout);
+            return Send(message, request => _InnerChannel.Request(request, timeout));
 
         }
 

@@ -183,6 +183,7 @@ namespace Torritix.Enterprise.Client.Framework
             {
                 case PluginState.Ready:
                 case PluginState.Failed:
+                case PluginState.FailedOnActivate:
                     if (!Execute(() => pluginInfo.ManagedPlugin.OnActivatePlugin(), ON_ACTIVATE_TIMEOUT))
                     {
                         pluginInfo.ManagedPlugin.PluginStateInfo = PluginStateInfo.IgnoredOnActivate;
@@ -190,7 +191,7 @@ namespace Torritix.Enterprise.Client.Framework
                             + " contract is timed out");
                     }
                     var currentState = pluginInfo.ManagedPlugin.PluginStateInfo;
-                    if ((currentState.State == PluginState.Active)
+                    if ((currentState.State == PluginState.Active) || (currentState.State == PluginState.Busy)
                         || (currentState.State == PluginState.Loading))
                     {
                         goto case PluginState.Active;
@@ -236,6 +237,7 @@ namespace Torritix.Enterprise.Client.Framework
                     return false;
 
                 case PluginState.Active:
+                case PluginState.Busy:
                 case PluginState.Loading:
                     exception = null;
                     return true;
