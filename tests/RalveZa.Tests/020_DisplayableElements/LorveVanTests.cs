@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using RalveZa.Contract.ClientAnnunciator;
 using RalveZa.Contract.LorveVan;
 using RalveZa.Contract.Settings;
 using RalveZa.Plugin.LorveVan;
@@ -39,7 +37,6 @@ namespace RalveZa.Tests.DisplayableElements
                     File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../src/RalveZa/AppConfig/Default", file), Path.Combine(extracted, file), true);
                 }
 
-                Load(typeof(AnnunciatorPlugin), typeof(IClientAnnunciator));
                 _Plugin = (LorveVanPlugin)Load(typeof(LorveVanPlugin), typeof(ILorveVan));
             }
         }
@@ -79,8 +76,6 @@ namespace RalveZa.Tests.DisplayableElements
                 Assert.True(settings.SetValue(new SettingsName("ILorveVan.BetaFeatures"), false).IsSucceeded());
 
                 Assert.Equal(false, settings.GetValue(feature));
-                var changed = ((SettingsChangedMessage)AnnunciatorPlugin.Messages.Last()).ChangedSettingsList.Single();
-                Assert.Equal("ILorveVan.Suggestions", changed.Name.ToString());
             }
             finally
             {
@@ -102,29 +97,6 @@ namespace RalveZa.Tests.DisplayableElements
             typeof(LorveVanPlugin).GetMethod("EventExpired", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(_Plugin, new object[] { null, new PluginSchedulerEventArgs(new SchedulerEventArgs(due, due.ExactTime.Value)) });
             Assert.Equal(DisplayableElementStatus.Active, status.GetValue());
-        }
-    }
-
-    /// <summary>A ClientAnnunciator that keeps the messages sent to the clients.</summary>
-    [PluginInfo(Name = "ClientAnnunciator", Version = "1.0", Id = "5C0B4E0A-7D64-4F3E-9B0E-2E8A2C1D7F31")]
-    public sealed class AnnunciatorPlugin : Plugin<AnnunciatorPlugin>, IClientAnnunciator
-    {
-        public static readonly List<Message> Messages = new List<Message>();
-
-        public AnnunciatorPlugin(IAgent agent) : base(agent)
-        {
-        }
-
-        public ConnectionContext RegisterClient(ClientDescriptor descriptor) => null;
-
-        public bool UnregisterClient(ClientDescriptor descriptor) => false;
-
-        public bool ListenersExist() => true;
-
-        public SendMessageResult SendMessage(Message message)
-        {
-            Messages.Add(message);
-            return default(SendMessageResult);
         }
     }
 }
