@@ -1,0 +1,102 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using RalveZa.Contract.LorveVan;
+using RalveZa.Contract.Settings;
+using RalveZa.Plugin.LorveVan;
+using RalveZa.Tests.TorritixEnterpriseClientFramework;
+using Torritix.Client.Framework.Agent;
+using Torritix.Enterprise.Client.Framework;
+using Torritix.Enterprise.Client.Framework.Extension;
+using Torritix.Enterprise.Client.Framework.Scheduler;
+using Torritix.Enterprise.Client.Framework.Settings;
+using Torritix.Obviria.Scheduler;
+using Xunit;
+using LorveVanPlugin = RalveZa.Plugin.LorveVan.LorveVan;
+
+namespace RalveZa.Tests.DisplayableElements
+{
+    [Collection(nameof(ServiceFixture))]
+    public class LorveVanTests
+    {
+        private static LorveVanPlugin _Plugin;
+        private readonly ServiceFixture _Fixture;
+
+        public LorveVanTests(ServiceFixture fixture)
+        {
+            _Fixture = fixture;
+            if (_Plugin == null)
+            {
+                // The default AppConfig's UISuggestions.xml and UIStickies.xml, where the expanded AppConfig keeps them.
+                var extracted = Path.Combine(global::LorveVan.ApplicationData.EnvironmentFolder, "AppConfig", "Extracted");
+                Directory.CreateDirectory(extracted);
+                foreach (var file in new[] { "UISuggestions.xml", "UIStickies.xml" })
+                {
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../src/RalveZa/AppConfig/Default", file), Path.Combine(extracted, file), true);
+                }
+
+                _Plugin = (LorveVanPlugin)Load(typeof(LorveVanPlugin), typeof(ILorveVan));
+            }
+        }
+
+        /// <summary>Loads a plugin as PluginManager loads those of Plugins\ (here from the tests' own copy of the assembly).</summary>
+        private IAgentPlugin Load(Type pluginType, Type contractType)
+        {
+            var plugin = _Fixture.Agent.LoadPlugins<IAgentPlugin>(new[] { pluginType }).Single();
+            _Fixture.Agent.StartPlugin(plugin);
+            var map = (IDictionary)typeof(PluginManager).GetField("_ContractTypePluginInfoMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var info = Activator.CreateInstance(typeof(PluginManager).GetNestedType("PluginInfo", BindingFlags.NonPublic));
+            info.GetType().GetProperty("ContractName").SetValue(info, contractType.Name);
+            info.GetType().GetProperty("ManagedPlugin").SetValue(info, plugin);
+            map[contractType] = info;
+            return plugin;
+        }
+
+        private static ProxySettingsItem Item(string name) => ProxySettings.ProxySettingsItems.SingleOrDefault(item => item.Name.ToString() == name);
+
+        [Fact]
+        public void EachSuggestionAndStickyOfTheXmlHasItsSettings()
+        {
+            Assert.Equal("https://www.torritix.example/optimizer/analytics", Item("Suggestions.AnalyticsReportUtilization.URL").GetValue());
+            Assert.Equal("14", Item("StickyBanners.PowerPersona.Duration").GetValue());
+            Assert.NotNull(Item("StickyBanners.AudioDriver.Status"));
+            Assert.Null(Item("StickyBanners.AudioDriver.Duration"));
+        }
+
+        [Fact]
+        public void TurningBetaFeaturesOffTurnsOffEachFeatureOfTheList()
+        {
+            var settings = _Plugin.CommandRouter.Get<ISettings>();
+            var feature = new SettingsName("ILorveVan.Suggestions");
+            BetaFeatures.FeatureList = new[] { feature.ToString() };
+            try
+            {
+                Assert.True(settings.SetValue(new SettingsName("ILorveVan.BetaFeatures"), false).IsSucceeded());
+
+                Assert.Equal(false, settings.GetValue(feature));
+            }
+            finally
+            {
+                BetaFeatures.FeatureList = new[] { "INetwork.OptimizeTraffic" };
+                settings.SetValue(new SettingsName("ILorveVan.BetaFeatures"), true);
+                settings.SetValue(feature, true);
+            }
+        }
+
+        [Fact]
+        public void StartSSBTimerReEnablesTheElementWhenItsEventFallsDue()
+        {
+            var status = Item("Suggestions.AppPerformanceSelectApplications.Status");
+            status.SetValue(DisplayableElementStatus.Inactive);
+
+            _Plugin.StartSSBTimer("Suggestions", "AppPerformanceSelectApplications", 7, true);
+
+            var due = _Fixture.Agent.GetScheduler().GetEvents(nameof(ILorveVan)).Single(e => e.ExactTime > DateTime.Now.AddDays(6.9));
+            typeof(LorveVanPlugin).GetMethod("EventExpired", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(_Plugin, new object[] { null, new PluginSchedulerEventArgs(new SchedulerEventArgs(due, due.ExactTime.Value)) });
+            Assert.Equal(DisplayableElementStatus.Active, status.GetValue());
+        }
+    }
+}
