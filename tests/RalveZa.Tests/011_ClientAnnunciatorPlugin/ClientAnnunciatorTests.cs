@@ -102,5 +102,20 @@ namespace RalveZa.Tests.ClientAnnunciator
             Assert.False(_Annunciator.ListenersExist());
             Assert.Equal(SendMessageResult.NoListeners, _Annunciator.SendMessage(NewMessage()));
         }
+
+        [Fact]
+        public void ClientThatIsGoneCannotBeReached()
+        {
+            var client = new ClientDescriptor(Guid.NewGuid());
+            AsClient(plugin => plugin.RegisterClient(client));
+            try
+            {
+                Assert.Equal(SendMessageResult.FailedToCommunicateToClient, _Annunciator.SendMessage(NewMessage()));
+            }
+            finally
+            {
+                AsClient(plugin => plugin.UnregisterClient(client));
+            }
+        }
     }
 }
