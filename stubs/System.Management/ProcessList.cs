@@ -40,8 +40,9 @@ namespace System.Management
             {
                 string uid = File.ReadAllLines($"/proc/{process["ProcessId"]}/status").First(l => l.StartsWith("Uid:")).Split('\t')[1];
 
-                // S-1-22-1-<uid> is the SID that Windows and Samba give to a Unix user.
-                outParameters["Sid"] = "S-1-22-1-" + uid;
+                // root is this machine's own account, as LocalSystem (S-1-5-18) is Windows'; S-1-22-1-<uid> is the SID that
+                // Windows and Samba give to another Unix user.
+                outParameters["Sid"] = uid == "0" ? "S-1-5-18" : "S-1-22-1-" + uid;
                 return 0;
             }
             catch (IOException)

@@ -1,6 +1,7 @@
 /* Stands in for the Windows desktop shell (explorer.exe) of the logged-on user: the process that 029's PlatinumProvider
-   finds by its name, "explorer", to act as its user (the owner of the process) when it sends telemetry. Start it as
-   that user; it only waits until it is stopped. */
+   finds by its name, "explorer", to act as its user (the owner of the process) when it sends telemetry, and that 039's
+   toast UI check finds by its file name, explorer.exe, to learn the console user. Start it as that user; it only waits
+   until it is stopped. */
 #include <unistd.h>
 
 int main(void)

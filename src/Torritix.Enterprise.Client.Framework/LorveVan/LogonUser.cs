@@ -34,6 +34,13 @@ namespace LorveVan
     /// </summary>
     public static int LaunchProcess(string appPath, string args, bool waitForExit)
     {
+      // Mono's system folder is empty, so a program of it comes as "\cmd.exe": it is looked for as "cmd.exe" is, in the
+      // working folder and on the PATH.
+      if (Environment.SystemDirectory.Length == 0)
+      {
+        appPath = appPath.TrimStart('\\');
+      }
+
       try
       {
         using (Process process = Process.Start(new ProcessStartInfo(appPath, args) { UseShellExecute = false }))

@@ -56,7 +56,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
             string userName = ConvertSidToUsername(sid);
 
             // Determine the drive that OS is installed
-            var osDrive = Path.GetPathRoot(Environment.SystemDirectory);
+            var osDrive = Path.GetPathRoot(Environment.SystemDirectory + ".");
 
             // Generate the path points to the bridge app local folder
             string bridgeAppLocalFolder = string.Format(osDrive + "\\Users\\" + userName + "\\AppData\\Local\\Packages\\" + packageName);
