@@ -204,6 +204,8 @@ namespace Torritix.Enterprise.Client.Framework
                     pluginInfo.ManagedPlugin.OnDeactivatePlugin();
                     goto case PluginState.Ready;
 
+                case PluginState.HardDependencyFailure:
+                case PluginState.SoftDependencyFailure:
                 case PluginState.Blocked:
                 case PluginState.Releasing:
                 case PluginState.Unloading:
@@ -303,6 +305,9 @@ namespace Torritix.Enterprise.Client.Framework
 
                 case PluginState.Ready:
                 case PluginState.Failed:
+                case PluginState.FailedOnActivate:
+                case PluginState.HardDependencyFailure:
+                case PluginState.SoftDependencyFailure:
                 case PluginState.Inactive:
                 case PluginState.Loading:
                     exception = null;
