@@ -7,12 +7,12 @@ namespace RalveZa.Plugin.AppPerformance.Utility
     internal sealed class FeatureSupport
     {
         private static readonly ILog _Logger = LogManager.GetLogger(typeof(FeatureSupport));
-        private static readonly Configuration.SystemModel? _SystemModel = SystemInfo.GetSystemModel();
+        private static readonly LorveVan.SystemModel? _SystemModel = SystemInfo.GetSystemModel();
         private static readonly string _SystemSKU = SystemInfo.GetSystemSKU();
 
         static FeatureSupport()
         {
-            _Logger.Info($"FeatureSupport: System model is {Enum.GetName(typeof(Configuration.SystemModel), _SystemModel)}. " +
+            _Logger.Info($"FeatureSupport: System model is {Enum.GetName(typeof(LorveVan.SystemModel), _SystemModel)}. " +
                          $"SKU is {_SystemSKU}.");
         }
 
@@ -24,7 +24,7 @@ namespace RalveZa.Plugin.AppPerformance.Utility
                     return false;
 
                 case PolicyType.Storage:
-                    return _SystemModel == Configuration.SystemModel.QUATRO;
+                    return _SystemModel == LorveVan.SystemModel.QUATRO;
 
                 case PolicyType.Anywhere:
                 default:
@@ -34,7 +34,7 @@ namespace RalveZa.Plugin.AppPerformance.Utility
 
         public static bool IsProfileBasedOptimizationSupported()
         {
-            return _SystemModel == Configuration.SystemModel.QUATRO;
+            return _SystemModel == LorveVan.SystemModel.QUATRO;
         }
     }
 } // RalveZa.Plugin.AppPerformance.Utility

@@ -41,7 +41,7 @@ namespace RalveZa.Plugin.AppPerformance.Utility
         /// <returns></returns>
         public static SystemModel GetSystemModel()
         {
-            SystemModel systemModel = SystemModel.None;
+            SystemModel systemModel = SystemModel.Unknown;
 
             try
             {
@@ -72,7 +72,7 @@ namespace RalveZa.Plugin.AppPerformance.Utility
             catch (Exception e)
             {
                 _Logger.Error("GetSystemModel: Failed to get System model.", e);
-                systemModel = SystemModel.None;
+                systemModel = SystemModel.Unknown;
             }
 
             return systemModel;

@@ -234,7 +234,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                 var key = new SettingsName("IPowerManager.Settings.EPP");
                 var epp = (EffectivePowerMode)settings.GetValue(key);
                 if (SystemPowerWatcher.IsSystemPluggedIn() && _ProfileController.GetActiveProfiles().Count > 0 
-                    && epp != EffectivePowerMode.BestBattery && epp != EffectivePowerMode.BetterPerformance)
+                    && epp != EffectivePowerMode.BestBatteryLife && epp != EffectivePowerMode.BetterPerformance)
                 {
                     _Logger.Info("TryToApplyEPP: Restore EPP setting to BetterPerformance for active profiles");
                     settings.SetValue(key, EffectivePowerMode.BetterPerformance);
@@ -303,7 +303,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                         if (_ProfileController.IsEnabled(p) && _ProcessCounters.ContainsKey(p.Process) && _ProcessCounters[p.Process] > 0)
                         {
                             appliedAnyProfile = false;
-                            if (p.ExecutionState == ProfileExecutionState.ExecutionConflicted || p.ExecutionState == ProfileExecutionState.Idle)
+                            if (p.ExecutionState == ProfileExecutionState.ExecutionConflicted || p.ExecutionState == ProfileExecutionState.NotExecuting)
                             {
                                 _ProfileController.ApplyProfile(p);
                             }

@@ -23,6 +23,7 @@ namespace LorveVan
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
             new Value("IUpdate"),
+            new Value("IAppPerformance"),
           })),
         }),
       };

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using Torritix.Obviria.Interop;
 using Torritix.Obviria.Logger;
 
 namespace LorveVan
@@ -37,6 +38,14 @@ namespace LorveVan
         _Logger.Error($"LaunchProcess: {appPath} {args} could not be started", ex);
         return -ex.NativeErrorCode;
       }
+    }
+
+    /// <summary>
+    /// Whether a user is logged on at the console (the session WTSGetActiveConsoleSessionId names has a user token).
+    /// </summary>
+    public static bool HasActiveUserConsole()
+    {
+      return WtsAPI.WTSQueryUserToken(Kernel.WTSGetActiveConsoleSessionId(), out IntPtr _);
     }
 
     /// <summary>

@@ -59,6 +59,8 @@ namespace RalveZa.Contract.AppPerformance
         ScoreCalculating,
         [EnumMember]
         Optimized,
+        [EnumMember]
+        Disabled,
     }
 
     /// <summary>

@@ -139,6 +139,9 @@ namespace RalveZa.Contract.Common
 
         [EnumMember]
         OnDemandActive,
+
+        [EnumMember]
+        Degraded,
     }
 
     /// <summary> Dependency fail codes to be used with DependencyException. </summary>

@@ -44,6 +44,9 @@ namespace RalveZa.Contract.PowerManager
         /// Invalid.
         /// </summary>
         [EnumMember]
-        Invalid
+        Invalid,
+
+        [EnumMember]
+        Dynamic
     }
 }

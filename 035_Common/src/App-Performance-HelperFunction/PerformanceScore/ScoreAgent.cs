@@ -143,7 +143,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
                     // (1) BeforeScore  : Calculate with dynamic knobs not applied
                     if (metadata.SimulatedData.BeforeScore?.Runs < ScoreAgent.MAX_BEFORE_SCORE_RUNS)
                     {
-                        if (profile.ExecutionState != ProfileExecutionState.ExecutionNotStarted)
+                        if (profile.ExecutionState != ProfileExecutionState.NotExecuting)
                         {
                             _Logger.Error($"{nameof(CalculateScore)}: BeforeScore didn't calculate enough times ({metadata.SimulatedData.BeforeScore.Runs}) but profile {profile.Guid} with execution state {Enum.GetName(typeof(ProfileExecutionState), profile.ExecutionState)} had already applied. Disable profile now.");
                             _ProfileController.Disable(profile);

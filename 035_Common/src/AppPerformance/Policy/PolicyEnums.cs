@@ -36,5 +36,6 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
         /// </summary>
         [Description("Graphics Optimizations")]
         Graphics = 4,
+        Anywhere = 5,
     }
 }

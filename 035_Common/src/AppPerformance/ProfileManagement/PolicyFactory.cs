@@ -56,7 +56,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
             policy.KnobAction.Set.Add(new KnobActionSet
             {
                 Name = SystemPolicyEPP,
-                Value = EffectivePowerMode.HIGH_PERFORMANCE.ToString()
+                Value = EffectivePowerMode.BestPerformance.ToString()
             });
             
             return policy;

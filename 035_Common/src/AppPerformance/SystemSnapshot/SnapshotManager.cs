@@ -174,7 +174,7 @@ namespace RalveZa.Plugin.AppPerformance.SystemSnapshot
         public static Result ApplySnapshot(bool deleteSnapshot = true)
         {
             if (!SnapshotExisted())
-                return new RalveZa.Contract.Settings.SuccessChangeResult(RalveZa.Contract.Settings.ValueSetState.SUCCESS);
+                return new RalveZa.Contract.Settings.SuccessChangeResult(RalveZa.Contract.Settings.ValueSetState.Applied);
 
             var snapshot = _ProfileStore.GetProfileByGuid(_SystemSnapShotProfileGuid);
             if (_ProfileController.ApplyProfile(snapshot))
@@ -187,12 +187,12 @@ namespace RalveZa.Plugin.AppPerformance.SystemSnapshot
                     else
                         _Logger.Warn("Failed to delete system snapshot");
                 }
-                return snapshot.NeedsReboot ? new RalveZa.Contract.Settings.SuccessChangeResult(RalveZa.Contract.Settings.ValueSetState.REBOOT) : new RalveZa.Contract.Settings.SuccessChangeResult(RalveZa.Contract.Settings.ValueSetState.SUCCESS);
+                return snapshot.NeedsReboot ? new RalveZa.Contract.Settings.SuccessChangeResult(RalveZa.Contract.Settings.ValueSetState.Reboot) : new RalveZa.Contract.Settings.SuccessChangeResult(RalveZa.Contract.Settings.ValueSetState.Applied);
             }
             else
             {
                 _Logger.Warn("Failed to apply system snapshot");
-                return new FailResult(FailCode.GENERIC_FAILURE);
+                return new FailResult(FailCode.AppPerformanceRestoreOperationFailed);
             }
         }
     }

@@ -1,6 +1,5 @@
 using Torritix.Obviria.Logger;
 using RalveZa.Contract;
-using RalveZa.Contract.PerformanceManagement;
 using RalveZa.Contract.PowerManager;
 using RalveZa.Contract.Settings;
 using RalveZa.Contract.Toast;
@@ -499,7 +498,7 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
         {
             if (result is SuccessChangeResult successResult)
             {
-                return successResult.State == ValueSetState.RebootRequired ? KnobStatus.Reboot : KnobStatus.Success;
+                return successResult.State == ValueSetState.Reboot ? KnobStatus.Reboot : KnobStatus.Success;
             }
 
             return KnobStatus.Failed;

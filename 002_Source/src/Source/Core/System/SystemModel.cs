@@ -7,5 +7,6 @@ namespace LorveVan
     Latitude,
     Precision,
     Xps,
+    QUATRO,
   }
 }

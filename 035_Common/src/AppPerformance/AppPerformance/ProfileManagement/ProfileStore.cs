@@ -99,8 +99,8 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
             : this(
                   ProfileMetadataStore.Instance,
                   DynamicLearningAgent.Instance,
-                  ApplicationData.PluginDataFolder,
-                  ApplicationData.PluginTempDataFolder)
+                  Utility.ApplicationData.PluginDataFolder,
+                  Utility.ApplicationData.PluginTempDataFolder)
         {
         }
 
@@ -183,7 +183,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
         /// <returns>succeed to load profile or not</returns>
         public Profile ImportProfile(string file)
         {
-            if (!_PathValidator.ValidateExistedFilePath(file, out var validatedFile, decode: false))
+            if (!_PathValidator.ValidateExistedFilePath(file, out var validatedFile, false))
             {
                 _Logger.Error($"ImportProfile: File doesn't exist {file}");
                 return null;
@@ -316,12 +316,12 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                 return null;
             }
 
-            string path = Path.Combine(ApplicationData.PluginExportedFolder, profileGuid.ToString() + DPZ_EXTENSION);
+            string path = Path.Combine(Utility.ApplicationData.PluginExportedFolder, profileGuid.ToString() + DPZ_EXTENSION);
             try
             {
-                if (!Directory.Exists(ApplicationData.PluginExportedFolder))
+                if (!Directory.Exists(Utility.ApplicationData.PluginExportedFolder))
                 {
-                    Directory.CreateDirectory(ApplicationData.PluginExportedFolder);
+                    Directory.CreateDirectory(Utility.ApplicationData.PluginExportedFolder);
                 }
 
                 if (!_PathValidator.ValidatePath(path, out var validatedPath, true))
@@ -340,7 +340,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                             using (var w = new BinaryWriter(dpxEntry))
                             {
                                 string somePath = GetProfilePath(profile);
-                                if (!_PathValidator.ValidateExistedFilePath(somePath, out string validatedProfile, decode: true))
+                                if (!_PathValidator.ValidateExistedFilePath(somePath, out string validatedProfile, true))
                                 {
                                     _Logger.Error("ExportProfile: Invalid profile or not existed path " + somePath);
                                     return null;
@@ -357,7 +357,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                                 using (var w = new BinaryWriter(dpxEntry))
                                 {
                                     string somePath = GetPolicyPath(policy);
-                                    if (!_PathValidator.ValidateExistedFilePath(somePath, out string validatedPolicy, decode: true))
+                                    if (!_PathValidator.ValidateExistedFilePath(somePath, out string validatedPolicy, true))
                                     {
                                         _Logger.Error("ExportProfile: Invalid policy or not existed path " + somePath);
                                         return null;
@@ -863,12 +863,12 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                             profile.Type == ProfileType.Dynamic ? DYNAMIC_PROFILE_DIRECTORY_PATH : SNAPSHOT_PROFILE_DIRECTORY_PATH,
                             GetProfileFileName(profile)),
                         out var fullPath,
-                        decode: true))
+                        true))
                 {
                     File.Delete(fullPath);
                 }
 
-                if (_PathValidator.ValidateExistedFilePath(Path.Combine(ApplicationData.PluginExportedFolder, profile.Guid.ToString() + DPZ_EXTENSION), out var dpzFile, decode: true))
+                if (_PathValidator.ValidateExistedFilePath(Path.Combine(Utility.ApplicationData.PluginExportedFolder, profile.Guid.ToString() + DPZ_EXTENSION), out var dpzFile, true))
                 {
                     File.Delete(dpzFile);
                 }
@@ -902,7 +902,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
             {
                 _GuidPolicyMap.Remove(policy.Guid);
 
-                if (_PathValidator.ValidateExistedFilePath(Path.Combine(POLICY_DIRECTORY_PATH, GetPolicyFileName(policy)), out var fullPath, decode: true))
+                if (_PathValidator.ValidateExistedFilePath(Path.Combine(POLICY_DIRECTORY_PATH, GetPolicyFileName(policy)), out var fullPath, true))
                 {
                     File.Delete(fullPath);
                 }

@@ -233,7 +233,7 @@ namespace RalveZa.Plugin.AppPerformance.DynamicLearning
                 return false;
             }
 
-            if (!IsLearningStatusMatched(existingProfileName, LearningAppStatus.Ok))
+            if (!IsLearningStatusMatched(existingProfileName, LearningAppStatus.Learning))
             {
                 _Logger.Error($"{nameof(PauseLearning)}: Cannot pause a non-learning application {existingProfileName}");
                 return false;
@@ -261,7 +261,7 @@ namespace RalveZa.Plugin.AppPerformance.DynamicLearning
                 return false;
             }
 
-            if (!IsLearningStatusMatched(existingProfileName, LearningAppStatus.Pause))
+            if (!IsLearningStatusMatched(existingProfileName, LearningAppStatus.LearningPaused))
             {
                 _Logger.Error($"{nameof(ResumeLearning)}: Cannot resume a non-pause application {existingProfileName}");
                 return false;
@@ -322,7 +322,7 @@ namespace RalveZa.Plugin.AppPerformance.DynamicLearning
                 out LearningAppStatus status, out double percentLearned, out int priority)
         {
             processName = string.Empty;
-            status = LearningAppStatus.New;
+            status = LearningAppStatus.Unknown;
             percentLearned = 0.0;
             priority = 1;
 
@@ -418,7 +418,7 @@ namespace RalveZa.Plugin.AppPerformance.DynamicLearning
                         continue;
                     }
 
-                    if (string.Compare(existProcessName, processName, true, CultureInfo.InvariantCulture) == 0 && status != LearningAppStatus.Ntfy)
+                    if (string.Compare(existProcessName, processName, true, CultureInfo.InvariantCulture) == 0 && status != LearningAppStatus.LearningComplete)
                     {
                         _Logger.Error($"{nameof(IsProcessNameValid)}: Process name {processName} already existed and is learning");
                         return false;

@@ -242,7 +242,7 @@ namespace RalveZa.Plugin.AppPerformance.DynamicLearning
         {
             var hr = E_FAIL;
             processName = "";
-            status = LearningAppStatus.None;
+            status = LearningAppStatus.Unknown;
             percentLearned = 0.0;
             priority = -1;
             try

@@ -96,7 +96,7 @@ namespace RalveZa.Plugin.AppPerformance
             {
                 new StaticSettingsHandler<Settings>
                 (
-                    isReadOnly: true
+                    true
                 ),
             };
         }
@@ -131,7 +131,7 @@ namespace RalveZa.Plugin.AppPerformance
             {
                 _Logger.Error($"OnActivate: Failed to activate Plugin {PluginName}");
                 PluginStateInfo = PluginStateInfo.SoftDependencyFailure(
-                    dependencyCode: DependencyFailCode.AppPerformanceInactive);
+                    DependencyFailCode.AppPerformanceInitializationFailure);
                 return;
             }
 
@@ -182,7 +182,7 @@ namespace RalveZa.Plugin.AppPerformance
                     (
                         new XmlFileStorage(persistentSettingsPath)
                     ),
-                    createNewIfNotExist: true
+                    true
                 );
 
                 _Logger.Info("AppPerformance Persistent settings file configured.");
@@ -271,12 +271,12 @@ namespace RalveZa.Plugin.AppPerformance
 
             return new AppProfile
             {
-                Type = profile.Type,
+                Type = (AppProfileType)profile.Type,
                 Guid = profile.Guid,
                 Name = profile.Name,
                 Enabled = Settings.State.Value && _ProfileController.IsEnabled(profile),
                 Imported = profile.Imported,
-                ExecutionState = profile.ExecutionState,
+                ExecutionState = (AppProfileExecutionState)profile.ExecutionState,
                 NeedsReboot = profile.NeedsReboot,
                 Priority = profile.Priority,
                 Description = profile.Description,
@@ -396,7 +396,7 @@ namespace RalveZa.Plugin.AppPerformance
 
         public AppProfile ImportProfile(string dpzFilePath)
         {
-            ClientPermission.Demand(ClientPermissionLevel.AdminOnly);
+            ClientPermission.Demand(ClientPermissionLevel.Administrator);
             if (IsApplicationCountExceeded())
             {
                 throw new Exception($"{nameof(ImportProfile)}: Unable to add more than" +
@@ -416,7 +416,7 @@ namespace RalveZa.Plugin.AppPerformance
 
         public string ExportProfileByName(string profileName)
         {
-            ClientPermission.Demand(ClientPermissionLevel.AdminOnly);
+            ClientPermission.Demand(ClientPermissionLevel.Administrator);
 
             Profile profile = _ProfileStore.GetProfileByName(profileName);
             if (profile == null || profile.Guid == Guid.Empty)
@@ -602,7 +602,7 @@ namespace RalveZa.Plugin.AppPerformance
             Profile profile = _ProfileStore.GetProfileByName(name);
             if (profile == null)
             {
-                if (learningStatus == LearningAppStatus.Completed)
+                if (learningStatus == LearningAppStatus.LearningComplete)
                 {
                     _Logger.Error($"{nameof(GetLearningData)}: Failed to get profile by name: {name}");
                 }
@@ -626,10 +626,10 @@ namespace RalveZa.Plugin.AppPerformance
             appLearningData.OverallPercentScore = appLearningData.CpuPercentScore +
                                                   appLearningData.StoragePercentScore;
 
-            if (learningStatus == LearningAppStatus.Completed)
+            if (learningStatus == LearningAppStatus.LearningComplete)
             {
                 learningStatus = (!profile.IsGeneric && !(metadata.SimulatedData?.AfterScore?.Runs >= MinBenchmarkRuns)) ?
-                                    LearningAppStatus.Optimizing : LearningAppStatus.Optimized;
+                                    LearningAppStatus.ScoreCalculating : LearningAppStatus.Optimized;
             }
 
             appLearningData.Status = learningStatus;
@@ -863,7 +863,7 @@ namespace RalveZa.Plugin.AppPerformance
                 if (currentStatus == LearningAppStatus.Learning)
                 {
                     _Logger.ActivityNormal(
-                                PerformanceFeedStatus.Working,
+                                PerformanceFeedStatus.Info,
                                 "PerfFeed_Feature_Title_Applications",
                                 "APPLICATIONS",
                                 "PerfFeed_AppPerformance_LearningInProgress",
@@ -873,7 +873,7 @@ namespace RalveZa.Plugin.AppPerformance
                                         {"appname", appProfileName }
                                 });
 
-                    if (previousStatus == LearningAppStatus.NotStarted)
+                    if (previousStatus == LearningAppStatus.Unknown)
                     {
                         var learningApps = ListLearningApplication();
                         CommandRouter?.Get<ITelemetry>()?.Send(new AppListEvent(learningApps.Select(learningApp => learningApp.ProcessName).ToArray()));
@@ -918,11 +918,11 @@ namespace RalveZa.Plugin.AppPerformance
                 CommandRouter?.Get<ITelemetry>()?.Send(new LearningStateEvent(
                                                                 clientName: null, // null: internal
                                                                 clientVersion: null,
-                                                                cpcpIdMachineLearning:
+                                                                modelName:
                                                                     FeatureSupport.IsAiBasedOptimizationSupported(PolicyType.Storage)
                                                                         ? nameof(Telemetry.Model.CpcpId.Dpo6_Cpu_Memory)
                                                                         : nameof(Telemetry.Model.CpcpId.Dpo6_Cpu),
-                                                                state: "Completed",
+                                                                action: "Completed",
                                                                 appName: Path.GetFileName(profile.Process)));
 
                 if (profile.IsGeneric)
@@ -931,10 +931,10 @@ namespace RalveZa.Plugin.AppPerformance
                 }
 
                 CommandRouter?.Get<ITelemetry>()?.Send(new AppLearningFilesEvent(
-                                                                sourceDir: Path.Combine(Utility.ApplicationData.PluginTelemetryFolder, profileMetadata.Name),
+                                                                folderPath: Path.Combine(Utility.ApplicationData.PluginTelemetryFolder, profileMetadata.Name),
                                                                 appName: profileMetadata.Name,
                                                                 processName: profileMetadata.ProcessName,
-                                                                runs: profileMetadata.SimulatedData.HT,
+                                                                ht: profileMetadata.SimulatedData.HT,
                                                                 workloadType: profileMetadata.SimulatedData.WorkloadType));
             }
 
@@ -944,9 +944,9 @@ namespace RalveZa.Plugin.AppPerformance
         private void UpdateNewScoreStatus()
         {
             var displayableElementStatus = DisplayableElementStatusSetting.Get(CommandRouter,
-                DisplayableElementType.DX2NotificationKey, "AppPerformanceNewScore");
+                DisplayableElementType.Suggestions, "AppPerformanceNewScore");
 
-            if (displayableElementStatus is DisplayableElementStatus.Enable)
+            if (displayableElementStatus is DisplayableElementStatus.Active)
             {
                 string[] newScoreGuids = PersistentSettings.NewScoreGuids;
                 foreach (var guidString in newScoreGuids)
@@ -962,8 +962,8 @@ namespace RalveZa.Plugin.AppPerformance
                 PersistentSettings.NewScoreGuids = Array.Empty<string>();
 
                 DisplayableElementStatusSetting.Set(CommandRouter, 
-                    DisplayableElementType.DX2NotificationKey, "AppPerformanceNewScore",
-                    DisplayableElementStatus.ShowOnce);
+                    DisplayableElementType.Suggestions, "AppPerformanceNewScore",
+                    DisplayableElementStatus.Inactive);
             }
         }
 
@@ -971,7 +971,7 @@ namespace RalveZa.Plugin.AppPerformance
         {
             var msg = new GenericToastTemplate(Guid.NewGuid(),
                                                 APP_PERFORMANCE_DATA_CHANGED,
-                                                nameof(IAppPerformance));
+                                                nameof(IAppPerformance), null, null);
 
             var toast = Instance?.CommandRouter?.Get<IToast>();
             if (toast != null)
@@ -985,7 +985,7 @@ namespace RalveZa.Plugin.AppPerformance
         {
             Exception ex = task?.Exception?.GetBaseException();
             PluginStateInfo = PluginStateInfo.HardDependencyFailure(
-                dependencyCode: DependencyFailCode.AppPerformanceError);
+                DependencyFailCode.AppPerformanceDynamicLearningError);
             _Logger.Error($"{nameof(OnExceptionOccurred)}", ex);
         }
 
@@ -1072,11 +1072,11 @@ namespace RalveZa.Plugin.AppPerformance
             CommandRouter?.Get<ITelemetry>()?.Send(
                 new LearningStateEvent(clientName: requestContext.ClientInfo.Name,
                                         clientVersion: requestContext.ClientInfo.Version,
-                                        cpcpIdMachineLearning:
+                                        modelName:
                                             FeatureSupport.IsAiBasedOptimizationSupported(PolicyType.Storage)
                                                 ? nameof(Telemetry.Model.CpcpId.Dpo6_Cpu_Memory)
                                                 : nameof(Telemetry.Model.CpcpId.Dpo6_Cpu),
-                                        state: action,
+                                        action: action,
                                         appName: appName));
         }
 
@@ -1092,7 +1092,7 @@ namespace RalveZa.Plugin.AppPerformance
             if (profile.IsGeneric)
             {
                 _Logger.ActivityNormal(
-                           PerformanceFeedStatus.Completed,
+                           PerformanceFeedStatus.OK,
                            "PerfFeed_Feature_Title_Applications",
                            "APPLICATIONS",
                            "PerfFeed_AppPerformance_Optimized",

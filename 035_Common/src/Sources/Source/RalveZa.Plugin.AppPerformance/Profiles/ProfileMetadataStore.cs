@@ -46,7 +46,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
         /// Initializes a new instance of the <see cref="ProfileMetadataStore"/> class.
         /// </summary>
         [ExcludeFromCodeCoverage]
-        private ProfileMetadataStore() : this(ApplicationData.PluginDataFolder)
+        private ProfileMetadataStore() : this(Utility.ApplicationData.PluginDataFolder)
         {
         }
 

@@ -17,7 +17,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
         private const string APP_PERF_ANALYZER_EXECUTABLE_NAME = "AppPerfAnalyzer.exe";
 
         private readonly String _AppPerfAnalyzerExecPath = Path.Combine(
-            ApplicationData.PluginDependencyFolder, "PerformanceScore", APP_PERF_ANALYZER_EXECUTABLE_NAME);
+            Utility.ApplicationData.PluginDependencyFolder, "PerformanceScore", APP_PERF_ANALYZER_EXECUTABLE_NAME);
 
         private static readonly Action<string> _ValidateTorritixSigned = ValidateTorritixSigned;
 

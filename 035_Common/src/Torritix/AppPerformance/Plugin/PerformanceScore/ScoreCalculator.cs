@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using Torritix.Obviria.DataStore;
 using Torritix.Obviria.Logger;
 using RalveZa.Plugin.AppPerformance.ProfileManagement;
 using Torritix.Enterprise.Client.Framework;
@@ -25,15 +24,15 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
         private static readonly HashSet<Guid> _CalculatingApps = new HashSet<Guid>();
 
         private readonly IAppPerfAnalyzerWrapper _AppPerfAnalyzerWrapper;
-        private readonly Optimizer.Plugin.AppPerformance.ProfileManagement.IProfileMetadataStore _MetadataStore;
-        private static readonly Optimizer.Plugin.AppPerformance.ProfileManagement.IProfileStore _ProfileStore = ProfileManagement.ProfileStore.Instance;
+        private readonly RalveZa.Plugin.AppPerformance.ProfileManagement.IProfileMetadataStore _MetadataStore;
+        private static readonly RalveZa.Plugin.AppPerformance.ProfileManagement.IProfileStore _ProfileStore = ProfileManagement.ProfileStore.Instance;
 
         public const string PERFORMANCE_SCORE_DIR_NAME = "PerformanceScore";
         public const string PERFORMANCE_SCORE_WORKLOAD_DIR_NAME = "WorkloadType";
 
         private readonly IDpxFile _DpxFile = new DpxFile();
-        private readonly string _WorkloadTypeConfigFolder = Path.Combine(ApplicationData.PluginDependencyFolder, PERFORMANCE_SCORE_DIR_NAME, PERFORMANCE_SCORE_WORKLOAD_DIR_NAME);
-        private readonly string _AppScoreConfigFolder = Path.Combine(ApplicationData.PluginDataFolder, PERFORMANCE_SCORE_DIR_NAME);
+        private readonly string _WorkloadTypeConfigFolder = Path.Combine(Utility.ApplicationData.PluginDependencyFolder, PERFORMANCE_SCORE_DIR_NAME, PERFORMANCE_SCORE_WORKLOAD_DIR_NAME);
+        private readonly string _AppScoreConfigFolder = Path.Combine(Utility.ApplicationData.PluginDataFolder, PERFORMANCE_SCORE_DIR_NAME);
         private static readonly IPathValidator _PathValidator = new PathValidator();
 
 
@@ -46,7 +45,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
         [ExcludeFromCodeCoverage]
         private ScoreCalculator() : this(ProfileManagement.ProfileMetadataStore.Instance, new AppPerfAnalyzerWrapper()) { }
 
-        internal ScoreCalculator(Optimizer.Plugin.AppPerformance.ProfileManagement.IProfileMetadataStore metadataStore, IAppPerfAnalyzerWrapper appPerfAnalyzerWrapper)
+        internal ScoreCalculator(RalveZa.Plugin.AppPerformance.ProfileManagement.IProfileMetadataStore metadataStore, IAppPerfAnalyzerWrapper appPerfAnalyzerWrapper)
         {
             _AppPerfAnalyzerWrapper = appPerfAnalyzerWrapper;
             _MetadataStore = metadataStore;
@@ -74,7 +73,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
             return ret;
         }
 
-        private bool PrepareConfigurations(ref String workloadConfigPath, Optimizer.Plugin.AppPerformance.ProfileManagement.ProfileMetadata metadata)
+        private bool PrepareConfigurations(ref String workloadConfigPath, RalveZa.Plugin.AppPerformance.ProfileManagement.ProfileMetadata metadata)
         {
             try
             {
@@ -146,7 +145,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
             return true;
         }
 
-        public bool Calculate(Optimizer.Plugin.AppPerformance.ProfileManagement.ProfileMetadata metadata, bool isBeforeScore)
+        public bool Calculate(RalveZa.Plugin.AppPerformance.ProfileManagement.ProfileMetadata metadata, bool isBeforeScore)
         {
             //Check if another application is calculating
             if (!CheckCalculatingApp())
@@ -314,7 +313,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
                 }
 
                 var logger = _Logger;
-                logger.ActivityNormal(PerformanceFeedStatus.IMPROVED, "PerfFeed_Feature_Title_Applications", "APPLICATIONS", 
+                logger.ActivityNormal(PerformanceFeedStatus.Info, "PerfFeed_Feature_Title_Applications", "APPLICATIONS", 
                     featrureCfc.ToString(),  description.ToString(), apaData, propertyTypes, propertyFormats);
 
                 Plugin<AppPerformance>.Instance.CommandRouter?.Get<ITelemetry>()?.Send(
@@ -336,8 +335,8 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
                 if (hasImproved)
                 {
                     var newScoreStatus = DisplayableElementStatusSetting.Get(Plugin<AppPerformance>.Instance.CommandRouter,
-                        Contract.LorveVan.DisplayableElementType.Rule, "AppPerformanceNewScore");
-                    var ruleGuids = newScoreStatus == Contract.LorveVan.DisplayableElementStatus.IN_BASELINE
+                        Contract.LorveVan.DisplayableElementType.Suggestions, "AppPerformanceNewScore");
+                    var ruleGuids = newScoreStatus == Contract.LorveVan.DisplayableElementStatus.Active
                         ? (string[])PersistentSettings.NewScoreGuids : new string[] { };
                     var newArray = new string[ruleGuids.Length + 1];
                     for (int i = 0; i < ruleGuids.Length; i++)
@@ -346,8 +345,8 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
                     PersistentSettings.NewScoreGuids = newArray;
 
                     DisplayableElementStatusSetting.Set(Plugin<AppPerformance>.Instance.CommandRouter,
-                        Contract.LorveVan.DisplayableElementType.Rule, "AppPerformanceNewScore",
-                        Contract.LorveVan.DisplayableElementStatus.IN_BASELINE);
+                        Contract.LorveVan.DisplayableElementType.Suggestions, "AppPerformanceNewScore",
+                        Contract.LorveVan.DisplayableElementStatus.Active);
                 }
 
                 //Refresh UI for showing performance score

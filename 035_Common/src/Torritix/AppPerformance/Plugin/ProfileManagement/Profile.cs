@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Torritix.Obviria.Logger;
 using Torritix.Enterprise.Client.Framework.Extension;
 using RalveZa.Plugin.AppPerformance.PerformanceScore;
-using RalveZa.Plugin.AppPerformance.Policies;
 using RalveZa.Plugin.AppPerformance.Utility;
 
 namespace RalveZa.Plugin.AppPerformance.ProfileManagement
