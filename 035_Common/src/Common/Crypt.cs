@@ -28,7 +28,7 @@ namespace RalveZa.Plugin.AppPerformance.Utility
             }
 
             /// AES algorithm to encrypt
-            using (AesCng cryptAlg = new AesCng())
+            using (Aes cryptAlg = Aes.Create())
             {
                 cryptAlg.Key = ConvertToHashKey(secretKey);
                 cryptAlg.IV = new byte[cryptAlg.BlockSize / 8];
@@ -79,7 +79,7 @@ namespace RalveZa.Plugin.AppPerformance.Utility
             }
 
             /// AES algorithm to decrypt
-            using (AesCng cryptAlg = new AesCng())
+            using (Aes cryptAlg = Aes.Create())
             {
                 cryptAlg.Key = ConvertToHashKey(secretKey);
                 cryptAlg.IV = new byte[cryptAlg.BlockSize / 8];

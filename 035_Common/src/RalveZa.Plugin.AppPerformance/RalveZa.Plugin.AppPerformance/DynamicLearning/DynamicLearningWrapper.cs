@@ -83,12 +83,12 @@ namespace RalveZa.Plugin.AppPerformance.DynamicLearning
         [DllImport(DYNAMIC_LEARNING_DLL_PATH, EntryPoint = "ListAllProcessesBeingLearned", CharSet = CharSet.Auto)]
         private static extern int ListAllProcessesBeingLearnedEx(
             [In] int maxAppLimit,
-            [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)] out string[] applicationNames);
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler))] out string[] applicationNames);
 
         [DllImport(DYNAMIC_LEARNING_DLL_PATH, EntryPoint = "SetAppPriority", CharSet = CharSet.Auto)]
         private static extern int SetAppPriorityEx(
-            [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)] string[] applicationNames,
-            [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)] int[] priorities);
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler))] string[] applicationNames,
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler))] int[] priorities);
 
         [DllImport(DYNAMIC_LEARNING_DLL_PATH, EntryPoint = "ContinueAllLearning", CharSet = CharSet.Auto)]
         private static extern void ContinueAllLearningEx();
