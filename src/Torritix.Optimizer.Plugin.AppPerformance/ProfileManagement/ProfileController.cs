@@ -95,7 +95,6 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                 profile.ExecutionState = ProfileExecutionState.NotExecuting;
             }
 
-            RefreshMonitor(profile);
             return true;
         }
 
@@ -167,7 +166,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
         }
 
         /// <summary>
-        /// Lets the process monitor apply or revert profiles for the profile's process as it runs now.
+        /// Lets the process monitor apply the next profile for the disabled profile's process, or revert the knobs.
         /// </summary>
         private void RefreshMonitor(Profile profile)
         {

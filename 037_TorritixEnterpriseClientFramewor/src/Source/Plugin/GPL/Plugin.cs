@@ -93,6 +93,10 @@ namespace Torritix.Enterprise.Client.Framework
                 switch (state)
                 {
                     case PluginState.OnDemand:
+                    case PluginState.Active:
+                    case PluginState.Busy:
+                    case PluginState.HardDependencyFailure:
+                    case PluginState.SoftDependencyFailure:
                     case PluginState.Failure:
                     case PluginState.FailedOnStart:
                     case PluginState.FailedOnStop:
