@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Torritix.Obviria.Logger;
 using RalveZa.Plugin.AppPerformance.KnobSettings;
 using RalveZa.Plugin.AppPerformance.PerformanceScore;
@@ -9,7 +11,8 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
 {
     /// <summary>
     /// Keeps the enabled profiles, applies a profile's knob actions through KnobProxy and runs the process monitor,
-    /// the score agent and the process priority keeper while AppPerformance is on.
+    /// the score agent and the process priority keeper while AppPerformance is on. The enabled profiles are kept by GUID
+    /// in ActiveProfiles.xml of the plugin's data folder.
     /// </summary>
     internal sealed class ProfileController : IProfileController
     {
@@ -18,6 +21,8 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
         private readonly List<Profile> _ActiveProfiles = new List<Profile>();
 
         private readonly object _Lock = new object();
+
+        private readonly string _ActiveProfilesFile = Path.Combine(Utility.ApplicationData.PluginDataFolder, "ActiveProfiles.xml");
 
         private bool _IsStarted;
 
@@ -93,6 +98,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
 
                 profile.IsEnabled = true;
                 profile.ExecutionState = ProfileExecutionState.NotExecuting;
+                SaveActiveProfiles();
             }
 
             return true;
@@ -110,6 +116,7 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                 _ActiveProfiles.RemoveAll(p => p.Guid == profile.Guid);
                 profile.IsEnabled = false;
                 profile.ExecutionState = ProfileExecutionState.NotExecuting;
+                SaveActiveProfiles();
             }
 
             RefreshMonitor(profile);
@@ -134,6 +141,9 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
 
         public bool Start()
         {
+            LoadActiveProfiles();
+            ProfileStore.Instance.ProfileDeletedEventHandler -= OnProfileDeleted;
+            ProfileStore.Instance.ProfileDeletedEventHandler += OnProfileDeleted;
             _IsStarted = MonitorController.StartMonitoring() && ScoreAgent.Start() && ProcessPriority.Start();
             _Logger.Info($"{nameof(Start)}: {_IsStarted}");
             return _IsStarted;
@@ -145,6 +155,62 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
             bool isStopped = ProcessPriority.Stop() & ScoreAgent.Stop() & MonitorController.StopMonitoring();
             _Logger.Info($"{nameof(Stop)}: {isStopped}");
             return isStopped;
+        }
+
+        private void OnProfileDeleted(string profileName, string processName)
+        {
+            lock (_Lock)
+            {
+                _ActiveProfiles.RemoveAll(p => string.Equals(p.Name, profileName, StringComparison.OrdinalIgnoreCase));
+                SaveActiveProfiles();
+            }
+        }
+
+        private void LoadActiveProfiles()
+        {
+            lock (_Lock)
+            {
+                try
+                {
+                    if (!File.Exists(_ActiveProfilesFile))
+                    {
+                        return;
+                    }
+
+                    using (var stream = File.OpenRead(_ActiveProfilesFile))
+                    {
+                        foreach (Guid guid in (List<Guid>)new XmlSerializer(typeof(List<Guid>)).Deserialize(stream))
+                        {
+                            Profile profile = ProfileStore.Instance.GetProfileByGuid(guid);
+                            if (profile != null && !_ActiveProfiles.Any(p => p.Guid == guid))
+                            {
+                                profile.IsEnabled = true;
+                                _ActiveProfiles.Add(profile);
+                            }
+                        }
+                    }
+                }
+                catch (Exception e)
+                {
+                    _Logger.Error($"{nameof(LoadActiveProfiles)}: Failed to read {_ActiveProfilesFile}", e);
+                }
+            }
+        }
+
+        private void SaveActiveProfiles()
+        {
+            try
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(_ActiveProfilesFile));
+                using (var stream = File.Create(_ActiveProfilesFile))
+                {
+                    new XmlSerializer(typeof(List<Guid>)).Serialize(stream, _ActiveProfiles.Select(p => p.Guid).ToList());
+                }
+            }
+            catch (Exception e)
+            {
+                _Logger.Error($"{nameof(SaveActiveProfiles)}: Failed to write {_ActiveProfilesFile}", e);
+            }
         }
 
         /// <summary>

@@ -204,6 +204,7 @@ namespace Torritix.Enterprise.Client.Framework
                     goto case PluginState.Ready;
 
                 case PluginState.Blocked:
+                case PluginState.HardDependencyFailure:
                 case PluginState.Releasing:
                 case PluginState.Unloading:
                 case PluginState.Unknown:
@@ -236,6 +237,8 @@ namespace Torritix.Enterprise.Client.Framework
                     return false;
 
                 case PluginState.Active:
+                case PluginState.Busy:
+                case PluginState.SoftDependencyFailure:
                 case PluginState.Loading:
                     exception = null;
                     return true;
@@ -259,6 +262,8 @@ namespace Torritix.Enterprise.Client.Framework
             switch (pluginInfo.ManagedPlugin.PluginStateInfo.State)
             {
                 case PluginState.Active:
+                case PluginState.Busy:
+                case PluginState.SoftDependencyFailure:
                     pluginInfo.ManagedPlugin.OnDeactivatePlugin();
                     if (pluginInfo.ManagedPlugin.PluginStateInfo.State == PluginState.Ready)
                     {
@@ -302,6 +307,7 @@ namespace Torritix.Enterprise.Client.Framework
                 case PluginState.Ready:
                 case PluginState.Failed:
                 case PluginState.Inactive:
+                case PluginState.HardDependencyFailure:
                 case PluginState.Loading:
                     exception = null;
                     return true;
