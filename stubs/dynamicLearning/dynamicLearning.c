@@ -6,7 +6,8 @@
  * from /proc/PID/io, resident memory from /proc/PID/statm. Each second with the process running is one sample; after
  * DYNAMIC_LEARNING_SAMPLES samples (default 30) the learning is complete and the profile parameters (MarshalMLParam)
  * computed from the samples go to the learning-completed callback. Status changes go to the status callback. Statuses
- * are 035's LearningAppStatus values (Unknown 0, Learning 1, LearningPaused 2, LearningComplete 3). The learning list
+ * are 035's LearningAppStatus values (Unknown 0, Learning 1, LearningPaused 2, LearningComplete 3); the part learnt is a
+ * fraction (1 = all). The learning list
  * is kept in the file DYNAMIC_LEARNING_STATE (default /tmp/dynamicLearning.state). Results are HRESULTs. */
 #define _GNU_SOURCE
 #include <ctype.h>
@@ -615,7 +616,7 @@ HRESULT GetLearningData(BSTR name, BSTR *processFullPath, int *status, double *p
     }
     *processFullPath = to_bstr(a->path[0] ? a->path : a->process);
     *status = a->status;
-    *percentLearned = a->status == COMPLETE ? 100.0 : 100.0 * (a->samples < required ? a->samples : required) / required;
+    *percentLearned = a->status == COMPLETE ? 1.0 : (double)(a->samples < required ? a->samples : required) / required;
     *priority = a->priority;
     pthread_mutex_unlock(&_Lock);
     return S_OK;
