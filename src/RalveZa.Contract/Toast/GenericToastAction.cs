@@ -8,6 +8,8 @@ namespace RalveZa.Contract.Toast
         Suppression,
         RestartLater,
         RestartNow,
-        FindOutMore
+        FindOutMore,
+        Open_Optimizer_OOBE_Dialog,
+        Open_Optimizer_GUI
     }
 }

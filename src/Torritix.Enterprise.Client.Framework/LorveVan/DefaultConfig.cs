@@ -17,6 +17,7 @@ namespace LorveVan
           new Property("Unlicensed", valueList: new ValueList(new List<Value>
           {
             new Value("ISettings"),
+            new Value("ITelemetry"),
             new Value("IToast"),
             new Value("IClientAnnunciator"),
             new Value("IBiosAttributes"),
@@ -25,7 +26,16 @@ namespace LorveVan
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
             new Value("IUpdate"),
+<<<<<<< HEAD
             new Value("IAppPerformance"),
+=======
+            new Value("IPowerManager"),
+            new Value("IBattery"),
+            new Value("IBatteryExtender"),
+            new Value("IDynamicCharge"),
+            new Value("INetwork"),
+            new Value("ILorveVan"),
+>>>>>>> main
           })),
         }),
       };

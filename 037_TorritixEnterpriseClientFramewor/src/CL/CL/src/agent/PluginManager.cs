@@ -191,7 +191,7 @@ namespace Torritix.Enterprise.Client.Framework
                             + " contract is timed out");
                     }
                     var currentState = pluginInfo.ManagedPlugin.PluginStateInfo;
-                    if ((currentState.State == PluginState.Active)
+                    if ((currentState.State == PluginState.Active) || (currentState.State == PluginState.Busy)
                         || (currentState.State == PluginState.Loading))
                     {
                         goto case PluginState.Active;
@@ -239,7 +239,10 @@ namespace Torritix.Enterprise.Client.Framework
 
                 case PluginState.Active:
                 case PluginState.Busy:
+<<<<<<< HEAD
                 case PluginState.SoftDependencyFailure:
+=======
+>>>>>>> main
                 case PluginState.Loading:
                     exception = null;
                     return true;
