@@ -26,16 +26,13 @@ namespace LorveVan
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
             new Value("IUpdate"),
-<<<<<<< HEAD
             new Value("IAppPerformance"),
-=======
             new Value("IPowerManager"),
             new Value("IBattery"),
             new Value("IBatteryExtender"),
             new Value("IDynamicCharge"),
             new Value("INetwork"),
             new Value("ILorveVan"),
->>>>>>> main
           })),
         }),
       };

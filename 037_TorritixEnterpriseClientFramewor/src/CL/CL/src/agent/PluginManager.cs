@@ -239,10 +239,7 @@ namespace Torritix.Enterprise.Client.Framework
 
                 case PluginState.Active:
                 case PluginState.Busy:
-<<<<<<< HEAD
                 case PluginState.SoftDependencyFailure:
-=======
->>>>>>> main
                 case PluginState.Loading:
                     exception = null;
                     return true;
