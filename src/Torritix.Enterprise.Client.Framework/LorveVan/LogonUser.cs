@@ -55,14 +55,6 @@ namespace LorveVan
     }
 
     /// <summary>
-    /// Whether a user is logged on at the console (the session WTSGetActiveConsoleSessionId names has a user token).
-    /// </summary>
-    public static bool HasActiveUserConsole()
-    {
-      return WtsAPI.WTSQueryUserToken(Kernel.WTSGetActiveConsoleSessionId(), out IntPtr _);
-    }
-
-    /// <summary>
     /// Runs the action for the logged-on user, with the named privilege (empty: none).
     /// </summary>
     public static void Execute(Action action, string privilege)
