@@ -94,9 +94,7 @@ namespace Torritix.Enterprise.Client.Framework
                 {
                     case PluginState.OnDemand:
                     case PluginState.Active:
-                    case PluginState.Busy:
                     case PluginState.HardDependencyFailure:
-                    case PluginState.SoftDependencyFailure:
                     case PluginState.Failure:
                     case PluginState.FailedOnStart:
                     case PluginState.FailedOnStop:
