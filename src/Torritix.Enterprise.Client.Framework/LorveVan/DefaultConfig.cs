@@ -26,6 +26,7 @@ namespace LorveVan
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
             new Value("IUpdate"),
+            new Value("IAppPerformance"),
             new Value("IPowerManager"),
             new Value("IBattery"),
             new Value("IBatteryExtender"),

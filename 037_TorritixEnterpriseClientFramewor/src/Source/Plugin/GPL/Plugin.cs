@@ -93,6 +93,8 @@ namespace Torritix.Enterprise.Client.Framework
                 switch (state)
                 {
                     case PluginState.OnDemand:
+                    case PluginState.Active:
+                    case PluginState.HardDependencyFailure:
                     case PluginState.Failure:
                     case PluginState.FailedOnStart:
                     case PluginState.FailedOnStop:

@@ -207,6 +207,7 @@ namespace Torritix.Enterprise.Client.Framework
                 case PluginState.HardDependencyFailure:
                 case PluginState.SoftDependencyFailure:
                 case PluginState.Blocked:
+                case PluginState.HardDependencyFailure:
                 case PluginState.Releasing:
                 case PluginState.Unloading:
                 case PluginState.Unknown:
@@ -240,6 +241,7 @@ namespace Torritix.Enterprise.Client.Framework
 
                 case PluginState.Active:
                 case PluginState.Busy:
+                case PluginState.SoftDependencyFailure:
                 case PluginState.Loading:
                     exception = null;
                     return true;
@@ -263,6 +265,8 @@ namespace Torritix.Enterprise.Client.Framework
             switch (pluginInfo.ManagedPlugin.PluginStateInfo.State)
             {
                 case PluginState.Active:
+                case PluginState.Busy:
+                case PluginState.SoftDependencyFailure:
                     pluginInfo.ManagedPlugin.OnDeactivatePlugin();
                     if (pluginInfo.ManagedPlugin.PluginStateInfo.State == PluginState.Ready)
                     {
@@ -309,6 +313,7 @@ namespace Torritix.Enterprise.Client.Framework
                 case PluginState.HardDependencyFailure:
                 case PluginState.SoftDependencyFailure:
                 case PluginState.Inactive:
+                case PluginState.HardDependencyFailure:
                 case PluginState.Loading:
                     exception = null;
                     return true;
