@@ -204,8 +204,6 @@ namespace Torritix.Enterprise.Client.Framework
                     pluginInfo.ManagedPlugin.OnDeactivatePlugin();
                     goto case PluginState.Ready;
 
-                case PluginState.HardDependencyFailure:
-                case PluginState.SoftDependencyFailure:
                 case PluginState.Blocked:
                 case PluginState.HardDependencyFailure:
                 case PluginState.Releasing:
@@ -311,9 +309,7 @@ namespace Torritix.Enterprise.Client.Framework
                 case PluginState.Failed:
                 case PluginState.FailedOnActivate:
                 case PluginState.HardDependencyFailure:
-                case PluginState.SoftDependencyFailure:
                 case PluginState.Inactive:
-                case PluginState.HardDependencyFailure:
                 case PluginState.Loading:
                     exception = null;
                     return true;
