@@ -5,6 +5,7 @@ namespace RalveZa.Contract.Toast
     /// </summary>
     public enum ToastProgressBarState
     {
-        Updating
+        Updating,
+        Display
     }
 }

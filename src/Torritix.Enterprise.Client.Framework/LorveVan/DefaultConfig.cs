@@ -31,6 +31,7 @@ namespace LorveVan
             new Value("IBatteryExtender"),
             new Value("IDynamicCharge"),
             new Value("INetwork"),
+            new Value("IAnalytics"),
           })),
         }),
       };

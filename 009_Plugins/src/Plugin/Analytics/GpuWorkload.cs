@@ -1,7 +1,4 @@
 using LorveVan;
-using LorveVan.Model;
-using LorveVan.Model.Base;
-using LorveVan.Transform;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 

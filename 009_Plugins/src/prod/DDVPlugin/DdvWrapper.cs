@@ -20,7 +20,6 @@ using Torritix.Enterprise.Client.Framework;
 using RalveZa.Contract.Telemetry;
 using RalveZa.Contract.Toast;
 using Microsoft.Win32;
-using Settings = LorveVan.AnalyticsSettings;
 using LorveVan;
 using System.Runtime.InteropServices;
 
@@ -658,7 +657,7 @@ namespace RalveZa.Plugin.Analytics
             // CPU
             Workload workload = new Workload
             {
-                Type = WorkloadType.CPU,
+                Type = WorkloadType.Cpu,
                 MaxUtilization = cpuWorkload.Utilizations.Values.DefaultIfEmpty().Max(),
                 AvgUtilization = cpuWorkload.Utilizations.Values.DefaultIfEmpty().Average()
             };
@@ -681,12 +680,12 @@ namespace RalveZa.Plugin.Analytics
             // GPU
             workload = new Workload
             {
-                Type = WorkloadType.GPU,
+                Type = WorkloadType.Gpu,
                 MaxUtilization = Math.Max(gpuWorkload.Utilizations.Values.DefaultIfEmpty().Max(), gpuWorkload.Memories.Values.DefaultIfEmpty().Max()),
                 AvgUtilization = (gpuWorkload.Utilizations.Values.DefaultIfEmpty().Average() + gpuWorkload.Memories.Values.DefaultIfEmpty().Average()) / 2
             };
             workload.AddSeries(SeriesType.Utilization, gpuWorkload.Utilizations, PerformanceUtilizationToProcessNames(gpuWorkload.PerformanceUtilizations));
-            workload.AddSeries(SeriesType.MemoryUtilization, gpuWorkload.Memories, PerformanceUtilizationToProcessNames(gpuWorkload.PerformanceMemoryUtilizations));
+            workload.AddSeries(SeriesType.GpuMemory, gpuWorkload.Memories, PerformanceUtilizationToProcessNames(gpuWorkload.PerformanceMemoryUtilizations));
             workload.AddSeries(SeriesType.Temperature, gpuWorkload.Temperatures);
             workload.AddSeries(SeriesType.FanSpeed, gpuWorkload.FanSpeeds);
             analysis.Workloads.Add(workload);
@@ -896,7 +895,7 @@ namespace RalveZa.Plugin.Analytics
                 ?.OpenSubKey("Torritix Inc.")
                 ?.OpenSubKey("TorritixDataVault")?.Name;
 
-            if ((bool)Torritix.Obviria.FrameworkCore.Storage.Registry.GetValue($@"{registryPath}\SummaryCreatedAtStart", false) == false)
+            if (Convert.ToBoolean(Torritix.Obviria.FrameworkCore.Storage.Registry.GetValue($@"{registryPath}\SummaryCreatedAtStart", false)) == false)
             {
                 return false;
             }

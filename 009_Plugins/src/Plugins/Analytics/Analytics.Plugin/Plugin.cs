@@ -189,7 +189,7 @@ namespace RalveZa.Plugin.Analytics
         {
             if (!_DdvWrapper.IsInstalled())
             {
-                return DdvStatus.NotInstalled;
+                return DdvStatus.UnInstalled;
             }
             
             // In most cases IsInitialized api will return true after DCA starts
@@ -206,10 +206,10 @@ namespace RalveZa.Plugin.Analytics
                     _InitializeTimer.Enabled = true;
                 }
 
-                return DdvStatus.NotInitialized;
+                return DdvStatus.UnInitialized;
             }
 
-            return DdvStatus.Enabled;
+            return DdvStatus.Normal;
         }
 
         /// <summary>
@@ -581,10 +581,10 @@ namespace RalveZa.Plugin.Analytics
             GenericToastTemplate dataChange = new GenericToastTemplate(
                 Guid.NewGuid(),
                 friendlyName: "AnalyticsDataChanged",
-                controlNamespace: nameof(IAnalytics),
+                contract: nameof(IAnalytics),
                 title: null,
-                message: null,
-                noDeadline: false);
+                description: null,
+                isWithdrawal: false);
 
             IToast toast = CommandRouter?.Get<IToast>();
             if (toast != null)
@@ -743,13 +743,13 @@ namespace RalveZa.Plugin.Analytics
                 nameof(IAnalytics),
                 buttonLabel,
                 title,
-                isUpdate ? ToastProgressBarState.Update : ToastProgressBarState.Display,
+                isUpdate ? ToastProgressBarState.Updating : ToastProgressBarState.Display,
                 action,
                 actionLabel,
                 icon,
                 placeholderString,
                 progressValue,
-                message: null);
+                null);
 
             IToast toast = CommandRouter.Get<IToast>();
             ToastNotificationModel toastNotificationModel = progressBarToastTemplate.ToToast();
