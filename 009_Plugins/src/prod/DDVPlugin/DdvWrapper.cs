@@ -1215,7 +1215,7 @@ namespace RalveZa.Plugin.Analytics
             TimeSpan reportDuration = new TimeSpan((int)duration, 0, 0);
 
             // 1. Start collecting performance counter
-            _PerfCounter.StartCollectPerformanceCounter(duration);
+            _PerfCounter.StartCollectPerformanceCounter(duration * 3600);
 
             // 2. Waiting for report duration or cancellation
             while (!token.IsCancellationRequested && DateTime.Now < startTime + reportDuration)

@@ -93,6 +93,19 @@ namespace Torritix.Obviria.ServiceModel.Description
 
                     }
 
+                    // What the public interfaces' operations carry, data contract or not (009's ProcessorInformation, SystemReport, ...).
+                    foreach (MethodInfo method in types.Where(item => item.IsInterface && item.IsPublic).SelectMany(item => item.GetMethods()))
+                    {
+
+                        foreach (Type type in method.GetParameters().Select(item => item.ParameterType).Append(method.ReturnType).Where(item => !item.ContainsGenericParameters && !item.IsByRef && !item.IsInterface && item != typeof(void) && item != typeof(object)))
+                        {
+
+                            Add(type);
+
+                        }
+
+                    }
+
                 }
 
                 foreach (Type type in new[] {typeof(string), typeof(int), typeof(long), typeof(bool), typeof(double), typeof(Guid)})
