@@ -10,6 +10,7 @@
 #include <ctype.h>
 #include <dirent.h>
 #include <pthread.h>
+#include <signal.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -157,6 +158,10 @@ static void take_sample(void)
 
 static void *collect(void *unused)
 {
+    /* The host's runtime handles the process's signals on its own threads, not on this one. */
+    sigset_t all;
+    sigfillset(&all);
+    pthread_sigmask(SIG_BLOCK, &all, NULL);
     const char *setting = getenv("PERFCOUNTERWRAPPER_INTERVAL");
     int interval = setting && atoi(setting) > 0 ? atoi(setting) : 60;
     for (;;)
