@@ -10,6 +10,8 @@ namespace RalveZa.Contract.Toast
         RestartNow,
         FindOutMore,
         Open_Optimizer_OOBE_Dialog,
-        Open_Optimizer_GUI
+        Open_Optimizer_GUI,
+        ViewAnalyticsSummary,
+        ViewAnalyticsReports
     }
 }

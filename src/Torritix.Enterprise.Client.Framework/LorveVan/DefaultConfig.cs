@@ -33,6 +33,7 @@ namespace LorveVan
             new Value("IDynamicCharge"),
             new Value("INetwork"),
             new Value("ILorveVan"),
+            new Value("IAnalytics"),
           })),
         }),
       };
