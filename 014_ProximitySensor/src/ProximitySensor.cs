@@ -5,20 +5,11 @@ using RalveZa.Plugin.ProximitySensor.Library;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.ServiceProcess;
-using RalveZa.Contract.IPC.Protocol;
-using Constants = RalveZa.Plugin.ProximitySensor.Constants.Constants;
 using RalveZa.Plugin.ProximitySensor.Container;
 
 using System.Management;
 using System.Threading.Tasks;
-using RalveZa.Contract.IPC.Response;
-using Windows7.SensorAndLocation;
-using Condition = RalveZa.Contract.ProximitySensor.Message.Condition;
-using Action = RalveZa.Contract.ProximitySensor.Message.Action;
-using MiniMessage = RalveZa.Contract.ProximitySensor.Message.MiniMessage;
 using Helper = RalveZa.Plugin.ProximitySensor.Extensions.PnPEntityExtensions;
-using ProcessHelper = RalveZa.Plugin.ProximitySensor.Extensions.ProcessHelper;
-using RalveZa.Plugin.ProximitySensor.Library.Language;
 using Torritix.Obviria.Logger;
 using RalveZa.Contract.ClientAnnunciator;
 using RalveZa.Plugin.ProximitySensor.Constants;
@@ -51,7 +42,7 @@ namespace RalveZa.Plugin.ProximitySensor
             {
                 if (!Helper.IsDTTDriverInstalled())
                 {
-                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.DTTDriver);
+                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.ProximitySensorDTTDriverUnavailable);
                     _Logger.Info(string.Format("{0} - DTT Driver is unavailable. Plugin state is updated to {1}.", PluginName, PluginStateInfo.State));
                     return;
                 }
@@ -93,27 +84,27 @@ namespace RalveZa.Plugin.ProximitySensor
                                 else
                                 {
                                     _Logger.Debug(PluginName + " - " + Service.GetEnumDescription() + " is not stopped.");
-                                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSService : DependencyFailCode.IUASService);
+                                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStopFailed : DependencyFailCode.ProximitySensorIUASStopFailed);
                                     return;
                                 }
                             }
                             else
                             {
                                 _Logger.Debug(PluginName + " - Task status faulted or cancelled when attempting to stop " + Service.GetEnumDescription());
-                                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSService : DependencyFailCode.IUASService);
+                                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStopFailed : DependencyFailCode.ProximitySensorIUASStopFailed);
                                 return;
                             }
                         }
                         catch (System.ServiceProcess.TimeoutException tex)
                         {
                             _Logger.Error(PluginName + " - Timeout exception occurred while attempting to perform this operation. Please restart DO service", tex);
-                            PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSService : DependencyFailCode.IUASService);
+                            PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStopFailed : DependencyFailCode.ProximitySensorIUASStopFailed);
                             return;
                         }
                         catch (Exception gex)
                         {
                             _Logger.Error(PluginName + " - Some error occurred when stopping the " + Service.GetEnumDescription() + ".", gex);
-                            PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSService : DependencyFailCode.IUASService);
+                            PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStopFailed : DependencyFailCode.ProximitySensorIUASStopFailed);
                             return;
                         }
 
@@ -140,14 +131,14 @@ namespace RalveZa.Plugin.ProximitySensor
                                 else
                                 {
                                     _Logger.Debug(PluginName + " - " + Service.GetEnumDescription() + " is not started.");
-                                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceStartFailed : DependencyFailCode.IUASServiceStartFailed);
+                                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStartFailed : DependencyFailCode.ProximitySensorIUASStartFailed);
                                     return;
                                 }
                             }
                             else
                             {
                                 _Logger.Debug(PluginName + " - Task status faulted or cancelled when attempting to start " + Service.GetEnumDescription());
-                                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceStartFailed : DependencyFailCode.IUASServiceStartFailed);
+                                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStartFailed : DependencyFailCode.ProximitySensorIUASStartFailed);
                                 return;
                             }
 
@@ -155,13 +146,13 @@ namespace RalveZa.Plugin.ProximitySensor
                         catch (System.ServiceProcess.TimeoutException tex)
                         {
                             _Logger.Error(PluginName + " - Timeout exception occurred while attempting to perform this operation. Please restart DO service.", tex);
-                            PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceStartFailed : DependencyFailCode.IUASServiceStartFailed);
+                            PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStartFailed : DependencyFailCode.ProximitySensorIUASStartFailed);
                             return;
                         }
                         catch (Exception gex)
                         {
                             _Logger.Error(PluginName + " - Some error occurred when starting the " + Service.GetEnumDescription() + ".", gex);
-                            PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceStartFailed : DependencyFailCode.IUASServiceStartFailed);
+                            PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStartFailed : DependencyFailCode.ProximitySensorIUASStartFailed);
                             return;
                         }
 
@@ -184,14 +175,14 @@ namespace RalveZa.Plugin.ProximitySensor
                                     else
                                     {
                                         _Logger.Debug(PluginName + " - " + Service.GetEnumDescription() + " is not started.");
-                                        PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceStartFailed : DependencyFailCode.IUASServiceStartFailed);
+                                        PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStartFailed : DependencyFailCode.ProximitySensorIUASStartFailed);
                                         return;
                                     }
                                 }
                                 else
                                 {
                                     _Logger.Debug(PluginName + " - Task status faulted or cancelled when attempting to stop " + Service.GetEnumDescription());
-                                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceStartFailed : DependencyFailCode.IUASServiceStartFailed);
+                                    PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStartFailed : DependencyFailCode.ProximitySensorIUASStartFailed);
                                     return;
                                 }
 
@@ -199,13 +190,13 @@ namespace RalveZa.Plugin.ProximitySensor
                             catch (System.ServiceProcess.TimeoutException tex)
                             {
                                 _Logger.Error(PluginName + " - Timeout exception occurred while attempting to perform this operation. Please restart DO service.", tex);
-                                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceStartFailed : DependencyFailCode.IUASServiceStartFailed);
+                                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStartFailed : DependencyFailCode.ProximitySensorIUASStartFailed);
                                 return;
                             }
                             catch (Exception gex)
                             {
                                 _Logger.Error(PluginName + " - Some error occurred when starting the " + Service.GetEnumDescription() + ".", gex);
-                                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceStartFailed : DependencyFailCode.IUASServiceStartFailed);
+                                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSStartFailed : DependencyFailCode.ProximitySensorIUASStartFailed);
                                 return;
                             }
 
@@ -285,7 +276,7 @@ namespace RalveZa.Plugin.ProximitySensor
                     }
                     else
                     {
-                        PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceNotRunning : DependencyFailCode.IUASServiceNotRunning);
+                        PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSNotRunning : DependencyFailCode.ProximitySensorIUASNotRunning);
                         _Logger.Info(string.Format("{0} - {1} is not running. Plugin state is updated to {2}.", PluginName, Service.GetEnumDescription(), PluginStateInfo.State));
                         PluginSettings.ValueChanging -= PluginSettings_ValueChanging;
                         PluginSettings.ValueChanged -= PluginSettings_ValueChanged;
@@ -317,7 +308,7 @@ namespace RalveZa.Plugin.ProximitySensor
             }
             else
             {
-                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ICSSServiceUnavailable : DependencyFailCode.IUASServiceUnavailable);
+                PluginStateInfo = PluginStateInfo.SoftDependencyFailure(Service == ServiceType.ICSS ? DependencyFailCode.ProximitySensorICSSUnavailable : DependencyFailCode.ProximitySensorIUASUnavailable);
                 _Logger.Info(string.Format("{0} - {1} is unavailable. Plugin state is updated to {2}.", PluginName, Service.GetEnumDescription(), PluginStateInfo.State));
                 PluginSettings.ValueChanging -= PluginSettings_ValueChanging;
                 PluginSettings.ValueChanged -= PluginSettings_ValueChanged;

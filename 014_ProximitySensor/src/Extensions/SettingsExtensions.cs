@@ -13,7 +13,7 @@ namespace RalveZa.Plugin.ProximitySensor.Extensions
     {
         private static readonly ILog _Logger = LogManager.GetLogger(typeof(SettingsExtensions));
 
-        internal static string GetSetting(string settingName)
+        internal static string GetSetting(this string settingName)
         {
             string value = string.Empty;
 
@@ -41,7 +41,7 @@ namespace RalveZa.Plugin.ProximitySensor.Extensions
             return value;
         }
 
-        internal static Result SetSetting(string settingName, object value)
+        internal static Result SetSetting(this string settingName, object value)
         {
             try
             {
@@ -53,13 +53,13 @@ namespace RalveZa.Plugin.ProximitySensor.Extensions
                 }
                 else
                 {
-                    return new FailResult(FailCode.InvalidName);
+                    return new FailResult(FailCode.MissingSettingsName);
                 }
             }
             catch (Exception ex)
             {
                 _Logger.Error($"{nameof(SetSetting)}: Failed to set {settingName} value {value}", ex);
-                return new FailResult(FailCode.Unexpected);
+                return new FailResult(FailCode.ProximitySensorOperationFailed);
             }
         }
     }

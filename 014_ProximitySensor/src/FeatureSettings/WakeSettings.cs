@@ -42,7 +42,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             {
                 if (!(bool)Settings.Settings.State.Value)
                 {
-                    return SettingsChangeResult.Fail(FailCode.Locked);
+                    return SettingsChangeResult.Fail(FailCode.ProximitySensorStateFalseNotification);
                 }
 
                 if (GetIsEnabled() == value)
@@ -60,7 +60,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                 Task updateTask = (Task)result;
                 if (updateTask.Status == TaskStatus.Faulted || updateTask.Status == TaskStatus.Canceled)
                 {
-                    return SettingsChangeResult.Fail(FailCode.OptionsEngineFailure, new DisplayableValue<string>("Failed to set the value for Wake On Approach."));
+                    return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Wake On Approach."));
                 }
 
                 updateTask.Wait();
@@ -71,13 +71,13 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                 else
                 {
                     _Logger.Info(Plugin<ProximitySensor>.Instance.PluginName + " - " + logMessageSnippet + " Wake On Approach failed.");
-                    return SettingsChangeResult.Fail(FailCode.OptionsEngineFailure, new DisplayableValue<string>("Failed to set the value for Wake On Approach."));
+                    return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Wake On Approach."));
                 }
             }
             catch (Exception exception)
             {
                 _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - " + logMessageSnippet + " Wake On Approach failed due to " + Plugin<ProximitySensor>.Instance.Service.GetEnumDescription() + " exception", exception);
-                return SettingsChangeResult.Fail(FailCode.Unexpected, new DisplayableValue<string>("Failed to set the value for Wake On Approach."));
+                return SettingsChangeResult.Fail(FailCode.ProximitySensorSetOptionsException, new DisplayableValue<string>("Failed to set the value for Wake On Approach."));
             }
 
             return SettingsChangeResult.Success();

@@ -1,6 +1,6 @@
 namespace RalveZa.Plugin.ProximitySensor.Settings
 {
-    using Asimov.Configuration;
+    using Torritix.Obviria.Configuration;
     using System.Diagnostics.CodeAnalysis;
 
     [ExcludeFromCodeCoverage]

@@ -8,6 +8,8 @@ namespace RalveZa.Contract.Toast
         Suppression,
         RestartLater,
         RestartNow,
-        FindOutMore
+        FindOutMore,
+        ReceiveData,
+        OptimizerOnboarding
     }
 }

@@ -25,6 +25,7 @@ namespace LorveVan
             new Value("IAudio"),
             new Value("IDiscreteGraphics"),
             new Value("IUpdate"),
+            new Value("IProximitySensor"),
           })),
         }),
       };

@@ -48,6 +48,13 @@ namespace Torritix.Obviria.Configuration
 
         }
 
+        public object SetValue(T value)
+        {
+
+            return ((IConfigItem)this).SetValue(value);
+
+        }
+
         public ConfigMetadata GetMetadata()
         {
 

@@ -1,17 +1,8 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Torritix.Adapter.ContextSensing;
-using Torritix.Adapter.HumanPresence.Data;
-using Torritix.Adapter.HumanPresence.DataType;
-using Torritix.Adapter.HumanPresence.Sensor;
-using Torritix.Adapter.HumanPresence.Sensor.Filters;
 using Torritix.Obviria.Logger;
 using Torritix.Client.Framework.Agent;
 using Torritix.Client.Framework.Common;
-using Torritix.Client.Framework.Contract.Enums;
-using Torritix.Client.Framework.Exceptions;
-using Torritix.Client.Framework.Models;
-using Torritix.Client.Framework.Util;
 using Torritix.Enterprise.Client.Framework;
 using Torritix.Enterprise.Client.Framework.Communication;
 using Torritix.Enterprise.Client.Framework.Settings;
@@ -21,7 +12,6 @@ using RalveZa.Contract.Common;
 using RalveZa.Contract.ProximitySensor;
 using RalveZa.Plugin.ProximitySensor.Constants;
 using RalveZa.Plugin.ProximitySensor.Settings;
-using Torritix.Utility.Security.PolicyEnforcement;
 using Microsoft.Win32;
 
 namespace RalveZa.Plugin.ProximitySensor
@@ -103,7 +93,7 @@ namespace RalveZa.Plugin.ProximitySensor
                 return;
             }
 
-            base.PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.ProximitySensorNotFound);
+            base.PluginStateInfo = PluginStateInfo.HardDependencyFailure(DependencyFailCode.ProximitySensorUnavailable);
             _Logger.Info($"{PluginName} - Sensor is unavailable. Plugin state is updated to {base.PluginStateInfo.State}.");
         }
     }

@@ -48,7 +48,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             {
                 if (!(bool)Settings.Settings.State.Value)
                 {
-                    return Contract.Settings.SettingsChangeResult.Fail(FailCode.ServiceInSuspendedState);
+                    return Contract.Settings.SettingsChangeResult.Fail(FailCode.ProximitySensorStateFalseNotification);
                 }
 
                 if (GetIsEnabled() == value)
@@ -61,26 +61,26 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                 if (task.Status == TaskStatus.Faulted || task.Status == TaskStatus.Canceled)
                 {
                     //  Unable to set Adaptive Dimming state.
-                    return Contract.Settings.SettingsChangeResult.Fail(FailCode.SettingChangeError, new DisplayableValue<string>("Failed to set the value for adaptive dimming."));
+                    return Contract.Settings.SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for adaptive dimming."));
                 }
 
                 task.Wait();
 
                 if (task.Status == TaskStatus.RanToCompletion)
                 {
-                    _Logger.Info(Plugin<Library.ProximitySensor>.Instance.PluginName + " - " + stateMessage + " Adaptive dimming succeeded.");
+                    _Logger.Info(Plugin<ProximitySensor>.Instance.PluginName + " - " + stateMessage + " Adaptive dimming succeeded.");
                 }
                 else
                 {
-                    _Logger.Info(Plugin<Library.ProximitySensor>.Instance.PluginName + " - " + stateMessage + " Adaptive dimming failed.");
+                    _Logger.Info(Plugin<ProximitySensor>.Instance.PluginName + " - " + stateMessage + " Adaptive dimming failed.");
 
-                    return Contract.Settings.SettingsChangeResult.Fail(FailCode.SettingChangeError, new DisplayableValue<string>("Failed to set the value for Adaptive dimming."));
+                    return Contract.Settings.SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Adaptive dimming."));
                 }
             }
             catch (Exception e)
             {
-                _Logger.Error(Plugin<Library.ProximitySensor>.Instance.PluginName + " - " + stateMessage + " Adaptive dimming failed due to " + Plugin<Library.ProximitySensor>.Instance.Service.GetEnumDescription() + " exception", e);
-                return Contract.Settings.SettingsChangeResult.Fail(FailCode.UnknownException, new DisplayableValue<string>("Failed to set the value for Adaptive dimming."));
+                _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - " + stateMessage + " Adaptive dimming failed due to " + Plugin<ProximitySensor>.Instance.Service.GetEnumDescription() + " exception", e);
+                return Contract.Settings.SettingsChangeResult.Fail(FailCode.ProximitySensorSetOptionsException, new DisplayableValue<string>("Failed to set the value for Adaptive dimming."));
             }
 
             return Contract.Settings.SettingsChangeResult.Success();
@@ -99,7 +99,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             {
                 return false;
             }
-            _Logger.Info(string.Format("{0} - Adaptive Dimming Enabled: {1}", Plugin<Library.ProximitySensor>.Instance.PluginName, (object)response.ADEnabled));
+            _Logger.Info(string.Format("{0} - Adaptive Dimming Enabled: {1}", Plugin<ProximitySensor>.Instance.PluginName, (object)response.ADEnabled));
 
             return response.ADEnabled;
         }

@@ -45,14 +45,14 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             {
                 if (!(bool)Settings.Settings.State.Value)
                 {
-                    return SettingsChangeResult.Fail(FailCode.SettingsDisabled);
+                    return SettingsChangeResult.Fail(FailCode.ProximitySensorStateFalseNotification);
                 }
                 else if (GetIsEnabled() != value)
                 {
                     Task task = _ClientCallBackLinkManager.SetOptionByFeature(Library.SettingsWrapper.GetIntelFeatureType(Library.SettingsWrapper.IntelFeatureType.LOCK), Library.SettingsWrapper.GetIntelFeatureProperty(Library.SettingsWrapper.IntelFeatureProperty.FeatureEnabled), value, Library.SettingsWrapper.GetIntelSettingAccessType(Library.SettingsWrapper.IntelSettingsAccessType.GLOBAL));
                     if (task.Status == TaskStatus.Faulted || task.Status == TaskStatus.Canceled)
                     {
-                        return SettingsChangeResult.Fail(FailCode.InvalidOperation, new DisplayableValue<string>("Failed to set the value for Walk Away Lock."));
+                        return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Walk Away Lock."));
                     }
                     task.Wait();
                     if (task.Status == TaskStatus.RanToCompletion)
@@ -62,7 +62,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                     else
                     {
                         _Logger.Info($"{PluginFramework.Plugin<ProximitySensor>.Instance.PluginName} - {tempMessage} Walk Away Lock failed.");
-                        return SettingsChangeResult.Fail(FailCode.InvalidOperation, new DisplayableValue<string>("Failed to set the value for Walk Away Lock."));
+                        return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Walk Away Lock."));
                     }
                 }
                 else
@@ -73,7 +73,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             catch (Exception ex)
             {
                 _Logger.Error($"{PluginFramework.Plugin < ProximitySensor>.Instance.PluginName} - {tempMessage} Walk Away Lock failed due to {PluginFramework.Plugin<ProximitySensor>.Instance.Service.GetEnumDescription()} exception", ex);
-                return SettingsChangeResult.Fail(FailCode.OperationFailed, new DisplayableValue<string>("Failed to set the value for Walk Away Lock."));
+                return SettingsChangeResult.Fail(FailCode.ProximitySensorSetOptionsException, new DisplayableValue<string>("Failed to set the value for Walk Away Lock."));
             }
             return SettingsChangeResult.Success();
         }
@@ -103,7 +103,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
         {
             if (!(bool)Settings.Settings.State.Value)
             {
-                return SettingsChangeResult.Fail(FailCode.SettingsDisabled);
+                return SettingsChangeResult.Fail(FailCode.ProximitySensorStateFalseNotification);
             }
             if (GetLockTimer() != value)
             {
@@ -171,7 +171,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
         {
             if (!(bool)Settings.Settings.State.Value)
             {
-                return SettingsChangeResult.Fail(FailCode.SettingsDisabled);
+                return SettingsChangeResult.Fail(FailCode.ProximitySensorStateFalseNotification);
             }
             else
             {
@@ -190,7 +190,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                     Task task = _ClientCallBackLinkManager?.SetOptionByFeature(Library.SettingsWrapper.GetIntelFeatureType(Library.SettingsWrapper.IntelFeatureType.LOCK), Library.SettingsWrapper.GetIntelFeatureProperty(Library.SettingsWrapper.IntelFeatureProperty.EnableWithExtMonitor), value, Library.SettingsWrapper.GetIntelSettingAccessType(Library.SettingsWrapper.IntelSettingsAccessType.GLOBAL));
                     if (task.Status == TaskStatus.Faulted || task.Status == TaskStatus.Canceled)
                     {
-                        return SettingsChangeResult.Fail(FailCode.InvalidOperation, new DisplayableValue<string>("Failed to set the value for Enable Lock with External Monitor."));
+                        return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Enable Lock with External Monitor."));
                     }
                     task.Wait();
                     if (task.Status == TaskStatus.RanToCompletion)
@@ -200,12 +200,12 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                     else
                     {
                         _Logger.Info($"{PluginFramework.Plugin<ProximitySensor>.Instance.PluginName} - Value change for lock with external monitor failed.");
-                        return SettingsChangeResult.Fail(FailCode.InvalidOperation, new DisplayableValue<string>("Failed to set the value for Enable Lock with External Monitor."));
+                        return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Enable Lock with External Monitor."));
                     }
                     Task taskWake = _ClientCallBackLinkManager?.SetOptionByFeature(Library.SettingsWrapper.GetIntelFeatureType(Library.SettingsWrapper.IntelFeatureType.WAKE), Library.SettingsWrapper.GetIntelFeatureProperty(Library.SettingsWrapper.IntelFeatureProperty.EnableWithExtMonitor), value, Library.SettingsWrapper.GetIntelSettingAccessType(Library.SettingsWrapper.IntelSettingsAccessType.GLOBAL));
                     if (taskWake.Status == TaskStatus.Faulted || taskWake.Status == TaskStatus.Canceled)
                     {
-                        return SettingsChangeResult.Fail(FailCode.InvalidOperation, new DisplayableValue<string>("Failed to set the value for Enable Wake with External Monitor."));
+                        return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Enable Wake with External Monitor."));
                     }
                     taskWake.Wait();
                     if (taskWake.Status == TaskStatus.RanToCompletion)
@@ -215,7 +215,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                     else
                     {
                         _Logger.Info($"{PluginFramework.Plugin<ProximitySensor>.Instance.PluginName} - Value change for wake with external monitor failed.");
-                        return SettingsChangeResult.Fail(FailCode.InvalidOperation, new DisplayableValue<string>("Failed to set the value for Enable Wake with External Monitor."));
+                        return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Enable Wake with External Monitor."));
                     }
                     return SettingsChangeResult.Success();
                 }

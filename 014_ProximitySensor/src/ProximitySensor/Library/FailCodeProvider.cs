@@ -9,15 +9,15 @@ namespace RalveZa.Plugin.ProximitySensor.Library
             pErrorType = pErrorType ?? "";
             switch (pErrorType.ToLower())
             {
-                case "serviceversionincompatible": return ProximitySensor.Instance.Service == ProximitySensor.AVS ? FailCode.SensorServiceVersionMisMatch : FailCode.ServiceVersionMismatch;
-                case "servicestopped": return ProximitySensor.Instance.Service == ProximitySensor.AVS ? FailCode.SensorServiceStopped : FailCode.ServiceStopped;
-                case "serviceunavailable": return ProximitySensor.Instance.Service == ProximitySensor.AVS ? FailCode.SensorServiceUnAvailable : FailCode.ServiceUnavailable;
-                case "servicerecoveryinprogress": return ProximitySensor.Instance.Service == ProximitySensor.AVS ? FailCode.SensorServiceRecoveryInProgress : FailCode.ServiceRecoveryInProgress;
-                case "enableerror": return FailCode.SensorEnableError;
-                case "disableerror": return FailCode.SensorDisableError;
-                case "getoptionserror": return FailCode.SensorGetOptionsError;
-                case "setoptionerror": return FailCode.SensorSetOptionsError;
-                default: return FailCode.PluginInternalError;
+                case "serviceversionincompatible": return ProximitySensor.Instance.Service == ProximitySensor.AVS ? FailCode.ProximitySensorIUASVersionIncompatible : FailCode.ProximitySensorICSSVersionIncompatible;
+                case "servicestopped": return ProximitySensor.Instance.Service == ProximitySensor.AVS ? FailCode.ProximitySensorIUASStopped : FailCode.ProximitySensorICSSStopped;
+                case "serviceunavailable": return ProximitySensor.Instance.Service == ProximitySensor.AVS ? FailCode.ProximitySensorIUASUnavailable : FailCode.ProximitySensorICSSUnavailable;
+                case "servicerecoveryinprogress": return ProximitySensor.Instance.Service == ProximitySensor.AVS ? FailCode.ProximitySensorIUASRecoveryInProgress : FailCode.ProximitySensorICSSRecoveryInProgress;
+                case "enableerror": return FailCode.ProximitySensorEnableError;
+                case "disableerror": return FailCode.ProximitySensorDisableError;
+                case "getoptionserror": return FailCode.ProximitySensorGetOptionsError;
+                case "setoptionerror": return FailCode.ProximitySensorSetOptionsError;
+                default: return FailCode.ProximitySensorOperationFailed;
             };
         }
     }

@@ -24,7 +24,8 @@ namespace Torritix.Enterprise.Client.Framework.Extension
         /// Critical, possibly reflected in color red
         /// </summary>
         Critical,
-        None
+        None,
+        OFF
     }
 
     internal static class PerformanceFeedLogLevel

@@ -60,8 +60,8 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
                                 _Logger.Error(string.Concat(Plugin<ProximitySensor>.Instance.PluginName, " - ",
                                                          Plugin<ProximitySensor>.Instance.Service.GetEnumDescription(), " is not running."));
                                 DeActivatePlugin();
-                                return Contract.Settings.SettingsChangeResult.Fail(RalveZa.Contract.FailCode.ServiceStateChangeFailure,
-                                                 new Optimizer.Contract.DisplayableValue<string>(Plugin<ProximitySensor>.Instance.Service.GetEnumDescription() + " is not running when feature state is attempted to be enabled."));
+                                return Contract.Settings.SettingsChangeResult.Fail(RalveZa.Contract.FailCode.ProximitySensorStateNotChanged,
+                                                 new RalveZa.Contract.DisplayableValue<string>(Plugin<ProximitySensor>.Instance.Service.GetEnumDescription() + " is not running when feature state is attempted to be enabled."));
                             }
                         }
                         else
@@ -72,7 +72,7 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
                     _Logger.Info(string.Format("{0} - Feature state change value: {1} not changed.",
                                                    Plugin<ProximitySensor>.Instance.PluginName, value));
                     return Contract.Settings.SettingsChangeResult.Fail(
-                                     RalveZa.Contract.FailCode.ServiceStateChangeFailure,
+                                     RalveZa.Contract.FailCode.ProximitySensorStateNotChanged,
                                      new RalveZa.Contract.DisplayableValue<string>(
                                                  "Attempting to change the setting State failed."));
                 }
@@ -80,7 +80,7 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
             else
             {
                 DeActivatePlugin();
-                return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ServiceNotRegistered : RalveZa.Contract.FailCode.ServiceUnavailable);
+                return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ProximitySensorIUASUnavailable : RalveZa.Contract.FailCode.ProximitySensorICSSUnavailable);
             }
         }
 
@@ -105,7 +105,7 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
                         else
                         {
                             _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - Snooze Timer not changed as it is already set and/or Walk Away Lock value is false.");
-                            return Contract.Settings.SettingsChangeResult.Fail(RalveZa.Contract.FailCode.SnoozeAlreadyRunningOrWalkAwayLockDisabled,
+                            return Contract.Settings.SettingsChangeResult.Fail(RalveZa.Contract.FailCode.ProximitySensorSnoozeTimerNotChanged,
                                                      new RalveZa.Contract.DisplayableValue<string>("Proximity Sensor Snooze Timer not changed as it is already set and/or Walk Away Lock value is false."));
                         }
                     }
@@ -114,7 +114,7 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
                         if (value.Equals((int)Settings.SnoozeTimer.Value))
                         {
                             _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " -  Snooze Timer not changed as it is already set and/or Walk Away Lock value is false.");
-                            return Contract.Settings.SettingsChangeResult.Fail(RalveZa.Contract.FailCode.SnoozeAlreadyRunningOrWalkAwayLockDisabled,
+                            return Contract.Settings.SettingsChangeResult.Fail(RalveZa.Contract.FailCode.ProximitySensorSnoozeTimerNotChanged,
                                                      new RalveZa.Contract.DisplayableValue<string>("Proximity Sensor Snooze Timer not changed as it is already set and/or Walk Away Lock value is false."));
                         }
                         _Logger.Info(string.Format("{0} - Lock Timer Value changing to {1}", Plugin<ProximitySensor>.Instance.PluginName, value));
@@ -124,15 +124,15 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
                 }
                 else
                 {
-                    return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ServiceStateNotRegistered 
-                                                                                        : RalveZa.Contract.FailCode.ServiceStateUnKnown,
+                    return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ProximitySensorIUASStopped 
+                                                                                        : RalveZa.Contract.FailCode.ProximitySensorICSSStopped,
                                                             new RalveZa.Contract.DisplayableValue<string>(Plugin<ProximitySensor>.Instance.PluginName + " - " + Plugin<ProximitySensor>.Instance.Service.GetEnumDescription() + " is not running."));
 
                 }
             }
             else
             {
-                return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ServiceNotRegistered : RalveZa.Contract.FailCode.ServiceUnavailable);
+                return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ProximitySensorIUASUnavailable : RalveZa.Contract.FailCode.ProximitySensorICSSUnavailable);
             }
             return Contract.Settings.SettingsChangeResult.Success();
         }
@@ -317,16 +317,16 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
                 });
                 switch (Plugin<ProximitySensor>.Instance.clientAnnunciator.SendMessage(message))
                 {
-                    case ClientAnnunciator.SendMessageResult.Success:
+                    case ClientAnnunciator.SendMessageResult.Succeeded:
                         _Logger.Info(Plugin<ProximitySensor>.Instance.PluginName + " - Message is sent to UI about the expiration of snooze timer.");
                         break;
-                    case ClientAnnunciator.SendMessageResult.NoActiveListener:
+                    case ClientAnnunciator.SendMessageResult.NoListeners:
                         _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - No message is sent to UI as there are no active listeners.");
                         break;
-                    case ClientAnnunciator.SendMessageResult.DispatchFailure:
+                    case ClientAnnunciator.SendMessageResult.FailedToDispatchByClient:
                         _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - No message is sent to UI as failed to dispatch by client.");
                         break;
-                    case ClientAnnunciator.SendMessageResult.Failure:
+                    case ClientAnnunciator.SendMessageResult.FailedToCommunicateToClient:
                         _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - No message is sent to UI as a failure occurred when trying to communicate to client.");
                         break;
                 }

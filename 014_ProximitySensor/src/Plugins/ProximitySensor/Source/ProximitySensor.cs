@@ -1,11 +1,7 @@
 using Torritix.Enterprise.Client.Framework;
 using RalveZa.Contract.ProximitySensor;
-using RalveZa.Contract.ProximitySensor.DataObjects;
 using RalveZa.Plugin.ProximitySensor.Container;
-using RalveZa.Plugin.ProximitySensor.Contracts;
-using RalveZa.Plugin.ProximitySensor.Faults;
 using RalveZa.Plugin.ProximitySensor.Library;
-using RalveZa.Plugin.ProximitySensor.Utilities;
 using System;
 using System.ServiceProcess;
 using System.Threading.Tasks;

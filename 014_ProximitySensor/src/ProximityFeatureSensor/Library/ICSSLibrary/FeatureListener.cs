@@ -10,7 +10,6 @@ using RalveZa.Contract.Common;
 using RalveZa.Contract.Toast;
 using RalveZa.Plugin.ProximitySensor.Container;
 using RalveZa.Plugin.ProximitySensor.Settings;
-using static RalveZa.Plugin.ProximitySensor.Constants.ProximitySensorConstants;
 
 namespace RalveZa.Plugin.ProximitySensor.Library.ICSSLibrary
 {
@@ -132,12 +131,12 @@ namespace RalveZa.Plugin.ProximitySensor.Library.ICSSLibrary
 
             if (ErrorType.Equals(global::ContextSensingClient.ErrorType.ERROR_DEPENDENCY_MISSING.ToString()))
             {
-                Plugin<ProximitySensor>.Instance.ProximityPluginState = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.ICSS_DLL_DTT_DLL_FAILURE);
+                Plugin<ProximitySensor>.Instance.ProximityPluginState = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.ProximitySensorDTTDriverUnavailable);
                 _Logger.Error($"{Plugin<ProximitySensor>.Instance.PluginName} - Plugin state is changed to SoftDependencyFailure as DTT driver is unavailable/uninstalled at this moment. Details: {ErrorDescription}");
             }
             else if (ErrorType.Equals(global::ContextSensingClient.ErrorType.ERROR_SERVICE_NOT_READY.ToString()) && !Plugin<ProximitySensor>.Instance.IsServiceStoppedByUser)
             {
-                Plugin<ProximitySensor>.Instance.ProximityPluginState = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.INTEL_ICSS_SERVICE_NOT_FOUND);
+                Plugin<ProximitySensor>.Instance.ProximityPluginState = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.ProximitySensorICSSUnavailable);
                 _Logger.Error($"{Plugin<ProximitySensor>.Instance.PluginName} - Plugin state is changed to SoftDependencyFailure due to Intel Context Sensing service is Stopped/Uninstalled.");
             }
             else if (ErrorType.Equals(global::ContextSensingClient.ErrorType.ERROR_SERVICE_NOT_READY.ToString()) && Plugin<ProximitySensor>.Instance.IsServiceStoppedByUser)

@@ -111,7 +111,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                 setPrivacyValue = value ? "Enabled" : "Disabled";
                 if (string.IsNullOrEmpty(SettingsExtensions.GetSetting("IBiosAttributes.Settings.CameraVisionSensing")))
                 {
-                    result = SettingsChangeResult.Fail(FailCode.Unavailable);
+                    result = SettingsChangeResult.Fail(FailCode.ProximitySensorCameraVisionSensingUnavailable);
                 }
                 else
                 {
@@ -145,7 +145,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                                     _Logger.Error("CameraVisionSensing setting value in BIOSAttributes plugin is not reset.");
                                 }
 
-                                result = SettingsChangeResult.Fail(FailCode.InvalidInput, new DisplayableValue<string>("Failed to set the value for Privacy Enabled."));
+                                result = SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Privacy Enabled."));
                             }
                             else
                             {
@@ -163,12 +163,12 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                             if (SettingsChangeResultEx.IsFailed(cvsEnabledResult, out DisplayableValue<string>? error))
                             {
                                 _Logger.Error(string.Format("Failed to set CameraVisionSensing setting in BIOSAttributes plugin and so CameraBasedDetection is not set. Reason: {0}", error));
-                                result = SettingsChangeResult.Fail(FailCode.FailedConstraints,
+                                result = SettingsChangeResult.Fail(FailCode.ProximitySensorCameraVisionSensingSetError,
                                     new DisplayableValue<string>(string.Format("Failed to set CameraVisionSensing setting in BIOSAttributes plugin and so CameraBasedDetection is not set. Reason: {0}", error)));
                             }
                             else
                             {
-                                result = SettingsChangeResult.Fail(FailCode.InvalidInput, new DisplayableValue<string>("CameraVisionSensing setting in BIOSAttributes plugin is not available and so CameraBasedDetection is not set."));
+                                result = SettingsChangeResult.Fail(FailCode.ProximitySensorCameraVisionSensingUnavailable, new DisplayableValue<string>("CameraVisionSensing setting in BIOSAttributes plugin is not available and so CameraBasedDetection is not set."));
                             }
                         }
                     }
@@ -184,7 +184,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
 
                         if (task.Status == System.Threading.Tasks.TaskStatus.Faulted || task.Status == System.Threading.Tasks.TaskStatus.Canceled)
                         {
-                            result = SettingsChangeResult.Fail(FailCode.InvalidInput, new DisplayableValue<string>("Failed to set the value for Privacy Enabled."));
+                            result = SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Privacy Enabled."));
                         }
                         else
                         {
@@ -206,12 +206,12 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                                 if (SettingsChangeResultEx.IsFailed(cvsEnabledResult, out DisplayableValue<string>? error))
                                 {
                                     _Logger.Error(string.Format("Failed to set CameraVisionSensing setting in BIOSAttributes plugin and so CameraBasedDetection is not set. Reason: {0}", error));
-                                    result = SettingsChangeResult.Fail(FailCode.FailedConstraints,
+                                    result = SettingsChangeResult.Fail(FailCode.ProximitySensorCameraVisionSensingSetError,
                                         new DisplayableValue<string>(string.Format("Failed to set CameraVisionSensing setting in BIOSAttributes plugin and so CameraBasedDetection is not set. Reason: {0}", error)));
                                 }
                                 else
                                 {
-                                    result = SettingsChangeResult.Fail(FailCode.InvalidInput, new DisplayableValue<string>("CameraVisionSensing setting in BIOSAttributes plugin is not available and so CameraBasedDetection is not set."));
+                                    result = SettingsChangeResult.Fail(FailCode.ProximitySensorCameraVisionSensingUnavailable, new DisplayableValue<string>("CameraVisionSensing setting in BIOSAttributes plugin is not available and so CameraBasedDetection is not set."));
                                 }
                             }
                         }
@@ -221,7 +221,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             catch (System.Exception ex)
             {
                 _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - " + enablingDisabling + " Privacy enabled failed due to " + Plugin<ProximitySensor>.Instance.Service.GetEnumDescription() + " exception", ex);
-                result = SettingsChangeResult.Fail(FailCode.NotEnoughInfo, new DisplayableValue<string>("Failed to set the value for Privacy enabled."));
+                result = SettingsChangeResult.Fail(FailCode.ProximitySensorSetOptionsException, new DisplayableValue<string>("Failed to set the value for Privacy enabled."));
             }
 
             return result;

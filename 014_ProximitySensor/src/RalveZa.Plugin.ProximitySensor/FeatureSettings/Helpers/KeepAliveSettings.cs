@@ -43,7 +43,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             {
                 if (!(bool)Settings.Settings.State.Value)
                 {
-                    return SettingsChangeResult.Fail(FailCode.RequestedIAE);
+                    return SettingsChangeResult.Fail(FailCode.ProximitySensorStateFalseNotification);
                 }
                 if (GetIsEnabled() != value)
                 {
@@ -51,7 +51,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                     if (setOptionTask.Status == TaskStatus.Faulted
                             || setOptionTask.Status == TaskStatus.Canceled)
                     {
-                        return SettingsChangeResult.Fail(FailCode.Generic, new DisplayableValue<string>("Failed to set the value for KeepAlive."));
+                        return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for KeepAlive."));
                     }
                     setOptionTask.Wait();
 
@@ -62,7 +62,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                     else
                     {
                         _Logger.Info(Plugin<ProximitySensor>.Instance.PluginName + " - " + sEnableState + " No Lock On Presence failed.");
-                        return SettingsChangeResult.Fail(FailCode.Generic, new DisplayableValue<string>("Failed to set the value for KeepAlive."));
+                        return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for KeepAlive."));
                     }
                 }
                 else
@@ -73,7 +73,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             catch (Exception ex)
             {
                 _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - " + sEnableState  + " No Lock On Presence failed due to " + Plugin<ProximitySensor>.Instance.Service.GetEnumDescription() + " exception", ex);
-                return SettingsChangeResult.Fail(FailCode.IO, new DisplayableValue<string>("Failed to set the value for KeepAlive."));
+                return SettingsChangeResult.Fail(FailCode.ProximitySensorSetOptionsException, new DisplayableValue<string>("Failed to set the value for KeepAlive."));
             }
             return SettingsChangeResult.Success();
         }

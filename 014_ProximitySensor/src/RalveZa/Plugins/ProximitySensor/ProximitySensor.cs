@@ -24,11 +24,6 @@ namespace RalveZa.Plugin.ProximitySensor
     {
         #region Constructor
 
-        /// <summary>
-        /// Static Interface to Logger.
-        /// </summary>
-        private static readonly ILog _Logger = LogManager.GetLogger(typeof(ProximitySensor));
-
         #endregion
 
         #region Methods

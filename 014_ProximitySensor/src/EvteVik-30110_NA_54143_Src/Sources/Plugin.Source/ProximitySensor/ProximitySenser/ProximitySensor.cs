@@ -15,11 +15,7 @@ namespace RalveZa.Plugin.ProximitySensor
     /// ProximitySensor.cs
     /// Main object for Proximity Sensor plugin
     /// </summary>
-    [PluginInfo(Name = "ProximitySensor", Description = "Torritix ExpressSign-in plugin that integrate with Torritix Optimizer.",
-           Id = "67AFC606-73E5-4178-B0D4-6AF115230BA1",
-           Version = "1.0")]
-    [ExcludeFromCodeCoverage]
-    public sealed class ProximitySensor : Plugin<ProximitySensor>, IProximitySensor
+    public sealed partial class ProximitySensor : Plugin<ProximitySensor>, IProximitySensor
     {
         #region IProximitySensor implementation
 

@@ -6,7 +6,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library
     public static class SettingsWrapper
     {
         //Provides ICSS or ISAI FeatureType based on the value passed
-        public static object GetIntelFeatureType(IntelFeatureType pFeatureType)
+        public static dynamic GetIntelFeatureType(IntelFeatureType pFeatureType)
         {
             switch (pFeatureType)
             {
@@ -25,7 +25,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library
             }
         }
         //Provides ICSS or ISAI SettingsAccessType based on the value passed
-        public static object GetIntelSettingAccessType(IntelSettingsAccessType pSettingsAccessType)
+        public static dynamic GetIntelSettingAccessType(IntelSettingsAccessType pSettingsAccessType)
         {
             switch (pSettingsAccessType)
             {
@@ -40,7 +40,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library
             }
         }
         //Provides ICSS or ISAI FeatureProperty based on the value passed
-        public static object GetIntelFeatureProperty(IntelFeatureProperty pFeatureProperty)
+        public static dynamic GetIntelFeatureProperty(IntelFeatureProperty pFeatureProperty)
         {
             switch (pFeatureProperty)
             {

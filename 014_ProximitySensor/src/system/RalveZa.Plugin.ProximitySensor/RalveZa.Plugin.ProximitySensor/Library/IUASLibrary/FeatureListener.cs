@@ -158,7 +158,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.IUASLibrary
             // Error occurs check if it is because of service not installed/stopped
             if (ErrorType.Equals(HumanPresenceServiceClient.ErrorType.ContextSensingNotInstalled.ToString()) && !Plugin<ProximitySensor>.Instance.IsServiceStoppedByUser)
             {
-                Plugin<ProximitySensor>.Instance.ProximityPluginState = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.CS_NOT_INSTALLED);
+                Plugin<ProximitySensor>.Instance.ProximityPluginState = PluginStateInfo.SoftDependencyFailure(DependencyFailCode.ProximitySensorICSSUnavailable);
                 _Logger.Error(Plugin<ProximitySensor>.Instance.PluginName + " - ProximitySensor Plugin state is changed to SoftDependencyFailure due to Intel Context Sensing Service is Stopped/Uninstalled");
             }
             else if (ErrorType.Equals(HumanPresenceServiceClient.ErrorType.ContextSensingNotInstalled.ToString()) && Plugin<ProximitySensor>.Instance.IsServiceStoppedByUser)

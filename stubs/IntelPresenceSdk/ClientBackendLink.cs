@@ -1,0 +1,123 @@
+// Part of the stand-ins for Intel's presence SDK clients (ContextSensingClient.dll of the Intel Context Sensing SDK,
+// HumanPresenceServiceClient.dll of the Intel User Awareness SDK), built into both from this folder.
+// ClientBackendLink: the application's link to the Intel service. The service's settings are kept in this process,
+// per feature and access type (Global, Local, ...): an option set is what the next get returns; unset options have the
+// Intel defaults. Events: a file dropped in the event folder (<assembly name>.Events beside this assembly, or the folder
+// that INTEL_SDK_EVENTS names; write it under another name and rename it) is delivered to every link once and removed.
+// Its one line is "<FeatureType> <EventType>" for a feature event, "<FeatureType> Error <ErrorType> <description>" for an
+// error.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+#if CONTEXT_SENSING
+namespace ContextSensingClient
+#else
+namespace HumanPresenceServiceClient
+#endif
+{
+    public class ClientBackendLink
+    {
+        private static readonly Dictionary<string, FeatureSetting> _Settings = new Dictionary<string, FeatureSetting>();
+        private static readonly List<ClientBackendLink> _Links = new List<ClientBackendLink>();
+        private static readonly Timer _EventTimer = new Timer(_ => DeliverEvents(), null, 1000, 1000);
+        private readonly IFeatureCallback _ApplicationCallback;
+
+        public ClientBackendLink(IFeatureCallback applicationCallback)
+        {
+            _ApplicationCallback = applicationCallback;
+            lock (_Links)
+            {
+                _Links.Add(this);
+            }
+        }
+
+        public Task<FeatureSetting> GetOptions(FeatureType featureType)
+        {
+            return GetOptions(featureType, SettingsAccessType.Global);
+        }
+
+        public Task<FeatureSetting> GetOptions(FeatureType featureType, SettingsAccessType settingsAccessType)
+        {
+            lock (_Settings)
+            {
+                return Task.FromResult(Find(featureType, settingsAccessType).Copy());
+            }
+        }
+
+        public Task SetOption(FeatureType featureType, FeatureProperty property, object propertyValue, SettingsAccessType settingsAccessType)
+        {
+            lock (_Settings)
+            {
+                Find(featureType, settingsAccessType).Values[property] = propertyValue;
+            }
+
+            return Task.FromResult(true);
+        }
+
+        public void Enable(FeatureType featureType)
+        {
+            SetOption(featureType, FeatureProperty.FeatureEnabled, true, SettingsAccessType.Global);
+            _ApplicationCallback.OnSuccess(featureType, FeatureSetting.EnableResponse);
+        }
+
+        public void Disable(FeatureType featureType)
+        {
+            SetOption(featureType, FeatureProperty.FeatureEnabled, false, SettingsAccessType.Global);
+            _ApplicationCallback.OnSuccess(featureType, FeatureSetting.DisableResponse);
+        }
+
+        private static FeatureSetting Find(FeatureType featureType, SettingsAccessType settingsAccessType)
+        {
+            string key = featureType + "/" + settingsAccessType;
+            if (!_Settings.TryGetValue(key, out FeatureSetting setting))
+            {
+                setting = FeatureSetting.Create(featureType);
+                _Settings[key] = setting;
+            }
+
+            return setting;
+        }
+
+        private static void DeliverEvents()
+        {
+            string folder = Environment.GetEnvironmentVariable("INTEL_SDK_EVENTS");
+            if (string.IsNullOrEmpty(folder))
+            {
+                folder = Path.Combine(Path.GetDirectoryName(typeof(ClientBackendLink).Assembly.Location), typeof(ClientBackendLink).Assembly.GetName().Name + ".Events");
+            }
+
+            if (!Directory.Exists(folder))
+            {
+                return;
+            }
+
+            foreach (string file in Directory.GetFiles(folder).OrderBy(name => name))
+            {
+                string[] words = File.ReadAllText(file).Trim().Split(new[] { ' ' }, 4);
+                File.Delete(file);
+                FeatureType featureType = (FeatureType)Enum.Parse(typeof(FeatureType), words[0]);
+                ClientBackendLink[] links;
+                lock (_Links)
+                {
+                    links = _Links.ToArray();
+                }
+
+                foreach (ClientBackendLink link in links)
+                {
+                    if (words[1] == "Error")
+                    {
+                        link._ApplicationCallback.OnError(featureType, new Error((ErrorType)Enum.Parse(typeof(ErrorType), words[2]), words.Length > 3 ? words[3] : string.Empty));
+                    }
+                    else
+                    {
+                        link._ApplicationCallback.OnEvent(featureType, (EventType)Enum.Parse(typeof(EventType), words[1]), null);
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Part of the stand-in for Windows7.SensorAndLocation.dll (Microsoft's "Windows 7 Sensor and Location" interop library over the
+// Windows Sensor API): the sensors of this machine are those of the sensor database, Sensors.xml beside this assembly
+// (source: stubs/Windows7.SensorAndLocation/Sensors.xml), or the file that the environment variable SENSOR_DATABASE names.
+// SensorPlatformException: an error HRESULT of the Sensor API.
+using System;
+
+namespace Windows7.Sensors
+{
+    public class SensorPlatformException : Exception
+    {
+        public SensorPlatformException(string message)
+            : base(message)
+        {
+        }
+    }
+}
