@@ -93,6 +93,9 @@ namespace Torritix.Enterprise.Client.Framework
                 switch (state)
                 {
                     case PluginState.OnDemand:
+                    case PluginState.Busy:
+                    case PluginState.HardDependencyFailure:
+                    case PluginState.SoftDependencyFailure:
                     case PluginState.Failure:
                     case PluginState.FailedOnStart:
                     case PluginState.FailedOnStop:
@@ -346,7 +349,7 @@ namespace Torritix.Enterprise.Client.Framework
 
                     OnActivate();
 
-                    if (PrivatePluginStateInfo.State == PluginState.Activating || PrivatePluginStateInfo.State == PluginState.OnDemandActive)
+                    if (PrivatePluginStateInfo.State == PluginState.Activating || PrivatePluginStateInfo.State == PluginState.OnDemandActive || PrivatePluginStateInfo.State == PluginState.Busy)
                     {
                         PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.Active;
                     }
