@@ -2,12 +2,13 @@
 // services of the SCM database of this machine, a file read at each call: ServiceControlManager.xml beside this assembly
 // (source: stubs/ServiceControlManager/ServiceControlManager.xml), or the file that the environment variable SCM_DATABASE
 // names. (The database Windows keeps under HKLM\SYSTEM\CurrentControlSet\Services cannot serve: Mono's registry keeps key
-// names in lower case, and callers compare service names by case.) A service's Status is its Status attribute (default
-// Stopped), which Start and Stop change in the file; its StartType is the registry value Start of
-// HKLM\SYSTEM\CurrentControlSet\Services\<name> where one is set (as sc config sets it), else its StartType attribute
-// (default Manual). A disabled service does not start.
+// names in lower case, and callers compare service names by case.)
+// A service's Status and StartType are its attributes there (Running and Automatic when absent); Start and Stop write
+// Status back to that file. A StartType set in the registry (value Start of HKLM\SYSTEM\CurrentControlSet\Services\<name>,
+// where sc config and ChangeServiceConfig keep it) comes first; a disabled service does not start.
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Xml.Linq;
 using Microsoft.Win32;
 
@@ -19,30 +20,25 @@ namespace System.ServiceProcess
         {
         }
 
-        private ServiceController(string serviceName)
+        public ServiceController(string serviceName)
         {
             ServiceName = serviceName;
         }
 
         public string ServiceName { get; set; }
 
-        public ServiceControllerStatus Status => (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), (string)Find(Load()).Attribute("Status") ?? "Stopped");
+        public ServiceControllerStatus Status => (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), (string)Find().Attribute("Status") ?? "Running");
 
         public ServiceStartMode StartType
         {
             get
             {
                 object start = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\" + ServiceName, "Start", null);
-                return start != null ? (ServiceStartMode)(int)start : (ServiceStartMode)Enum.Parse(typeof(ServiceStartMode), (string)Find(Load()).Attribute("StartType") ?? "Manual");
+                return start != null ? (ServiceStartMode)(int)start : (ServiceStartMode)Enum.Parse(typeof(ServiceStartMode), (string)Find().Attribute("StartType") ?? "Automatic");
             }
         }
 
-        public static ServiceController[] GetServices()
-        {
-            return Load().Root.Elements("Service")
-                .Select(service => new ServiceController((string)service.Attribute("Name")))
-                .ToArray();
-        }
+        public SafeHandle ServiceHandle => new ServiceSafeHandle(Find().ElementsBeforeSelf().Count() + 1);
 
         public void Start()
         {
@@ -73,33 +69,43 @@ namespace System.ServiceProcess
             }
         }
 
-        private void SetStatus(ServiceControllerStatus status)
+        private static string Database()
         {
-            XDocument database = Load();
-            Find(database).SetAttributeValue("Status", status);
-            database.Save(DatabasePath());
+            string database = Environment.GetEnvironmentVariable("SCM_DATABASE");
+            return string.IsNullOrEmpty(database) ? Path.Combine(Path.GetDirectoryName(typeof(ServiceController).Assembly.Location), "ServiceControlManager.xml") : database;
         }
 
-        private XElement Find(XDocument database)
+        private XElement Find(XDocument document = null)
         {
-            return database.Root.Elements("Service").FirstOrDefault(service => (string)service.Attribute("Name") == ServiceName)
+            return (document ?? XDocument.Load(Database())).Root.Elements("Service").FirstOrDefault(service => (string)service.Attribute("Name") == ServiceName)
                 ?? throw new InvalidOperationException($"Service {ServiceName} was not found on computer '.'.");
         }
 
-        private static XDocument Load()
+        private void SetStatus(ServiceControllerStatus status)
         {
-            return XDocument.Load(DatabasePath());
+            XDocument document = XDocument.Load(Database());
+            Find(document).SetAttributeValue("Status", status);
+            document.Save(Database());
         }
 
-        private static string DatabasePath()
+        private sealed class ServiceSafeHandle : SafeHandle
         {
-            string database = Environment.GetEnvironmentVariable("SCM_DATABASE");
-            if (string.IsNullOrEmpty(database))
+            public ServiceSafeHandle(int index)
+                : base(IntPtr.Zero, true)
             {
-                database = Path.Combine(Path.GetDirectoryName(typeof(ServiceController).Assembly.Location), "ServiceControlManager.xml");
+                SetHandle((IntPtr)index);
             }
 
-            return database;
+            public override bool IsInvalid => handle == IntPtr.Zero;
+
+            protected override bool ReleaseHandle() => true;
+        }
+
+        public static ServiceController[] GetServices()
+        {
+            return XDocument.Load(Database()).Root.Elements("Service")
+                .Select(service => new ServiceController((string)service.Attribute("Name")))
+                .ToArray();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Part of the stand-in for the Service Control Manager (see ServiceController.cs): a service's state.
+// Stands in for System.ServiceProcess.ServiceControllerStatus (the states the Service Control Manager reports).
 namespace System.ServiceProcess
 {
     public enum ServiceControllerStatus

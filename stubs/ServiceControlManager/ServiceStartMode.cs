@@ -1,5 +1,4 @@
-// Part of the stand-in for the Service Control Manager (see ServiceController.cs): how a service starts (the values of
-// the registry's Start value).
+// Stands in for System.ServiceProcess.ServiceStartMode (how the Service Control Manager starts a service).
 namespace System.ServiceProcess
 {
     public enum ServiceStartMode

@@ -1,17 +1,32 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using Torritix.Obviria.Interop;
 using Torritix.Obviria.Logger;
 
 namespace LorveVan
 {
   /// <summary>
-  /// Runs work for the user logged on to the console: a program (LaunchProcess) or an action (Execute).
+  /// Runs work for the user logged on to the console: a program (LaunchProcess) or an action (Execute); tells whether a
+  /// user is logged on to the console (HasActiveUserConsole) and when one logs on or off (EventOccurred).
   /// Under Mono there is no console session token to take: both run in the service's own process context.
   /// </summary>
   public static class LogonUser
   {
     private static readonly ILog _Logger = LogManager.GetLogger(typeof(LogonUser));
+
+    /// <summary>
+    /// Raised when a user logs on or off, locks or unlocks the console session.
+    /// </summary>
+    public static event EventHandler<LogonEventArgs> EventOccurred;
+
+    /// <summary>
+    /// Whether a user is logged on to the console session.
+    /// </summary>
+    public static bool HasActiveUserConsole()
+    {
+      return WtsAPI.WTSQueryUserToken(Kernel.WTSGetActiveConsoleSessionId(), out _);
+    }
 
     /// <summary>
     /// Starts a program; when waitForExit, waits for it and returns its exit code, else returns 0 once it started.

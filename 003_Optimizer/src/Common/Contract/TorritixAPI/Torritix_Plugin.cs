@@ -173,6 +173,72 @@ namespace RalveZa.Contract
 		NetworkCannotChangeTrafficPriority = 51,
 		[System.ComponentModel.Description("Value does not match any of the supported values")]
 		[System.Runtime.Serialization.EnumMember(Value = nameof(UnsupportedValue))]
-		UnsupportedValue = 52
+		UnsupportedValue = 52,
+		[System.ComponentModel.Description("Operation is not supported")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(NotSupported))]
+		NotSupported = 53,
+		[System.ComponentModel.Description("Battery - Cannot change charge mode from express charge mode")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(ExpressChargeMode))]
+		ExpressChargeMode = 54,
+		[System.ComponentModel.Description("Battery - Cannot change charge mode while it is disabled")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(DisabledLlChargeMode))]
+		DisabledLlChargeMode = 55,
+		[System.ComponentModel.Description("Battery analysis - Synthetic graph is not feasible")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisSyntethicGraphNotFeasible))]
+		BatteryAnalysisSyntethicGraphNotFeasible = 56,
+		[System.ComponentModel.Description("Battery analysis - Telemetry error")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisTelemetryError))]
+		BatteryAnalysisTelemetryError = 57,
+		[System.ComponentModel.Description("Battery analysis - Context error")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisContextError))]
+		BatteryAnalysisContextError = 58,
+		[System.ComponentModel.Description("Battery analysis - Not initialized")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisNotInitialized))]
+		BatteryAnalysisNotInitialized = 59,
+		[System.ComponentModel.Description("Battery analysis - Graph is not feasible")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryAnalysisGraphIsNotFeasible))]
+		BatteryAnalysisGraphIsNotFeasible = 60,
+		[System.ComponentModel.Description("Failed to create provisioning data")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(FailedToCreateProvisioningData))]
+		FailedToCreateProvisioningData = 61,
+		[System.ComponentModel.Description("Plugin is disabled")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(PluginDisabled))]
+		PluginDisabled = 62,
+		[System.ComponentModel.Description("Database table is invalid or missing")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(InvalidTable))]
+		InvalidTable = 63,
+		[System.ComponentModel.Description("Database schema update failed")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(FailedSchemaVersion))]
+		FailedSchemaVersion = 64,
+		[System.ComponentModel.Description("Battery is unavailable")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryIsUnavailable))]
+		BatteryIsUnavailable = 65,
+		[System.ComponentModel.Description("Battery Peukert is not supported")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryPeukertIsNotSupported))]
+		BatteryPeukertIsNotSupported = 66,
+		[System.ComponentModel.Description("Battery is not compatible")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(BatteryNotCompatible))]
+		BatteryNotCompatible = 67,
+		[System.ComponentModel.Description("Network - The setting cannot be read or changed")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkSSIDInRangeListError))]
+		NetworkSSIDInRangeListError = 68,
+		[System.ComponentModel.Description("General failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(GeneralFailure))]
+		GeneralFailure = 69,
+		[System.ComponentModel.Description("Platform specific failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(PlatformSpecificFailure))]
+		PlatformSpecificFailure = 70,
+		[System.ComponentModel.Description("Network - Invalid preferred SSID list")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(NetworkSSIDPreferredListError))]
+		NetworkSSIDPreferredListError = 71,
+		[System.ComponentModel.Description("Network - Cannot connect to the network")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(EstablishingConnectingErr))]
+		EstablishingConnectingErr = 72,
+		[System.ComponentModel.Description("No failure")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(None))]
+		None = 0,
+		[System.ComponentModel.Description("Network - Bandwidth control is not available")]
+		[System.Runtime.Serialization.EnumMember(Value = nameof(Last))]
+		Last = 73
 	}
 }

@@ -93,13 +93,13 @@ namespace Torritix.Enterprise.Client.Framework
                 switch (state)
                 {
                     case PluginState.OnDemand:
-                    case PluginState.Busy:
-                    case PluginState.HardDependencyFailure:
-                    case PluginState.SoftDependencyFailure:
                     case PluginState.Failure:
                     case PluginState.FailedOnStart:
                     case PluginState.FailedOnStop:
                     case PluginState.FailedOnActivate:
+                    case PluginState.Busy:
+                    case PluginState.SoftDependencyFailure:
+                    case PluginState.HardDependencyFailure:
                         PrivatePluginStateInfo = value;
                         break;
                     default:
@@ -349,12 +349,12 @@ namespace Torritix.Enterprise.Client.Framework
 
                     OnActivate();
 
-                    if (PrivatePluginStateInfo.State == PluginState.Activating || PrivatePluginStateInfo.State == PluginState.OnDemandActive || PrivatePluginStateInfo.State == PluginState.Busy)
+                    if (PrivatePluginStateInfo.State == PluginState.Activating || PrivatePluginStateInfo.State == PluginState.OnDemandActive)
                     {
                         PrivatePluginStateInfo = RalveZa.Contract.Common.PluginStateInfo.Active;
                     }
 
-                    if (PrivatePluginStateInfo.State == PluginState.Active || PrivatePluginStateInfo.State == PluginState.OnDemand ||
+                    if (PrivatePluginStateInfo.State == PluginState.Active || PrivatePluginStateInfo.State == PluginState.OnDemand || PrivatePluginStateInfo.State == PluginState.Busy ||
                         PrivatePluginStateInfo.State == PluginState.Failure)
                     {
                         if (!_IsSettingsHandlerArrayInUse)
