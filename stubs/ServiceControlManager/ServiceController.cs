@@ -4,37 +4,69 @@
 // names. (The database Windows keeps under HKLM\SYSTEM\CurrentControlSet\Services cannot serve: Mono's registry keeps key
 // names in lower case, and callers compare service names by case.)
 // A service's Status and StartType are its attributes there (Running and Automatic when absent); Start and Stop write
-// Status back to that file.
+// Status back to that file. A StartType set in the registry (value Start of HKLM\SYSTEM\CurrentControlSet\Services\<name>,
+// where sc config and ChangeServiceConfig keep it) comes first; a disabled service does not start.
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml.Linq;
+using Microsoft.Win32;
 
 namespace System.ServiceProcess
 {
     public class ServiceController
     {
+        public ServiceController()
+        {
+        }
+
         public ServiceController(string serviceName)
         {
             ServiceName = serviceName;
         }
 
-        public string ServiceName { get; }
+        public string ServiceName { get; set; }
 
         public ServiceControllerStatus Status => (ServiceControllerStatus)Enum.Parse(typeof(ServiceControllerStatus), (string)Find().Attribute("Status") ?? "Running");
 
-        public ServiceStartMode StartType => (ServiceStartMode)Enum.Parse(typeof(ServiceStartMode), (string)Find().Attribute("StartType") ?? "Automatic");
+        public ServiceStartMode StartType
+        {
+            get
+            {
+                object start = Registry.GetValue(@"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\" + ServiceName, "Start", null);
+                return start != null ? (ServiceStartMode)(int)start : (ServiceStartMode)Enum.Parse(typeof(ServiceStartMode), (string)Find().Attribute("StartType") ?? "Automatic");
+            }
+        }
 
         public SafeHandle ServiceHandle => new ServiceSafeHandle(Find().ElementsBeforeSelf().Count() + 1);
 
         public void Start()
         {
+            if (StartType == ServiceStartMode.Disabled)
+            {
+                throw new InvalidOperationException($"Cannot start service {ServiceName} on computer '.'.");
+            }
+
             SetStatus(ServiceControllerStatus.Running);
         }
 
         public void Stop()
         {
             SetStatus(ServiceControllerStatus.Stopped);
+        }
+
+        public void WaitForStatus(ServiceControllerStatus desiredStatus, TimeSpan timeout)
+        {
+            DateTime end = DateTime.UtcNow + timeout;
+            while (Status != desiredStatus)
+            {
+                if (DateTime.UtcNow >= end)
+                {
+                    throw new TimeoutException("Time out has expired and the operation has not been completed.");
+                }
+
+                Threading.Thread.Sleep(250);
+            }
         }
 
         private static string Database()

@@ -12,6 +12,8 @@ namespace RalveZa.Contract.Toast
         Open_Optimizer_OOBE_Dialog,
         Open_Optimizer_GUI,
         ViewAnalyticsSummary,
-        ViewAnalyticsReports
+        ViewAnalyticsReports,
+        ReceiveData,
+        OptimizerOnboarding
     }
 }

@@ -34,6 +34,7 @@ namespace LorveVan
             new Value("INetwork"),
             new Value("ILorveVan"),
             new Value("IAnalytics"),
+            new Value("IProximitySensor"),
           })),
         }),
       };
