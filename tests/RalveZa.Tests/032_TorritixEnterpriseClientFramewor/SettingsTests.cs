@@ -1,5 +1,4 @@
 using System;
-using System.ServiceModel;
 using RalveZa.Client;
 using RalveZa.CommandRouter;
 using RalveZa.Contract;
@@ -20,7 +19,7 @@ namespace RalveZa.Tests.SettingsPlugin
         }
 
         [Fact]
-        public void ExternalClientWithoutAdministratorRoleCannotChangeTheLock()
+        public void ExternalAdministratorClientChangesTheLock()
         {
             var host = new CommandRouterHost(_Fixture.Agent, "CommandRouter.SettingsTests");
             host.Open();
@@ -29,8 +28,10 @@ namespace RalveZa.Tests.SettingsPlugin
                 var settings = new RalveZaClient("CommandRouter.SettingsTests", true).Create<ISettings>(new ClientInfo("do-cli", new Version(1, 0)));
                 var name = new SettingsName("IMemoryPerformance.Level");
 
-                var fault = Assert.ThrowsAny<FaultException>(() => settings.SetMetadata(name, new SettingsBaseItemMetadata(isLocked: true)));
-                Assert.Contains("permission level", fault.Message);
+                // The WMI repository makes root (S-1-22-1-0, the caller here) a member of Administrators.
+                settings.SetMetadata(name, new SettingsBaseItemMetadata(isLocked: true));
+                Assert.True((bool)settings.GetItem(name).Metadata.IsLocked);
+                settings.SetMetadata(name, new SettingsBaseItemMetadata(isLocked: false));
                 Assert.False((bool)settings.GetItem(name).Metadata.IsLocked);
             }
             finally
