@@ -2,7 +2,9 @@ using Torritix.Obviria.Logger;
 using Torritix.Client.Framework.Agent;
 using Torritix.Enterprise.Client.Framework;
 using Torritix.Enterprise.Client.Framework.Scheduler;
-using Torritix.Enterprise.Client.Framework.Settings;
+using Torritix.Obviria.Configuration;
+using Torritix.Obviria.Configuration.Selector;
+using Torritix.Obviria.Configuration.Storage;
 using LorveVan;
 using RalveZa.Contract.Common;
 using RalveZa.Contract.Telemetry;
@@ -33,9 +35,12 @@ namespace RalveZa.Plugin.Telemetry
             return new ConfigurationHandler<TelemetryConfig>();
         }
 
-        protected override SettingsRequestHandler[] CreateSettingsHandler()
+        /// <summary>
+        /// Keeps <see cref="PersistentSetting"/> in a file of its own; it has no settings metadata, so it is no settings handler's.
+        /// </summary>
+        protected override void OnStart()
         {
-            return new SettingsRequestHandler[] { new StaticSettingsHandler<PersistentSetting>(true) };
+            ConfigManager.Configure(typeof(PersistentSetting), new FirstReadLastWriteSelector(new XmlFileStorage(ApplicationData.GetLocalPathName("Telemetry.PersistentSetting.cfg"))), true);
         }
 
         protected override void OnActivate()

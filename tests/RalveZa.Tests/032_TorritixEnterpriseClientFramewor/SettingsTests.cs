@@ -26,7 +26,7 @@ namespace RalveZa.Tests.SettingsPlugin
             try
             {
                 var settings = new RalveZaClient("CommandRouter.SettingsTests", true).Create<ISettings>(new ClientInfo("do-cli", new Version(1, 0)));
-                var name = new SettingsName("IMemoryPerformance.Level");
+                var name = new SettingsName("IMemoryPerformance.Mode");
 
                 // The WMI repository makes root (S-1-22-1-0, the caller here) a member of Administrators.
                 settings.SetMetadata(name, new SettingsBaseItemMetadata(isLocked: true));

@@ -27,7 +27,9 @@ namespace RalveZa.Tests.AppPerformance
             Environment.SetEnvironmentVariable("DYNAMIC_LEARNING_STATE", Path.Combine(_Folder, "learning.state"));
             Environment.SetEnvironmentVariable("DYNAMIC_LEARNING_SAMPLES", "2");
             Directory.CreateDirectory(Path.Combine(_Folder, "Temp"));
-            var agent = new DynamicLearningAgent(new DynamicLearningWrapper());
+            // The program's own agent: DynamicLearningAgent keeps its wrapper, with the callbacks given to the library, in a
+            // static field, which a second agent would take over.
+            var agent = DynamicLearningAgent.Instance;
             Metadata = new ProfileMetadataStore(_Folder);
             Store = new ProfileStore(Metadata, agent, _Folder, Path.Combine(_Folder, "Temp"), false);
             Metadata.Initialize();

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Security.Authentication;
+using Torritix.Enterprise.Client.Framework;
 using Torritix.Obviria.Verification;
 using Xunit;
 
@@ -34,26 +36,26 @@ namespace RalveZa.Tests.Part036
         }
 
         [Fact]
-        public void IsTorritixSignedAcceptsAStandInSignedByTheBuild()
+        public void UnmanagedDllReferenceAcceptsAStandInSignedByTheBuild()
         {
-            Assert.True(VerificationProvider.IsTorritixSigned(StandIn("Vendor.dll", true)));
+            new UnmanagedDllReference(StandIn("Vendor.dll", true)).Dispose();
         }
 
         [Fact]
-        public void IsTorritixSignedRefusesTheSignedStandInOnceOneByteChanges()
+        public void UnmanagedDllReferenceRefusesTheSignedStandInOnceOneByteChanges()
         {
             string path = StandIn("Vendor.dll", true);
             byte[] bytes = File.ReadAllBytes(path);
             bytes[2] ^= 1;
             File.WriteAllBytes(path, bytes);
 
-            Assert.False(VerificationProvider.IsTorritixSigned(path));
+            Assert.Throws<AuthenticationException>(() => new UnmanagedDllReference(path));
         }
 
         [Fact]
-        public void IsTorritixSignedRefusesAnUnsignedFile()
+        public void UnmanagedDllReferenceRefusesAnUnsignedFile()
         {
-            Assert.False(VerificationProvider.IsTorritixSigned(StandIn("Vendor.dll", false)));
+            Assert.Throws<AuthenticationException>(() => new UnmanagedDllReference(StandIn("Vendor.dll", false)));
         }
 
         [Fact]

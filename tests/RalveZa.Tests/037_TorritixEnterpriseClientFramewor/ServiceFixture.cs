@@ -53,7 +53,10 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
     {
     }
 
-    /// <summary>A plugin with the settings "Level", "Enabled" and the read-only "Boost", kept in memory.</summary>
+    /// <summary>
+    /// A plugin with the settings "Level", "Enabled", the read-only "Boost" and "Mode", kept in memory. Only the lock test
+    /// changes "Mode": 037 keeps a lock in a file written a second later and read again when the plugin is reactivated.
+    /// </summary>
     [PluginInfo(Name = "MemoryPerformance", Version = "1.0", Id = "0D7B1E52-3C1E-4F0B-9A57-8B1F2A6C4E10")]
     public sealed class MemoryPerformancePlugin : Plugin<MemoryPerformancePlugin>, IMemoryPerformance
     {
@@ -72,7 +75,8 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
                 {
                     new ProxySettingsItem(new SettingsName("Level"), value => _Level = value, () => _Level, new SettingsMetadata("Level", new[] { "Low", "High" }, false, false, false)),
                     new ProxySettingsItem(new SettingsName("Enabled"), value => _Enabled = Convert.ToBoolean(value), () => _Enabled, new SettingsMetadata("Enabled", new[] { "True", "False" }, false, false, false)),
-                    new ProxySettingsItem(new SettingsName("Boost"), value => { }, () => true, new SettingsMetadata("Boost", new[] { "True", "False" }, true, false, false))
+                    new ProxySettingsItem(new SettingsName("Boost"), value => { }, () => true, new SettingsMetadata("Boost", new[] { "True", "False" }, true, false, false)),
+                    new ProxySettingsItem(new SettingsName("Mode"), value => { }, () => "Auto", new SettingsMetadata("Mode", new[] { "Auto" }, false, false, false))
                 })
             };
         }
