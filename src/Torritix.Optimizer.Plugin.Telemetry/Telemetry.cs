@@ -7,8 +7,10 @@ using Torritix.Obviria.Configuration.Selector;
 using Torritix.Obviria.Configuration.Storage;
 using LorveVan;
 using RalveZa.Contract.Common;
+using RalveZa.Contract.Notification;
 using RalveZa.Contract.Telemetry;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 
@@ -81,6 +83,9 @@ namespace RalveZa.Plugin.Telemetry
             {
                 SendConfigPolicyEvent();
             }
+
+            // The plugins that send through telemetry (LorveVan's settings events) start once it can send.
+            Task.Run(() => CommandRouter.NotifyAll(TelemetryEvent.OnEnable, nameof(TelemetryEvent.OnEnable), new List<NotificationArgument>()));
         }
 
         protected override void OnDeactivate()

@@ -7,6 +7,7 @@ using System.ServiceModel;
 using RalveZa.Client;
 using RalveZa.Communication;
 using RalveZa.Contract;
+using RalveZa.Contract.LorveVan;
 using RalveZa.Contract.Settings;
 using Serialize.Linq.Extensions;
 using Serialize.Linq.Nodes;
@@ -41,6 +42,11 @@ namespace RalveZa.Tests.Proxy
                     throw new InvalidOperationException("No such setting");
                 }
 
+                if (methodName == nameof(ILorveVan.RetrieveBetaFeaturesList))
+                {
+                    return new[] { "IPrivacy.Camera" };
+                }
+
                 if (methodName != nameof(ISettings.GetItemList))
                 {
                     return new SuccessChangeResult(ValueSetState.Applied);
@@ -53,9 +59,11 @@ namespace RalveZa.Tests.Proxy
             }
         }
 
+        static string _Path;
+
         static T WithHost<T>(Func<ISettings, TestRouter, T> test)
         {
-            string path = "CommandRouterTest" + Guid.NewGuid().ToString("N");
+            string path = _Path = "CommandRouterTest" + Guid.NewGuid().ToString("N");
             var router = new TestRouter();
             var host = new ServiceHost(router);
             var endpoint = host.AddServiceEndpoint(typeof(ICommandRouter), Configuration.Binding, new UriBuilder(Configuration.Binding.Scheme, "localhost") { Path = path }.Uri);
@@ -89,6 +97,14 @@ namespace RalveZa.Tests.Proxy
                 Assert.False(metadata.Description.IsValid);
                 return 0;
             });
+        }
+
+        [Fact]
+        public void AnArrayResultComesBackAsAnArray()
+        {
+            var features = WithHost((settings, router) => new RalveZaClient(_Path, true).Create<ILorveVan>(new ClientInfo("test.Client", new Version(2, 0))).RetrieveBetaFeaturesList());
+
+            Assert.Equal(new[] { "IPrivacy.Camera" }, features);
         }
 
         [Fact]

@@ -55,7 +55,7 @@ namespace Torritix.Obviria.ServiceModel.Description
 
                 Type list = ResolveName(typeName, typeNamespace.Substring(0, typeNamespace.Length - _ArrayMark.Length), declaredType, knownTypeResolver);
 
-                return list?.GetGenericArguments()[0].MakeArrayType();
+                return list != null && !list.IsArray ? list.GetGenericArguments()[0].MakeArrayType() : list;
 
             }
 
