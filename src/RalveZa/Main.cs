@@ -56,13 +56,14 @@ namespace RalveZa.Service
 
             PluginManager.Initialize(this);
 
-            // started once the plugins listen, so that the events that fell due while the service was stopped reach them
-            _Scheduler.Start();
-
             _CommandRouterHost = new CommandRouterHost(this);
             _CommandRouterHost.Open();
 
             PluginManager.ActivatePlugins();
+
+            // started once the plugins listen (several subscribe on activation), so that the events that fell due while
+            // the service was stopped reach them
+            _Scheduler.Start();
 
             _Logger.Info("RalveZa service started");
         }

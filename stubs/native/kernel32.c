@@ -160,7 +160,8 @@ unsigned int GetSystemFirmwareTable(unsigned int provider, unsigned int id, unsi
     (void)id;
     if (provider != 0x52534D42)
         return 0;
-    if (!file_name && dladdr((void *)GetSystemFirmwareTable, &self) && self.dli_fname)
+    /* a static function: an exported one could resolve to another copy of this library loaded first (Mono loads RTLD_GLOBAL) */
+    if (!file_name && dladdr((void *)supplies, &self) && self.dli_fname)
     {
         snprintf(line, sizeof line, "%s", self.dli_fname);
         snprintf(path, sizeof path, "%s/SMBIOS.txt", dirname(line));
