@@ -118,8 +118,9 @@ namespace RalveZa.Tests.AutoUpdate
                 hklm.CreateSubKey(@"Software\Torritix\AutoUpdatePlugin\UpdateManager").Dispose();
                 NewAgent(_Product + "UpdateManagerService", "Torritix.Client.Framework.UpdateManager.Plugin.dll");
             }
+            // the installer writes its record, then the UpdateManager deletes it
             string record = Path.Combine(_Folder, "InstallerDownloads", "Setup.log");
-            for (int i = 0; i < 300 && !File.Exists(record); i++)
+            for (int i = 0; i < 300 && (!File.Exists(record) || File.Exists(Path.Combine(_Folder, "InstallerDownloads", "RalveZaSetup.exe"))); i++)
             {
                 Thread.Sleep(100);
             }

@@ -67,7 +67,8 @@ namespace RalveZa.Tests.UpdateManagerPlugin
                 var agent = NewAgent();
                 agent.Begin();
                 Assert.NotNull(agent.FindPluginByType(typeof(IUpdateManagerPlugin)));
-                for (int i = 0; i < 300 && key.GetValue(_Product) != null; i++)
+                // Mono's registry may show a value gone once another handle of the key closes: wait for the files and status too
+                for (int i = 0; i < 300 && (key.GetValue(_Product) != null || File.Exists(installer) || hklm.OpenSubKey(@"Software\Torritix\AutoUpdatePlugin\UpdateManager").GetValue(_Product + "-InstallStatus") == null); i++)
                 {
                     Thread.Sleep(100);
                 }
