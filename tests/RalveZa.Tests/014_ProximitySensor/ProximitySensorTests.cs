@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Xml.Linq;
 using HumanPresenceServiceClient;
 using RalveZa.Contract;
@@ -12,6 +10,7 @@ using RalveZa.Contract.Toast;
 using RalveZa.Plugin.ProximitySensor.Constants;
 using RalveZa.Plugin.ProximitySensor.Container;
 using RalveZa.Plugin.ProximitySensor.Settings;
+using RalveZa.Tests.Battery;
 using Torritix.Enterprise.Client.Framework;
 using Xunit;
 using ProximitySensorPlugin = RalveZa.Plugin.ProximitySensor.ProximitySensor;
@@ -27,7 +26,7 @@ namespace RalveZa.Tests.ProximitySensor
         private static readonly Lazy<ProximitySensorPlugin> _Plugin = new Lazy<ProximitySensorPlugin>(() =>
         {
             var plugin = new ProximitySensorPlugin(null);
-            typeof(Plugin<ProximitySensorPlugin>).GetProperty("CommandRouter").SetValue(plugin, new Answering<IPluginCommandRouter>(call => new Answering<IToast>(toastCall =>
+            typeof(Plugin<ProximitySensorPlugin>).GetProperty("CommandRouter").SetValue(plugin, new ContractFake<IPluginCommandRouter>(call => new ContractFake<IToast>(toastCall =>
             {
                 Toasts.Add((string)toastCall.MethodName);
                 return ToastAddRemoveResult.Success;
@@ -38,24 +37,6 @@ namespace RalveZa.Tests.ProximitySensor
         });
 
         private static readonly List<string> Toasts = new List<string>();
-
-        private sealed class Answering<T> : RealProxy
-        {
-            private readonly Func<IMethodCallMessage, object> _Answer;
-
-            public Answering(Func<IMethodCallMessage, object> answer) : base(typeof(T))
-            {
-                _Answer = answer;
-            }
-
-            public T Object => (T)GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                return new ReturnMessage(_Answer(call), null, 0, call.LogicalCallContext, call);
-            }
-        }
 
         private static T Call<T>(string method)
         {

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading.Tasks;
 using RalveZa.Contract;
 using RalveZa.Contract.Toast;
 using RalveZa.Plugin.Privacy;
+using RalveZa.Tests.Battery;
 using Torritix.Enterprise.Client.Framework;
 using Torritix.Enterprise.Client.Framework.Scheduler;
 using Xunit;
@@ -17,36 +16,12 @@ namespace RalveZa.Tests.Privacy
 {
     public class PrivacyTests
     {
-        /// <summary>
-        /// A contract whose calls are recorded and answered by a function.
-        /// </summary>
-        private sealed class Recorder<T> : RealProxy
-        {
-            private readonly Func<IMethodCallMessage, object> _Answer;
-
-            public Recorder(Func<IMethodCallMessage, object> answer) : base(typeof(T))
-            {
-                _Answer = answer;
-            }
-
-            public List<string> Calls { get; } = new List<string>();
-
-            public T Object => (T)GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                Calls.Add(call.MethodName);
-                return new ReturnMessage(_Answer(call), null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         [Fact]
         public void TheDiscoverabilityToastIsShownTwiceAtMostAndItsEventEndsWithTheSecond()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");
-            var toast = new Recorder<IToast>(call => ToastAddRemoveResult.Success);
-            var router = new Recorder<IPluginCommandRouter>(call => toast.Object);
+            var toast = new ContractFake<IToast>(call => ToastAddRemoveResult.Success);
+            var router = new ContractFake<IPluginCommandRouter>(call => toast.Object);
             var plugin = new RalveZa.Plugin.Privacy.Privacy(null);
             var scheduler = new PluginScheduler<RalveZa.Plugin.Privacy.Privacy>(Torritix.Obviria.Scheduler.Scheduler.GetScheduler(path), true);
             typeof(Plugin<RalveZa.Plugin.Privacy.Privacy>).GetProperty("CommandRouter").SetValue(plugin, router.Object);
@@ -59,7 +34,7 @@ namespace RalveZa.Tests.Privacy
                 ((Task)process.Invoke(plugin, null)).Wait();
                 ((Task)process.Invoke(plugin, null)).Wait();
 
-                Assert.Equal(2, toast.Calls.Count(c => c == nameof(IToast.Add)));
+                Assert.Equal(2, toast.Calls.Count(c => c.MethodName == nameof(IToast.Add)));
                 Assert.Empty(scheduler.GetEvents());
             }
             finally

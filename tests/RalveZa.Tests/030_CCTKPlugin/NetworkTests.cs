@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using ExpressConnectApi;
 using Microsoft.Win32;
@@ -13,6 +11,7 @@ using NetworkPlugin.Settings;
 using RalveZa.Contract;
 using RalveZa.Contract.Network;
 using RalveZa.Contract.Toast;
+using RalveZa.Tests.Battery;
 using Torritix.Enterprise.Client.Framework;
 using Xunit;
 
@@ -22,27 +21,6 @@ namespace RalveZa.Tests.Network
     {
         private static readonly NetworkPlugin.Network _Plugin = Activate();
         private static readonly List<ToastNotificationModel> _Toasts = new List<ToastNotificationModel>();
-
-        /// <summary>
-        /// A contract whose calls are answered by a function.
-        /// </summary>
-        private sealed class Recorder<T> : RealProxy
-        {
-            private readonly Func<IMethodCallMessage, object> _Answer;
-
-            public Recorder(Func<IMethodCallMessage, object> answer) : base(typeof(T))
-            {
-                _Answer = answer;
-            }
-
-            public T Object => (T)GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage message)
-            {
-                var call = (IMethodCallMessage)message;
-                return new ReturnMessage(_Answer(call), null, 0, call.LogicalCallContext, call);
-            }
-        }
 
         /// <summary>
         /// Starts the ExpressConnect service's stand-in in this process, then activates the plugin as the service does
@@ -59,7 +37,7 @@ namespace RalveZa.Tests.Network
             new Thread(() => main.Invoke(null, new object[] { new[] { environment } })) { IsBackground = true }.Start();
             Thread.Sleep(2000);
 
-            var toast = new Recorder<IToast>(call =>
+            var toast = new ContractFake<IToast>(call =>
             {
                 if (call.MethodName == nameof(IToast.Add))
                 {
@@ -68,7 +46,7 @@ namespace RalveZa.Tests.Network
 
                 return ToastAddRemoveResult.Success;
             });
-            var router = new Recorder<IPluginCommandRouter>(call => toast.Object);
+            var router = new ContractFake<IPluginCommandRouter>(call => toast.Object);
             var plugin = new NetworkPlugin.Network(null);
             typeof(Plugin<NetworkPlugin.Network>).GetProperty("CommandRouter").SetValue(plugin, router.Object);
             ((IManagedPlugin)plugin).OnActivatePlugin();
