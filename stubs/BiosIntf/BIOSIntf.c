@@ -13,6 +13,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include "../native/statefile.h"
 
 #define MAX_LINES 256
 #define LINE_SIZE 256
@@ -22,19 +23,7 @@ static int line_count;
 
 static const char *state_path(void)
 {
-    static char path[4096];
-    const char *env = getenv("BIOSINTF_STATE");
-    Dl_info info;
-    char *slash;
-
-    if (env && *env)
-        return env;
-    if (!dladdr((void *)state_path, &info) || !info.dli_fname)
-        return "BIOSIntf.state";
-    snprintf(path, sizeof(path), "%s", info.dli_fname);
-    slash = strrchr(path, '/');
-    snprintf(slash ? slash + 1 : path, sizeof(path) - (slash ? (size_t)(slash + 1 - path) : 0), "BIOSIntf.state");
-    return path;
+    return state_file("BIOSINTF_STATE", "BIOSIntf.state");
 }
 
 static int load(void)

@@ -14,6 +14,7 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include "statefile.h"
 
 #define ERROR_SUCCESS 0
 #define ERROR_FILE_NOT_FOUND 2
@@ -67,19 +68,7 @@ static int line_count;
 
 static const char *state_path(void)
 {
-    static char path[4096];
-    const char *env = getenv("POWRPROF_STATE");
-    Dl_info info;
-    char *slash;
-
-    if (env && *env)
-        return env;
-    if (!dladdr((void *)state_path, &info) || !info.dli_fname)
-        return "powrprof.state";
-    snprintf(path, sizeof(path), "%s", info.dli_fname);
-    slash = strrchr(path, '/');
-    snprintf(slash ? slash + 1 : path, sizeof(path) - (slash ? (size_t)(slash + 1 - path) : 0), "powrprof.state");
-    return path;
+    return state_file("POWRPROF_STATE", "powrprof.state");
 }
 
 static void add_line(const char *text)
