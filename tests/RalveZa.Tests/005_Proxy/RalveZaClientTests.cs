@@ -4,6 +4,9 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Security.Principal;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Threading;
+using System.Threading.Tasks;
 using RalveZa.Client;
 using RalveZa.Communication;
 using RalveZa.Contract;
@@ -61,12 +64,12 @@ namespace RalveZa.Tests.Proxy
 
         static string _Path;
 
-        static T WithHost<T>(Func<ISettings, TestRouter, T> test)
+        static T WithHost<T>(Func<ISettings, TestRouter, T> test, Binding binding = null)
         {
             string path = _Path = "CommandRouterTest" + Guid.NewGuid().ToString("N");
             var router = new TestRouter();
             var host = new ServiceHost(router);
-            var endpoint = host.AddServiceEndpoint(typeof(ICommandRouter), Configuration.Binding, new UriBuilder(Configuration.Binding.Scheme, "localhost") { Path = path }.Uri);
+            var endpoint = host.AddServiceEndpoint(typeof(ICommandRouter), binding ?? Configuration.Binding, new UriBuilder(Configuration.Binding.Scheme, "localhost") { Path = path }.Uri);
             endpoint.EndpointBehaviors.Add(new GlobalDataContractResolverBehavior());
             endpoint.EndpointBehaviors.Add(new GlobalErrorHandlerBehavior());
             endpoint.EndpointBehaviors.Add(new DevelopmentBehavior(false, new DevelopmentMode(true)));
@@ -105,6 +108,23 @@ namespace RalveZa.Tests.Proxy
             var features = WithHost((settings, router) => new RalveZaClient(_Path, true).Create<ILorveVan>(new ClientInfo("test.Client", new Version(2, 0))).RetrieveBetaFeaturesList());
 
             Assert.Equal(new[] { "IPrivacy.Camera" }, features);
+        }
+
+        [Fact]
+        public void TheServiceStillAnswersAfterIdlingPastItsReceiveTimeout()
+        {
+            var binding = Configuration.Binding;
+            binding.ReceiveTimeout = TimeSpan.FromSeconds(1);
+
+            var result = WithHost((settings, router) =>
+            {
+                Thread.Sleep(TimeSpan.FromSeconds(3));
+                var call = Task.Run(() => settings.SetMetadata(new SettingsName("IBattery.ChargeMode"), new SettingsBaseItemMetadata(isLocked: true)));
+                Assert.True(call.Wait(TimeSpan.FromSeconds(30)), "No answer after the idle while");
+                return call.Result;
+            }, binding);
+
+            Assert.Equal(ValueSetState.Applied, Assert.IsType<SuccessChangeResult>(result).State);
         }
 
         [Fact]
