@@ -4,36 +4,20 @@
    carried out: one line (time, machine, "restart"/"shutdown", timeout, force, message) is appended to the file that the
    environment variable ADVAPI32_SHUTDOWN_LOG names, else to shutdown.log beside this library. */
 #define _GNU_SOURCE
-#include <dlfcn.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
-
-static void log_path(char *path, size_t size)
-{
-    const char *named = getenv("ADVAPI32_SHUTDOWN_LOG");
-    Dl_info info;
-
-    if (named)
-    {
-        snprintf(path, size, "%s", named);
-        return;
-    }
-    dladdr((void *)log_path, &info);
-    const char *slash = strrchr(info.dli_fname, '/');
-    snprintf(path, size, "%.*sshutdown.log", slash ? (int)(slash + 1 - info.dli_fname) : 0, info.dli_fname);
-}
+#include "statefile.h"
 
 /* Mono passes the strings of CharSet.Auto as UTF-8 and each bool as a 4-byte int. */
 int InitiateSystemShutdown(const char *machine, const char *message, unsigned int timeout, int force_apps_closed, int reboot)
 {
-    char path[1024], stamp[32];
+    char stamp[32];
     time_t now = time(NULL);
     FILE *file;
 
-    log_path(path, sizeof path);
-    file = fopen(path, "a");
+    file = fopen(state_file("ADVAPI32_SHUTDOWN_LOG", "shutdown.log"), "a");
     if (!file)
         return 0;
     strftime(stamp, sizeof stamp, "%Y-%m-%dT%H:%M:%SZ", gmtime(&now));

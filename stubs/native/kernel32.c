@@ -11,14 +11,13 @@
    Windows' RawSMBIOSData (calling method, major and minor version, DMI revision), then the structure table. */
 #define _GNU_SOURCE
 #include <dirent.h>
-#include <dlfcn.h>
-#include <libgen.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <time.h>
 #include <stdint.h>
 #include <unistd.h>
+#include "statefile.h"
 
 typedef struct
 {
@@ -150,24 +149,15 @@ int CloseHandle(intptr_t handle)
 
 unsigned int GetSystemFirmwareTable(unsigned int provider, unsigned int id, unsigned char *buffer, unsigned int size)
 {
-    char path[512], line[512];
+    char line[512];
     unsigned char data[65536];
     unsigned int length = 0, byte;
-    const char *file_name = getenv("KERNEL32_SMBIOS");
-    Dl_info self;
     FILE *file;
 
     (void)id;
     if (provider != 0x52534D42)
         return 0;
-    /* a static function: an exported one could resolve to another copy of this library loaded first (Mono loads RTLD_GLOBAL) */
-    if (!file_name && dladdr((void *)supplies, &self) && self.dli_fname)
-    {
-        snprintf(line, sizeof line, "%s", self.dli_fname);
-        snprintf(path, sizeof path, "%s/SMBIOS.txt", dirname(line));
-        file_name = path;
-    }
-    if (!file_name || !(file = fopen(file_name, "r")))
+    if (!(file = fopen(state_file("KERNEL32_SMBIOS", "SMBIOS.txt"), "r")))
         return 0;
     while (fgets(line, sizeof line, file))
     {

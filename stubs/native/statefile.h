@@ -1,5 +1,5 @@
-/* The state file of a native stand-in: the file the environment variable ENV names, else FILE beside the library that
- * includes this header (dladdr of a static function names the library it is compiled into). */
+/* A file of a native stand-in (its state, data or log): the file the environment variable ENV names, else FILE beside
+ * the library that includes this header (dladdr of a static function names the library it is compiled into). */
 #include <dlfcn.h>
 #include <stdio.h>
 #include <stdlib.h>
