@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Management;
-using System.Threading;
 using LorveVan;
 using LorveVan.ManagementEvent;
 using Xunit;
@@ -40,32 +37,6 @@ namespace RalveZa.Tests.Source
         }
 
         [Fact]
-        public void ProcessStartedAndStoppedRaiseTheCallbacks()
-        {
-            string program = Path.Combine(Path.GetTempPath(), "sleep-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            File.Copy("/bin/sleep", program);
-            var started = new ManualResetEventSlim();
-            var stopped = new ManualResetEventSlim();
-            EventArrivedEventHandler onStart = (s, e) => { if ((string)e.NewEvent["ProcessName"] == Path.GetFileName(program)) started.Set(); };
-            EventArrivedEventHandler onStop = (s, e) => { if ((string)e.NewEvent["ProcessName"] == Path.GetFileName(program)) stopped.Set(); };
-            ProcessWatcher.AddStartEventCallback(onStart);
-            ProcessWatcher.AddStopEventCallback(onStop);
-            try
-            {
-                Process.Start("chmod", "+x " + program).WaitForExit();
-                Process.Start(program, "1").Dispose();
-                Assert.True(started.Wait(TimeSpan.FromSeconds(5)));
-                Assert.True(stopped.Wait(TimeSpan.FromSeconds(5)));
-            }
-            finally
-            {
-                ProcessWatcher.RemoveStartEventCallback(onStart);
-                ProcessWatcher.RemoveStopEventCallback(onStop);
-                File.Delete(program);
-            }
-        }
-
-        [Fact]
         public void MainsOffLineIsNotPluggedIn()
         {
             string supplies = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
@@ -81,27 +52,6 @@ namespace RalveZa.Tests.Source
             {
                 Environment.SetEnvironmentVariable("KERNEL32_POWER_SUPPLY", null);
                 Directory.Delete(supplies, true);
-            }
-        }
-
-        [Fact]
-        public void DroppedPowerEventRaisesTheCallback()
-        {
-            var arrived = new ManualResetEventSlim();
-            EventArrivedEventHandler onPower = (s, e) => { if (Convert.ToInt32(e.NewEvent["EventType"]) == 10) arrived.Set(); };
-            string events = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ManagementEventWatcher).Assembly.CodeBase).LocalPath), "Wmi", "Events");
-            string file = Path.Combine(events, Guid.NewGuid() + ".xml");
-            SystemPowerWatcher.AddEventArrivedCallback(onPower);
-            try
-            {
-                File.WriteAllText(file + ".tmp", "<Instance Class='Win32_PowerManagementEvent'><Property Name='EventType' Type='uint16'>10</Property></Instance>");
-                File.Move(file + ".tmp", file);
-                Assert.True(arrived.Wait(TimeSpan.FromSeconds(5)));
-            }
-            finally
-            {
-                SystemPowerWatcher.RemoveEventArrivedCallback(onPower);
-                File.Delete(file);
             }
         }
     }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using Microsoft.Win32;
+using RalveZa.PluginSources;
 using Torritix.Obviria.Configuration;
 using Torritix.Obviria.Configuration.Selector;
 using Torritix.Obviria.Configuration.Storage;
@@ -57,13 +58,6 @@ namespace RalveZa.Tests.Sources
         sealed class Selected : Config<Selected>
         {
             public static ConfigValue<int> Count { get => Get(7); set => Set(value); }
-        }
-
-        sealed class Plugins : Config<Plugins>
-        {
-            public static ConfigValue<string[]> Unlicensed { get => Get(new string[] { }); set => Set(value); }
-            public static ConfigValue<string[]> Licensed { get => Get(new string[] { }); set => Set(value); }
-            public static ConfigValue<string[]> Blocked { get => Get(new string[] { }); set => Set(value); }
         }
 
         static string TempFile(string content = null)

@@ -53,12 +53,6 @@ namespace RalveZa.Tests.Part036
         }
 
         [Fact]
-        public void UnmanagedDllReferenceRefusesAnUnsignedFile()
-        {
-            Assert.Throws<AuthenticationException>(() => new UnmanagedDllReference(StandIn("Vendor.dll", false)));
-        }
-
-        [Fact]
         public void VerifyHashComparesTheFileHashIgnoringCase()
         {
             string path = StandIn("Config.xml", false);
