@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Xml.Linq;
+using Microsoft.Win32;
 using Torritix.Client.Framework.Agent;
 using RalveZa.Contract.Analytics;
 using RalveZa.Plugin.Analytics;
@@ -78,6 +79,62 @@ namespace RalveZa.Tests.Analytics
             Assert.Equal("60", (string)cpuWorkload.Attribute("MaxUtilization"));
             Assert.Equal("40", (string)cpuWorkload.Attribute("AvgUtilization"));
             Assert.Equal(new[] { "make" }, cpuWorkload.Descendants("Process").Select(p => p.Value));
+        }
+
+        [Fact]
+        public void WorkloadReportHoldsTheDdvSeriesAndTheTopProcessesOfThisMachine()
+        {
+            // The DDV's records of CPU, memory (half of this machine's) and disk, and the top processes sampled while this
+            // process is busy; the report's folder does not exist yet.
+            string ddv = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "AnalyticsTests.Ddv")).FullName;
+            ulong totalMB = ulong.Parse(File.ReadLines("/proc/meminfo").First().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)[1]) / 1024;
+            long time = DateTime.Now.ToFileTime();
+            File.WriteAllLines(Path.Combine(ddv, "Periodic.txt"), new[]
+            {
+                $"PERIODIC_RECORD_CPU_DATA {time} 0 0 100 40 70 2400",
+                $"PERIODIC_RECORD_MEMORY_DATA {time} 3 {totalMB / 2} {totalMB}",
+                $"PERIODIC_RECORD_DISK_DATA {time} 0 1000 2000 30 20 25"
+            });
+            string workloadData = LorveVan.ApplicationData.GetLocalPathName(Path.Combine("Analytics", "WorkloadData"));
+            if (Directory.Exists(workloadData))
+            {
+                Directory.Delete(workloadData, true);
+            }
+
+            Settings.WorkloadAnalysis.StartTime.Value = DateTime.Now.AddMinutes(-1);
+            Settings.WorkloadAnalysis.EndTime.Value = DateTime.Now.AddMinutes(1);
+            Environment.SetEnvironmentVariable("PERFCOUNTERWRAPPER_INTERVAL", "1");
+            var perfCounter = new PerfCounterWrapperNativeMethods();
+            perfCounter.StartCollectPerformanceCounter(0);
+            DateTime busyUntil = DateTime.Now.AddSeconds(3);
+            Parallel.For(0, Environment.ProcessorCount, i => { while (DateTime.Now < busyUntil) { } });
+            perfCounter.StopCollectPerformanceCounter();
+            using (RegistryKey dataVault = Registry.LocalMachine.CreateSubKey(@"Software\Torritix Inc.\TorritixDataVault"))
+            {
+                object installPath = dataVault.GetValue("InstallPath");
+                dataVault.SetValue("InstallPath", ddv);
+                try
+                {
+                    XElement[] workloads = XElement.Load(DdvWrapper.Instance.GetWorkloadReport()).Elements("Workload").ToArray();
+
+                    Assert.Equal("70", (string)workloads[0].Element("Series").Element("Utilizations").Attribute("Utilization"));
+                    Assert.Contains(File.ReadAllText("/proc/self/comm").Trim(), workloads[0].Element("Series").Descendants("Process").Select(p => p.Value));
+                    Assert.InRange((double)workloads[1].Element("Series").Element("Utilizations").Attribute("Utilization"), 49.9, 50.1);
+                    Assert.Equal(new[] { "30", "20" }, workloads[3].Elements("Series").Take(2).Select(s => (string)s.Element("Utilizations").Attribute("Utilization")));
+                }
+                finally
+                {
+                    DdvWrapper.Instance.DeleteWorkloadReport();
+                    if (installPath == null)
+                    {
+                        dataVault.DeleteValue("InstallPath");
+                    }
+                    else
+                    {
+                        dataVault.SetValue("InstallPath", installPath);
+                    }
+                }
+            }
         }
 
         [Fact]

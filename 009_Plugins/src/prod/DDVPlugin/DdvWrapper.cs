@@ -702,6 +702,7 @@ namespace RalveZa.Plugin.Analytics
             workload.AddSeries(SeriesType.Temperature, diskWorkload.Temperatures);
             analysis.Workloads.Add(workload);
 
+            Directory.CreateDirectory(_WorkloadDataFolder);
             return analysis.Serialize(_WorkloadReportPath);
         }
 
