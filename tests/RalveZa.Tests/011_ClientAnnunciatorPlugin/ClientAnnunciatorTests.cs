@@ -51,9 +51,14 @@ namespace RalveZa.Tests.ClientAnnunciator
 
         private T AsClient<T>(Func<IClientAnnunciator, T> call)
         {
+            return AsClient(_Plugin, call);
+        }
+
+        private static T AsClient<T>(IClientAnnunciator plugin, Func<IClientAnnunciator, T> call)
+        {
             using (RequestContext.Create(new ClientInfo("ralveza", new Version(1, 0))))
             {
-                return call(_Plugin);
+                return call(plugin);
             }
         }
 
@@ -71,8 +76,8 @@ namespace RalveZa.Tests.ClientAnnunciator
             }
         }
 
-        [Fact]
-        public void RegisteredClientReceivesTheMessageSignedWithItsKey()
+        /// <summary>The message that a client registered with the plugin (listening on its named pipe) receives while <paramref name="send" /> runs, checked to be signed with the client's key.</summary>
+        internal static Message ReceiveSigned(IClientAnnunciator plugin, Action send)
         {
             var client = new ClientDescriptor(Guid.NewGuid());
             var listener = new Listener();
@@ -81,19 +86,26 @@ namespace RalveZa.Tests.ClientAnnunciator
             host.Open();
             try
             {
-                PublicKey key = AsClient(plugin => plugin.RegisterClient(client)).PublicKey;
+                PublicKey key = AsClient(plugin, annunciator => annunciator.RegisterClient(client)).PublicKey;
 
-                Assert.Equal(SendMessageResult.Succeeded, _Annunciator.SendMessage(NewMessage()));
+                send();
 
-                var received = Assert.IsType<SettingsChangedMessage>(listener.Received);
-                Assert.Equal(typeof(IToast), received.Source);
-                Assert.True(IsSignedBy(received, key));
+                Assert.True(IsSignedBy(Assert.IsAssignableFrom<SignableMessage>(listener.Received), key));
+                return listener.Received;
             }
             finally
             {
-                AsClient(plugin => plugin.UnregisterClient(client));
+                AsClient(plugin, annunciator => annunciator.UnregisterClient(client));
                 host.Close();
             }
+        }
+
+        [Fact]
+        public void RegisteredClientReceivesTheMessageSignedWithItsKey()
+        {
+            var received = ReceiveSigned(_Plugin, () => Assert.Equal(SendMessageResult.Succeeded, _Annunciator.SendMessage(NewMessage())));
+
+            Assert.Equal(typeof(IToast), Assert.IsType<SettingsChangedMessage>(received).Source);
         }
 
         [Fact]

@@ -3,9 +3,12 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using RalveZa.Contract;
+using RalveZa.Contract.ClientAnnunciator;
 using RalveZa.Contract.LorveVan;
 using RalveZa.Contract.Settings;
 using RalveZa.Plugin.LorveVan;
+using RalveZa.Tests.ClientAnnunciator;
 using RalveZa.Tests.TorritixEnterpriseClientFramework;
 using Torritix.Client.Framework.Agent;
 using Torritix.Enterprise.Client.Framework;
@@ -82,6 +85,27 @@ namespace RalveZa.Tests.DisplayableElements
                 BetaFeatures.FeatureList = new[] { "INetwork.OptimizeTraffic" };
                 settings.SetValue(new SettingsName("ILorveVan.BetaFeatures"), true);
                 settings.SetValue(feature, true);
+            }
+        }
+
+        [Fact]
+        public void ARegisteredClientReceivesTheChangeOfTheSuggestionsWithItsValues()
+        {
+            var settings = _Plugin.CommandRouter.Get<ISettings>();
+            var name = new SettingsName("ILorveVan.Suggestions");
+            settings.SetValue(name, true);
+            try
+            {
+                var received = ClientAnnunciatorTests.ReceiveSigned((IClientAnnunciator)_Fixture.Agent.FindPluginByType(typeof(IClientAnnunciator)), () => settings.SetValue(name, false));
+
+                var change = Assert.IsType<SettingsChangedMessage>(received).ChangedSettingsList.Single();
+                Assert.Equal(typeof(ILorveVan), received.Source);
+                Assert.Equal(true, Assert.IsType<DisplayableValue<object>>(change.ValueFrom).Invariant);
+                Assert.Equal(false, change.ValueTo);
+            }
+            finally
+            {
+                settings.SetValue(name, true);
             }
         }
 

@@ -5,6 +5,9 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Threading;
+using RalveZa.Client;
+using RalveZa.CommandRouter;
+using RalveZa.Contract;
 using RalveZa.Contract.Toast;
 using RalveZa.Tests.TorritixEnterpriseClientFramework;
 using Xunit;
@@ -19,9 +22,12 @@ namespace RalveZa.Tests.Toast
     {
         private readonly IToast _Toast = MemoryPerformancePlugin.Instance.CommandRouter.Get<IToast>();
         private readonly List<string> _Launches = new List<string>();
+        private readonly ServiceFixture _Fixture;
 
         public ToastTests(ServiceFixture fixture)
         {
+            _Fixture = fixture;
+
             // The UI package check asks Windows for the console user's folders, which Mono does not have (empty system
             // folder, no names for SIDs): the app counts as ready. Launches are recorded instead of run.
             object plugin = fixture.Agent.FindPluginByType(typeof(IToast));
@@ -84,6 +90,30 @@ namespace RalveZa.Tests.Toast
             Assert.Empty(_Toast.GetAllDisabledFriendlyName());
             Assert.Empty(_Toast.GetAllDisabledContractName());
             Assert.Equal(ToastAddRemoveResult.LaunchningUI, _Toast.Add(NewToast("DisplayNotice", "IDisplay")));
+        }
+
+        [Fact]
+        public void AClientGetsBothDisabledListsThroughTheNamedPipe()
+        {
+            string path = "CommandRouter.ToastTests" + Guid.NewGuid().ToString("N");
+            var host = new CommandRouterHost(_Fixture.Agent, path);
+            host.Open();
+            try
+            {
+                var toast = new RalveZaClient(path, true).Create<IToast>(new ClientInfo("ralveza", new Version(1, 0)));
+                toast.DisableByFriendlyName("DisplayNotice", "IDisplay");
+                toast.DisableByFriendlyName("BatteryChargeNotice", "IBattery");
+                toast.DisableByContractName("IBattery");
+                toast.DisableByContractName("INetwork");
+
+                Assert.Equal(new[] { "BatteryChargeNotice", "DisplayNotice" }, toast.GetAllDisabledFriendlyName().OrderBy(name => name));
+                Assert.Equal(new[] { "IBattery", "INetwork" }, toast.GetAllDisabledContractName().OrderBy(name => name));
+            }
+            finally
+            {
+                _Toast.EnableAll();
+                host.Close();
+            }
         }
 
         [Fact]

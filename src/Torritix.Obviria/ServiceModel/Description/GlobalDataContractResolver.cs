@@ -107,6 +107,14 @@ namespace Torritix.Obviria.ServiceModel.Description
 
                     }
 
+                    // A generic data contract is read back over object: DisplayableValue<T> has one contract name for every T, and a settings item's value is a DisplayableValue<object>.
+                    foreach (Type type in types.Where(item => item.IsGenericTypeDefinition && item.IsDefined(typeof(DataContractAttribute), false)))
+                    {
+
+                        Add(type.MakeGenericType(type.GetGenericArguments().Select(item => typeof(object)).ToArray()));
+
+                    }
+
                     // What the public interfaces' operations carry, data contract or not (009's ProcessorInformation, SystemReport, ...).
                     foreach (MethodInfo method in types.Where(item => item.IsInterface && item.IsPublic).SelectMany(item => item.GetMethods()))
                     {
@@ -114,7 +122,8 @@ namespace Torritix.Obviria.ServiceModel.Description
                         foreach (Type type in method.GetParameters().Select(item => item.ParameterType).Append(method.ReturnType).Where(item => !item.ContainsGenericParameters && !item.IsByRef && !item.IsInterface && item != typeof(void) && item != typeof(object)))
                         {
 
-                            Add(type);
+                            // An array travels under the array mark: under the name it shares with the list of its items, the list is meant (List<string>).
+                            Add(type.IsArray ? typeof(List<>).MakeGenericType(type.GetElementType()) : type);
 
                         }
 
