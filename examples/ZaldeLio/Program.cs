@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.Net.NetworkInformation;
 using System.Threading;
 using ZaldeLio;
 
 namespace ZaldeLio.Example
 {
     /// <summary>
-    /// Creates the bandwidth-control service client through PrivoTiaFactory, lists the networks, sets one process rule,
-    /// prints what the server then holds and shuts down.
+    /// Creates the bandwidth-control service client through PrivoTiaFactory, lists the networks, interfaces and categories,
+    /// sets one process rule, lists the rules the server then holds and shuts down.
     /// </summary>
     internal static class Program
     {
@@ -33,18 +32,25 @@ namespace ZaldeLio.Example
                 Console.WriteLine($"Networks: {networks.Count}");
                 foreach (INetworkInfo network in networks)
                 {
-                    Console.WriteLine($"  {network.ID} {network.Name} ({network.DisplayName})");
+                    Console.WriteLine($"  {network.ID} {network.Name} ({network.DisplayName}), gateway {network.MACAddress}, connected {network.Connected}, " +
+                        $"IPv4 {network.IPV4Address}, IPv6 {network.IPV6Address}, {network.BandwidthDown} bit/s");
                 }
-                foreach (NetworkInterface adapter in NetworkInterface.GetAllNetworkInterfaces())
+                List<INetworkInterfaceInfo> adapters = service.NetworkManager.GetNetworkInterfaceInfoList();
+                Console.WriteLine($"Interfaces: {adapters.Count}");
+                foreach (INetworkInterfaceInfo adapter in adapters)
                 {
-                    string mac = BitConverter.ToString(adapter.GetPhysicalAddress().GetAddressBytes());
-                    if (adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback &&
-                        service.NetworkManager.GetNetworkInterfaceDetails(mac, out INetworkInterfaceInfoDetailed details))
+                    if (service.NetworkManager.GetNetworkInterfaceDetails(adapter.MACAddress, out INetworkInterfaceInfoDetailed details))
                     {
-                        Console.WriteLine($"  Interface {mac}: {details.Name}, ID {details.ID}, network {details.NetworkInfoID}, " +
+                        Console.WriteLine($"  {adapter.MACAddress}: {details.Name}, ID {details.ID}, network {details.NetworkInfoID}, " +
                             $"{details.NetworkInterfaceType.InterfaceType}, connected {details.Connected}, IPv4 {details.IPV4Address}/{details.SubnetMask}, " +
                             $"gateway {details.DefaultGateway}, IPv6 {details.IPV6Address}, {details.LinkSpeedDown} Mbit/s");
                     }
+                }
+                service.CategoriesManager.GetCategoryList(out List<ICategoryInfo> categories);
+                Console.WriteLine($"Categories: {categories.Count}");
+                foreach (ICategoryInfo category in categories)
+                {
+                    Console.WriteLine($"  {category.Name}: priority {category.Priority}, hidden {category.Hidden}, pinned {category.Pinned}");
                 }
 
                 IProcessDomainInfo rule = ProcessDomainInfoFactory.CreateProcessDomainInfo(process, "Gaming", ProcessDomainType.eProcess);
@@ -53,9 +59,13 @@ namespace ZaldeLio.Example
                 rule.BandwidthLimitDown = 20000;
                 Console.WriteLine($"UpdateRule {process}: {service.RulesManager.UpdateRule(rule)}");
 
-                var rules = (MibeNo.IRulesManager)((MibeNo.IFactoryManager)new MibeNo.BandwidthControlManagerClass().GetFactoryManager()).GetRulesManager();
-                rules.GetProcessRule(process, out string category, out bool hidden, out bool pinned, out int priority, out int up, out int down);
-                Console.WriteLine($"Server holds {process}: category {category}, priority {priority}, up {up}, down {down}, hidden {hidden}, pinned {pinned}");
+                service.RulesManager.GetProcessDomainlist(false, out List<IProcessDomainInfo> rules);
+                Console.WriteLine($"Rules: {rules.Count}");
+                foreach (IProcessDomainInfo held in rules)
+                {
+                    Console.WriteLine($"  {held.Name} ({held.Type}): category {held.Category}, priority {held.Priority}, up {held.BandwidthLimitUp}, " +
+                        $"down {held.BandwidthLimitDown}, hidden {held.Hidden}, pinned {held.Pinned}");
+                }
 
                 service.Shutdown();
                 Console.WriteLine("Shutdown");

@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using Torritix.Obviria.Interop;
 
 namespace MibeNo
 {
@@ -10,7 +11,7 @@ namespace MibeNo
         [DispId(1)]
         void ClearCategories();
         [DispId(2)]
-        void GetCategoryList([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)] out string[] ppArrayName);
+        void GetCategoryList([MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")] out string[] ppArrayName);
         [DispId(3)]
         void GetCategoryRule([In][MarshalAs(UnmanagedType.BStr)] string bstrCategory, out bool pbHidden, out bool pbPinned, out int plPriority, out int plBandwidthUp, out int plBandwidthDown);
         [DispId(4)]

@@ -9,7 +9,14 @@
    group-boost managers, the multi-interface manager names its routing manager (type 1) and hands it out; the rules
    manager keeps process rules (SetProcessRule stores one by process name, GetProcessRule reads it back); the network
    manager gives the details of this machine's interfaces by MAC address (GetNetworkInterfaceDetails: /sys/class/net,
-   the addresses, the default gateway of /proc/net/route, the link speed in Mbit/s, the signal of /proc/net/wireless). */
+   the addresses, the default gateway of /proc/net/route, the link speed in Mbit/s, the signal of /proc/net/wireless);
+   the configuration manager's default network limits are none (-1), as no call sets them. The lists (SAFEARRAYs made
+   with the oleaut32 stand-in, which the caller destroys): GetCategoryList the categories' names; GetProcessList the
+   process rules (description the rule's filter as given, image name the process name, rule state exists or hidden,
+   inactive as the server sees no traffic here, so an active-only list is empty); GetDomainList none (no domain rules
+   are held); GetNetworkInterfaceList this machine's interfaces with a hardware address; GetNetworkInfoList a network per
+   connected interface (ID the interface's, MAC address its default gateway's of /proc/net/arp, named after the
+   interface, its addresses, bandwidth its link speed in bit/s, last connected now). */
 #include <dirent.h>
 #include <ifaddrs.h>
 #include <netinet/in.h>
@@ -18,16 +25,15 @@
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <time.h>
 #include <unistd.h>
+#include "oleaut32.h"
 
-typedef int32_t HRESULT;
 typedef struct { uint32_t a; uint16_t b, c; uint8_t d[8]; } GUID;
 typedef struct object { void **vtable; const GUID *iid; } object;
 
-#define S_OK 0
 #define E_NOINTERFACE ((HRESULT)0x80004002)
 #define E_NOTIMPL ((HRESULT)0x80004001)
-#define E_INVALIDARG ((HRESULT)0x80070057)
 #define E_OUTOFMEMORY ((HRESULT)0x8007000E)
 #define REGDB_E_CLASSNOTREG ((HRESULT)0x80040154)
 #define SLOTS 48
@@ -67,10 +73,10 @@ static object speed = {table_speed, &IID_ISpeedTestManager}, service = {table_se
     file = {table_file, &IID_IConfigurationFileManager}, activity = {table_activity, &IID_IActivityManager},
     boost = {table_boost, &IID_IGroupBoostManager}, routing = {table_routing, &IID_IMultiInterfaceRoutingManagerType1};
 
-/* Process rules: name, category, hidden, pinned, priority, limits up and down. */
+/* Process rules: name, filter, category, hidden, pinned, priority, limits up and down. */
 #define RULES 64
 #define TEXT 128
-typedef struct { uint16_t name[TEXT], category[TEXT]; int16_t hidden, pinned; int32_t priority, up, down; } rule;
+typedef struct { uint16_t name[TEXT], filter[TEXT], category[TEXT]; int16_t hidden, pinned; int32_t priority, up, down; } rule;
 static rule process_rules[RULES];
 static int process_rule_count;
 
@@ -121,6 +127,7 @@ static HRESULT GetActivityManager(object *self, void **result) { return Hand(&ac
 static HRESULT GetGroupBoostManager(object *self, void **result) { return Hand(&boost, result); }
 static HRESULT GetRoutingManagerType(object *self, int32_t *type) { *type = 1; return S_OK; }
 static HRESULT GetRoutingManager(object *self, int32_t type, void **result) { return type == 1 ? Hand(&routing, result) : E_INVALIDARG; }
+static HRESULT GetNetworkBandwidthDefaults(object *self, int64_t *up, int64_t *down) { *up = *down = -1; return S_OK; }
 static HRESULT GetBandwidthControl(object *self, int16_t *on) { *on = bandwidth_control ? VARIANT_TRUE : 0; return S_OK; }
 static HRESULT PutBandwidthControl(object *self, int16_t on) { bandwidth_control = on != 0; return S_OK; }
 static HRESULT GetMultiInterface(object *self, int16_t *on) { *on = multi_interface ? VARIANT_TRUE : 0; return S_OK; }
@@ -218,7 +225,7 @@ static HRESULT SetProcessRule(object *self, const uint16_t *name, const uint16_t
         if (!CopyText(r->name, name))
             return E_INVALIDARG;
     }
-    if (!CopyText(r->category, category))
+    if (!CopyText(r->category, category) || !CopyText(r->filter, filter))
         return E_INVALIDARG;
     if (r == &process_rules[process_rule_count])
         process_rule_count++;
@@ -315,61 +322,206 @@ static int32_t Signal(const char *name)
     return signal;
 }
 
+/* The first IPv4 address with its mask and the first IPv6 address of interface NAME ("" where there is none). */
+static void Addresses(const char *name, char *v4, char *v4mask, char *v6)
+{
+    struct ifaddrs *list, *a;
+    v4[0] = v4mask[0] = v6[0] = 0;
+    if (getifaddrs(&list))
+        return;
+    for (a = list; a; a = a->ifa_next)
+        if (a->ifa_addr && !strcmp(a->ifa_name, name))
+        {
+            if (a->ifa_addr->sa_family == AF_INET && !v4[0])
+            {
+                inet_ntop(AF_INET, &((struct sockaddr_in *)a->ifa_addr)->sin_addr, v4, 64);
+                inet_ntop(AF_INET, &((struct sockaddr_in *)a->ifa_netmask)->sin_addr, v4mask, 64);
+            }
+            if (a->ifa_addr->sa_family == AF_INET6 && !v6[0])
+                inet_ntop(AF_INET6, &((struct sockaddr_in6 *)a->ifa_addr)->sin6_addr, v6, 64);
+        }
+    freeifaddrs(list);
+}
+
+/* Interface NAME as the server numbers it: its index, its network (its index while connected, else -1), its type
+   (wired or wireless above the device, 0, unknown), its state and its link speed in Mbit/s. */
+static void Describe(const char *name, int32_t *id, int32_t *network_id, int32_t *type, int32_t *state, int32_t *speed)
+{
+    char line[64], path[300];
+    int connected = ReadNet(name, "operstate", line, sizeof line) && !strcmp(line, "up");
+    *id = ReadNet(name, "ifindex", line, sizeof line) ? atoi(line) : -1;
+    *network_id = connected ? *id : -1;
+    snprintf(path, sizeof path, "/sys/class/net/%s/wireless", name);
+    *type = (access(path, F_OK) ? 1 : 2) << 8; /* NETWORKINTERFACETYPE_TYPE_WIRED or _WIRELESS */
+    *state = connected;
+    *speed = ReadNet(name, "speed", line, sizeof line) && atoi(line) > 0 ? atoi(line) : 0;
+}
+
+/* The interfaces of /sys/class/net with a hardware address (the loopback has none), at most max, with their MAC digits. */
+static int Interfaces(char names[][256], char macs[][13], int max)
+{
+    char line[64];
+    int count = 0;
+    DIR *dir = opendir("/sys/class/net");
+    struct dirent *entry;
+    while (dir && count < max && (entry = readdir(dir)))
+        if (entry->d_name[0] != '.' && ReadNet(entry->d_name, "address", line, sizeof line))
+        {
+            MacDigits(line, 0, macs[count]);
+            if (strlen(macs[count]) == 12 && strcmp(macs[count], "000000000000"))
+                snprintf(names[count++], 256, "%s", entry->d_name);
+        }
+    if (dir)
+        closedir(dir);
+    return count;
+}
+
 static HRESULT GetNetworkInterfaceDetails(object *self, const uint16_t *mac, uint16_t **name, int32_t *id, int32_t *network_id,
     int32_t *type, int32_t *state, uint16_t **ipv4, uint16_t **ipv6, uint16_t **gateway, uint16_t **mask, int32_t *up,
     int32_t *down, int32_t *link_mode, int32_t *band, int32_t *signal)
 {
-    char wanted[13], digits[13], line[64], found[256] = "", v4[64] = "", v6[64] = "", v4mask[64] = "", gw[64];
-    DIR *dir = opendir("/sys/class/net");
-    struct dirent *entry;
+    char wanted[13], names[32][256], macs[32][13], v4[64], v6[64], v4mask[64], gw[64];
     static const uint16_t none[1];
+    int i, count = Interfaces(names, macs, 32);
     MacDigits(0, mac ? mac : none, wanted);
-    while (dir && (entry = readdir(dir)))
-        if (entry->d_name[0] != '.' && ReadNet(entry->d_name, "address", line, sizeof line))
-        {
-            MacDigits(line, 0, digits);
-            if (strlen(wanted) == 12 && !strcmp(digits, wanted))
-            {
-                snprintf(found, sizeof found, "%s", entry->d_name);
-                break;
-            }
-        }
-    if (dir)
-        closedir(dir);
-    if (!found[0])
+    for (i = 0; i < count && strcmp(macs[i], wanted); i++)
+        ;
+    if (i == count)
         return E_INVALIDARG;
-    struct ifaddrs *list, *a;
-    if (!getifaddrs(&list))
-    {
-        for (a = list; a; a = a->ifa_next)
-            if (a->ifa_addr && !strcmp(a->ifa_name, found))
-            {
-                if (a->ifa_addr->sa_family == AF_INET && !v4[0])
-                {
-                    inet_ntop(AF_INET, &((struct sockaddr_in *)a->ifa_addr)->sin_addr, v4, sizeof v4);
-                    inet_ntop(AF_INET, &((struct sockaddr_in *)a->ifa_netmask)->sin_addr, v4mask, sizeof v4mask);
-                }
-                if (a->ifa_addr->sa_family == AF_INET6 && !v6[0])
-                    inet_ntop(AF_INET6, &((struct sockaddr_in6 *)a->ifa_addr)->sin6_addr, v6, sizeof v6);
-            }
-        freeifaddrs(list);
-    }
-    Gateway(found, gw);
-    int connected = ReadNet(found, "operstate", line, sizeof line) && !strcmp(line, "up");
-    *id = ReadNet(found, "ifindex", line, sizeof line) ? atoi(line) : -1;
-    *network_id = connected ? *id : -1;
-    char path[300];
-    snprintf(path, sizeof path, "/sys/class/net/%s/wireless", found);
-    *type = (access(path, F_OK) ? 1 : 2) << 8; /* NETWORKINTERFACETYPE_TYPE_WIRED or _WIRELESS above the device (0, unknown) */
-    *state = connected;
-    *up = *down = ReadNet(found, "speed", line, sizeof line) && atoi(line) > 0 ? atoi(line) : 0;
+    Addresses(names[i], v4, v4mask, v6);
+    Gateway(names[i], gw);
+    Describe(names[i], id, network_id, type, state, up);
+    *down = *up;
     *link_mode = *band = 0;
-    *signal = Signal(found);
-    *name = AllocAscii(found);
+    *signal = Signal(names[i]);
+    *name = AllocAscii(names[i]);
     *ipv4 = AllocAscii(v4);
     *ipv6 = AllocAscii(v6);
     *gateway = AllocAscii(gw);
     *mask = AllocAscii(v4mask);
+    return S_OK;
+}
+
+/* A one-dimensional SAFEARRAY of count elements of type vt. */
+static SAFEARRAY *List(uint16_t vt, uint32_t count)
+{
+    SAFEARRAYBOUND bound = {count, 0};
+    return SafeArrayCreate(vt, 1, &bound);
+}
+
+static HRESULT GetCategoryList(object *self, SAFEARRAY **names)
+{
+    unsigned count = sizeof categories / sizeof categories[0];
+    *names = List(VT_BSTR, count);
+    for (unsigned i = 0; i < count; i++)
+        ((BSTR *)(*names)->pvData)[i] = AllocAscii(categories[i].name);
+    return S_OK;
+}
+
+/* The rules of a process or domain list, in its twelve lists: name, description, image name, active, interface ID, rule
+   state, bandwidth used up and down, dropped up and down, average latency up and down. */
+static HRESULT Rules(rule *list, int count, int16_t active_only, SAFEARRAY **lists[12])
+{
+    static const uint16_t types[12] = {VT_BSTR, VT_BSTR, VT_BSTR, VT_BOOL, VT_I4, VT_I4, VT_I8, VT_I8, VT_I8, VT_I8, VT_I4, VT_I4};
+    if (active_only)
+        count = 0;
+    for (int j = 0; j < 12; j++)
+        *lists[j] = List(types[j], count);
+    for (int i = 0; i < count; i++)
+    {
+        ((BSTR *)(*lists[0])->pvData)[i] = AllocText(list[i].name);
+        ((BSTR *)(*lists[1])->pvData)[i] = AllocText(list[i].filter);
+        ((BSTR *)(*lists[2])->pvData)[i] = AllocText(list[i].name);
+        ((int32_t *)(*lists[4])->pvData)[i] = -1;
+        ((int32_t *)(*lists[5])->pvData)[i] = list[i].hidden ? 3 : 1; /* RULESTATE_HIDDEN or RULESTATE_EXISTS */
+    }
+    return S_OK;
+}
+
+static HRESULT GetProcessList(object *self, int16_t active_only, SAFEARRAY **a, SAFEARRAY **b, SAFEARRAY **c, SAFEARRAY **d,
+    SAFEARRAY **e, SAFEARRAY **f, SAFEARRAY **g, SAFEARRAY **h, SAFEARRAY **i, SAFEARRAY **j, SAFEARRAY **k, SAFEARRAY **l)
+{
+    SAFEARRAY **lists[12] = {a, b, c, d, e, f, g, h, i, j, k, l};
+    return Rules(process_rules, process_rule_count, active_only, lists);
+}
+
+static HRESULT GetDomainList(object *self, int16_t active_only, SAFEARRAY **a, SAFEARRAY **b, SAFEARRAY **c, SAFEARRAY **d,
+    SAFEARRAY **e, SAFEARRAY **f, SAFEARRAY **g, SAFEARRAY **h, SAFEARRAY **i, SAFEARRAY **j, SAFEARRAY **k, SAFEARRAY **l)
+{
+    SAFEARRAY **lists[12] = {a, b, c, d, e, f, g, h, i, j, k, l};
+    return Rules(0, 0, active_only, lists);
+}
+
+static HRESULT GetNetworkInterfaceList(object *self, SAFEARRAY **macs, SAFEARRAY **names, SAFEARRAY **ids, SAFEARRAY **network_ids,
+    SAFEARRAY **types, SAFEARRAY **states)
+{
+    char found[32][256], digits[32][13], line[64];
+    int count = Interfaces(found, digits, 32), speed;
+    *macs = List(VT_BSTR, count);
+    *names = List(VT_BSTR, count);
+    *ids = List(VT_I4, count);
+    *network_ids = List(VT_I4, count);
+    *types = List(VT_I4, count);
+    *states = List(VT_I4, count);
+    for (int i = 0; i < count; i++)
+    {
+        ReadNet(found[i], "address", line, sizeof line);
+        ((BSTR *)(*macs)->pvData)[i] = AllocAscii(line);
+        ((BSTR *)(*names)->pvData)[i] = AllocAscii(found[i]);
+        Describe(found[i], (int32_t *)(*ids)->pvData + i, (int32_t *)(*network_ids)->pvData + i, (int32_t *)(*types)->pvData + i,
+            (int32_t *)(*states)->pvData + i, &speed);
+    }
+    return S_OK;
+}
+
+/* The hardware address of IP on interface NAME in /proc/net/arp; "" when it is not there. */
+static void Neighbour(const char *name, const char *ip, char *text)
+{
+    char line[256], address[64], mac[64], iface[64];
+    FILE *f = fopen("/proc/net/arp", "r");
+    text[0] = 0;
+    while (f && ip[0] && fgets(line, sizeof line, f))
+        if (sscanf(line, "%63s %*s %*s %63s %*s %63s", address, mac, iface) == 3 && !strcmp(address, ip) && !strcmp(iface, name))
+            snprintf(text, 64, "%s", mac);
+    if (f)
+        fclose(f);
+}
+
+static HRESULT GetNetworkInfoList(object *self, SAFEARRAY **macs, SAFEARRAY **names, SAFEARRAY **ids, SAFEARRAY **connected,
+    SAFEARRAY **ipv4, SAFEARRAY **ipv6, SAFEARRAY **up, SAFEARRAY **down, SAFEARRAY **last)
+{
+    char found[32][256], digits[32][13], v4[64], v6[64], v4mask[64], gw[64], mac[64];
+    int32_t id[32], network_id[32], type, state, speed[32];
+    int count = Interfaces(found, digits, 32), n = 0;
+    for (int i = 0; i < count; i++)
+    {
+        Describe(found[i], &id[i], &network_id[i], &type, &state, &speed[i]);
+        n += network_id[i] != -1;
+    }
+    *macs = List(VT_BSTR, n);
+    *names = List(VT_BSTR, n);
+    *ids = List(VT_I4, n);
+    *connected = List(VT_BOOL, n);
+    *ipv4 = List(VT_BSTR, n);
+    *ipv6 = List(VT_BSTR, n);
+    *up = List(VT_I8, n);
+    *down = List(VT_I8, n);
+    *last = List(VT_I8, n);
+    for (int i = 0, j = 0; i < count; i++)
+        if (network_id[i] != -1)
+        {
+            Addresses(found[i], v4, v4mask, v6);
+            Gateway(found[i], gw);
+            Neighbour(found[i], gw, mac);
+            ((BSTR *)(*macs)->pvData)[j] = AllocAscii(mac);
+            ((BSTR *)(*names)->pvData)[j] = AllocAscii(found[i]);
+            ((int32_t *)(*ids)->pvData)[j] = network_id[i];
+            ((int16_t *)(*connected)->pvData)[j] = VARIANT_TRUE;
+            ((BSTR *)(*ipv4)->pvData)[j] = AllocAscii(v4);
+            ((BSTR *)(*ipv6)->pvData)[j] = AllocAscii(v6);
+            ((int64_t *)(*up)->pvData)[j] = ((int64_t *)(*down)->pvData)[j] = speed[i] * 1000000LL;
+            ((int64_t *)(*last)->pvData)[j++] = time(0);
+        }
     return S_OK;
 }
 
@@ -394,7 +546,7 @@ static void Build(void)
     SLOT(table_bcm, 0, Initialize); SLOT(table_bcm, 1, GetFactoryManager); SLOT(table_bcm, 2, GetVersion); SLOT(table_bcm, 3, Ping);
     SLOT(table_factory, 0, GetRulesManager); SLOT(table_factory, 1, GetCategoriesManager); SLOT(table_factory, 2, GetNetworkManager);
     SLOT(table_factory, 3, GetConfigurationManager); SLOT(table_factory, 7, GetMultiInterfaceManager);
-    SLOT(table_config, 7, GetBandwidthControl); SLOT(table_config, 8, PutBandwidthControl);
+    SLOT(table_config, 1, GetNetworkBandwidthDefaults); SLOT(table_config, 7, GetBandwidthControl); SLOT(table_config, 8, PutBandwidthControl);
     SLOT(table_categories, 2, GetCategoryRule); SLOT(table_categories, 3, SetCategoryRule);
     SLOT(table_multi, 0, GetMultiInterface); SLOT(table_multi, 1, PutMultiInterface);
     Fill(table_speed); Fill(table_service); Fill(table_file); Fill(table_activity); Fill(table_boost); Fill(table_routing);
@@ -403,6 +555,8 @@ static void Build(void)
     SLOT(table_multi, 2, GetRoutingManagerType); SLOT(table_multi, 3, GetRoutingManager);
     SLOT(table_rules, 2, GetProcessRule); SLOT(table_rules, 3, SetProcessRule);
     SLOT(table_network, 2, GetNetworkInterfaceDetails);
+    SLOT(table_categories, 1, GetCategoryList); SLOT(table_rules, 1, GetProcessList); SLOT(table_rules, 5, GetDomainList);
+    SLOT(table_network, 0, GetNetworkInterfaceList); SLOT(table_network, 5, GetNetworkInfoList);
     built = 1;
 }
 

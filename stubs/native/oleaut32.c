@@ -1,9 +1,10 @@
 /* Stands in for oleaut32.dll (Windows): the BSTR and SAFEARRAY functions (SysAllocStringLen, SysStringLen, SysFreeString,
- * SafeArrayCreate/GetDim/GetLBound/GetUBound/PtrOfIndex/PutElement/Destroy) that the SAFEARRAY marshaler of the
- * AppPerformance plugin and the dynamicLearning.dll stand-in call (Mono 6.8 does not marshal SAFEARRAYs of BSTRs itself).
- * A BSTR is laid out as Mono lays out its own (a 4-byte byte count before the UTF-16 characters, allocated with malloc),
- * so BSTRs of both kinds mix. A SAFEARRAY is laid out as on Windows; elements are BSTRs (VT_BSTR) or 4-byte integers
- * (VT_I4). Indices and bounds are LONG, 32 bits as on Windows. */
+ * SafeArrayCreate/GetDim/GetLBound/GetUBound/PtrOfIndex/PutElement/Destroy) that the SAFEARRAY marshaler of
+ * Torritix.Obviria, the dynamicLearning.dll stand-in and the bandwidth-control COM server's stand-in (ole32) call (Mono 6.8
+ * does not marshal SAFEARRAYs itself). A BSTR is laid out as Mono lays out its own (a 4-byte byte count before the UTF-16
+ * characters, allocated with malloc), so BSTRs of both kinds mix. A SAFEARRAY is laid out as on Windows; elements are
+ * BSTRs (VT_BSTR), 4-byte integers (VT_I4), 2-byte VARIANT_BOOLs (VT_BOOL) or 8-byte integers (VT_I8). Indices and
+ * bounds are LONG, 32 bits as on Windows. */
 #include <stdint.h>
 #include <stdlib.h>
 #include <string.h>
@@ -45,6 +46,10 @@ static uint32_t element_size(uint16_t vt)
         return sizeof(BSTR);
     case VT_I4:
         return 4;
+    case VT_BOOL:
+        return 2;
+    case VT_I8:
+        return 8;
     default:
         return 0;
     }

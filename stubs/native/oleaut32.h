@@ -1,4 +1,4 @@
-/* The oleaut32.dll types and functions that the oleaut32 and dynamicLearning stand-ins share (Windows layout). */
+/* The oleaut32.dll types and functions that the oleaut32, dynamicLearning and ole32 stand-ins share (Windows layout). */
 #ifndef OLEAUT32_H
 #define OLEAUT32_H
 #include <stdint.h>
@@ -12,6 +12,8 @@ typedef uint16_t *BSTR;
 #define DISP_E_BADINDEX ((HRESULT)0x8002000B)
 #define VT_I4 3
 #define VT_BSTR 8
+#define VT_BOOL 11
+#define VT_I8 20
 #define FADF_BSTR 0x100
 
 typedef struct

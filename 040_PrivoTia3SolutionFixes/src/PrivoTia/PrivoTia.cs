@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Torritix.Obviria.Interop;
 
 namespace MibeNo
 {
@@ -13,29 +14,29 @@ namespace MibeNo
 
         [DispId(2)]
         void GetProcessList ( [In] bool bActive,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)] 
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")] 
                               out string [] ppArrayName,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                               out string[] ppArrayDescription,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)] 
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")] 
                               out string[] ppArrayImageName,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BOOL)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BOOL")]
                               out bool[] ppArrayActive,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                               out int[] ppArrayNetworkInterfaceID,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                               out int[] ppArrayRuleState,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                               out long[] ppArrayCurrentBandwidthUsageUp,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                               out long[] ppArrayCurrentBandwidthUsageDown,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                               out long[] ppArrayCurrentBandwidthDroppedUp,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                               out long[] ppArrayCurrentBandwidthDroppedDown,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                               out int[] ppArrayCurrentAverageLatencyUp,
-                              [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                              [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                               out int[] ppArrayCurrentAverageLatencyDown);
 
         [DispId(3)]
@@ -63,29 +64,29 @@ namespace MibeNo
 
         [DispId(6)]
         void GetDomainList ( [In] bool bActive,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                              out string[] ppArrayName,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                              out string[] ppArrayDescription,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                              out string[] ppArrayImageName,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BOOL)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BOOL")]
                              out bool[] ppArrayActive,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                              out int[] ppArrayNetworkInterfaceID,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                              out int[] ppArrayRuleState,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                              out long[] ppArrayCurrentBandwidthUsageUp,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                              out long[] ppArrayCurrentBandwidthUsageDown,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                              out long[] ppArrayCurrentBandwidthDroppedUp,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                              out long[] ppArrayCurrentBandwidthDroppedDown,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                              out int[] ppArrayCurrentAverageLatencyUp,
-                             [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                             [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                              out int[] ppArrayCurrentAverageLatencyDown);
 
         [DispId(7)]
@@ -122,17 +123,17 @@ namespace MibeNo
     {
         
         [DispId(1)]
-        void GetNetworkInterfaceList ( [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+        void GetNetworkInterfaceList ( [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                                        out string[] ppArrayMACAddress,
-                                       [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+                                       [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                                        out string[] ppArrayName,
-                                       [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                                       [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                                        out int[] ppArrayNetworkInterfaceID,
-                                       [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                                       [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                                        out int[] ppArrayNetworkInfoID,
-                                       [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                                       [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                                        out int[] ppArrayNetworkInterfaceType,
-                                       [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                                       [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                                        out int[] ppArrayNetworkInterfaceState);
 
         [DispId(2)]
@@ -227,23 +228,23 @@ namespace MibeNo
                                          out int[] ppArrayVHT_SUMIMOBeamforming);
 
         [DispId(6)]
-        void GetNetworkInfoList([MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+        void GetNetworkInfoList([MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                                 out string[] ppArrayMACAddress,
-                                [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+                                [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                                 out string[] ppArrayName,
-                                [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I4)]
+                                [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")]
                                 out int[] ppArrayNetworkInfoID,
-                                [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BOOL)]
+                                [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BOOL")]
                                 out bool[] ppArrayCurrentlyConnected,
-                                [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+                                [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                                 out string[] ppArrayIPV4Address,
-                                [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_BSTR)]
+                                [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")]
                                 out string[] ppArrayIPV6Address,
-                                [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                                [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                                 out Int64[] ppArrayBandwidthUp,
-                                [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                                [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                                 out Int64[] ppArrayBandwidthDown,
-                                [MarshalAs(UnmanagedType.SafeArray, SafeArraySubType = VarEnum.VT_I8)]
+                                [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I8")]
                                 out Int64[] ppArrayTimeLastConnected);
 
         [DispId(7)]

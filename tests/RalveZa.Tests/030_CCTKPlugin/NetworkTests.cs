@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using ExpressConnectApi;
 using Microsoft.Win32;
@@ -23,12 +24,19 @@ namespace RalveZa.Tests.Network
         private static readonly List<ToastNotificationModel> _Toasts = new List<ToastNotificationModel>();
 
         /// <summary>
-        /// Starts the ExpressConnect service's stand-in in this process, then activates the plugin as the service does
-        /// (without the bandwidth-control server on the library path the plugin reports a soft dependency failure; its
-        /// calls still reach the ExpressConnect service).
+        /// The bandwidth-control COM server's stand-in beside the tests (libole32.so): once loaded, Mono's lookup of
+        /// ole32.dll for `new BandwidthControlManager()` finds it, as the service finds it on its library path.
+        /// </summary>
+        [DllImport("ole32.dll")]
+        private static extern int CoCreateInstance();
+
+        /// <summary>
+        /// Starts the ExpressConnect service's stand-in in this process and loads the bandwidth-control server's, then
+        /// activates the plugin as the service does.
         /// </summary>
         private static NetworkPlugin.Network Activate()
         {
+            Marshal.Prelink(typeof(NetworkTests).GetMethod(nameof(CoCreateInstance), BindingFlags.NonPublic | BindingFlags.Static));
             string folder = Path.GetDirectoryName(new Uri(typeof(NetworkTests).Assembly.CodeBase).LocalPath);
             string service = Path.GetFullPath(Path.Combine(folder, "..", "..", "out", "ExpressConnectService.exe"));
             string environment = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
@@ -83,6 +91,15 @@ namespace RalveZa.Tests.Network
             {
                 External.SetSettingValue("OptimizeTraffic", true);
             }
+        }
+
+        [Fact]
+        public void ReportBWCListsTheServersNetworks()
+        {
+            string[] report = External.GetSettingValue<string>("ReportBWC").Split('\n');
+
+            Assert.Equal("Network Info:", report[1]);
+            Assert.All(report.Skip(2).Where(line => line != ""), line => Assert.Matches(@"^ID = \d+, Name = \S+, Gateway = \S*, connected = True, BW UP = \d+, BW DOWN = \d+$", line));
         }
 
         [Fact]

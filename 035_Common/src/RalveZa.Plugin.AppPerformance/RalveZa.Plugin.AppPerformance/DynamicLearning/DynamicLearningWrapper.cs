@@ -1,4 +1,5 @@
 using Torritix.Obviria.Logger;
+using Torritix.Obviria.Interop;
 using Torritix.Enterprise.Client.Framework;
 using RalveZa.Contract.AppPerformance;
 using RalveZa.Plugin.AppPerformance.Utility;
@@ -83,12 +84,12 @@ namespace RalveZa.Plugin.AppPerformance.DynamicLearning
         [DllImport(DYNAMIC_LEARNING_DLL_PATH, EntryPoint = "ListAllProcessesBeingLearned", CharSet = CharSet.Auto)]
         private static extern int ListAllProcessesBeingLearnedEx(
             [In] int maxAppLimit,
-            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler))] out string[] applicationNames);
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")] out string[] applicationNames);
 
         [DllImport(DYNAMIC_LEARNING_DLL_PATH, EntryPoint = "SetAppPriority", CharSet = CharSet.Auto)]
         private static extern int SetAppPriorityEx(
-            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler))] string[] applicationNames,
-            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler))] int[] priorities);
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "BSTR")] string[] applicationNames,
+            [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(SafeArrayMarshaler), MarshalCookie = "I4")] int[] priorities);
 
         [DllImport(DYNAMIC_LEARNING_DLL_PATH, EntryPoint = "ContinueAllLearning", CharSet = CharSet.Auto)]
         private static extern void ContinueAllLearningEx();
