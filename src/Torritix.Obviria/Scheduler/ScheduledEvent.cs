@@ -42,12 +42,9 @@ namespace Torritix.Obviria.Scheduler
 
                 case RecurrenceType.EveryNumberOfDays:
                 {
+                    // every DayInterval days counted from the day of the registration
                     TimeSpan interval = TimeSpan.FromDays(DayInterval.GetValueOrDefault(1));
-                    DateTime next = CreatedTime.Date + TimeOfDay;
-                    if (next <= CreatedTime)
-                    {
-                        next += TimeSpan.FromDays(1);
-                    }
+                    DateTime next = CreatedTime.Date + interval + TimeOfDay;
 
                     if (next <= after)
                     {

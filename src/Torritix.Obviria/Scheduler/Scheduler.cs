@@ -197,7 +197,8 @@ namespace Torritix.Obviria.Scheduler
                     }
                 }
 
-                if (expired.Count > 0)
+                // a one-time event is done once it has fired
+                if (_Events.RemoveAll(item => item.RecurrenceType == RecurrenceType.OneTimeOnly && item.LastTriggeredTime.HasValue) > 0 || expired.Count > 0)
                 {
                     _Store.Save(_Events);
                 }

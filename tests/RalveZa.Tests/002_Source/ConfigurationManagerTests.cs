@@ -24,6 +24,7 @@ namespace RalveZa.Tests.Source
     public class ConfigurationManagerTests : IDisposable
     {
         static readonly string _Current = Path.Combine(ApplicationData.EnvironmentFolder, "AppConfig", "Current");
+        static readonly string _Schedule = Path.Combine(ApplicationData.EnvironmentFolder, "AppConfig", "Schedule", "Scheduler.dat");
         readonly string _Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
         readonly string _Installed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AppConfig", "AppConfigSettings.cab");
 
@@ -31,6 +32,7 @@ namespace RalveZa.Tests.Source
         {
             Directory.Delete(_Folder, true);
             File.Delete(_Installed);
+            File.Delete(_Schedule);
         }
 
         [Fact]
@@ -87,8 +89,24 @@ namespace RalveZa.Tests.Source
             Assert.Equal(before, CurrentSuggestions());
         }
 
-        /// <summary>StartDownloadAsync with the download address pointed at a local server that serves <paramref name="cab"/>.</summary>
-        bool Download(string cab)
+        [Fact]
+        public void ARefusedRetryRegistersTheNextRetry()
+        {
+            // the retry of an earlier refused download, due when the service starts
+            Directory.CreateDirectory(Path.GetDirectoryName(_Schedule));
+            File.WriteAllText(_Schedule, $"<Events><Event AppID='LorveVan.ConfigurationManager' EventID='2' RecurrenceType='OneTimeOnly' TimeOfDay='00:00:00' CreatedTime='{DateTime.Now.AddDays(-1):o}' ExactTime='{DateTime.Now:o}' /></Events>");
+
+            Assert.True(Download(Cab("Retried", false), () =>
+            {
+                ConfigurationManager.Initialize();
+                ConfigurationManager.SetupAutoUpdate();
+                var scheduler = Torritix.Obviria.Scheduler.Scheduler.GetScheduler(_Schedule);
+                AppDomain.CurrentDomain.SetData("result", SpinWait.SpinUntil(() => scheduler.GetEvents(typeof(ConfigurationManager).FullName).Any(e => e.ExactTime > DateTime.Now.AddHours(23)), TimeSpan.FromSeconds(30)));
+            }));
+        }
+
+        /// <summary><paramref name="action"/> (StartDownloadAsync by default) with the download address pointed at a local server that serves <paramref name="cab"/>.</summary>
+        bool Download(string cab, CrossAppDomainDelegate action = null)
         {
             int port = FreePort();
             var listener = new HttpListener();
@@ -104,7 +122,7 @@ namespace RalveZa.Tests.Source
             File.WriteAllText(config, $"<configuration><appSettings><add key='AppConfigSettingsUrl' value='http://localhost:{port}/AppConfigSettings.cab'/></appSettings></configuration>");
             try
             {
-                return (bool)RunInDomain(config, () => AppDomain.CurrentDomain.SetData("result", ConfigurationManager.StartDownloadAsync(CancellationToken.None).Result));
+                return (bool)RunInDomain(config, action ?? (() => AppDomain.CurrentDomain.SetData("result", ConfigurationManager.StartDownloadAsync(CancellationToken.None).Result)));
             }
             finally
             {

@@ -27,7 +27,7 @@ namespace RalveZa.Tests.Scheduler
                 Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
                 Assert.True(fired.ScheduledEvent.EventID == 800);
                 Assert.Equal(due, fired.ScheduledFor);
-                Assert.NotNull(scheduler.GetEvents("IPrivacy").Single().LastTriggeredTime);
+                Assert.Empty(scheduler.GetEvents("IPrivacy"));
             }
             finally
             {
