@@ -40,7 +40,7 @@ namespace RalveZa.Tests.Source
         {
             // The WMI repository makes this machine a "Latitude 7420" with SKU 0A5C.
             Directory.CreateDirectory(Path.GetDirectoryName(_Installed));
-            File.Copy(Cab("Level"), _Installed, true);
+            File.Copy(Cab("Level", true), _Installed, true);
             File.Delete(Path.Combine(_Current, "Metadata.xml"));
 
             RunInDomain(null, () => ConfigurationManager.Initialize());
@@ -72,7 +72,7 @@ namespace RalveZa.Tests.Source
         {
             RunInDomain(null, () => ConfigurationManager.Initialize());
 
-            Assert.True(Download(Cab("Fresh")));
+            Assert.True(Download(Cab("Fresh", true)));
 
             Assert.Contains("Fresh", File.ReadAllText(Path.Combine(_Current, "Suggestions.xml")));
             Assert.NotEmpty((string)XDocument.Load(Path.Combine(_Current, "Metadata.xml")).Root.Element("Checksum"));
@@ -83,7 +83,7 @@ namespace RalveZa.Tests.Source
         {
             RunInDomain(null, () => ConfigurationManager.Initialize());
             string before = CurrentSuggestions();
-            string cab = Cab("Refused");
+            string cab = Cab("Refused", true);
             byte[] bytes = File.ReadAllBytes(cab);
             bytes[5] ^= 1;
             File.WriteAllBytes(cab, bytes);
@@ -158,9 +158,9 @@ namespace RalveZa.Tests.Source
         }
 
         /// <summary>An AppConfigSettings.cab: default, LOB (Latitude) and platform (0A5C) configs, signed inside as the build signs it.</summary>
-        string Cab(string level)
+        string Cab(string level, bool signed)
         {
-            string folder = Directory.CreateDirectory(Path.Combine(_Folder, level)).FullName;
+            string folder = Directory.CreateDirectory(Path.Combine(_Folder, level + signed)).FullName;
             File.WriteAllText(Path.Combine(folder, "IndexConfig.xml"), "<Manifest><ConfigMap appVersion='1.0'>Version</ConfigMap></Manifest>");
             File.WriteAllText(Path.Combine(folder, "Version.xml"), "<Configuration><Group Name='DefaultConfig'><Property Name='Default'><Value>Default</Value></Property></Group>"
                 + "<Group Name='ConfigByLOB'><Property Name='Latitude'><Value>Lob</Value></Property></Group>"
@@ -172,7 +172,10 @@ namespace RalveZa.Tests.Source
 
             string cab = Path.Combine(folder, "AppConfigSettings.cab");
             Run("gcab", $"-c -n \"{cab}\" " + string.Join(" ", Directory.GetFiles(folder, "*.xml").Select(f => $"\"{f}\"")));
-            Run("sh", $"\"{Root()}/stubs/signing/sign.sh\" -e \"{cab}\"");
+            if (signed)
+            {
+                Run("sh", $"\"{Root()}/stubs/signing/sign.sh\" -e \"{cab}\"");
+            }
             return cab;
         }
 
