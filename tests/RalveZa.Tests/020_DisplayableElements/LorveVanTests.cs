@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,8 +6,6 @@ using RalveZa.Contract.LorveVan;
 using RalveZa.Contract.Settings;
 using RalveZa.Plugin.LorveVan;
 using RalveZa.Tests.TorritixEnterpriseClientFramework;
-using Torritix.Client.Framework.Agent;
-using Torritix.Enterprise.Client.Framework;
 using Torritix.Enterprise.Client.Framework.Extension;
 using Torritix.Enterprise.Client.Framework.Scheduler;
 using Torritix.Enterprise.Client.Framework.Settings;
@@ -37,21 +34,8 @@ namespace RalveZa.Tests.DisplayableElements
                     File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../src/RalveZa/AppConfig/Default", file), Path.Combine(extracted, file), true);
                 }
 
-                _Plugin = (LorveVanPlugin)Load(typeof(LorveVanPlugin), typeof(ILorveVan));
+                _Plugin = (LorveVanPlugin)_Fixture.Load(typeof(LorveVanPlugin), typeof(ILorveVan));
             }
-        }
-
-        /// <summary>Loads a plugin as PluginManager loads those of Plugins\ (here from the tests' own copy of the assembly).</summary>
-        private IAgentPlugin Load(Type pluginType, Type contractType)
-        {
-            var plugin = _Fixture.Agent.LoadPlugins<IAgentPlugin>(new[] { pluginType }).Single();
-            _Fixture.Agent.StartPlugin(plugin);
-            var map = (IDictionary)typeof(PluginManager).GetField("_ContractTypePluginInfoMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var info = Activator.CreateInstance(typeof(PluginManager).GetNestedType("PluginInfo", BindingFlags.NonPublic));
-            info.GetType().GetProperty("ContractName").SetValue(info, contractType.Name);
-            info.GetType().GetProperty("ManagedPlugin").SetValue(info, plugin);
-            map[contractType] = info;
-            return plugin;
         }
 
         private static ProxySettingsItem Item(string name) => ProxySettings.ProxySettingsItems.SingleOrDefault(item => item.Name.ToString() == name);

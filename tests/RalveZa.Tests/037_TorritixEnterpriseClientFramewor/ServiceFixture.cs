@@ -1,5 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using LorveVan;
 using RalveZa.CommandRouter;
 using Torritix.Client.Framework.Agent;
@@ -46,6 +49,19 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
 
         /// <summary>The CommandRouter on its pipe, open for the whole run: Mono does not reopen a closed pipe name.</summary>
         public CommandRouterHost Host { get; }
+
+        /// <summary>Loads a plugin as PluginManager loads those of Plugins\ (here from the tests' own copy of the assembly).</summary>
+        public IAgentPlugin Load(Type pluginType, Type contractType)
+        {
+            var plugin = Agent.LoadPlugins<IAgentPlugin>(new[] { pluginType }).Single();
+            Agent.StartPlugin(plugin);
+            var map = (IDictionary)typeof(PluginManager).GetField("_ContractTypePluginInfoMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var info = Activator.CreateInstance(typeof(PluginManager).GetNestedType("PluginInfo", BindingFlags.NonPublic));
+            info.GetType().GetProperty("ContractName").SetValue(info, contractType.Name);
+            info.GetType().GetProperty("ManagedPlugin").SetValue(info, plugin);
+            map[contractType] = info;
+            return plugin;
+        }
     }
 
     [CollectionDefinition(nameof(ServiceFixture))]

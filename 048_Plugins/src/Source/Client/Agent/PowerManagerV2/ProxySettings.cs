@@ -119,7 +119,7 @@ namespace RalveZa.Plugin.PowerManager
                 new ProxySettingsItem(new SettingsName("Settings.EPP"),
                     value =>
                     {
-                         _Power.SetEPP((EffectivePowerMode)value);
+                         _Power.SetEPP((EffectivePowerMode)Enum.Parse(typeof(EffectivePowerMode), value.ToString()));
                     },
                     () => _Power.GetEPP().Result,
                     new SettingsMetadata("Get or set EPP", Enum.GetNames(typeof(EffectivePowerMode))))
