@@ -5,6 +5,7 @@ using Torritix.Enterprise.Client.Framework;
 using Router = RalveZa.CommandRouter.CommandRouter;
 using RalveZa.Contract;
 using RalveZa.Contract.Common;
+using RalveZa.Contract.MemoryPerformance;
 using RalveZa.Contract.Settings;
 using Xunit;
 
@@ -33,6 +34,23 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
 
             IdleTimerTick(idleFor: TimeSpan.FromMinutes(16));
             Assert.Equal(PluginState.Ready, settings.PluginStateInfo.State);
+        }
+
+        [Fact]
+        public void APluginThatAsksToBeResetIsActivatedAgainByTheNextRequestOrTheStateTimer()
+        {
+            var plugin = (IManagedPlugin)_Fixture.Agent.FindPluginByType(typeof(IMemoryPerformance));
+
+            foreach (var reset in new Action[] { () => PluginManager.ActivatePlugin(typeof(IMemoryPerformance)), () => IdleTimerTick(TimeSpan.Zero) })
+            {
+                plugin.OnDeactivatePlugin();
+                MemoryPerformancePlugin.AsksForReset = true;
+                Assert.False(PluginManager.TryActivatePlugin(typeof(IMemoryPerformance), out _));
+                Assert.Equal(PluginState.ResetRequested, plugin.PluginStateInfo.State);
+
+                reset();
+                Assert.Equal(PluginState.Active, plugin.PluginStateInfo.State);
+            }
         }
 
         private static void IdleTimerTick(TimeSpan idleFor)

@@ -7,6 +7,7 @@ using Torritix.Enterprise.Client.Framework;
 using Torritix.Enterprise.Client.Framework.Extension;
 using Torritix.Enterprise.Client.Framework.Notification;
 using Torritix.Enterprise.Client.Framework.Settings;
+using RalveZa.Contract.Common;
 using RalveZa.Contract.MemoryPerformance;
 using RalveZa.Contract.Settings;
 using Xunit;
@@ -65,6 +66,18 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
 
         public MemoryPerformancePlugin(IAgent agent) : base(agent)
         {
+        }
+
+        /// <summary>Its next activation asks to be reset, as BatteryExtender and DynamicCharge do once they recover from a failure.</summary>
+        public static bool AsksForReset { get; set; }
+
+        protected override void OnActivate()
+        {
+            if (AsksForReset)
+            {
+                AsksForReset = false;
+                PluginStateInfo = PluginStateInfo.ResetRequested;
+            }
         }
 
         protected override SettingsRequestHandler[] CreateSettingsHandler()

@@ -101,6 +101,7 @@ namespace Torritix.Enterprise.Client.Framework
                     case PluginState.FailedOnActivate:
                     case PluginState.Busy:
                     case PluginState.SoftDependencyFailure:
+                    case PluginState.ResetRequested:
                         PrivatePluginStateInfo = value;
                         break;
                     default:

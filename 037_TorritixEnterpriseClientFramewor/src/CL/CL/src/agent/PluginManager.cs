@@ -201,6 +201,7 @@ namespace Torritix.Enterprise.Client.Framework
                     return false;
 
                 case PluginState.Inactive:
+                case PluginState.ResetRequested:
                     pluginInfo.ManagedPlugin.OnDeactivatePlugin();
                     goto case PluginState.Ready;
 
@@ -465,6 +466,7 @@ namespace Torritix.Enterprise.Client.Framework
                             }
                             break;
                         case PluginState.Inactive:
+                        case PluginState.ResetRequested:
                             _Logger.Info($"{nameof(UpdatePluginStateTimer_Elapsed)}: PluginManager will reset plugin {pluginInfo.ContractName}");
                             pluginInfo.ManagedPlugin.OnDeactivatePlugin();
                             pluginInfo.ManagedPlugin.OnActivatePlugin();
