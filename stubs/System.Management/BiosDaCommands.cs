@@ -3,7 +3,10 @@
 // attributes, the length and the buffer that follow); the answer is the same buffer with res1-4 filled in. The BIOS
 // state that the commands read and change is the BFn instance's (the repository's) battery properties: BatteryLocation,
 // ChargingMode, StartChargeLimit, StopChargeLimit, ChargingCapability (bit n-1 for mode n), AllowStartRangeLimit,
-// AllowStopRangeLimit, DeadBandGranularity. A mode set is what the next read returns.
+// AllowStopRangeLimit, DeadBandGranularity. A mode set is what the next read returns, after a restart too: the mode and
+// limits set are kept, as the BIOS keeps them, in the state file Wmi/BFn.state beside System.Management.dll (or the file
+// that the environment variable WMI_BFN_STATE names), "NAME VALUE" lines read at each call over the repository's values.
+using System.IO;
 using System.Linq;
 
 namespace System.Management
@@ -16,9 +19,20 @@ namespace System.Management
         private const int Success = 0;
         private const int Error = -1;
         private const int CmdNotSupported = -3;
+        private static readonly string[] _KeptProperties = { "ChargingMode", "StartChargeLimit", "StopChargeLimit" };
+
+        private static string StatePath => Environment.GetEnvironmentVariable("WMI_BFN_STATE") ?? Path.Combine(Repository.Folder, "BFn.state");
 
         internal static uint DoBFn(ManagementBaseObject bios, ManagementBaseObject inParameters, ManagementBaseObject outParameters)
         {
+            if (File.Exists(StatePath))
+            {
+                foreach (string[] line in File.ReadAllLines(StatePath).Select(l => l.Split(' ')))
+                {
+                    bios[line[0]] = byte.Parse(line[1]);
+                }
+            }
+
             byte[] buffer = ((byte[])((ManagementBaseObject)inParameters["Data"])["Bytes"]).ToArray();
             ushort cmdClass = BitConverter.ToUInt16(buffer, 0);
             ushort select = BitConverter.ToUInt16(buffer, 2);
@@ -47,6 +61,7 @@ namespace System.Management
                     bios["ChargingMode"] = arg2[0];
                     bios["StartChargeLimit"] = arg2[1];
                     bios["StopChargeLimit"] = arg2[2];
+                    File.WriteAllLines(StatePath, _KeptProperties.Select(name => name + " " + bios[name]));
                     result = Success;
                 }
                 else

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using RalveZa.Contract;
 using RalveZa.Contract.Battery;
@@ -9,8 +11,22 @@ using Xunit;
 
 namespace RalveZa.Tests.Battery
 {
-    public class BatteryTests
+    public class BatteryTests : IDisposable
     {
+        // the BIOS keeps the charge mode set in its state file: the test's own, so each run starts from the repository's
+        private readonly string _BiosState = Path.GetTempFileName();
+
+        public BatteryTests()
+        {
+            Environment.SetEnvironmentVariable("WMI_BFN_STATE", _BiosState);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("WMI_BFN_STATE", null);
+            File.Delete(_BiosState);
+        }
+
         /// <summary>
         /// Raw BMU data as the diagnostics interface dumps it ("XX " a byte): block 0 (Batman3 version 2, 498 bytes of
         /// tables), then blocks of their number and 29 table bytes, every table byte the given one.
