@@ -3,13 +3,19 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using RalveZa.Contract;
 using RalveZa.Contract.AppPerformance;
+using RalveZa.Contract.Settings;
 using RalveZa.Plugin.AppPerformance;
 using RalveZa.Plugin.AppPerformance.DynamicLearning;
 using RalveZa.Plugin.AppPerformance.KnobSettings;
+using RalveZa.Plugin.AppPerformance.PerformanceScore;
 using RalveZa.Plugin.AppPerformance.ProfileManagement;
 using RalveZa.Plugin.AppPerformance.Utility;
+using RalveZa.Tests.Battery;
+using Torritix.Enterprise.Client.Framework;
 using Xunit;
 
 namespace RalveZa.Tests.AppPerformance
@@ -151,6 +157,48 @@ namespace RalveZa.Tests.AppPerformance
             Assert.True(KnobProxy.HasConflict("System.ProcessPriority", "a.exe:high", "a.exe:normal"));
             Assert.False(KnobProxy.HasConflict("System.ProcessPriority", "a.exe:high", "b.exe:normal"));
             ProfileController.Instance.Disable(first);
+        }
+
+        [Fact]
+        public void TheLastScoreRunRevertsTheKnobsOfAProcessThatIsNotRunning()
+        {
+            var values = new Dictionary<string, object> { ["IDiscreteGraphics.Settings.NvidiaVSync"] = "ON" };
+            var settings = new ContractFake<ISettings>(call =>
+            {
+                string name = call.Args[0].ToString();
+                switch (call.MethodName)
+                {
+                    case nameof(ISettings.GetItemList):
+                        return new List<SettingsItem> { new SettingsItem(SettingsOwner.Plugin, new DisplayableValue<SettingsName>(new SettingsName(name)), default, null) };
+                    case nameof(ISettings.SetValue):
+                        values[name] = call.Args[1];
+                        return SettingsChangeResult.Success(ValueSetState.Applied);
+                    default:
+                        return values[name];
+                }
+            });
+            var analyzer = new ContractFake<IAppPerfAnalyzerWrapper>(call =>
+            {
+                ((Dictionary<string, int>)call.Args[2])["CPU"] = 100;
+                return true;
+            });
+            PropertyInfo commandRouter = typeof(Plugin<Plugin.AppPerformance.AppPerformance>).GetProperty("CommandRouter");
+            commandRouter.SetValue(Plugin, new ContractFake<IPluginCommandRouter>(call => ((MethodInfo)call.MethodBase).ReturnType == typeof(ISettings) ? settings.Object : null).Object);
+            try
+            {
+                Profile profile = KnobProfile(4, "Graphics.NvidiaVSync", "OFF");
+                Assert.True(ProfileController.Instance.ApplyProfile(profile));
+                Assert.Equal("OFF", values["IDiscreteGraphics.Settings.NvidiaVSync"]);
+                var metadata = new ProfileMetadata { ProfileGuid = profile.Guid, Name = "Scored", SimulatedData = new ProfileSimulatedData { WorkloadType = 1, BeforeScore = new ProfileScore(3), AfterScore = new ProfileScore(2) } };
+
+                Assert.True(new ScoreCalculator(Metadata, analyzer.Object).Calculate(metadata, false));
+                WaitFor(() => metadata.ScoreCalculated);
+                Assert.Equal("ON", values["IDiscreteGraphics.Settings.NvidiaVSync"]);
+            }
+            finally
+            {
+                commandRouter.SetValue(Plugin, null);
+            }
         }
 
         private static Profile KnobProfile(int priority, string knob, string value)

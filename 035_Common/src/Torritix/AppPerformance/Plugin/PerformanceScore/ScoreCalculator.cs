@@ -239,6 +239,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
 
             if ((isBeforeScore && scoreObject.Runs >= 3) || (!isBeforeScore && scoreObject.Runs >= 3))
             {
+                lock (_Locker) { _CalculatingApps.Remove(metadata.ProfileGuid); }
                 MonitorController.UpdateProfileStatusByMonitorProcesses();
             }
 
