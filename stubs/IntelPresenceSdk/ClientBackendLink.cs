@@ -1,7 +1,9 @@
 // Part of the stand-ins for Intel's presence SDK clients (ContextSensingClient.dll of the Intel Context Sensing SDK,
 // HumanPresenceServiceClient.dll of the Intel User Awareness SDK), built into both from this folder.
-// ClientBackendLink: the application's link to the Intel service. The service's settings are kept in this process,
-// per feature and access type (Global, Local, ...): an option set is what the next get returns; unset options have the
+// ClientBackendLink: the application's link to the Intel service. The service's settings are kept, as the service keeps
+// them across the application's restarts, in the file <assembly name>.Settings of the temporary folder (or the file that
+// INTEL_SDK_SETTINGS names), per feature and access type (Global, Local, ...; PersistedOnly reads the Global ones): an
+// option set is what the next get returns; unset options have the
 // Intel defaults. Events: a file dropped in the event folder (<assembly name>.Events beside this assembly, or the folder
 // that INTEL_SDK_EVENTS names; write it under another name and rename it) is delivered to every link once and removed.
 // Its one line is "<FeatureType> <EventType>" for a feature event, "<FeatureType> Error <ErrorType> <description>" for an
@@ -10,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -21,7 +24,8 @@ namespace HumanPresenceServiceClient
 {
     public class ClientBackendLink
     {
-        private static readonly Dictionary<string, FeatureSetting> _Settings = new Dictionary<string, FeatureSetting>();
+        private static readonly string _SettingsFile = Environment.GetEnvironmentVariable("INTEL_SDK_SETTINGS") ?? Path.Combine(Path.GetTempPath(), typeof(ClientBackendLink).Assembly.GetName().Name + ".Settings");
+        private static readonly Dictionary<string, FeatureSetting> _Settings = Load();
         private static readonly List<ClientBackendLink> _Links = new List<ClientBackendLink>();
         private static readonly Timer _EventTimer = new Timer(_ => DeliverEvents(), null, 1000, 1000);
         private readonly IFeatureCallback _ApplicationCallback;
@@ -53,6 +57,10 @@ namespace HumanPresenceServiceClient
             lock (_Settings)
             {
                 Find(featureType, settingsAccessType).Values[property] = propertyValue;
+                using (FileStream stream = File.Create(_SettingsFile))
+                {
+                    new BinaryFormatter().Serialize(stream, _Settings.ToDictionary(setting => setting.Key, setting => setting.Value.Values));
+                }
             }
 
             return Task.FromResult(true);
@@ -70,8 +78,34 @@ namespace HumanPresenceServiceClient
             _ApplicationCallback.OnSuccess(featureType, FeatureSetting.DisableResponse);
         }
 
+        private static Dictionary<string, FeatureSetting> Load()
+        {
+            var settings = new Dictionary<string, FeatureSetting>();
+            if (File.Exists(_SettingsFile))
+            {
+                using (FileStream stream = File.OpenRead(_SettingsFile))
+                {
+                    foreach (var saved in (Dictionary<string, Dictionary<FeatureProperty, object>>)new BinaryFormatter().Deserialize(stream))
+                    {
+                        FeatureSetting setting = FeatureSetting.Create((FeatureType)Enum.Parse(typeof(FeatureType), saved.Key.Split('/')[0]));
+                        foreach (var value in saved.Value)
+                        {
+                            setting.Values[value.Key] = value.Value;
+                        }
+
+                        settings[saved.Key] = setting;
+                    }
+                }
+            }
+
+            return settings;
+        }
+
         private static FeatureSetting Find(FeatureType featureType, SettingsAccessType settingsAccessType)
         {
+#if CONTEXT_SENSING
+            settingsAccessType = settingsAccessType == SettingsAccessType.PersistedOnly ? SettingsAccessType.Global : settingsAccessType;
+#endif
             string key = featureType + "/" + settingsAccessType;
             if (!_Settings.TryGetValue(key, out FeatureSetting setting))
             {

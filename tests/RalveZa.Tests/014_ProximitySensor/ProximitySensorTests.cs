@@ -6,12 +6,14 @@ using System.Reflection;
 using System.Xml.Linq;
 using HumanPresenceServiceClient;
 using RalveZa.Contract;
+using RalveZa.Contract.Settings;
 using RalveZa.Contract.Toast;
 using RalveZa.Plugin.ProximitySensor.Constants;
 using RalveZa.Plugin.ProximitySensor.Container;
 using RalveZa.Plugin.ProximitySensor.Settings;
 using RalveZa.Tests.Battery;
 using Torritix.Enterprise.Client.Framework;
+using Torritix.Enterprise.Client.Framework.Settings;
 using Xunit;
 using ProximitySensorPlugin = RalveZa.Plugin.ProximitySensor.ProximitySensor;
 
@@ -98,6 +100,50 @@ namespace RalveZa.Tests.ProximitySensor
             Assert.Equal(6, Toasts.Count(name => name == nameof(IToast.Add)));
             Assert.Equal(3, (int)PersistentSettings.ExtMonitorConnectedCounter);
             Assert.Equal(3, (int)PersistentSettings.WOAEventCount);
+        }
+
+        [Fact]
+        public void CameraBasedDetectionOfTheContextSensingSdkReadsBackAsSetAndTheBiosFollows()
+        {
+            string cameraVisionSensing = "Disabled", sensors = Path.GetTempFileName();
+            var settings = new ContractFake<ISettings>(call =>
+            {
+                switch (call.MethodName)
+                {
+                    case nameof(ISettings.GetItemList):
+                        return new List<SettingsItem> { new SettingsItem(SettingsOwner.Plugin, new DisplayableValue<SettingsName>(new SettingsName((string)call.Args[0])), default, null) };
+                    case nameof(ISettings.SetValue):
+                        cameraVisionSensing = (string)call.Args[1];
+                        return SettingsChangeResult.Success(ValueSetState.Applied);
+                    default:
+                        return cameraVisionSensing;
+                }
+            });
+            PropertyInfo commandRouter = typeof(Plugin<ProximitySensorPlugin>).GetProperty("CommandRouter");
+            object toasts = commandRouter.GetValue(_Plugin.Value);
+            commandRouter.SetValue(_Plugin.Value, new ContractFake<IPluginCommandRouter>(call => settings.Object).Object);
+            File.WriteAllText(sensors, "<Sensors><Sensor Id=\"EB019CD6-8227-4915-8D24-60C414B79815\" /></Sensors>");
+            Environment.SetEnvironmentVariable("SENSOR_DATABASE", sensors);
+            PersistentSettings.IsICSSLibrary = true;
+            ProximitySensorConfiguration.Configure();
+            try
+            {
+                ProxySettingsItem item = RalveZa.Plugin.ProximitySensor.Settings.ProxySettings.CreateProxySettings().Single(i => (string)i.Name == "CameraBasedDetection");
+                foreach (bool value in new[] { true, false })
+                {
+                    Assert.True(item.SetValue(value) is SuccessResult);
+                    Assert.Equal(value, item.GetValue());
+                    Assert.Equal(value ? "Enabled" : "Disabled", cameraVisionSensing);
+                }
+            }
+            finally
+            {
+                commandRouter.SetValue(_Plugin.Value, toasts);
+                Environment.SetEnvironmentVariable("SENSOR_DATABASE", null);
+                File.Delete(sensors);
+                PersistentSettings.IsICSSLibrary = false;
+                ProximitySensorConfiguration.Configure();
+            }
         }
 
         [Fact]

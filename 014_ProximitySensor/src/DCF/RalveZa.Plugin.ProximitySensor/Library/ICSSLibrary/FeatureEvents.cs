@@ -59,7 +59,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.ICSSLibrary
 
             else
             {
-                readOptionTask = clientCallBack.GetOptionsByFeature(FeatureType.Attention, SettingsAccessType.PersistedOnly);
+                readOptionTask = clientCallBack.GetOptionsByFeature(featureType, SettingsAccessType.PersistedOnly);
                 if (readOptionTask.Status == TaskStatus.Faulted || readOptionTask.Status == TaskStatus.Canceled)
                 {
                     return null;
