@@ -322,7 +322,7 @@ namespace ExpressConnectApi
                     }
 				}
 				if (m_NotificationThreadRun == true) {
-					Thread.Sleep(1000);
+					try { Thread.Sleep(1000); } catch (ThreadInterruptedException) { }  // KillNotificationThread() interrupts it to EXIT.
 				}
 			}
 		}
