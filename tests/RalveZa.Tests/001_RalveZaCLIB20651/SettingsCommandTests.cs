@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using RalveZa.Cli;
 using RalveZa.Cli.Exceptions;
@@ -71,11 +73,22 @@ namespace RalveZa.Tests.Cli
             Assert.Throws<UnsupportedSettingException>(() => Call(ReturnCodes.Failure, "/get", "-category=Sample"));
         }
 
-        [Fact]
-        public void WithoutTheServiceTheCliExitsWithServiceNotRunning()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void WithoutTheServiceTheCliExitsWithServiceNotRunning(bool socketLeftBehind)
         {
             var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(folder);
+            if (socketLeftBehind)
+            {
+                // The pipe's socket as a service that ended leaves it: bound, nobody listening.
+                var endPoint = (EndPoint)Activator.CreateInstance(Type.GetType("Mono.Unix.UnixEndPoint, Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756"), Path.Combine(folder, "CoreFxPipe_CommandRouter"));
+                using (var socket = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified))
+                {
+                    socket.Bind(endPoint);
+                }
+            }
             var start = new ProcessStartInfo("mono", "RalveZa.Cli.exe /get -listcategories")
             {
                 WorkingDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "out"),
@@ -86,9 +99,19 @@ namespace RalveZa.Tests.Cli
 
             using (var cli = Process.Start(start))
             {
-                Assert.Contains("Unable to communicate to Torritix Optimizer service", cli.StandardOutput.ReadToEnd());
-                cli.WaitForExit();
-                Assert.Equal((int)ReturnCodes.DoServiceIsNotRunning, cli.ExitCode);
+                try
+                {
+                    Assert.True(cli.WaitForExit(30000));
+                    Assert.Contains("Unable to communicate to Torritix Optimizer service", cli.StandardOutput.ReadToEnd());
+                    Assert.Equal((int)ReturnCodes.DoServiceIsNotRunning, cli.ExitCode);
+                }
+                finally
+                {
+                    if (!cli.HasExited)
+                    {
+                        cli.Kill();
+                    }
+                }
             }
         }
     }

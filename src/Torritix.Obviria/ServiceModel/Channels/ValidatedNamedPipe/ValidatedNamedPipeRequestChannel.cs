@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Security.Principal;
 using System.ServiceModel;
@@ -59,8 +60,9 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
 
         /// <summary>
         ///     As WCF on Windows, fails when no service listens on the pipe within the open timeout: Mono's named pipe
-        ///     client waits for the pipe (the socket <c>CoreFxPipe_&lt;name&gt;</c> in the temporary folder) without end.
-        ///     Between two connections Mono's listener has no socket for a moment, hence the wait.
+        ///     client waits for the pipe (the socket <c>CoreFxPipe_&lt;name&gt;</c> in the temporary folder) without end, also
+        ///     when the socket was left behind by a service that ended. Between two connections Mono's listener has no socket
+        ///     for a moment, hence the wait.
         /// </summary>
         void CheckListening()
         {
@@ -75,7 +77,7 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
             string pipe = Path.Combine(Path.GetTempPath(), "CoreFxPipe_" + Via.LocalPath.Substring(1).Replace('/', '\\'));
             Stopwatch waited = Stopwatch.StartNew();
 
-            while (!File.Exists(pipe))
+            while (!File.Exists(pipe) || !IsListenedOn(pipe))
             {
 
                 if (waited.Elapsed > ((IDefaultCommunicationTimeouts) Manager).OpenTimeout)
@@ -88,6 +90,17 @@ namespace Torritix.Obviria.ServiceModel.Channels.ValidatedNamedPipe
                 Thread.Sleep(10);
 
             }
+
+        }
+
+        /// <summary>
+        ///     Whether a socket listens at <paramref name="path" />: Linux lists the listening ones (flag <c>__SO_ACCEPTCON</c>)
+        ///     in <c>/proc/net/unix</c>, without connecting to them; a socket whose process ended is not among them.
+        /// </summary>
+        static bool IsListenedOn(string path)
+        {
+
+            return File.ReadLines("/proc/net/unix").Any(line => line.EndsWith(" " + path) && line.Split(' ')[3] == "00010000");
 
         }
 
