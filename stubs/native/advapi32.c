@@ -1,5 +1,6 @@
 /* Stands in for advapi32.dll (Windows): DuplicateToken, for the tokens of wtsapi32.c (a user's uid, as Mono's
    WindowsIdentity takes them): the duplicate of a token is a token of the same user, whatever the level.
+   ImpersonateLoggedOnUser and RevertToSelf (see below).
    InitiateSystemShutdown. A shutdown or restart request is recorded, never
    carried out: one line (time, machine, "restart"/"shutdown", timeout, force, message) is appended to the file that the
    environment variable ADVAPI32_SHUTDOWN_LOG names, else to shutdown.log beside this library. */
@@ -58,4 +59,26 @@ int OpenProcessToken(void *process, unsigned int access, void **token)
     }
     *token = (void *)(HANDLE_TAG | info.st_uid);
     return 1;
+}
+
+/* ImpersonateLoggedOnUser: the calling thread acts as the token's user (its low 32 bits, the uid, as Mono's WindowsIdentity
+   takes them); RevertToSelf: it acts as the process's user again. As on Windows, no other thread changes: Linux keeps a
+   user per thread, which the system call sets (glibc's setresuid, which Mono's WindowsIdentity.Impersonate calls, sets
+   every thread's). */
+#include <sys/syscall.h>
+#include <unistd.h>
+
+int ImpersonateLoggedOnUser(void *token)
+{
+    if (syscall(SYS_setresuid, -1, (unsigned int)(uintptr_t)token, -1) != 0)
+    {
+        errno = 5; /* ERROR_ACCESS_DENIED */
+        return 0;
+    }
+    return 1;
+}
+
+int RevertToSelf(void)
+{
+    return ImpersonateLoggedOnUser((void *)(uintptr_t)getuid());
 }

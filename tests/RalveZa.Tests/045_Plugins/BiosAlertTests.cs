@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Management;
+using System.Security.Principal;
 using System.Threading;
 using LorveVan;
 using Torritix.Enterprise.Client.Framework.Plugin.BiosAlert;
@@ -37,6 +39,38 @@ namespace RalveZa.Tests.BiosAlert
             {
                 File.Delete(file);
             }
+        }
+
+        [Fact]
+        public void AStringFoundAsTheConsoleUserLeavesTheOtherThreadsTheirUser()
+        {
+            long self = (long)WindowsIdentity.GetCurrent().Token;
+            var users = new HashSet<long>();
+            var done = new ManualResetEventSlim();
+            var other = new Thread(() =>
+            {
+                while (!done.IsSet)
+                {
+                    users.Add((long)WindowsIdentity.GetCurrent().Token);
+                }
+            });
+            Environment.SetEnvironmentVariable("WTS_CONSOLE_USER", "nobody");
+            other.Start();
+            try
+            {
+                for (int i = 0; i < 100; i++)
+                {
+                    Assert.Equal("system", StringFinder.FindStringResource("System"));
+                }
+            }
+            finally
+            {
+                done.Set();
+                other.Join();
+                Environment.SetEnvironmentVariable("WTS_CONSOLE_USER", null);
+            }
+
+            Assert.Equal(new[] { self }, users);
         }
 
         [Fact]

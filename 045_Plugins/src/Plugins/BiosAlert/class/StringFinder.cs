@@ -9,6 +9,7 @@ using Torritix.Obviria.Interop;
 using System.Security.Principal;
 using static Torritix.Obviria.Interop.Global;
 using Torritix.Obviria.Logger;
+using Torritix.Obviria.FrameworkCore.Shell;
 
 namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert
 {
@@ -114,7 +115,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert
                     AdvAPI.DuplicateToken(token, SECURITY_IMPERSONATION_LEVEL.SecurityImpersonation, out var dulpToken);
                     if (dulpToken != IntPtr.Zero)
                     {
-                        using (WindowsIdentity.Impersonate(dulpToken))
+                        using (ImpersonationContext.From(dulpToken).Impersonate())
                         {
                             //Look into the Resources folder for the right .resx names to find localized strings.
                             var mapLang = MapLanguage(new Language(GlobalizationPreferences.Languages.FirstOrDefault()));
