@@ -32,7 +32,7 @@ namespace System.Management
                     try
                     {
                         XElement instance = XDocument.Load(file).Root;
-                        events.Add(Repository.ReadInstance(instance, ManagementScope.Normalize((string)instance.Attribute("Namespace") ?? "")));
+                        events.Add(Repository.ReadEvent(instance, ManagementScope.Normalize((string)instance.Attribute("Namespace") ?? "")));
                         seen.Add(file);
                     }
                     catch (Exception ex) when (ex is IOException || ex is XmlException)

@@ -47,11 +47,30 @@ namespace System.Management
                         if (newEvent.ClassName.Equals(query.ClassName, StringComparison.OrdinalIgnoreCase)
                             && (newEvent.NamespacePath == "" || newEvent.NamespacePath == _Scope.NamespacePath) && query.Matches(newEvent))
                         {
-                            EventArrived?.Invoke(this, new EventArrivedEventArgs(newEvent.CopyTo(new ManagementBaseObject(newEvent.NamespacePath, newEvent.ClassName), query.PropertyNames)));
+                            Raise(new EventArrivedEventArgs(newEvent.CopyTo(new ManagementBaseObject(newEvent.NamespacePath, newEvent.ClassName), query.PropertyNames)));
                         }
                     }
                 }
             }) { IsBackground = true, Name = "WMI event watcher" }.Start();
+        }
+
+        /// <summary>
+        ///     Gives the event to each handler; as WMI, an exception of a handler ends neither the others nor the process
+        ///     (here it is written to the standard error).
+        /// </summary>
+        private void Raise(EventArrivedEventArgs e)
+        {
+            foreach (EventArrivedEventHandler handler in EventArrived?.GetInvocationList() ?? new Delegate[0])
+            {
+                try
+                {
+                    handler(this, e);
+                }
+                catch (Exception ex)
+                {
+                    Console.Error.WriteLine($"WMI event watcher: {e.NewEvent.ClassName} event dropped: {ex}");
+                }
+            }
         }
 
         public void Stop()

@@ -1,6 +1,7 @@
 // Part of the stand-in for WMI (System.Management): the classes and instances this machine is taken to have, read once
 // per process from the repository file (Wmi/Repository.xml beside System.Management.dll, or the file that the environment
-// variable WMI_REPOSITORY names); method calls change the instances read from it for the rest of the process.
+// variable WMI_REPOSITORY names); method calls change the instances read from it for the rest of the process. A class
+// may declare its properties (<Property Name="…" Type="…" /> in the class), which an event of it has, null if not given.
 // Win32_Process instances are not stored: they are read from this machine's process list (ProcessList).
 using System.Collections.Generic;
 using System.Globalization;
@@ -61,6 +62,26 @@ namespace System.Management
                 result[(string)property.Attribute("Name")] = type.EndsWith("[]")
                     ? ReadArray(property.Elements("Item").ToList(), type.Substring(0, type.Length - 2), namespacePath)
                     : ReadValue(property, type, namespacePath);
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        ///     An event dropped in the event folder, as WMI gives it: with each property that its class declares (a
+        ///     <c>&lt;Property&gt;</c> of the class in the repository), null where the event gives none.
+        /// </summary>
+        internal static ManagementBaseObject ReadEvent(XElement instance, string namespacePath)
+        {
+            ManagementBaseObject result = ReadInstance(instance, namespacePath);
+            var declared = _Classes.Value.Where(c => c.Key.EndsWith(":" + result.ClassName, StringComparison.OrdinalIgnoreCase)
+                && (namespacePath == "" || c.Key.StartsWith(namespacePath + ":", StringComparison.OrdinalIgnoreCase)));
+            foreach (string name in declared.SelectMany(c => c.Value.Elements("Property")).Select(p => (string)p.Attribute("Name")))
+            {
+                if (result.Properties.Find(name) == null)
+                {
+                    result[name] = null;
+                }
             }
 
             return result;
