@@ -5,7 +5,8 @@
 // Intel defaults. Events: a file dropped in the event folder (<assembly name>.Events beside this assembly, or the folder
 // that INTEL_SDK_EVENTS names; write it under another name and rename it) is delivered to every link once and removed.
 // Its one line is "<FeatureType> <EventType>" for a feature event, "<FeatureType> Error <ErrorType> <description>" for an
-// error.
+// error; a file naming a feature, event or error that the SDK does not have is removed and refused (a line on the standard
+// error).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -99,6 +100,13 @@ namespace HumanPresenceServiceClient
             {
                 string[] words = File.ReadAllText(file).Trim().Split(new[] { ' ' }, 4);
                 File.Delete(file);
+                if (words.Length < 2 || !Enum.IsDefined(typeof(FeatureType), words[0])
+                    || !(words[1] == "Error" ? words.Length > 2 && Enum.IsDefined(typeof(ErrorType), words[2]) : Enum.IsDefined(typeof(EventType), words[1])))
+                {
+                    Console.Error.WriteLine($"Intel SDK: event file {file} refused, no such feature or event: {string.Join(" ", words)}");
+                    continue;
+                }
+
                 FeatureType featureType = (FeatureType)Enum.Parse(typeof(FeatureType), words[0]);
                 ClientBackendLink[] links;
                 lock (_Links)
