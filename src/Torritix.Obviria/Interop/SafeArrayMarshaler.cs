@@ -24,9 +24,6 @@ namespace Torritix.Obviria.Interop
         private static extern IntPtr SafeArrayCreate(ushort vt, uint dims, ref SafeArrayBound bound);
 
         [DllImport("oleaut32.dll")]
-        private static extern int SafeArrayPutElement(IntPtr array, ref int index, IntPtr value);
-
-        [DllImport("oleaut32.dll")]
         private static extern int SafeArrayGetLBound(IntPtr array, uint dim, out int bound);
 
         [DllImport("oleaut32.dll")]
@@ -75,9 +72,7 @@ namespace Torritix.Obviria.Interop
                 switch (_ElementType)
                 {
                     case VarEnum.VT_BSTR:
-                        IntPtr bstr = Marshal.StringToBSTR((string)array.GetValue(i));
-                        SafeArrayPutElement(safeArray, ref i, bstr);
-                        Marshal.FreeBSTR(bstr);
+                        Marshal.WriteIntPtr(element, Marshal.StringToBSTR((string)array.GetValue(i)));
                         break;
                     case VarEnum.VT_I4:
                         Marshal.WriteInt32(element, (int)array.GetValue(i));
