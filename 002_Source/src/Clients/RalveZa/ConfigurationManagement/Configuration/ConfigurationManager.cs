@@ -321,7 +321,7 @@ namespace LorveVan
                     continue;
                 }
 
-                foreach (var property in group.Properties)
+                foreach (var property in group.Properties ?? Enumerable.Empty<Property>())
                 {
                     if (string.IsNullOrEmpty(property.Name))
                     {
