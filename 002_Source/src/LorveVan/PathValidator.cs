@@ -222,7 +222,21 @@ namespace LorveVan
         /// <returns>true if 'directory' is under %Local% or $InstallFolder$</returns>
         private static bool IsValidDirectory(string directory)
         {
-            return directory.StartsWith(_LocalFolder) || directory.StartsWith(_InstallFolder);
+            return IsUnderFolder(directory, _LocalFolder) || IsUnderFolder(directory, _InstallFolder);
+        }
+
+        private static bool IsUnderFolder(string directory, string folder)
+        {
+            if (!directory.StartsWith(folder))
+            {
+                return false;
+            }
+
+            return directory.Length == folder.Length
+                   || folder.EndsWith(Path.DirectorySeparatorChar.ToString())
+                   || folder.EndsWith(Path.AltDirectorySeparatorChar.ToString())
+                   || directory[folder.Length] == Path.DirectorySeparatorChar
+                   || directory[folder.Length] == Path.AltDirectorySeparatorChar;
         }
     }
 }
