@@ -90,7 +90,7 @@ namespace LorveVan
 
         }
 
-        [DllImport("kernel32.dll", SetLastError = true)]
+        [DllImport("kernel32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern IntPtr CreateFile(
            string lpFileName,
            EDesiredAccess dwDesiredAccess,
@@ -194,7 +194,7 @@ namespace LorveVan
             uint retVal = 0;
 
             using (var fileHandle = new SafeFileHandle(CreateFile(_Path,
-                EDesiredAccess.GenericWrite,
+                EDesiredAccess.GenericRead,
                 EShareMode.FileShareRead | EShareMode.FileShareWrite | EShareMode.FileShareDelete,
                 IntPtr.Zero,
                 ECreationDisposition.OpenExisting,
