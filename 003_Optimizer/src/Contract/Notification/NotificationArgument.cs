@@ -54,7 +54,7 @@ namespace RalveZa.Contract.Notification
         public override bool Equals(object obj)
         {
             var other = obj as NotificationArgument;
-            return (other != null) && Name == other.Name && Value == other.Value;
+            return (other != null) && Name == other.Name && Equals(Value, other.Value);
         }
 
         /// <summary>
