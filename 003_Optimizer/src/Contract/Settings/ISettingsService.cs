@@ -181,7 +181,7 @@ namespace RalveZa.Contract.Settings
 
         private string Value => _Value;
 
-        private string[] ValueArray => _ValueArray ?? (_ValueArray = _Value.Split(new[] {DELIMITER}, StringSplitOptions.None));
+        private string[] ValueArray => _ValueArray ?? (_ValueArray = _Value == string.Empty ? new string[0] : _Value.Split(new[] {DELIMITER}, StringSplitOptions.None));
 
         public string this[int index] => ValueArray[index];
 
