@@ -238,13 +238,13 @@ namespace RalveZa.Contract.Toast
         private bool CanAddInput()
         {
             return (_ToastNotificationModel.Dropdowns.Count
-                + _ToastNotificationModel.TextBoxes.Count) <= 5;
+                + _ToastNotificationModel.TextBoxes.Count) < 5;
         }
 
         private bool CanAddAction()
         {
             return (_ToastNotificationModel.Buttons.Count
-                + _ToastNotificationModel.ContextMenu.Count) <= 5;
+                + _ToastNotificationModel.ContextMenu.Count) < 5;
         }
     }
 }
