@@ -164,6 +164,11 @@ namespace RalveZa.Plugin.BiosAttributes
                     result = GetAttribute(CAMERA_VISION_SENSING);
                     break;
                 case BiosAttributeName.CpuCore:
+                    if (_LegacyBiosPlatform)
+                    {
+                        result = SupportedCpuCoreValues?.FirstOrDefault(v => int.TryParse(v, out _) && Enum.TryParse(LEGACY_CPU_CORE_TAG + v, out DaTokenId legacyId) && IsSet(legacyId)) ?? CORES_ALL;
+                        break;
+                    }
                     var token = GetToken(_LegacyBiosPlatform ? DaTokenId.CpuCore_CoresAll : DaTokenId.CpuCore);
                     result = token == null || token.Value.cbRes2 == 0u ? CORES_ALL : Convert.ToString(token.Value.cbRes2);
                     break;
