@@ -59,7 +59,12 @@ namespace Torritix.Obviria.Logger
         public void CopyTo(KeyValuePair<string, object>[] array, int arrayIndex)
         {
 
-            _Dictionary.CopyTo(array, arrayIndex);
+            foreach (var item in this)
+            {
+
+                array[arrayIndex++] = item;
+
+            }
 
         }
 
