@@ -43,7 +43,7 @@ namespace Torritix.Obviria.Logger.Log4NetLib.Layout
         {
 
             //loggingEvent is readonly, return a new logging event using modified values
-            LoggingEventData loggingData = loggingEvent.GetLoggingEventData();
+            LoggingEventData loggingData = loggingEvent.GetLoggingEventData(FixFlags.All);
 
             loggingData.Message = Sanitize(loggingEvent.GetLoggingEventData().Message);
 
