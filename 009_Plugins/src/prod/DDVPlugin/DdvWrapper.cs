@@ -161,6 +161,7 @@ namespace RalveZa.Plugin.Analytics
 
             Process p = new Process { StartInfo = startInfo };
             p.Start();
+            p.StandardOutput.ReadToEnd();
             p.WaitForExit();
 
             // Check the file is created or not.
@@ -1307,7 +1308,10 @@ namespace RalveZa.Plugin.Analytics
                     // Check if the system report are generated completely and cancelled
                     if (--pendingReportCount <= 0 || token.IsCancellationRequested)
                     {
-                        TurnOffPerformanceMode();
+                        if (!token.IsCancellationRequested)
+                        {
+                            TurnOffPerformanceMode();
+                        }
                         break;
                     }
                 }
