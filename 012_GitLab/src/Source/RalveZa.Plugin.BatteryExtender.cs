@@ -101,6 +101,8 @@ namespace RalveZa.Plugin.BatteryExtender
             PluginSettings.ValueChanging -= PluginSettings_ValueChanging;
 
             PluginSettings.ValueChanged -= PluginSettings_ValueChanged;
+
+            Scheduler.EventExpired -= _BatteryExtenderController.SchedulerTimerExpired;
         }
 
         /// <summary>
