@@ -12,6 +12,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.IUASLibrary
             if (featureType == FeatureType.LockOnLeave)
             {
                 task = clientCallBack.GetOptionsByFeature(FeatureType.LockOnLeave, SettingsAccessType.Global);
+                task.ContinueWith(t => { }).Wait();
                 if (task.Status == TaskStatus.Faulted || task.Status == TaskStatus.Canceled)
                 {
                     return null;
@@ -22,6 +23,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.IUASLibrary
             else if (featureType == FeatureType.WakeOnApproach)
             {
                 task = clientCallBack.GetOptionsByFeature(FeatureType.WakeOnApproach, SettingsAccessType.Global);
+                task.ContinueWith(t => { }).Wait();
                 if (task.Status == TaskStatus.Faulted || task.Status == TaskStatus.Canceled)
                 {
                     return null;
@@ -30,6 +32,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.IUASLibrary
                 return task.Result;
             }
             task = clientCallBack.GetOptionsByFeature(FeatureType.ApplicationCustomizationAppSuspendLock, SettingsAccessType.Global);
+            task.ContinueWith(t => { }).Wait();
             if (task.Status == TaskStatus.Faulted || task.Status == TaskStatus.Canceled)
             {
                 return null;

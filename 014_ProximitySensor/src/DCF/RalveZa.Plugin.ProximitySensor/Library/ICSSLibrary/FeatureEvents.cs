@@ -12,6 +12,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.ICSSLibrary
             if (FeatureType.HumanPresence == featureType)
             {
                 readOptionTask = clientCallBack.GetOptionsByFeature(FeatureType.HumanPresence, SettingsAccessType.PersistedOnly);
+                readOptionTask.ContinueWith(t => { }).Wait();
                 if (readOptionTask.Status == TaskStatus.Faulted || readOptionTask.Status == TaskStatus.Canceled)
                 {
                     return null;
@@ -24,6 +25,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.ICSSLibrary
             else if (FeatureType.LiveMotion == featureType)
             {
                 readOptionTask = clientCallBack.GetOptionsByFeature(FeatureType.LiveMotion, SettingsAccessType.PersistedOnly);
+                readOptionTask.ContinueWith(t => { }).Wait();
                 if (readOptionTask.Status == TaskStatus.Faulted || readOptionTask.Status == TaskStatus.Canceled)
                 {
                     return null;
@@ -36,6 +38,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.ICSSLibrary
             else if (FeatureType.Identity == featureType)
             {
                 readOptionTask = clientCallBack.GetOptionsByFeature(FeatureType.Identity, SettingsAccessType.PersistedOnly);
+                readOptionTask.ContinueWith(t => { }).Wait();
                 if (readOptionTask.Status == TaskStatus.Faulted || readOptionTask.Status == TaskStatus.Canceled)
                 {
                     return null;
@@ -48,6 +51,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.ICSSLibrary
             else if (FeatureType.WalkAway == featureType)
             {
                 readOptionTask = clientCallBack.GetOptionsByFeature(FeatureType.WalkAway, SettingsAccessType.PersistedOnly);
+                readOptionTask.ContinueWith(t => { }).Wait();
                 if (readOptionTask.Status == TaskStatus.Faulted || readOptionTask.Status == TaskStatus.Canceled)
                 {
                     return null;
@@ -60,6 +64,7 @@ namespace RalveZa.Plugin.ProximitySensor.Library.ICSSLibrary
             else
             {
                 readOptionTask = clientCallBack.GetOptionsByFeature(featureType, SettingsAccessType.PersistedOnly);
+                readOptionTask.ContinueWith(t => { }).Wait();
                 if (readOptionTask.Status == TaskStatus.Faulted || readOptionTask.Status == TaskStatus.Canceled)
                 {
                     return null;
