@@ -221,7 +221,7 @@ namespace RalveZa.Plugin.ProximitySensor
                             if (Settings.PersistentSettings.IsCVFPlatform)
                             {
                                 Task task = RalveZa.Plugin.ProximitySensor.Container.ProximitySensorConfiguration.HumanPresenceClient.ClientCallBack.SetOptionByFeature(SettingsWrapper.GetIntelFeatureType(SettingsWrapper.IntelFeatureType.APPLICATION), SettingsWrapper.GetIntelFeatureProperty(SettingsWrapper.IntelFeatureProperty.PrivacyEnabled), true, SettingsWrapper.GetIntelSettingAccessType(SettingsWrapper.IntelSettingsAccessType.GLOBAL));
-                                task.Wait();
+                                try { task.Wait(); } catch (AggregateException) { }
                                 if (task.Status == TaskStatus.RanToCompletion)
                                 {
                                     _Logger.Info("PrivacyEnabled value is set to True after upgrading to DO 2.0 ");
