@@ -33,6 +33,18 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
             _ClientCallBackLinkManager = clientBackendLinkManager;
         }
 
+        private static bool WaitQuietly(Task task)
+        {
+            try
+            {
+                task.Wait();
+            }
+            catch (AggregateException)
+            {
+            }
+            return task.Status == TaskStatus.RanToCompletion;
+        }
+
         /// <summary>
         /// Turns Walk-Away Lock on/off by calling Human Presence's API.
         /// </summary>
@@ -128,19 +140,28 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                 {
                     return SettingsChangeResult.Fail(FailCodeProvider.Map(_FeatureListener.ErrorType), new DisplayableValue<string>(string.Format("Failed to set the value for Walk Away Lock Timer. {0} {1}", _FeatureListener.ErrorType, _FeatureListener.ErrorDescription)));
                 }
-                task.Wait();
+                if (!WaitQuietly(task))
+                {
+                    return SettingsChangeResult.Fail(FailCodeProvider.Map(_FeatureListener.ErrorType), new DisplayableValue<string>(string.Format("Failed to set the value for Walk Away Lock Timer. {0} {1}", _FeatureListener.ErrorType, _FeatureListener.ErrorDescription)));
+                }
                 task = _ClientCallBackLinkManager.SetOptionByFeature(Library.SettingsWrapper.GetIntelFeatureType(Library.SettingsWrapper.IntelFeatureType.LOCK), Library.SettingsWrapper.GetIntelFeatureProperty(Library.SettingsWrapper.IntelFeatureProperty.PreDimInterval), Convert.ToInt32(lockTimerMs) - (5000 + preDimIntervalMs), Library.SettingsWrapper.GetIntelSettingAccessType(Library.SettingsWrapper.IntelSettingsAccessType.GLOBAL));
                 if (task.Status == TaskStatus.Faulted || task.Status == TaskStatus.Canceled)
                 {
                     return SettingsChangeResult.Fail(FailCodeProvider.Map(_FeatureListener.ErrorType), new DisplayableValue<string>(string.Format("Failed to set the value for Walk Away Lock Timer. {0} {1}", _FeatureListener.ErrorType, _FeatureListener.ErrorDescription)));
                 }
-                task.Wait();
+                if (!WaitQuietly(task))
+                {
+                    return SettingsChangeResult.Fail(FailCodeProvider.Map(_FeatureListener.ErrorType), new DisplayableValue<string>(string.Format("Failed to set the value for Walk Away Lock Timer. {0} {1}", _FeatureListener.ErrorType, _FeatureListener.ErrorDescription)));
+                }
                 task = _ClientCallBackLinkManager.SetOptionByFeature(Library.SettingsWrapper.GetIntelFeatureType(Library.SettingsWrapper.IntelFeatureType.LOCK), Library.SettingsWrapper.GetIntelFeatureProperty(Library.SettingsWrapper.IntelFeatureProperty.NotPresentDimTarget), notPresentDimTarget, Library.SettingsWrapper.GetIntelSettingAccessType(Library.SettingsWrapper.IntelSettingsAccessType.GLOBAL));
                 if (task.Status == TaskStatus.Faulted || task.Status == TaskStatus.Canceled)
                 {
                     return SettingsChangeResult.Fail(FailCodeProvider.Map(_FeatureListener.ErrorType), new DisplayableValue<string>(string.Format("Failed to set the value for Walk Away Lock Timer. {0} {1}", _FeatureListener.ErrorType, _FeatureListener.ErrorDescription)));
                 }
-                task.Wait();
+                if (!WaitQuietly(task))
+                {
+                    return SettingsChangeResult.Fail(FailCodeProvider.Map(_FeatureListener.ErrorType), new DisplayableValue<string>(string.Format("Failed to set the value for Walk Away Lock Timer. {0} {1}", _FeatureListener.ErrorType, _FeatureListener.ErrorDescription)));
+                }
             }
             return SettingsChangeResult.Success();
         }
@@ -192,7 +213,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                     {
                         return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Enable Lock with External Monitor."));
                     }
-                    task.Wait();
+                    WaitQuietly(task);
                     if (task.Status == TaskStatus.RanToCompletion)
                     {
                         _Logger.Info($"{PluginFramework.Plugin<ProximitySensor>.Instance.PluginName} - Value change for lock with external monitor succeeded.");
@@ -207,7 +228,7 @@ namespace RalveZa.Plugin.ProximitySensor.FeatureSettings
                     {
                         return SettingsChangeResult.Fail(FailCode.ProximitySensorOperationFailed, new DisplayableValue<string>("Failed to set the value for Enable Wake with External Monitor."));
                     }
-                    taskWake.Wait();
+                    WaitQuietly(taskWake);
                     if (taskWake.Status == TaskStatus.RanToCompletion)
                     {
                         _Logger.Info($"{PluginFramework.Plugin<ProximitySensor>.Instance.PluginName} - Value change for wake with external monitor succeeded.");
