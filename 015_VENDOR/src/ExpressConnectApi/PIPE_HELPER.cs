@@ -253,7 +253,7 @@ namespace ExpressConnectApi
 
                 if (actuallyRead > 0)
                 {
-                    ResponseText += Marshal.PtrToStringUni(ioBuffer);
+                    ResponseText += Marshal.PtrToStringUni(ioBuffer, actuallyRead / 2).TrimEnd('\0');
                 }
                 
                 if (!blooperr)
@@ -414,7 +414,7 @@ namespace ExpressConnectApi
 
                     if (actuallyRead > 0)
                     {
-                        ResponseText += Marshal.PtrToStringUni(ioBuffer);
+                        ResponseText += Marshal.PtrToStringUni(ioBuffer, actuallyRead / 2).TrimEnd('\0');
                     }
 
                     if (blooperr || t != NativeMethods.ERROR_MORE_DATA)
