@@ -515,8 +515,14 @@ namespace RalveZa.Plugin.Battery
                 return true;
             }
 
-            _Battery = new BiosInterface.BiosInterface();
-            return _Battery.Initialize();
+            IBiosInterface battery = new BiosInterface.BiosInterface();
+            if (!battery.Initialize())
+            {
+                return false;
+            }
+
+            _Battery = battery;
+            return true;
         }
     }
 }
