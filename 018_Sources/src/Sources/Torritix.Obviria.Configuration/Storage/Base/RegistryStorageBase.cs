@@ -223,6 +223,11 @@ namespace Torritix.Obviria.Configuration.Storage
                                 }
                                 
                                 default:
+                                    if (elementType.GetTypeInfo().IsEnum)
+                                    {
+                                        translator = item => Enum.Parse(elementType, item);
+                                        break;
+                                    }
                                     throw new ArgumentOutOfRangeException(nameof(elementType));
                             }
                             
@@ -311,7 +316,14 @@ namespace Torritix.Obviria.Configuration.Storage
                         break;
                     
                     default:
-                        boxedConfigValue = boxedRegValue.Equals(NULL_VALUE) ? null : boxedRegValue;
+                        if (boxedRegValue.Equals(NULL_VALUE))
+                            boxedConfigValue = null;
+                        else if (Nullable.GetUnderlyingType(destinationType) == typeof(float))
+                            boxedConfigValue = BitConverter.ToSingle(BitConverter.GetBytes((int)boxedRegValue), 0);
+                        else if (Nullable.GetUnderlyingType(destinationType) == typeof(double))
+                            boxedConfigValue = BitConverter.ToDouble(BitConverter.GetBytes((long)boxedRegValue), 0);
+                        else
+                            boxedConfigValue = boxedRegValue;
                         break;
                 }
 
