@@ -566,6 +566,7 @@ namespace Torritix.Pla.P1.MessageClient
                     {
                     batchCount = 0;
                     messageCount = 0;
+                    loopCount++;
                     List<EventData> messagesToSend = new List<EventData>();
 
                     #region Pick Current/Past Event message file
@@ -686,7 +687,10 @@ namespace Torritix.Pla.P1.MessageClient
                                             listOfSuccessFiles.Add(fileName);
                                             }
                                         else
+                                            {
+                                            File.Move(destinationFilePath, sourceFilePath);
                                             break;
+                                            }
                                         }
                                     else
                                         listOfCorruptedFiles.Add(fileName);
