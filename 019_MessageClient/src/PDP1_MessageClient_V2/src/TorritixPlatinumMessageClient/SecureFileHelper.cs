@@ -79,7 +79,8 @@ namespace Torritix.Pla.P1.MessageClient
                 }
             }
 
-            return System.IO.File.Open(path, System.IO.FileMode.Create);
+            System.IO.File.Delete(path);
+            return System.IO.File.Open(path, System.IO.FileMode.CreateNew);
         }
 
         public static void WriteAllTextSecure(string path, string contents)
