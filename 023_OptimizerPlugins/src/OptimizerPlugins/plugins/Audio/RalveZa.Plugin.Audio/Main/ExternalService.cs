@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using MaxxAudioAPOShellFactory.Controller;
 using TorvoRia;
@@ -322,7 +323,7 @@ namespace RalveZa.Plugin.Audio.Manager
             double version = 0.0;
 
             if (IsInitialized &&
-                double.TryParse($"{major}.{minor}", out version))
+                double.TryParse($"{major}.{minor}", NumberStyles.Float, CultureInfo.InvariantCulture, out version))
             {
                 result = _WavesController.SetParameter((uint)DOAPIValueType.DOVersion, version);
             }
