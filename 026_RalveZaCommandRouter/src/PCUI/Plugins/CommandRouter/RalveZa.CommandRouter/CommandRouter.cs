@@ -284,8 +284,8 @@ namespace RalveZa.CommandRouter
                 {
                     // Find the method by name
                     foreach (var item in Enumerable.Repeat(contractType, 1).Concat(contractType.GetInterfaces())
-                        .Select(type => type.GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance))
-                        .Where(method => method != null))
+                        .SelectMany(type => type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
+                        .Where(method => method.Name == methodName))
                     {
                         // Get parameter list
                         var parameters = item.GetParameters();
