@@ -2011,6 +2011,7 @@ namespace NetworkPlugin.External
                         }
                     }
 
+                    Array.Resize(ref strArray, n);
                     return strArray;
                 }
             }
