@@ -425,6 +425,7 @@ namespace RalveZa.Plugin.Update
             _PowerCheckTimer.Enabled = false;
             _PowerCheckTimer.Stop();
             _PowerCheckTimer.Dispose();
+            _PowerCheckTimer = null;
 
             _Logger.Info($"{nameof(DisposePowerCheckTimer)}:Stopped the timer which was checking for power level ({_BetteryInitialLimit * 100} %).");
         }
