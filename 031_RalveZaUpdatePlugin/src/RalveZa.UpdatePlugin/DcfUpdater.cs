@@ -167,8 +167,14 @@ namespace RalveZa.Plugin.Update
                             Settings.UpgradableVersion.Value = ApplicationData.Version.ToString();
                             break;
                         case AutoUpdateStatus.UpToDate:
+                            bool wasUpdating = Settings.UpdateInProgress.Value;
                             Settings.UpdateAvailable.Value = false;
                             Settings.UpdateInProgress.Value = false;
+                            if (!wasUpdating)
+                            {
+                                break;
+                            }
+
                             _Logger.Info($" Torritix Optimizer upgraded to new version.");
 
                             if (Settings.UpdateFromUi.Value)
