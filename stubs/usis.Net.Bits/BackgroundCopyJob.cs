@@ -26,6 +26,8 @@ namespace usis.Net.Bits
 
         private BackgroundCopyError _Error;
 
+        private readonly Dictionary<BackgroundCopyJobCredentialScheme, NetworkCredential> _ServerCredentials = new Dictionary<BackgroundCopyJobCredentialScheme, NetworkCredential>();
+
         internal BackgroundCopyJob(string displayName)
         {
             DisplayName = displayName;
@@ -59,6 +61,18 @@ namespace usis.Net.Bits
             lock (_Lock)
             {
                 _Files.AddRange(files);
+            }
+        }
+
+        /// <summary>
+        /// As BITS: the credential (user name DOMAIN\user or user) is offered to the server for its scheme on each request.
+        /// </summary>
+        public void SetCredentials(BackgroundCopyJobCredentialTarget target, BackgroundCopyJobCredentialScheme scheme, string userName, string password)
+        {
+            int slash = userName.IndexOf('\\');
+            lock (_Lock)
+            {
+                _ServerCredentials[scheme] = new NetworkCredential(userName.Substring(slash + 1), password, slash < 0 ? string.Empty : userName.Substring(0, slash));
             }
         }
 
@@ -148,6 +162,15 @@ namespace usis.Net.Bits
         {
             var request = (HttpWebRequest)WebRequest.Create(url);
             request.AllowAutoRedirect = (HttpOptions.SecurityOptions & BackgroundCopyJobHttpSecurityOptions.RedirectPolicyDisallow) == 0;
+            var credentials = new CredentialCache();
+            lock (_Lock)
+            {
+                foreach (var credential in _ServerCredentials)
+                {
+                    credentials.Add(request.RequestUri, credential.Key.ToString(), credential.Value);
+                }
+            }
+            request.Credentials = credentials;
             try
             {
                 using (var response = (HttpWebResponse)request.GetResponse())

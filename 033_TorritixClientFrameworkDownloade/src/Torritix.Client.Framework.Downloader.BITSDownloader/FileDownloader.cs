@@ -84,6 +84,13 @@ namespace Torritix.Client.Framework.Downloader.BITSDownloader
                 try
                 {
                     BackgroundCopyJob backgroundCopyJob = this.backgroundCopyManager.CreateJob(jobName, BackgroundCopyJobType.Download);
+                    if (networkCredential != null)
+                    {
+                        string userName = string.IsNullOrEmpty(networkCredential.Domain) ? networkCredential.UserName : networkCredential.Domain + "\\" + networkCredential.UserName;
+                        backgroundCopyJob.SetCredentials(BackgroundCopyJobCredentialTarget.Server, BackgroundCopyJobCredentialScheme.Negotiate, userName, networkCredential.Password);
+                        backgroundCopyJob.SetCredentials(BackgroundCopyJobCredentialTarget.Server, BackgroundCopyJobCredentialScheme.Ntlm, userName, networkCredential.Password);
+                    }
+
                     JobContext jobContext = new JobContext
                     {
                         JobId = backgroundCopyJob.Id.ToString(),
