@@ -88,6 +88,12 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
                         return true;
                     }
 
+                    if (_Thread == null)
+                    {
+                        _Logger.Info("Stop: Thread is not running");
+                        return true;
+                    }
+
                     _Stopping = true;
                     _ShutdownEvent.Set();
                     _Logger.Info("Stop: Gracefully stop ScoreAgent thread");
