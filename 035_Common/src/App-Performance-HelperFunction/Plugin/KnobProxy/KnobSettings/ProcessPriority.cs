@@ -153,6 +153,12 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
                         return true;
                     }
 
+                    if (_Thread == null)
+                    {
+                        _Logger.Info("Stop: Thread is not running");
+                        return true;
+                    }
+
                     _Stopping = true;
                     _ShutdownEvent.Set();
                     _Logger.Info("Stop: Gracefully stop ProcessPriority thread");
@@ -209,7 +215,7 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
             foreach (var process in processes)
             {
                 var children = GetChildProcesses(process);
-                children.RemoveAll(p => p.ProcessName == processNameWithoutExtension);
+                children.RemoveAll(p => { try { return p.ProcessName == processNameWithoutExtension; } catch (InvalidOperationException) { return true; } });
                 family.AddRange(children);
 
                 AddFamilyMember(family, children, processNameWithoutExtension);
