@@ -46,7 +46,7 @@ namespace RalveZa.Plugin.AppPerformance.Utility
                 }
 
                 content = Encoding.UTF8.GetString(encryptedData);
-                content = content.Substring(0, content.LastIndexOf('\0'));
+                content = content.TrimEnd('\0');
             }
             catch (Exception e)
             {
@@ -94,6 +94,11 @@ namespace RalveZa.Plugin.AppPerformance.Utility
                 if (_PathValidator.ValidatePath(file, out string validPath, true))
                 {
                     File.WriteAllBytes(validPath, encryptedData);
+                }
+                else
+                {
+                    _Logger.Warn($"Save: File {file} is not valid");
+                    return false;
                 }
             }
             catch (Exception e)
