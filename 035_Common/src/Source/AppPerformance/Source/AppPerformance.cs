@@ -430,6 +430,8 @@ namespace RalveZa.Plugin.AppPerformance
 
         public string ExportProfileByGuid(string profileGuid)
         {
+            ClientPermission.Demand(ClientPermissionLevel.Administrator);
+
             if (!Guid.TryParse(profileGuid, out Guid guid))
             {
                 _Logger.Error($"ExportProfileByGuid: Invalid Profile Guid: {profileGuid}");
@@ -632,7 +634,7 @@ namespace RalveZa.Plugin.AppPerformance
                                     LearningAppStatus.ScoreCalculating : LearningAppStatus.Optimized;
             }
 
-            appLearningData.Status = learningStatus;
+            appLearningData.Status = Settings.State.Value ? learningStatus : LearningAppStatus.Disabled;
 
             return appLearningData;
         }
