@@ -207,7 +207,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
                         _CalculatingApps.Remove(metadata.ProfileGuid);
                     }
                 }
-            }, TaskContinuationOptions.OnlyOnRanToCompletion);
+            });
             t.Start();
         }
 
