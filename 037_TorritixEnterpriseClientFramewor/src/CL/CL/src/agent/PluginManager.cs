@@ -423,6 +423,11 @@ namespace Torritix.Enterprise.Client.Framework
                 }
 
                 var contractType = ContractManager.GetContract(contractName);
+                if (contractType == null)
+                {
+                    _Logger.Warn($"{nameof(LoadPlugins)}: no contract registered for {contractName}.");
+                    continue;
+                }
 
                 _ContractTypePluginInfoMap.Add(
                     contractType,
@@ -456,21 +461,28 @@ namespace Torritix.Enterprise.Client.Framework
             {
                 foreach (var pluginInfo in _ContractTypePluginInfoMap.Select(keyValuePair => keyValuePair.Value))
                 {
-                    switch (pluginInfo.ManagedPlugin.PluginStateInfo.State)
+                    try
                     {
-                        case PluginState.Active:
-                            if (DateTime.UtcNow.Subtract(pluginInfo.LastRequestTimestamp) > PLUGIN_INACTIVATE_THRESHOLD)
-                            {
-                                _Logger.Info($"{nameof(UpdatePluginStateTimer_Elapsed)}: PluginManager will deactivate idle plugin {pluginInfo.ContractName}");
+                        switch (pluginInfo.ManagedPlugin.PluginStateInfo.State)
+                        {
+                            case PluginState.Active:
+                                if (DateTime.UtcNow.Subtract(pluginInfo.LastRequestTimestamp) > PLUGIN_INACTIVATE_THRESHOLD)
+                                {
+                                    _Logger.Info($"{nameof(UpdatePluginStateTimer_Elapsed)}: PluginManager will deactivate idle plugin {pluginInfo.ContractName}");
+                                    pluginInfo.ManagedPlugin.OnDeactivatePlugin();
+                                }
+                                break;
+                            case PluginState.Inactive:
+                            case PluginState.ResetRequested:
+                                _Logger.Info($"{nameof(UpdatePluginStateTimer_Elapsed)}: PluginManager will reset plugin {pluginInfo.ContractName}");
                                 pluginInfo.ManagedPlugin.OnDeactivatePlugin();
-                            }
-                            break;
-                        case PluginState.Inactive:
-                        case PluginState.ResetRequested:
-                            _Logger.Info($"{nameof(UpdatePluginStateTimer_Elapsed)}: PluginManager will reset plugin {pluginInfo.ContractName}");
-                            pluginInfo.ManagedPlugin.OnDeactivatePlugin();
-                            pluginInfo.ManagedPlugin.OnActivatePlugin();
-                            break;
+                                pluginInfo.ManagedPlugin.OnActivatePlugin();
+                                break;
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        _Logger.Error($"{nameof(UpdatePluginStateTimer_Elapsed)}: state update of plugin {pluginInfo.ContractName} failed.", ex);
                     }
                 }
             }
