@@ -72,7 +72,7 @@ namespace Torritix.Enterprise.Client.Framework.Settings
 		/// <returns>Value associated with the settings name</returns>
 		public object GetValue(SettingsName name)
 		{
-			return this.GetItem(name).Value.Invariant;
+			return this.GetItem(name)?.Value.Invariant;
 		}
 
 		/// <summary>
