@@ -159,7 +159,10 @@ namespace Torritix.Enterprise.Client.Framework.Settings
 			}
 			catch (Exception)
 			{
-				Debugger.Break();
+				if (Debugger.IsAttached)
+				{
+					Debugger.Break();
+				}
 				throw;
 			}
 
