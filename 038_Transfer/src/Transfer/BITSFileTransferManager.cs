@@ -74,7 +74,10 @@ namespace Torritix.Obviria.Transfer
 					if (op != null)
 					{
 						op.Progress = progress;
-						_fileTransferOperations.Insert(0, op);
+						lock (_fileTransferOperations)
+						{
+							_fileTransferOperations.Insert(0, op);
+						}
 					}
 					return op;
 				}
@@ -212,7 +215,10 @@ namespace Torritix.Obviria.Transfer
 				catch (Exception)
 				{
 					// This means BITS has problems with the url so we need to cancel the job
-					id.Value.Cancel();
+					if (id.Value.DisplayName.StartsWith(Literals.ASIMOV_LITERAL + JOB_NAME_SEPERATOR))
+					{
+						id.Value.Cancel();
+					}
 				}
 			}
 		}
@@ -225,12 +231,15 @@ namespace Torritix.Obviria.Transfer
 		// The callback function to update all jobs
 		void UpdateJobTimerCallback(object sender, ElapsedEventArgs e)
 		{
-			foreach (IFileTransferOperation op in _fileTransferOperations)
+			lock (_fileTransferOperations)
 			{
-				BITSFileTransferOperation bitOp = op as BITSFileTransferOperation;
-				if (bitOp != null)
+				foreach (IFileTransferOperation op in _fileTransferOperations)
 				{
-					bitOp.UpdateTransferStatus();
+					BITSFileTransferOperation bitOp = op as BITSFileTransferOperation;
+					if (bitOp != null)
+					{
+						bitOp.UpdateTransferStatus();
+					}
 				}
 			}
 		}
