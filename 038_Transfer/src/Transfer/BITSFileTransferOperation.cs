@@ -96,7 +96,7 @@ namespace Torritix.Obviria.Transfer
 
 					SetupProxyOrCredential();
 
-					if (_transferStatus != TransferOperationStatus.New )
+					if (_transferStatus != TransferOperationStatus.New && _transferStatus != TransferOperationStatus.Waiting)
 					{
 						return; // we won't start this job again
 					}
@@ -275,7 +275,12 @@ namespace Torritix.Obviria.Transfer
 					};
 					foreach (SharpBits.Base.AuthenticationScheme authenticationScheme in schemes)
 					{
-						NetworkCredential credentials = _proxy.Credentials.GetCredential(RemoteUri, authenticationScheme.ToString());
+						NetworkCredential credentials = _proxy.Credentials.GetCredential(RemoteUri, authenticationScheme.ToString())
+							?? _proxy.Credentials.GetCredential(_proxy.Address, authenticationScheme.ToString());
+						if (credentials == null)
+						{
+							continue;
+						}
 						string userName = String.IsNullOrEmpty(credentials.Domain) ? credentials.UserName : credentials.Domain + "\\" + credentials.UserName;
 
 						var productCredentials = new BitsCredentials()
