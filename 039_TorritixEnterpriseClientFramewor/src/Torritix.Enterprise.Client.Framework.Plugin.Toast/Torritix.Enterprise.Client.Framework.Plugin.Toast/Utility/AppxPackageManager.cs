@@ -1,4 +1,5 @@
 using Torritix.Obviria.Logger;
+using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -59,7 +60,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
             var osDrive = Path.GetPathRoot(Environment.SystemDirectory + ".");
 
             // Generate the path points to the bridge app local folder
-            string bridgeAppLocalFolder = string.Format(osDrive + "\\Users\\" + userName + "\\AppData\\Local\\Packages\\" + packageName);
+            string bridgeAppLocalFolder = string.Format(GetUserProfilePath(sid, osDrive, userName) + "\\AppData\\Local\\Packages\\" + packageName);
             if (!Directory.Exists(bridgeAppLocalFolder))
             {
                 _Logger.Error($"The bridge app local folder is not existed: {bridgeAppLocalFolder}");
@@ -176,6 +177,23 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
                 name = name.Substring(pos + 1);
             }
             return name;
+        }
+
+        /// <summary>
+        /// Get the profile folder of the user with the given SID
+        /// </summary>
+        /// <returns></returns>
+        private static string GetUserProfilePath(string sid, string osDrive, string userName)
+        {
+            using (var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion\ProfileList\" + sid))
+            {
+                var path = key?.GetValue("ProfileImagePath") as string;
+                if (!string.IsNullOrEmpty(path))
+                {
+                    return Environment.ExpandEnvironmentVariables(path).TrimEnd('\\');
+                }
+            }
+            return osDrive + "\\Users\\" + userName;
         }
 
         #region "Activate Bridge App"
