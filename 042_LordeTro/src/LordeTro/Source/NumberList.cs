@@ -81,7 +81,10 @@ namespace ZaldeLio
             lock (_oLockThis)
             {
                 _listNumbers.Clear();
-                InitializeWithZeros();
+                if (_bInitializeEmptyToZero)
+                {
+                    InitializeWithZeros();
+                }
                 _lSum = 0;
             }
         }
