@@ -2686,6 +2686,7 @@ namespace ZaldeLio
 
             if (BWCServiceController._pIGroupBoostManager != null && listGroupBoostActionInfo.Count() > 0)
             {
+                listGroupBoostActionInfo = listGroupBoostActionInfo.Where(x => x.Type == GroupBoostActionInfoType.ePriority && x.Priority == iPriority).ToList();
                 string[] strArrayName = new string[listGroupBoostActionInfo.Count()];
                 int[] iArrayServiceStartType = new int[listGroupBoostActionInfo.Count()];
                 int[] iArrayServiceState = new int[listGroupBoostActionInfo.Count()];
@@ -2792,6 +2793,7 @@ namespace ZaldeLio
 
             if (BWCServiceController._pIGroupBoostManager != null && listGroupBoostActionInfo.Count() > 0)
             {
+                listGroupBoostActionInfo = listGroupBoostActionInfo.Where(x => x.Type == GroupBoostActionInfoType.eCategory && x.Category == strCategory).ToList();
                 string[] strArrayName = new string[listGroupBoostActionInfo.Count()];
                 int[] iArrayServiceStartType = new int[listGroupBoostActionInfo.Count()];
                 int[] iArrayServiceState = new int[listGroupBoostActionInfo.Count()];
@@ -4766,9 +4768,12 @@ namespace ZaldeLio
 
         internal static List<INetworkInfo> GetNetworkInfoList()
         {
-            List<INetworkInfo> listCopy = BWCServiceController._listNetworkInfo.ToList<INetworkInfo>();
+            lock (BWCServiceController._oLockListNetworkInfo)
+            {
+                List<INetworkInfo> listCopy = BWCServiceController._listNetworkInfo.ToList<INetworkInfo>();
 
-            return listCopy;
+                return listCopy;
+            }
         }
 
         internal static List<INetworkInterfaceInfoDetailed> GetNetworkInterfaceInfoDetailedList()
@@ -4885,8 +4890,8 @@ namespace ZaldeLio
                     bRetVal = GetCurrentUploadDownloadLimits(networkInfo, out lUploadLimit, out lDownloadLimit);
                     if (bRetVal == true)
                     {
-                        iCurrentPercentageBandwidthUsageUp = (int)((processDomainInfo.BandwidthUp.Rate * 100) / (lUploadLimit));
-                        iCurrentPercentageBandwidthUsageDown = (int)((processDomainInfo.BandwidthDown.Rate * 100) / (lDownloadLimit));
+                        iCurrentPercentageBandwidthUsageUp = lUploadLimit > 0 ? (int)((processDomainInfo.BandwidthUp.Rate * 100) / (lUploadLimit)) : 0;
+                        iCurrentPercentageBandwidthUsageDown = lDownloadLimit > 0 ? (int)((processDomainInfo.BandwidthDown.Rate * 100) / (lDownloadLimit)) : 0;
                     }
                 }
             }
