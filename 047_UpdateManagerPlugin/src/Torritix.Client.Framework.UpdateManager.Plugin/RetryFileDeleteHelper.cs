@@ -30,7 +30,7 @@ namespace Torritix.Client.Framework.UpdateManager.Plugin
                     deleteAttemptsCount++;
                     using (var stream = File.Open(filePath, FileMode.Open, FileAccess.Write, FileShare.None))
                     {
-                        isFileUnlocked = stream.Length > 0;
+                        isFileUnlocked = true;
                     }
                     if (isFileUnlocked)
                     {
