@@ -136,7 +136,7 @@ namespace Torritix.Client.Framework.UpdateManager.Plugin
         private bool IsValidCommandArgument(string cmd)
         {
             var validStatus = false;
-            var match = Regex.IsMatch(cmd, "^[a-zA-Z0-9-\\s.:/\\\\=*\"]+$");
+            var match = Regex.IsMatch(cmd, "^[a-zA-Z0-9-\\s.:/\\\\=*\"]*$");
 
             if (match)
             {
