@@ -288,8 +288,8 @@ namespace RalveZa.Plugin.PowerManager.Power
             {
                 _Logger.Debug("Radio: " + radio.Name + ": " + radio.Kind.ToString() + ": " + radio.State.ToString());
                 cnt++;
-                var result = radio.SetStateAsync(on ? RadioState.On : RadioState.Off);
-                if (result.GetResults() != RadioAccessStatus.Allowed)
+                var result = radio.SetStateAsync(on ? RadioState.On : RadioState.Off).AsTask().Result;
+                if (result != RadioAccessStatus.Allowed)
                 {
                     _Logger.Error("Radio status after setState: " + result.ToString());
                     return false;
@@ -309,7 +309,7 @@ namespace RalveZa.Plugin.PowerManager.Power
         /// </summary>
         protected virtual IEnumerable<Radio> GetRadio()
         {
-            return Radio.GetRadiosAsync().GetResults().Where(x => x.Kind == RadioKind.Bluetooth);
+            return Radio.GetRadiosAsync().AsTask().Result.Where(x => x.Kind == RadioKind.Bluetooth);
         }
 
         protected virtual async Task<bool> IsAnyRadioOn()
@@ -348,11 +348,11 @@ namespace RalveZa.Plugin.PowerManager.Power
 
         protected virtual IEnumerable<DeviceInformation> GetDeviceCollection()
         {
-            return DeviceInformation.FindAllAsync(BluetoothAdapter.GetDeviceSelector()).GetResults();
+            return DeviceInformation.FindAllAsync(BluetoothAdapter.GetDeviceSelector()).AsTask().Result;
         }
  
         private Func<DeviceInformationCollection> Devices
-            = () => DeviceInformation.FindAllAsync(BluetoothAdapter.GetDeviceSelector()).GetResults();
+            = () => DeviceInformation.FindAllAsync(BluetoothAdapter.GetDeviceSelector()).AsTask().Result;
 
         /// <summary>
         /// Helper method that returns the Enabled state of Bluetooth adapter.
