@@ -1,11 +1,15 @@
 using Torritix.Obviria.Logger;
 using System;
+using System.Runtime.InteropServices;
 
 namespace RalveZa.Plugin.PowerManager.Power
 {
     public class PowerDcValueApi : IPowerDcValueApi
     {
         private static readonly ILog _Logger = LogManager.GetLogger(typeof(PowerDcValueApi));
+
+        [DllImport("powrprof.dll")]
+        private static extern uint PowerSetActiveScheme(IntPtr userRootPowerKey, IntPtr schemeGuid);
 
         private Guid _Subgroup;
         private Guid _Mediagroup;
@@ -82,6 +86,14 @@ namespace RalveZa.Plugin.PowerManager.Power
             {
                 _Logger.Error(
                     string.Format("SetDcValue: Failed to set {0} {1} ", this._Subgroup, this._Mediagroup) + +status);
+                return false;
+            }
+
+            status = PowerSetActiveScheme(IntPtr.Zero, scheme);
+            if (status != 0)
+            {
+                _Logger.Error(
+                    string.Format("SetDcValue: Failed to apply {0} {1} ", this._Subgroup, this._Mediagroup) + status);
                 return false;
             }
 
