@@ -4,8 +4,9 @@
 // names. (The database Windows keeps under HKLM\SYSTEM\CurrentControlSet\Services cannot serve: Mono's registry keeps key
 // names in lower case, and callers compare service names by case.)
 // A service's Status and StartType are its attributes there (Running and Automatic when absent); Start and Stop write
-// Status back to that file. A StartType set in the registry (value Start of HKLM\SYSTEM\CurrentControlSet\Services\<name>,
-// where sc config and ChangeServiceConfig keep it) comes first; a disabled service does not start.
+// Status back to that file, and ChangeServiceConfig (advapi32's stand-in, stubs/native) writes StartType. A StartType set in
+// the registry (value Start of HKLM\SYSTEM\CurrentControlSet\Services\<name>, where Windows keeps it) comes first; a
+// disabled service does not start.
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;

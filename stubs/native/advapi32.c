@@ -82,3 +82,62 @@ int RevertToSelf(void)
 {
     return ImpersonateLoggedOnUser((void *)(uintptr_t)getuid());
 }
+
+/* ChangeServiceConfigW: the start type of the service of the handle (its element's index + 1 in the database of the
+   Service Control Manager's stand-in, stubs/ServiceControlManager: the file SCM_DATABASE names, else
+   ServiceControlManager.xml beside this library) becomes that element's attribute StartType; SERVICE_NO_CHANGE leaves
+   it. The other settings are not kept by the stand-in. */
+static const char *const start_types[] = { "Boot", "System", "Automatic", "Manual", "Disabled" };
+
+int ChangeServiceConfigW(void *service, unsigned int type, unsigned int start, unsigned int error_control,
+                         const void *binary_path, const void *load_order_group, unsigned int *tag_id,
+                         const void *dependencies, const void *start_name, const void *password, const void *display_name)
+{
+    const char *path = state_file("SCM_DATABASE", "ServiceControlManager.xml");
+    uintptr_t index = (uintptr_t)service;
+    char *text, *element = NULL, *end, *old;
+    long size;
+    FILE *file;
+
+    if (start == 0xFFFFFFFF)
+        return 1;
+    if (start > 4 || !(file = fopen(path, "rb")))
+    {
+        errno = 87; /* ERROR_INVALID_PARAMETER */
+        return 0;
+    }
+    fseek(file, 0, SEEK_END);
+    size = ftell(file);
+    rewind(file);
+    text = calloc(size + 1, 1);
+    size = (long)fread(text, 1, size, file);
+    fclose(file);
+    for (end = text; index > 0 && (element = strstr(end, "<Service ")); index--)
+        end = element + 1;
+    if (!service || index > 0 || !element)
+    {
+        free(text);
+        errno = 6; /* ERROR_INVALID_HANDLE */
+        return 0;
+    }
+    end = strchr(element, '>');
+    while (end[-1] == '/' || end[-1] == ' ')
+        end--;
+    old = strstr(element, " StartType=\"");
+    file = fopen(path, "wb");
+    if (old && old < end)
+    {
+        fwrite(text, 1, old - text, file);
+        old = strchr(old + 12, '"') + 1;
+    }
+    else
+    {
+        fwrite(text, 1, end - text, file);
+        old = end;
+    }
+    fprintf(file, " StartType=\"%s\"", start_types[start]);
+    fwrite(old, 1, text + size - old, file);
+    fclose(file);
+    free(text);
+    return 1;
+}

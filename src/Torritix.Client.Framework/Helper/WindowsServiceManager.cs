@@ -1,6 +1,7 @@
 extern alias ServiceControlManager;
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Microsoft.Win32;
 using ServiceControlManager::System.ServiceProcess;
@@ -14,6 +15,12 @@ namespace Torritix.Client.Framework.Helper
     public class WindowsServiceManager : IWindowsServiceManager
     {
         private const string _ServicesKey = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Services\";
+        private const uint _ServiceNoChange = 0xFFFFFFFF;
+
+        [DllImport("advapi32.dll", CharSet = CharSet.Unicode, SetLastError = true)]
+        private static extern bool ChangeServiceConfig(SafeHandle hService, uint dwServiceType, uint dwStartType, uint dwErrorControl,
+            string lpBinaryPathName, string lpLoadOrderGroup, IntPtr lpdwTagId, string lpDependencies,
+            string lpServiceStartName, string lpPassword, string lpDisplayName);
 
         public WindowsServiceManager(string serviceName)
         {
@@ -72,6 +79,10 @@ namespace Torritix.Client.Framework.Helper
         public bool SetServiceStartMode(string serviceName, ServiceStartMode startMode)
         {
             Registry.SetValue(_ServicesKey + serviceName, "Start", (int)startMode, RegistryValueKind.DWord);
+            using (var handle = new ServiceController { ServiceName = serviceName }.ServiceHandle)
+            {
+                ChangeServiceConfig(handle, _ServiceNoChange, (uint)startMode, _ServiceNoChange, null, null, IntPtr.Zero, null, null, null, null);
+            }
             return GetServiceStartMode(serviceName) == startMode;
         }
 
