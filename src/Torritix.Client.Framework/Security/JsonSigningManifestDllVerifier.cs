@@ -21,10 +21,18 @@ namespace Torritix.Client.Framework.Security
         public bool Verify(string manifestFilePath, out string json)
         {
             json = null;
-            byte[] image = File.ReadAllBytes(manifestFilePath);
-            if (!VerificationProvider.IsTorritixSigned(manifestFilePath))
+            byte[] image;
+            using (FileStream file = new FileStream(manifestFilePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                return false;
+                using (MemoryStream copy = new MemoryStream())
+                {
+                    file.CopyTo(copy);
+                    image = copy.ToArray();
+                }
+                if (!VerificationProvider.IsTorritixSigned(manifestFilePath))
+                {
+                    return false;
+                }
             }
 
             using (Stream resource = Assembly.Load(image).GetManifestResourceStream(_ResourceName))
