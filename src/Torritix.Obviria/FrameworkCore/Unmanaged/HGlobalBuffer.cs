@@ -24,7 +24,8 @@ namespace Torritix.Obviria.FrameworkCore.Unmanaged
         public HGlobalBuffer(byte[] bytes)
             : this(bytes.Length)
         {
-            Marshal.Copy(bytes, 0, _Pointer, bytes.Length);
+            if (bytes.Length > 0)
+                Marshal.Copy(bytes, 0, _Pointer, bytes.Length);
         }
 
         /// <summary>
