@@ -200,7 +200,14 @@ namespace Torritix.Obviria.Scheduler
                 // a one-time event is done once it has fired
                 if (_Events.RemoveAll(item => item.RecurrenceType == RecurrenceType.OneTimeOnly && item.LastTriggeredTime.HasValue) > 0 || expired.Count > 0)
                 {
-                    _Store.Save(_Events);
+                    try
+                    {
+                        _Store.Save(_Events);
+                    }
+                    catch (IOException ex)
+                    {
+                        _Logger.Error($"Saving the events to {_Path} failed", ex);
+                    }
                 }
             }
 
