@@ -13,6 +13,8 @@ namespace Torritix.Obviria.Transfer
 	{
 		private TransferOperationStatus _transferStatus = TransferOperationStatus.New;
 
+		private readonly object _sync = new object();
+
 		protected WebRequest _request;
 
 		public event EventHandler<TransferOperationStatus> ProgressChanged;
@@ -65,8 +67,11 @@ namespace Torritix.Obviria.Transfer
 
 		public virtual void Cancel()
 		{
-			_request?.Abort();
-			TransferStatus = TransferOperationStatus.Canceled;
+			lock (_sync)
+			{
+				_request?.Abort();
+				TransferStatus = TransferOperationStatus.Canceled;
+			}
 		}
 
 		public void Dispose()
@@ -79,8 +84,15 @@ namespace Torritix.Obviria.Transfer
 			try
 			{
 				BytesTransferred = File.Exists(LocalPathName) ? new FileInfo(LocalPathName).Length : 0;
-				_request = CreateRequest();
-				TransferStatus = TransferOperationStatus.Transferring;
+				lock (_sync)
+				{
+					if (TransferStatus == TransferOperationStatus.Canceled)
+					{
+						return;
+					}
+					_request = CreateRequest();
+					TransferStatus = TransferOperationStatus.Transferring;
+				}
 				using (var source = await OpenResponseStreamAsync().ConfigureAwait(false))
 				{
 					if (source == null)
