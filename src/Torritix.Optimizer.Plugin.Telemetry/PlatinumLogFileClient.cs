@@ -183,7 +183,7 @@ namespace RalveZa.Plugin.Telemetry
             {
                 response = _Client.SendAsync(request).Result;
             }
-            catch (AggregateException ex) when (ex.InnerException is HttpRequestException)
+            catch (AggregateException ex) when (ex.InnerException is HttpRequestException || ex.InnerException is OperationCanceledException)
             {
                 if (_Proxy != null && !_Proxy.IsBypassed(_Client.BaseAddress))
                 {
