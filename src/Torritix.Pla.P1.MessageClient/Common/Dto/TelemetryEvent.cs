@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Torritix.Pla.P1.Common.Dto
 {
@@ -37,8 +38,8 @@ namespace Torritix.Pla.P1.Common.Dto
         {
             List<JsonFieldItem> fields = new List<JsonFieldItem>();
             MessageTransformer.FieldsUpdate(fields, "EUID", EventUniqueId.ToString(), false, true);
-            MessageTransformer.FieldsUpdate(fields, "TS", EventCreatedUtc.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
-            MessageTransformer.FieldsUpdate(fields, "ESTS", EventSentUtc.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
+            MessageTransformer.FieldsUpdate(fields, "TS", EventCreatedUtc.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture), false, true);
+            MessageTransformer.FieldsUpdate(fields, "ESTS", EventSentUtc.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture), false, true);
             MessageTransformer.FieldsUpdate(fields, "ET", eventType, false, true);
             MessageTransformer.FieldsUpdate(fields, "ETT", EventTelementryType.ToString(), false, true);
 
