@@ -97,6 +97,7 @@ namespace RalveZa.Plugin.DynamicCharge
         {
             PluginSettings.ValueChanging -= new ValueChangingEventHandler(this.PluginSettings_ValueChanging);
             PluginSettings.ValueChanged -= new ValueChangedEventHandler(this.PluginSettings_ValueChanged);
+            Scheduler.EventExpired -= new PluginSchedulerEventHandler(this.SchedulerTimerExpired);
         }
 
         /// <summary>
