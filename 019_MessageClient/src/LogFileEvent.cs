@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Torritix.Pla.P1.Common;
 using Torritix.Pla.P1.Common.Dto;
 
@@ -52,8 +53,8 @@ namespace Torritix.Pla.P1.MessageClient
         {
             List<JsonFieldItem> fields = new List<JsonFieldItem>();
             MessageTransformer.FieldsUpdate(fields, "EUID", EventUniqueId.ToString(), false, true);
-            MessageTransformer.FieldsUpdate(fields, "TS", EventCreatedUtc.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
-            MessageTransformer.FieldsUpdate(fields, "ESTS", EventSentUtc.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
+            MessageTransformer.FieldsUpdate(fields, "TS", EventCreatedUtc.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture), false, true);
+            MessageTransformer.FieldsUpdate(fields, "ESTS", EventSentUtc.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture), false, true);
             MessageTransformer.FieldsUpdate(fields, "ET", EventTag, false, true);
             MessageTransformer.FieldsUpdate(fields, "ETT", EventTelementryType.ToString(), false, true);
             MessageTransformer.FieldsUpdate(fields, "EV", Convert.ToBase64String(EventValue), false, true);

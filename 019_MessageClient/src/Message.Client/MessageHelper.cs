@@ -8,6 +8,7 @@ using Newtonsoft.Json;
 using Quartz;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -614,7 +615,7 @@ namespace Torritix.Pla.P1.MessageClient
                                     secureMessageFields = MessageTransformer.RemoveField(secureMessageFields, "isEvEmpty");
 
                                     baseStep = "Update Event sent time";
-                                    MessageTransformer.FieldsUpdate(secureMessageFields, "ESTS", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
+                                    MessageTransformer.FieldsUpdate(secureMessageFields, "ESTS", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture), false, true);
 
                                     // Recover Event to be readable including decryption based on IsComplexEvent
                                     string eventValue = MessageTransformer.ValueFromFields(secureMessageFields, "EV");
@@ -944,7 +945,7 @@ namespace Torritix.Pla.P1.MessageClient
                     secureMessageFields = MessageTransformer.RemoveField(secureMessageFields, "isEvEmpty");
 
                     baseStep = "Update Event sent time";
-                    MessageTransformer.FieldsUpdate(secureMessageFields, "ESTS", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff"), false, true);
+                    MessageTransformer.FieldsUpdate(secureMessageFields, "ESTS", DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture), false, true);
 
                     string eventValue = MessageTransformer.ValueFromFields(secureMessageFields, "EV");
                     if (isComplexEvent)
