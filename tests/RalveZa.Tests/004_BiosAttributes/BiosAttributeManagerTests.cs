@@ -74,6 +74,12 @@ namespace RalveZa.Tests.BiosAttributes
             Assert.Contains("setting CpuCores 2", File.ReadAllText(_State));
             BiosAttributeManager.SetBiosAttribute(BiosAttributeName.CpuCore, "3");
             Assert.Contains("setting CpuCores All", File.ReadAllText(_State));
+
+            // limited again, then all cores by name
+            BiosAttributeManager.SetBiosAttribute(BiosAttributeName.CpuCore, "2");
+            Assert.Equal("2", BiosAttributeManager.GetBiosAttribute(BiosAttributeName.CpuCore));
+            BiosAttributeManager.SetBiosAttribute(BiosAttributeName.CpuCore, "CoresAll");
+            Assert.Contains("setting CpuCores All", File.ReadAllText(_State));
         }
     }
 }

@@ -120,6 +120,20 @@ namespace RalveZa.Tests.UpdatePlugin
         }
 
         [Fact]
+        public void APollFindingNoNewerVersionShowsTheCompletedToastOnlyAfterAnInstall()
+        {
+            Settings.UpdateFromUi.Value = false;
+            Settings.UpdateInProgress.Value = false;
+            _AutoUpdate.Raise(AutoUpdateStatus.UpToDate);
+            Assert.Empty(_Toasts);
+
+            Settings.UpdateInProgress.Value = true;
+            _AutoUpdate.Raise(AutoUpdateStatus.UpToDate);
+            Assert.Equal("Completed", string.Join(" ", _Toasts));
+            Assert.False(Settings.UpdateInProgress.Value);
+        }
+
+        [Fact]
         public void ACancelledUpdateIsNoLongerOffered()
         {
             Settings.UpdateAvailable.Value = true;

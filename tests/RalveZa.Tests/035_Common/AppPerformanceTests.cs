@@ -201,6 +201,17 @@ namespace RalveZa.Tests.AppPerformance
             }
         }
 
+        [Fact]
+        public void AFailedScoreRunLeavesLaterRunsToCome()
+        {
+            var analyzer = new ContractFake<IAppPerfAnalyzerWrapper>(call => throw new InvalidOperationException("no workload"));
+            var metadata = new ProfileMetadata { ProfileGuid = Guid.NewGuid(), Name = "Failing", SimulatedData = new ProfileSimulatedData { WorkloadType = 1, BeforeScore = new ProfileScore(3), AfterScore = new ProfileScore(2) } };
+            var calculator = new ScoreCalculator(Metadata, analyzer.Object);
+
+            Assert.True(calculator.Calculate(metadata, false));
+            WaitFor(() => !calculator.IsScoreCalculating());
+        }
+
         private static Profile KnobProfile(int priority, string knob, string value)
         {
             var policy = new Policy { Guid = Guid.NewGuid(), KnobAction = new KnobAction { Set = new List<KnobActionSet> { new KnobActionSet { Name = knob, Value = value } } } };

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Torritix.Enterprise.Client.Framework.Settings;
 using Router = RalveZa.CommandRouter.CommandRouter;
 using RalveZa.Contract;
@@ -26,6 +27,14 @@ namespace RalveZa.Tests.TorritixEnterpriseClientFramework
             _Router.Execute(_Client, nameof(ISettings), "SetValue", name, "High");
 
             Assert.Equal("High", _Router.Execute(_Client, nameof(ISettings), "GetValue", name));
+        }
+
+        [Fact]
+        public void RoutesACallWithANullArgumentToTheOverloadOfItsArgumentCount()
+        {
+            var items = (IReadOnlyList<SettingsItem>)_Router.Execute(_Client, nameof(ISettings), "GetItemList", "IMemoryPerformance.*", null);
+
+            Assert.Contains(items, item => item.Name.Invariant.ToString() == "IMemoryPerformance.Level");
         }
 
         [Fact]

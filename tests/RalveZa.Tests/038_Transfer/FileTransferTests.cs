@@ -4,6 +4,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
+using SharpBits.Base;
 using Torritix.Obviria.Transfer;
 using Xunit;
 
@@ -27,6 +28,28 @@ namespace RalveZa.Tests.Transfer
         }
 
         [Fact]
+        public void OperationWaitingBeforeItsStartIsStarted()
+        {
+            byte[] content = Encoding.UTF8.GetBytes("configuration " + Guid.NewGuid());
+            Task<TransferOperationStatus> download = DownloadAsync(200, content, out string path, true);
+            Assert.True(download.Wait(TimeSpan.FromSeconds(30)));
+            Assert.Equal(TransferOperationStatus.Success, download.Result);
+        }
+
+        [Fact]
+        public void JobOfAnotherApplicationIsNotCancelled()
+        {
+            BitsJob job = new BitsManager().CreateJob("Other Application", JobType.Download);
+            job.AddFile("http://localhost/a.cab", Path.GetTempFileName());
+            job.AddFile("http://localhost/b.cab", Path.GetTempFileName());
+
+            FileTransferManagerFactory.GetTransferManager(Guid.NewGuid().ToString());
+
+            Assert.NotEqual(JobState.Cancelled, job.State);
+            job.Cancel();
+        }
+
+        [Fact]
         public void UnreachableServerIsRefusedBeforeTheOperation()
         {
             var manager = FileTransferManagerFactory.GetTransferManager(nameof(FileTransferTests));
@@ -35,7 +58,7 @@ namespace RalveZa.Tests.Transfer
             Assert.ThrowsAny<SocketException>(create);
         }
 
-        private static Task<TransferOperationStatus> DownloadAsync(int statusCode, byte[] content, out string path)
+        private static Task<TransferOperationStatus> DownloadAsync(int statusCode, byte[] content, out string path, bool updatedBeforeStart = false)
         {
             int port = FreePort();
             var listener = new HttpListener();
@@ -61,6 +84,12 @@ namespace RalveZa.Tests.Transfer
             var manager = FileTransferManagerFactory.GetTransferManager(nameof(FileTransferTests));
             var transfer = manager.CreateOperationAsync(new Uri($"http://localhost:{port}/AppConfigSettings.cab"), path, progress).Result;
             transfer.NoProgressTimeout = 0;
+            if (updatedBeforeStart)
+            {
+                // as the manager's timer may do between the operation's creation and its start
+                ((BITSFileTransferOperation)transfer).UpdateTransferStatus();
+            }
+
             transfer.Start();
             return ended.Task.ContinueWith(status =>
             {

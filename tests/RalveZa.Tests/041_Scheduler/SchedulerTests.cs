@@ -37,6 +37,31 @@ namespace RalveZa.Tests.Scheduler
         }
 
         [Fact]
+        public void EventFallingDueWhileItsFileCannotBeSavedStillFires()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            IScheduler scheduler = Torritix.Obviria.Scheduler.Scheduler.GetScheduler(Path.Combine(folder, "events.dat"));
+            try
+            {
+                ManualResetEventSlim done = new ManualResetEventSlim();
+                scheduler.EventExpired += (sender, e) => done.Set();
+                scheduler.RegisterOneTimeEvent("IPrivacy", (EventID)800, DateTime.Now.AddMilliseconds(500));
+                // the file's folder becomes a file, so that saving fails with an IOException
+                Directory.Delete(folder, true);
+                File.WriteAllText(folder, string.Empty);
+
+                scheduler.Start();
+
+                Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+            }
+            finally
+            {
+                scheduler.Dispose();
+                File.Delete(folder);
+            }
+        }
+
+        [Fact]
         public void ReloadedSchedulerStillHoldsARegistration()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dat");

@@ -5,6 +5,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 using Torritix.Client.Framework.Agent;
 using Torritix.Client.Framework.AutoUpdate.Common;
@@ -48,11 +49,11 @@ namespace RalveZa.Tests.UpdateManagerPlugin
         });
 
         // Queues one installer as auto-update does and runs the agent until the plugin has removed the queue.
-        private int InstallQueued(string hash)
+        private int InstallQueued(string hash, string arguments = "/quiet")
         {
             string installer = Path.Combine(_Folder, "Setup.exe");
             File.Copy(Path.Combine(_Out, "Setup.exe"), installer);
-            var item = new ExecutionInfo { FilePath = installer, Arguments = "/quiet", HashType = HashType.Sha256 };
+            var item = new ExecutionInfo { FilePath = installer, Arguments = arguments, HashType = HashType.Sha256 };
             item.Hash = hash ?? BitConverter.ToString(SHA256.Create().ComputeHash(File.ReadAllBytes(installer))).Replace("-", "");
             var stream = new MemoryStream();
             new BinaryFormatter().Serialize(stream, new Queue<ExecutionInfo>(new[] { item }));
@@ -88,6 +89,23 @@ namespace RalveZa.Tests.UpdateManagerPlugin
         {
             Assert.Equal((int)InstallStatus.NoRebootRequired, InstallQueued(null));
             Assert.Contains("installed by Setup.exe /quiet", File.ReadAllText(Path.Combine(_Folder, "Setup.log")));
+        }
+
+        [Fact]
+        public void QueuedInstallerWithoutArgumentsRuns()
+        {
+            Assert.Equal((int)InstallStatus.NoRebootRequired, InstallQueued(null, string.Empty));
+            Assert.Contains("installed by Setup.exe", File.ReadAllText(Path.Combine(_Folder, "Setup.log")));
+        }
+
+        [Fact]
+        public void AnEmptyFileIsDeleted()
+        {
+            string path = Path.Combine(_Folder, "Empty.exe");
+            File.WriteAllBytes(path, new byte[0]);
+
+            Assert.True(Task.Run(() => RetryFileDeleteHelper.FileDelete(path)).Wait(TimeSpan.FromSeconds(20)));
+            Assert.False(File.Exists(path));
         }
 
         [Fact]
