@@ -369,13 +369,13 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
 
                 case "System.ProcessPriority":
                     {
-                        string priority, exeName;
-                        if (!ProcessPriority.TryParsePriorityParameter(value?.ToString(), out priority, out exeName))
+                        string exeName, priority;
+                        if (!ProcessPriority.TryParsePriorityParameter(value?.ToString(), out exeName, out priority))
                         {
                             return KnobStatus.Failed;
                         }
 
-                        if (!ProcessPriority.SetProcessPriorityClass(priority, exeName))
+                        if (!ProcessPriority.SetProcessPriorityClass(exeName, priority))
                         {
                             return KnobStatus.Failed;
                         }
@@ -436,15 +436,15 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
 
                 case "System.ProcessPriority":
                 {
-                    string priority1, exeName1;
-                    string priority2, exeName2;
-                    if (!ProcessPriority.TryParsePriorityParameter(value1?.ToString(), out priority1, out exeName1) ||
-                        !ProcessPriority.TryParsePriorityParameter(value2?.ToString(), out priority2, out exeName2))
+                    string exeName1, priority1;
+                    string exeName2, priority2;
+                    if (!ProcessPriority.TryParsePriorityParameter(value1?.ToString(), out exeName1, out priority1) ||
+                        !ProcessPriority.TryParsePriorityParameter(value2?.ToString(), out exeName2, out priority2))
                     {
                         return false;
                     }
 
-                    if (priority1 == priority2 && exeName1 != exeName2)
+                    if (exeName1 == exeName2 && priority1 != priority2)
                     {
                         return true;
                     }
