@@ -130,9 +130,9 @@ namespace RalveZa.Plugin.BiosAttributes
                     if (_LegacyBiosPlatform)
                     {
                         DaTokenId tokenId;
-                        var intValue1 = int.TryParse(value, out var intValue2);
+                        var isNumber = int.TryParse(value, out _);
                         var success = Enum.TryParse(LEGACY_CPU_CORE_TAG + value, out tokenId);
-                        result = intValue1 && success ? SetToken(tokenId) : SetToken(DaTokenId.CpuCore_CoresAll);
+                        result = isNumber && success ? SetToken(tokenId) : SetToken(DaTokenId.CpuCore_CoresAll);
                     }
                     else
                     {
