@@ -25,7 +25,9 @@ namespace Torritix.Obviria.FrameworkCore.Unmanaged
             : this(bytes.Length)
         {
             if (bytes.Length > 0)
+            {
                 Marshal.Copy(bytes, 0, _Pointer, bytes.Length);
+            }
         }
 
         /// <summary>
