@@ -69,7 +69,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert
                 {
                     acknowledgable = false;
                     modal = false;
-                    // Bug74441778 - Set shorter timeout for specific alerts
+                    // Set shorter timeout for specific alerts
                     duration = TimeSpan.FromSeconds(DEFAULT_ALERTS_SHORT_EXPIRATION);
                 }
 
