@@ -237,7 +237,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
                 _Logger.Debug($"{nameof(AfterCalculation)}: Storage {(isBeforeScore ? "BeforeScore" : "AfterScore")} is {scoreObject.StorageScore} for {metadata.ProfileGuid}");
             }
 
-            if ((isBeforeScore && scoreObject.Runs >= 3) || (!isBeforeScore && scoreObject.Runs >= 3))
+            if ((isBeforeScore && scoreObject.Runs >= ScoreAgent.MAX_BEFORE_SCORE_RUNS) || (!isBeforeScore && scoreObject.Runs >= ScoreAgent.MAX_AFTER_SCORE_RUNS))
             {
                 lock (_Locker) { _CalculatingApps.Remove(metadata.ProfileGuid); }
                 MonitorController.UpdateProfileStatusByMonitorProcesses();
@@ -245,7 +245,7 @@ namespace RalveZa.Plugin.AppPerformance.PerformanceScore
 
             bool hasImproved = false;
 
-            if (!isBeforeScore && scoreObject.Runs >= 3)
+            if (!isBeforeScore && scoreObject.Runs >= ScoreAgent.MAX_AFTER_SCORE_RUNS)
             {
                 //Mark the flag and it will be used to indicate whether the after score is already retrieved
                 metadata.ScoreCalculated = true;
