@@ -4301,17 +4301,17 @@ namespace NetworkPlugin.External
 
             // compute logarithmic score changes ... this number seems to be the interesting number
             bool gainscoreok = false;
-            bool gainscorecurrent = false;
+            bool noOldScoreGiven = false;
             int gainscorechangepercent = 0;
             try
             {
                 var newitems = NewAPCSV.Split(new[] { ',' });
-                var oldedms = oldAPCSV.Split(new[] { ',' });
+                var olditems = oldAPCSV.Split(new[] { ',' });
                 gainscoreok = NetworkPlugin.Network.ComputeAPSwitchPercentGainAndSave(
                     tagstring == "Network-ComplexEvent-Autoswitch",
                     newitems,
-                    oldedms,
-                    ref gainscorecurrent,
+                    olditems,
+                    ref noOldScoreGiven,
                     ref gainscorechangepercent);
 
                 if (true == gainscoreok)
@@ -4328,7 +4328,7 @@ namespace NetworkPlugin.External
             }
             if (false == gainscoreok)
             {
-                if (true == gainscorecurrent)
+                if (true == noOldScoreGiven)
                 {
                     TelemetryConnectedKVPList.Add(new KeyValuePair<string, string>("Network/AP Score Gain %", "na"));
                     gainscorechangepercent = -1;
