@@ -339,10 +339,10 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                         {
                             using (var w = new BinaryWriter(dpxEntry))
                             {
-                                string somePath = GetProfilePath(profile);
-                                if (!_PathValidator.ValidateExistedFilePath(somePath, out string validatedProfile, true))
+                                string profilePath = GetProfilePath(profile);
+                                if (!_PathValidator.ValidateExistedFilePath(profilePath, out string validatedProfile, true))
                                 {
-                                    _Logger.Error("ExportProfile: Invalid profile or not existed path " + somePath);
+                                    _Logger.Error("ExportProfile: Invalid profile or not existed path " + profilePath);
                                     return null;
                                 }
                                 w.Write(File.ReadAllBytes(validatedProfile));
@@ -356,10 +356,10 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                             {
                                 using (var w = new BinaryWriter(dpxEntry))
                                 {
-                                    string somePath = GetPolicyPath(policy);
-                                    if (!_PathValidator.ValidateExistedFilePath(somePath, out string validatedPolicy, true))
+                                    string policyPath = GetPolicyPath(policy);
+                                    if (!_PathValidator.ValidateExistedFilePath(policyPath, out string validatedPolicy, true))
                                     {
-                                        _Logger.Error("ExportProfile: Invalid policy or not existed path " + somePath);
+                                        _Logger.Error("ExportProfile: Invalid policy or not existed path " + policyPath);
                                         return null;
                                     }
                                     w.Write(File.ReadAllBytes(validatedPolicy));
@@ -484,12 +484,12 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                         continue;
                     }
 
-                    var someProfile = _GuidProfileMap.Values.FirstOrDefault(
+                    var duplicateProfile = _GuidProfileMap.Values.FirstOrDefault(
                         (p) => p.Names.Any(
                                 (l) => name.Text.Equals(l.Text)) && !p.Guid.Equals(profile.Guid));
-                    if (someProfile != null)
+                    if (duplicateProfile != null)
                     {
-                        _Logger.Error($"{nameof(LoadProfile)}: Duplicate profile name: {name.Text}, lang: {name.Lang} in profile {profile.Guid} with profile {someProfile.Guid}");
+                        _Logger.Error($"{nameof(LoadProfile)}: Duplicate profile name: {name.Text}, lang: {name.Lang} in profile {profile.Guid} with profile {duplicateProfile.Guid}");
                         return null;
                     }
                 }
@@ -738,13 +738,13 @@ namespace RalveZa.Plugin.AppPerformance.ProfileManagement
                         continue;
                     }
 
-                    var someProfile = _GuidProfileMap.Values.FirstOrDefault(
+                    var duplicateProfile = _GuidProfileMap.Values.FirstOrDefault(
                         (p) => !p.Guid.Equals(profile.Guid) && p.Names.Any(
                                 (l) => name.Text.Equals(l.Text)));
 
-                    if (someProfile != null)
+                    if (duplicateProfile != null)
                     {
-                        _Logger.Error($"{nameof(SaveProfile)}: Duplicate profile name or the same as another profile's GUID: {name.Text}, lang: {name.Lang} in profile {profile.Guid} with profile {someProfile.Guid}");
+                        _Logger.Error($"{nameof(SaveProfile)}: Duplicate profile name or the same as another profile's GUID: {name.Text}, lang: {name.Lang} in profile {profile.Guid} with profile {duplicateProfile.Guid}");
                         return false;
                     }
                 }
