@@ -10,8 +10,8 @@ namespace RalveZa.Plugin.PowerManager.Power
         private readonly Func<Object> _GetRegistry = () => Registry.GetValue(
             WindowsDefns.LocationKey, WindowsDefns.LocationName, "NOT FOUND");
 
-        private readonly Action<string> _SetRegistry = name => Registry.SetValue
-            (WindowsDefns.LocationKey, WindowsDefns.LocationName, name);
+        private readonly Action<string> _SetRegistry = value => Registry.SetValue
+            (WindowsDefns.LocationKey, WindowsDefns.LocationName, value);
 
         public bool GetCurrentState(out bool Enabled)
         {

@@ -23,16 +23,16 @@ namespace RalveZa.Plugin.PowerManager.Power
             };
 
         private readonly Func<IntPtr, Guid, Guid, uint, Tuple<uint, uint>> _PowerReadDCValueIndex =
-            (IntPtr guid, Guid t, Guid media, uint data) =>
+            (IntPtr scheme, Guid subgroup, Guid media, uint data) =>
                 new Tuple<uint, uint>
                 (
-                    WindowsDefns.PowerReadDCValueIndex(IntPtr.Zero, guid, ref t, ref media, ref data),
+                    WindowsDefns.PowerReadDCValueIndex(IntPtr.Zero, scheme, ref subgroup, ref media, ref data),
                     data
                 );
 
         private readonly Func<IntPtr, Guid, Guid, uint, uint> _PowerWriteDCValueIndex =
-            (IntPtr guid, Guid x, Guid media, uint data) =>
-                WindowsDefns.PowerWriteDCValueIndex(IntPtr.Zero, guid, ref x, ref media, data);
+            (IntPtr scheme, Guid subgroup, Guid media, uint data) =>
+                WindowsDefns.PowerWriteDCValueIndex(IntPtr.Zero, scheme, ref subgroup, ref media, data);
 
         public PowerDcValueApi(Guid subgroup, Guid mediaGroup)
         {
