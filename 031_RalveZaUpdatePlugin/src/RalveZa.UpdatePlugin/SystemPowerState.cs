@@ -26,8 +26,7 @@ namespace RalveZa.Plugin.Update
         /// <returns></returns>
         public float GetPowerStatus()
         {
-            float powerStatus = SystemInformation.PowerStatus.BatteryLifePercent;
-            return powerStatus;
+            return SystemInformation.PowerStatus.BatteryLifePercent;
         }
     }
 }

@@ -51,7 +51,7 @@ namespace Torritix.Obviria.Transfer
             {
                 // FTP proxy does not support FTP "SIZE" command
                 long totalSizeToDownload = await getFileSizeAsync().ConfigureAwait(false);
-                TotalBytesToTransfer = (long)totalSizeToDownload;
+                TotalBytesToTransfer = totalSizeToDownload;
                 if (TotalBytesToTransfer < 0)
                 {
                     TransferStatus = TransferOperationStatus.Failed;

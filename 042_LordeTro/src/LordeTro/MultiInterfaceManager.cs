@@ -36,7 +36,7 @@ namespace ZaldeLio
             {
                 MultiInterfaceRoutingManagerType eMultiInterfaceRoutingManagerType = MultiInterfaceRoutingManagerType.Type1;
 
-                int iMultiInterfaceRoutingManagerType = (int)0;
+                int iMultiInterfaceRoutingManagerType = 0;
                 if (BWCServiceController.GetMultiInterfaceRoutingManagerType(out iMultiInterfaceRoutingManagerType, true))
                 {
                     switch(iMultiInterfaceRoutingManagerType)
@@ -58,7 +58,7 @@ namespace ZaldeLio
         {
             T returnT = default(T);
 
-            int iMultiInterfaceRoutingManagerType = (int)0;
+            int iMultiInterfaceRoutingManagerType = 0;
             if (BWCServiceController.GetMultiInterfaceRoutingManagerType(out iMultiInterfaceRoutingManagerType, true))
             {
                 switch (iMultiInterfaceRoutingManagerType)

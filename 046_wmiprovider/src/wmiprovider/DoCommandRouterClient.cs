@@ -118,7 +118,7 @@ namespace RalveZa.WmiProvider
             }
 
             Boolean ReadOnly = item.Metadata.IsReadOnly;
-            Boolean Locked = (Boolean)item.Metadata.IsLocked;
+            Boolean Locked = item.Metadata.IsLocked;
            
             return new WmiEnumerationAttribute(ReadOnly, attributeName, DisplayNameLangCode, itemDesc, CurrentValue, PossibleValues, Locked);
         }

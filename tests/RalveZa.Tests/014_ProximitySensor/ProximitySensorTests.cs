@@ -30,7 +30,7 @@ namespace RalveZa.Tests.ProximitySensor
             var plugin = new ProximitySensorPlugin(null);
             typeof(Plugin<ProximitySensorPlugin>).GetProperty("CommandRouter").SetValue(plugin, new ContractFake<IPluginCommandRouter>(call => new ContractFake<IToast>(toastCall =>
             {
-                Toasts.Add((string)toastCall.MethodName);
+                Toasts.Add(toastCall.MethodName);
                 return ToastAddRemoveResult.Success;
             }).Object).Object);
             PersistentSettings.IsICSSLibrary = false;

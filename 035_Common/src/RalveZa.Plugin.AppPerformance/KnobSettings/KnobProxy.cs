@@ -294,7 +294,7 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
                             return KnobStatus.Failed;
                         }
 
-                        if (string.Equals((string)currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
                         {
                             return KnobStatus.Success;
                         }
@@ -314,7 +314,7 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
                             return KnobStatus.Failed;
                         }
 
-                        if (!string.Equals((string)currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
+                        if (!string.Equals(currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
                         {
                             var ret = SetSetting("IDiscreteGraphics.Settings.NvidiaPerfMode", value.ToString());
                             return ret;
@@ -331,7 +331,7 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
                             return KnobStatus.Failed;
                         }
 
-                        if (string.Equals((string)currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
                         {
                             return KnobStatus.Success;
                         }
@@ -351,7 +351,7 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
                             return KnobStatus.Failed;
                         }
 
-                        if (string.Equals((string)currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
                         {
                             return KnobStatus.Success;
                         }
@@ -391,8 +391,8 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
                             return KnobStatus.Failed;
                         }
 
-                        if (string.Equals((string)currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase) ||
-                            string.Equals((string)currentValue, EffectivePowerMode.Dynamic.ToString(), StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase) ||
+                            string.Equals(currentValue, EffectivePowerMode.Dynamic.ToString(), StringComparison.OrdinalIgnoreCase))
                         {
                             return KnobStatus.Success;
                         }

@@ -33,7 +33,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert.Message
         {
             get
             {
-                return (DockCause)Data[(int)UserMessageDataLayout.Cause];
+                return (DockCause)Data[UserMessageDataLayout.Cause];
             }
         }
 
@@ -63,7 +63,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert.Message
         {
             string retVal = string.Empty;
 
-            DockRemedy dockRemedy = (DockRemedy)data[(int)UserMessageDataLayout.Remedy];
+            DockRemedy dockRemedy = (DockRemedy)data[UserMessageDataLayout.Remedy];
 
             if (dockRemedy.HasFlag(DockRemedy.AttachPowerAdapterToDockingStation))
             {

@@ -21,7 +21,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert.Message
         {
             get
             {
-                return (DualAdapterCause)Data[(int)UserMessageDataLayout.Cause];
+                return (DualAdapterCause)Data[UserMessageDataLayout.Cause];
             }
         }
 

@@ -15,7 +15,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert.Message
         {
             get
             {
-                return (WirelessChargingCause)Data[(int)WirelessChargingUserMessageDataLayout.Cause];
+                return (WirelessChargingCause)Data[WirelessChargingUserMessageDataLayout.Cause];
             }
         }
 

@@ -3534,7 +3534,7 @@ namespace NetworkPlugin.External
                     this.CheckNetworkStateAndThrow(propertyName);
 
                     // assert the interlock here
-                    if ((bool)this.OptimizeTrafficValue == true)
+                    if (this.OptimizeTrafficValue == true)
                     {
                         string strError = "Cannot change network setting when Network OptimizeTraffic is true";
 
@@ -3615,7 +3615,7 @@ namespace NetworkPlugin.External
                     break;
                 case "TrafficPriority":
                     this.CheckNetworkStateAndThrow(propertyName);
-                    if (false == (bool)this.OptimizeTrafficValue)
+                    if (false == this.OptimizeTrafficValue)
                     {
                         if (null != this._Logger) { this._Logger.Error(string.Format("-->ExternalService: {0}: {1} {2} OptimizeTrafficValue is false", "SetSettingValue", propertyName, propertyValue)); }
 
