@@ -316,8 +316,7 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
 
                         if (!string.Equals(currentValue, value.ToString(), StringComparison.OrdinalIgnoreCase))
                         {
-                            var ret = SetSetting("IDiscreteGraphics.Settings.NvidiaPerfMode", value.ToString());
-                            return ret;
+                            return SetSetting("IDiscreteGraphics.Settings.NvidiaPerfMode", value.ToString());
                         }
 
                         return KnobStatus.Success;

@@ -168,8 +168,7 @@ namespace Torritix.Enterprise.Client.Framework.Settings
 			if (contractName != string.Empty)
 			{
 				var pluginSettings = this.FindPluginSettings(contractName);
-				var result = pluginAction(pluginSettings);
-				return result;
+				return pluginAction(pluginSettings);
 			}
 			return generalAction();
 		}

@@ -571,8 +571,7 @@ namespace Torritix.Enterprise.Client.Framework
 
         private static string ContractNameToPluginWildcard(string contractName)
         {
-            var wildcard = $"Torritix.*.Plugin.{contractName.Substring(1)}.dll";
-            return wildcard;
+            return $"Torritix.*.Plugin.{contractName.Substring(1)}.dll";
         }
     }
 }
