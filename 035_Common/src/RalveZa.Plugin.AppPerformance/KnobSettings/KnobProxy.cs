@@ -55,8 +55,8 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
             try
             {
                 var setting = AppPerformance.Instance.CommandRouter.Get<ISettings>();
-                var name = setting.GetItemList(settingName).FirstOrDefault(item => string.Equals(item.Name.Invariant.ToString(), settingName, StringComparison.OrdinalIgnoreCase));
-                if (name != null)
+                var settingsItem = setting.GetItemList(settingName).FirstOrDefault(item => string.Equals(item.Name.Invariant.ToString(), settingName, StringComparison.OrdinalIgnoreCase));
+                if (settingsItem != null)
                 {
                     ret = setting.GetValue(new SettingsName(settingName))?.ToString();
                     if (ret == null)
@@ -85,8 +85,8 @@ namespace RalveZa.Plugin.AppPerformance.KnobSettings
             try
             {
                 var setting = AppPerformance.Instance.CommandRouter.Get<ISettings>();
-                var name = setting.GetItemList(settingName).FirstOrDefault(item => string.Equals(item.Name.Invariant.ToString(), settingName, StringComparison.OrdinalIgnoreCase));
-                if (name != null)
+                var settingsItem = setting.GetItemList(settingName).FirstOrDefault(item => string.Equals(item.Name.Invariant.ToString(), settingName, StringComparison.OrdinalIgnoreCase));
+                if (settingsItem != null)
                 {
                     var result = setting.SetValue(new SettingsName(settingName), value);
                     ret = GetKnobStatusFromSettingResult(result);

@@ -68,9 +68,9 @@ namespace RalveZa.SettingsPlugin
 
         IReadOnlyList<SettingsItem> ISettingsDescriptor<SettingsItem, ExpressionNode>.GetItemList(string pattern, ExpressionNode metadataFilter)
         {
-            Predicate<SettingsBaseItemMetadata> metameta = metadataFilter?.ToExpression<Predicate<SettingsBaseItemMetadata>>(null).Compile();
+            Predicate<SettingsBaseItemMetadata> metadataPredicate = metadataFilter?.ToExpression<Predicate<SettingsBaseItemMetadata>>(null).Compile();
 
-            return ((ISettingsDescriptor<SettingsItem, Predicate<SettingsBaseItemMetadata>>) _Settings).GetItemList(pattern, metameta);
+            return ((ISettingsDescriptor<SettingsItem, Predicate<SettingsBaseItemMetadata>>) _Settings).GetItemList(pattern, metadataPredicate);
         }
     }
 }

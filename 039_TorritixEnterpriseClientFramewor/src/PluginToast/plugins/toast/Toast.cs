@@ -409,8 +409,8 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
             lock (_ToastMetadataStore)
             {
                 bool addedToDB = _ToastMetadataStore.AddDisabledFriendlyName(friendlyName, contractName);
-                var tosts = _ToastManager.GetListByFriendlyName(friendlyName);
-                foreach (var toast in tosts)
+                var toasts = _ToastManager.GetListByFriendlyName(friendlyName);
+                foreach (var toast in toasts)
                 {
                     _ToastManager.RemoveById(toast.Id);
                 }
@@ -430,8 +430,8 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
             {
                 bool addedToDB = _ToastMetadataStore.AddDisabledContractName(contractName);
 
-                var tosts = _ToastManager.GetListByContractName(contractName);
-                foreach (var toast in tosts)
+                var toasts = _ToastManager.GetListByContractName(contractName);
+                foreach (var toast in toasts)
                 {
                     _ToastManager.RemoveById(toast.Id);
                 }
@@ -637,9 +637,9 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.Toast
                             return;
                         }
 
-                        GenericToastDropdownItemKey dropdonwItemkey;
-                        if (Enum.TryParse(userinput, out dropdonwItemkey) && Enum.IsDefined(typeof(GenericToastDropdownItemKey), dropdonwItemkey) &&
-                            dropdonwItemkey == GenericToastDropdownItemKey.DoNotDisplayThisMessage)
+                        GenericToastDropdownItemKey dropdownItemKey;
+                        if (Enum.TryParse(userinput, out dropdownItemKey) && Enum.IsDefined(typeof(GenericToastDropdownItemKey), dropdownItemKey) &&
+                            dropdownItemKey == GenericToastDropdownItemKey.DoNotDisplayThisMessage)
                         {
                             _Logger.Info($"User selects - Do not display this message again. FriendlyName: {actionInfo.FriendlyName}");
                             if(iToast != null)

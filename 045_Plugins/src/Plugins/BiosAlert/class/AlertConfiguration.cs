@@ -13,7 +13,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert
     /// </summary>
     class AlertConfiguration : IAlertConfiguration
     {
-        private readonly object _object = new object();
+        private readonly object _lock = new object();
 
         private static readonly ILog Logger = LogManager.GetLogger(typeof(AlertConfiguration));
 
@@ -46,7 +46,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert
 
         public bool IsAlertEnabled(MessageBase alert)
         {
-            lock (_object)
+            lock (_lock)
             {
                 if (_config == null)
                 {
@@ -70,7 +70,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert
 
         public bool ShouldBroadcastAlert(MessageBase alert)
         {
-            lock (_object)
+            lock (_lock)
             {
                 if (_config == null)
                 {
@@ -94,7 +94,7 @@ namespace Torritix.Enterprise.Client.Framework.Plugin.BiosAlert
 
         public string GetStringOverride(MessageBase alert, CultureInfo culture = null)
         {
-            lock (_object)
+            lock (_lock)
             {
                 if (_config != null && _config.MessageDictionary.TryGetValue(alert.FriendlyName, out var message))
                 {
