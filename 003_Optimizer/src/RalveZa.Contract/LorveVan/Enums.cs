@@ -94,7 +94,7 @@ namespace RalveZa.Contract.LorveVan
 
         /// <summary>
         /// Privacy camera and microphone will be disabled when the user is in safe screen. The user need to do move the tooltip. Parameter is the element name.
-        /// Featuer only on systems with VL. Ref Story 44731929.
+        /// Featuer only on systems with VL.
         /// </summary>
         PrivacyMicrophoneAndCamera,
 
