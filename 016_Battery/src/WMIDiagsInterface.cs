@@ -228,8 +228,8 @@ namespace RalveZa.Plugin.Battery.BiosInterface
 
                 // Copy first battery analytic block
                 int idx = 0;
-                Array.Copy(Buffer, 0, BMUData, idx, 32);
-                idx += 32;
+                Array.Copy(Buffer, 0, BMUData, idx, (int)BatteryAnalyticBufSize);
+                idx += (int)BatteryAnalyticBufSize;
 
                 // Loop to get complete analytics data
                 byte curBlock = 1;
@@ -237,8 +237,8 @@ namespace RalveZa.Plugin.Battery.BiosInterface
                 {
                     if (BatteryGetAnalyticsInfoBlock(locBatt, curBlock, out Buffer) != DiagRetError)
                     {
-                        Array.Copy(Buffer, 0, BMUData, idx, 32);
-                        idx += 32;
+                        Array.Copy(Buffer, 0, BMUData, idx, (int)BatteryAnalyticBufSize);
+                        idx += (int)BatteryAnalyticBufSize;
                     }
                     else
                     {

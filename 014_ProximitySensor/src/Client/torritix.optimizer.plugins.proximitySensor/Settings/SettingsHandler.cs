@@ -80,7 +80,7 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
             else
             {
                 DeActivatePlugin();
-                return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ProximitySensorIUASUnavailable : RalveZa.Contract.FailCode.ProximitySensorICSSUnavailable);
+                return Contract.Settings.SettingsChangeResult.Fail(Plugin<ProximitySensor>.Instance.Service == ServiceType.IUAS ? RalveZa.Contract.FailCode.ProximitySensorIUASUnavailable : RalveZa.Contract.FailCode.ProximitySensorICSSUnavailable);
             }
         }
 
@@ -124,7 +124,7 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
                 }
                 else
                 {
-                    return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ProximitySensorIUASStopped 
+                    return Contract.Settings.SettingsChangeResult.Fail(Plugin<ProximitySensor>.Instance.Service == ServiceType.IUAS ? RalveZa.Contract.FailCode.ProximitySensorIUASStopped 
                                                                                         : RalveZa.Contract.FailCode.ProximitySensorICSSStopped,
                                                             new RalveZa.Contract.DisplayableValue<string>(Plugin<ProximitySensor>.Instance.PluginName + " - " + Plugin<ProximitySensor>.Instance.Service.GetEnumDescription() + " is not running."));
 
@@ -132,7 +132,7 @@ namespace RalveZa.Plugin.ProximitySensor.Settings
             }
             else
             {
-                return Contract.Settings.SettingsChangeResult.Fail((int)Plugin<ProximitySensor>.Instance.Service == 0 ? RalveZa.Contract.FailCode.ProximitySensorIUASUnavailable : RalveZa.Contract.FailCode.ProximitySensorICSSUnavailable);
+                return Contract.Settings.SettingsChangeResult.Fail(Plugin<ProximitySensor>.Instance.Service == ServiceType.IUAS ? RalveZa.Contract.FailCode.ProximitySensorIUASUnavailable : RalveZa.Contract.FailCode.ProximitySensorICSSUnavailable);
             }
             return Contract.Settings.SettingsChangeResult.Success();
         }
