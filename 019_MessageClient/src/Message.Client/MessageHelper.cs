@@ -670,14 +670,14 @@ namespace Torritix.Pla.P1.MessageClient
                                     long eventhubMessageSize = message.SerializedSizeInBytes;
 
                                     // Check the eventhub message size(limit is 256KB)
-                                    if (eventhubMessageSize < Convert.ToInt32(BATCH_MEMORY_SIZE))
+                                    if (eventhubMessageSize < BATCH_MEMORY_SIZE)
                                         {
                                         // Accumulate event message size
                                         batchCount += eventhubMessageSize;
                                         baseStep = "Validate batch size";
 
                                         //Stop if Event Batch memory size limit is 256KB
-                                        if (batchCount < Convert.ToInt32(BATCH_MEMORY_SIZE))
+                                        if (batchCount < BATCH_MEMORY_SIZE)
                                             {
                                             messageCount++;
 
@@ -881,7 +881,7 @@ namespace Torritix.Pla.P1.MessageClient
             try
                 {
                 // Ensure the client does not send more than 256 kb in a single transmission
-                if (Encoding.UTF8.GetByteCount(messageData) < Convert.ToInt32(BATCH_MEMORY_SIZE))
+                if (Encoding.UTF8.GetByteCount(messageData) < BATCH_MEMORY_SIZE)
                     {
                     StringContent data = new StringContent(messageData);
                     Trace.TraceInformation("Sending message: {0}", DateTime.UtcNow);

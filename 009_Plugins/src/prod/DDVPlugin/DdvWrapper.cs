@@ -1231,7 +1231,7 @@ namespace RalveZa.Plugin.Analytics
             // 3. Send toast and telemetry
             WithdrawReportCompleteToast("AnalysisWorkloadProgressing");
             SendReportCompleteToast(AnalysisWorkloadCompleteToastFriendlyName, "Toast_AnalysisWorkloadComplete_Title", "Toast_AnalysisWorkloadComplete_Button", GenericToastAction.ViewAnalyticsSummary);
-            Plugin<Analytics>.Instance.CommandRouter?.Get<ITelemetry>()?.Send(new TelemetryReportGeneratedEvent(nameof(ReportType.Workload).ToString(), duration, 1, token.IsCancellationRequested ? "Cancelled" : "Completed"));
+            Plugin<Analytics>.Instance.CommandRouter?.Get<ITelemetry>()?.Send(new TelemetryReportGeneratedEvent(nameof(ReportType.Workload), duration, 1, token.IsCancellationRequested ? "Cancelled" : "Completed"));
 
             // If token is not cancelled, turn off performance mode.
             if (!token.IsCancellationRequested)
@@ -1335,7 +1335,7 @@ namespace RalveZa.Plugin.Analytics
                     _Log.Info($"System analysis cancelled and generated {Settings.SystemAnalysis.GeneratedReportCount.Value} reports with a duration of {((DateTime)Settings.SystemAnalysis.EndTime.Value - (DateTime)Settings.SystemAnalysis.StartTime.Value).TotalHours:F2} hours");
                 }
             }
-            Plugin<Analytics>.Instance.CommandRouter?.Get<ITelemetry>()?.Send(new TelemetryReportGeneratedEvent(nameof(ReportType.System).ToString(), frequency, reportCount, token.IsCancellationRequested ? "Cancelled" : "Completed"));
+            Plugin<Analytics>.Instance.CommandRouter?.Get<ITelemetry>()?.Send(new TelemetryReportGeneratedEvent(nameof(ReportType.System), frequency, reportCount, token.IsCancellationRequested ? "Cancelled" : "Completed"));
             token.ThrowIfCancellationRequested();
         }
         #endregion

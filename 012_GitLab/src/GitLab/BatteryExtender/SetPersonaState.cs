@@ -11,7 +11,7 @@ namespace RalveZa.Plugin.BatteryExtender
         public bool SetEPP(EffectivePowerMode EppOverlay)
         {
             //Set EPP
-            if ((Plugin<BatteryExtender>.Instance.CommandRouter.Get<ISettings>() as ISettings).SetValue(new SettingsName("IPowerManager.Settings.EPP"), EppOverlay).IsSucceeded())
+            if (Plugin<BatteryExtender>.Instance.CommandRouter.Get<ISettings>().SetValue(new SettingsName("IPowerManager.Settings.EPP"), EppOverlay).IsSucceeded())
             {
             }
             else
@@ -25,7 +25,7 @@ namespace RalveZa.Plugin.BatteryExtender
 
         public EffectivePowerMode GetEPP()
         {
-            return (EffectivePowerMode)(Plugin<BatteryExtender>.Instance.CommandRouter.Get<ISettings>() as ISettings).GetValue(new SettingsName("IPowerManager.Settings.EPP"));
+            return (EffectivePowerMode)Plugin<BatteryExtender>.Instance.CommandRouter.Get<ISettings>().GetValue(new SettingsName("IPowerManager.Settings.EPP"));
         }
 
         public bool SetBatterSaver(bool active, uint batteryChargeTrigger, bool enabled, bool saveOldState)

@@ -867,9 +867,7 @@ namespace Torritix.Pla.P1.MessageClient
 
         private byte[] GetCompressedXmlContent(string filePath)
         {
-            Byte[] deflatedContent = MessageHelper.CompressXmlFile(filePath);     
-            
-            return deflatedContent;
+            return MessageHelper.CompressXmlFile(filePath);
         }
 
         private void LogDdvEvent(HardwareEventType eventType, String filePath)
