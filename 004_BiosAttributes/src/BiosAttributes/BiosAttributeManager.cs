@@ -208,8 +208,8 @@ namespace RalveZa.Plugin.BiosAttributes
 
                         _LegacyBiosPlatform = true;
                         _Logger.Info("Use legacy token to support CpuCore");
-                        var names = Enum.GetValues(typeof(DaTokenId));
-                        foreach (DaTokenId item in names)
+                        var tokenIds = Enum.GetValues(typeof(DaTokenId));
+                        foreach (DaTokenId item in tokenIds)
                         {
                             var tokenName = item.ToString();
                             if (tokenName.StartsWith(LEGACY_CPU_CORE_TAG))

@@ -33,9 +33,9 @@ namespace ExpressConnectApi
                         // same name...)
                         Random r = new Random();
                         int randNum = r.Next(1, 100);
-                        string sRandNum = string.Format("MITARIX_{0}.log", randNum);
+                        string logFileName = string.Format("MITARIX_{0}.log", randNum);
 
-                        instance.SetFilename(sRandNum);
+                        instance.SetFilename(logFileName);
 
 
                         instance.Log("[" + DateTime.Now.ToString("hh:mm:ss.fff tt") + "] " + "Log started.");

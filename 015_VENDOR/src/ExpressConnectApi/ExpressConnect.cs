@@ -594,11 +594,11 @@ namespace ExpressConnectApi
 				{
 					throw new System.Exception("Unauthorized");
 				}
-				System.Collections.Generic.List<string> allow_list_csv = NetDenyList;
+				System.Collections.Generic.List<string> deny_list_csv = NetDenyList;
 				String json = "[";
 				Int32 cnt = 0;
 				bool first = false;
-				foreach(String profile_name in allow_list_csv)
+				foreach(String profile_name in deny_list_csv)
 				{
 					if(first) json += ", ";
 					json += "\""+profile_name+"\"";

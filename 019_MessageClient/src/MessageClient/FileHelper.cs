@@ -365,9 +365,9 @@ namespace Torritix.Pla.P1.MessageClient
             {
                 try
                 {
-                    if (DateTime.TryParseExact(folder.Name, "MMddyyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime folderName))
+                    if (DateTime.TryParseExact(folder.Name, "MMddyyyy", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out DateTime folderDate))
                     {
-                        if ((DateTime.UtcNow.Date - folderName.Date) >= new TimeSpan(1, 0, 0, 0))
+                        if ((DateTime.UtcNow.Date - folderDate.Date) >= new TimeSpan(1, 0, 0, 0))
                         {
                             DirectoryInfo dir = new DirectoryInfo(filePath + Path.DirectorySeparatorChar + folder);
                             if (dir.Exists && dir.GetFiles().Count() <= 0)

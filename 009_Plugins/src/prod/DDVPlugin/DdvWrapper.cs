@@ -382,7 +382,7 @@ namespace RalveZa.Plugin.Analytics
             GpuWorkload gpuWorkload = new GpuWorkload();
 
             GetPerformanceData(ref cpuWorkload, ref diskWorkload, ref memoryWorkload, ref gpuWorkload);
-            GetAllProcessorInformation(out string processName, out int socketCount, out int coreCount, out bool hyperThreadingEnabled, out uint l1CacheSize, out uint l2CacheSize, out uint l3CacheSize, out int logicalProcessorCount);
+            GetAllProcessorInformation(out string cpuName, out int socketCount, out int coreCount, out bool hyperThreadingEnabled, out uint l1CacheSize, out uint l2CacheSize, out uint l3CacheSize, out int logicalProcessorCount);
             DateTime startTime = (DateTime)Settings.WorkloadAnalysis.StartTime.Value;
             DateTime endTime = (DateTime)Settings.WorkloadAnalysis.EndTime.Value;
 

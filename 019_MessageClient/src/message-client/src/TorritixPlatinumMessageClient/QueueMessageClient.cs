@@ -476,10 +476,10 @@ namespace Torritix.Pla.P1.MessageClient
             try
             {
                 currentprogress = "Get Generic event profile";
-                var eventJson = new SoftwareEventCounter(eventTag);
+                var counterEvent = new SoftwareEventCounter(eventTag);
 
                 currentprogress = "Get event json";
-                return eventJson.GetEventJson();
+                return counterEvent.GetEventJson();
             }
             catch (Exception ex)
             {
@@ -500,10 +500,10 @@ namespace Torritix.Pla.P1.MessageClient
             try
             {
                 currentprogress = "Get Generic event profile";
-                var eventJson = new SoftwareMetricEvent(eventTag, eventValue, isEncryptionSupported);
+                var metricEvent = new SoftwareMetricEvent(eventTag, eventValue, isEncryptionSupported);
 
                 currentprogress = "Get event json";
-                return eventJson.GetEventJson();
+                return metricEvent.GetEventJson();
             }
             catch (Exception ex)
             {
@@ -535,10 +535,10 @@ namespace Torritix.Pla.P1.MessageClient
             try
             {
                 currentprogress = "Get Generic event profile";
-                var eventJson = new SoftwareComplexEvent(eventTag, eventValue, true);
+                var complexEvent = new SoftwareComplexEvent(eventTag, eventValue, true);
 
                 currentprogress = "Get event json";
-                return eventJson.GetEventJson();
+                return complexEvent.GetEventJson();
             }
             catch (Exception ex)
             {

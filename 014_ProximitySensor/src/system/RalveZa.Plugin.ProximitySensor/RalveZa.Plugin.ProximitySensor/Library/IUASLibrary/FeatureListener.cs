@@ -192,8 +192,8 @@ namespace RalveZa.Plugin.ProximitySensor.Library.IUASLibrary
                     "Toast_ProximityWOAEvent_Button");
 
                 IToast toastHelper = Plugin<ProximitySensor>.Instance.CommandRouter.Get<IToast>();
-                var success = toast.ToToast();
-                return toastHelper.Add(success) == ToastAddRemoveResult.Success;
+                var toastNotification = toast.ToToast();
+                return toastHelper.Add(toastNotification) == ToastAddRemoveResult.Success;
             }
             catch (Exception e)
             {
