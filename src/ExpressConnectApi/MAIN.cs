@@ -260,24 +260,10 @@ namespace ExpressConnectApi
 			return sunescaped;
 		}
 
-		private static string JsonEscape(object value)
-		{
-			StringBuilder sb = new StringBuilder();
-			foreach (char c in Convert.ToString(value)) {
-				if (c == '"' || c == '\\')
-					sb.Append('\\').Append(c);
-				else if (c < ' ')
-					sb.Append(@"\u" + ((int)c).ToString("X4"));
-				else
-					sb.Append(c);
-			}
-			return sb.ToString();
-		}
-
 		internal static string CandidateToJson(Candidate candidate)
 		{
 			string strJson = @"{"
-						   + "\"ssid\":\"" + JsonEscape(candidate.ssid) + "\"" 
+						   + "\"ssid\":\"" + PIPE_HELPER.JsonStringContent(candidate.ssid) + "\"" 
 						   + ", \"bssid\":\"" + candidate.bssid + "\"" 
 						   + ", \"channel\":\"" + candidate.channel + "\"" 
 						   + ", \"band\":\"" + candidate.band + "\"" 

@@ -70,7 +70,7 @@ namespace ExpressConnectApi
             }
         }
 
-        private static string JsonStringContent(string value)
+        internal static string JsonStringContent(string value)
         {
             if (null == value)
             {
