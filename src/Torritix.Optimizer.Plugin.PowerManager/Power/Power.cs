@@ -72,11 +72,11 @@ namespace RalveZa.Plugin.PowerManager.Power
                 case EffectivePowerMode.BestBatteryLife:
                     return SetEPP_Overlay(WindowsDefns.GUID_BESTBATTERYOVERLAY);
                 case EffectivePowerMode.BetterPerformance:
-                    return SetEPP_Overlay(WindowsDefns.GUID_BESTPERFORMOVERLAY);
+                    return SetEPP_Overlay(WindowsDefns.GUID_BETTERPERFORMOVERLAY);
                 case EffectivePowerMode.BetterBattery:
                     return SetEPP_Overlay(WindowsDefns.GUID_BETTERBATTERYOVERLAY);
                 case EffectivePowerMode.BestPerformance:
-                    return SetEPP_Overlay(WindowsDefns.GUID_BETTERPERFORMOVERLAY);
+                    return SetEPP_Overlay(WindowsDefns.GUID_BESTPERFORMOVERLAY);
 
                 default:
                     return false;

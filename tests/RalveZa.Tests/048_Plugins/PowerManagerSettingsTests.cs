@@ -104,12 +104,12 @@ namespace RalveZa.Tests.PowerManager
             Assert.Equal("Balanced", Item("Settings.USTT").GetValue());
         }
 
-        /// <summary>The overlay each mode applies, as the overlay scheme the host keeps (048 crosses the two performance ones).</summary>
+        /// <summary>The overlay each mode applies, as the overlay scheme the host keeps.</summary>
         [Theory]
         [InlineData(EffectivePowerMode.BestBatteryLife, "961cc777-2547-4f9d-8174-7d86181b8a7a", EffectivePowerMode.BestBatteryLife)]
         [InlineData(EffectivePowerMode.BetterBattery, "3af9b8d9-7c97-431d-ad78-34a8bfea439f", EffectivePowerMode.BetterBattery)]
-        [InlineData(EffectivePowerMode.BetterPerformance, "ded574b5-45a0-4f42-8737-46345c09c238", EffectivePowerMode.BestPerformance)]
-        [InlineData(EffectivePowerMode.BestPerformance, "00000000-0000-0000-0000-000000000000", EffectivePowerMode.BetterPerformance)]
+        [InlineData(EffectivePowerMode.BetterPerformance, "00000000-0000-0000-0000-000000000000", EffectivePowerMode.BetterPerformance)]
+        [InlineData(EffectivePowerMode.BestPerformance, "ded574b5-45a0-4f42-8737-46345c09c238", EffectivePowerMode.BestPerformance)]
         public void EachModeAppliesItsOverlay(EffectivePowerMode mode, string overlay, EffectivePowerMode effective)
         {
             var power = new Power();
