@@ -116,6 +116,12 @@ namespace RalveZa.Tests.UpdateManagerPlugin
         }
 
         [Fact]
+        public void AnInstallerThatStartedARestartIsRecordedAsNeedingOne()
+        {
+            Assert.Equal(InstallStatus.RebootRequired, HelperMethods.InterpretInstallerExitCode(1641));
+        }
+
+        [Fact]
         public void RestartAfterAnInstallNeedingItIsRequestedNotDone()
         {
             // shutdown.exe (the stand-in) is built beside the tests, found there as Windows finds it in System32

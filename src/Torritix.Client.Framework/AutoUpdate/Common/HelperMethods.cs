@@ -53,6 +53,7 @@ namespace Torritix.Client.Framework.AutoUpdate.Common
                 case (int)MsiReturnCodes.Success:
                     return InstallStatus.NoRebootRequired;
                 case (int)MsiReturnCodes.REBOOT_SCHEDULED:
+                case (int)MsiReturnCodes.ERROR_SHELLEXEC_CANNOT_FIND_LIST:
                     return InstallStatus.RebootRequired;
                 case -1:
                     return InstallStatus.Incomplete;

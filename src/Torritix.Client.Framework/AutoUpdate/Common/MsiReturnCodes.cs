@@ -11,6 +11,7 @@ namespace Torritix.Client.Framework.AutoUpdate.Common
         ERROR_INSTALL_ALREADY_RUNNING = 1618,
         ERROR_INSTALL_PACKAGE_INVALID = 1620,
         ERROR_INSTALL_ALREADY_INSTALLED = 1638,
+        // Installed, and the installer has started a restart
         ERROR_SHELLEXEC_CANNOT_FIND_LIST = 1641,
         ERROR_PATCH_PACKAGE_REJECTED = 1643,
         REBOOT_SCHEDULED = 3010,
