@@ -25,6 +25,12 @@ namespace ZaldeLio
         internal BandwidthSnapshot()
         {
         }
+        internal BandwidthSnapshot(BandwidthSnapshot rhs)
+        {
+            _BandwidthSnapshotCurrent = rhs._BandwidthSnapshotCurrent;
+            _BandwidthSnapshotPrevious = rhs._BandwidthSnapshotPrevious;
+            _lRate = rhs._lRate;
+        }
         #endregion Constructors/Destructor
         public long Bandwidth
         {

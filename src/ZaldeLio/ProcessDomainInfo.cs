@@ -84,12 +84,12 @@ namespace ZaldeLio
             Priority = rhs.Priority;
             BandwidthLimitUp = rhs.BandwidthLimitUp;
             BandwidthLimitDown = rhs.BandwidthLimitDown;
-            BandwidthUp = rhs.BandwidthUp;
-            BandwidthDown = rhs.BandwidthDown;
-            BandwidthDroppedUp = rhs.BandwidthDroppedUp;
-            BandwidthDroppedDown = rhs.BandwidthDroppedDown;
-            AverageLatencyUp = rhs.AverageLatencyUp;
-            AverageLatencyDown = rhs.AverageLatencyDown;
+            BandwidthUp = new BandwidthSnapshot((BandwidthSnapshot)rhs.BandwidthUp);
+            BandwidthDown = new BandwidthSnapshot((BandwidthSnapshot)rhs.BandwidthDown);
+            BandwidthDroppedUp = new BandwidthSnapshot((BandwidthSnapshot)rhs.BandwidthDroppedUp);
+            BandwidthDroppedDown = new BandwidthSnapshot((BandwidthSnapshot)rhs.BandwidthDroppedDown);
+            AverageLatencyUp = new NumberList(rhs.AverageLatencyUp);
+            AverageLatencyDown = new NumberList(rhs.AverageLatencyDown);
         }
 
         //--------------------------------------------------------------------------------
