@@ -113,6 +113,18 @@ namespace RalveZa.Tests.Telemetry
         }
 
         [Fact]
+        public void AComplexEventKeepsItsPairsInAnEventFile()
+        {
+            string path = Path.Combine(_Folder, "Complex.event");
+            var pairs = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>("Headless", "0") };
+
+            Assert.True(LorveVan.ConfigurationFile.WriteToFile(new PlatinumEvent(new ComplexEvent(new EventTag("DO-Policy"), pairs)), path));
+
+            Assert.True(LorveVan.ConfigurationFile.ReadFromFile(out PlatinumEvent read, path));
+            Assert.Equal(pairs, ((ComplexEvent)read.Event).KeyValuePairs);
+        }
+
+        [Fact]
         public void FileEventIsBackedUpKeptAfterAFailedUploadAndResentByTheNextProvider()
         {
             _Answers.Enqueue((500, ""));
