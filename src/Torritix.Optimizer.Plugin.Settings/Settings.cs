@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Security.Principal;
+using Serialize.Linq;
 using Serialize.Linq.Nodes;
 using Torritix.Obviria.FrameworkCore;
 using Torritix.Client.Framework.Agent;
@@ -68,9 +69,34 @@ namespace RalveZa.SettingsPlugin
 
         IReadOnlyList<SettingsItem> ISettingsDescriptor<SettingsItem, ExpressionNode>.GetItemList(string pattern, ExpressionNode metadataFilter)
         {
-            Predicate<SettingsBaseItemMetadata> metadataPredicate = metadataFilter?.ToExpression<Predicate<SettingsBaseItemMetadata>>(null).Compile();
+            Predicate<SettingsBaseItemMetadata> metadataPredicate = metadataFilter?.ToExpression<Predicate<SettingsBaseItemMetadata>>(new MetadataFilterContext()).Compile();
 
             return ((ISettingsDescriptor<SettingsItem, Predicate<SettingsBaseItemMetadata>>) _Settings).GetItemList(pattern, metadataPredicate);
+        }
+
+        /// <summary>
+        ///     Rebuilds a client's metadata filter from the metadata, its values and the predicate alone, so that the
+        ///     filter calls no other code in the service.
+        /// </summary>
+        private sealed class MetadataFilterContext : ExpressionContext
+        {
+            private static readonly Type[] _AllowedTypes =
+            {
+                typeof(Predicate<SettingsBaseItemMetadata>), typeof(SettingsBaseItemMetadata), typeof(Optional<string>),
+                typeof(Optional<string[]>), typeof(Optional<bool>), typeof(string), typeof(string[]), typeof(bool), typeof(int)
+            };
+
+            public override Type ResolveType(string typeName)
+            {
+                Type type = base.ResolveType(typeName);
+
+                if (Array.IndexOf(_AllowedTypes, type) < 0)
+                {
+                    throw new NotSupportedException($"A metadata filter cannot use {type}");
+                }
+
+                return type;
+            }
         }
     }
 }

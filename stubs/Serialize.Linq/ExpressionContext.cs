@@ -14,7 +14,7 @@ namespace Serialize.Linq
     {
         readonly Dictionary<string, ParameterExpression> _Parameters = new Dictionary<string, ParameterExpression>();
 
-        public Type ResolveType(string typeName)
+        public virtual Type ResolveType(string typeName)
         {
             return Type.GetType(typeName, true);
         }
